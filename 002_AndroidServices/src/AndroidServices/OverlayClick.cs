@@ -1,0 +1,7 @@
+namespace AndroidServices
+{
+    /// <summary>
+    /// Callback raised when the overlay is clicked; it takes no arguments.
+    /// </summary>
+    public delegate void OverlayClick();
+}

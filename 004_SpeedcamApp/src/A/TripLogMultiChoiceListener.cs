@@ -1,0 +1,74 @@
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+using System;
+
+namespace A
+{
+	/// <summary>
+	/// Drives multi-select mode for the trip log list: it mirrors check state into the items and
+	/// routes menu actions to the adapter.
+	/// </summary>
+	internal class TripLogMultiChoiceListener : Java.Lang.Object, AbsListView.IMultiChoiceModeListener, ActionMode.ICallback, IJavaObject, IDisposable
+	{
+		private RZ adapter;
+
+		public TripLogMultiChoiceListener(RZ adapter)
+			: base()
+		{
+			this.adapter = adapter;
+		}
+
+		public void OnItemCheckedStateChanged(ActionMode mode, int position, long id, bool @checked)
+		{
+			// A position with no item is ignored, so no refresh happens for it.
+			Model.TripLog tripLog = adapter.V(position);
+			if (tripLog != null)
+			{
+				tripLog.Selected = @checked;
+				adapter.NotifyDataSetChanged();
+			}
+		}
+
+		public bool OnActionItemClicked(ActionMode mode, IMenuItem item)
+		{
+			switch (item.ItemId)
+			{
+				case 2131624281:
+					bool flag = adapter.KK(mode);
+					break;
+				case 2131624282:
+					adapter.AK();
+					break;
+				case 2131624283:
+					adapter.QK(true);
+					break;
+				case 2131624284:
+					adapter.QK(false);
+					break;
+			}
+			// Every click is reported as handled, including ids not listed here.
+			return true;
+		}
+
+		public bool OnCreateActionMode(ActionMode mode, IMenu menu)
+		{
+			mode.MenuInflater.Inflate(2131689474, menu);
+			// The flag is set while the mode is open and cleared in OnDestroyActionMode, so it is
+			// true only while selection mode is active.
+			adapter.IK = true;
+			return true;
+		}
+
+		public void OnDestroyActionMode(ActionMode mode)
+		{
+			adapter.IK = false;
+		}
+
+		public bool OnPrepareActionMode(ActionMode mode, IMenu menu)
+		{
+			// False tells Android the menu was not changed.
+			return false;
+		}
+	}
+}

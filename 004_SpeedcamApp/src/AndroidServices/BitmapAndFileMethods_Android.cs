@@ -1,0 +1,7 @@
+using Android.Content;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+
+namespace AndroidServices
+{
+}

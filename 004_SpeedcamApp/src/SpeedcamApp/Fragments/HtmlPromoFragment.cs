@@ -1,0 +1,28 @@
+using Android.OS;
+using Android.Views;
+using Android.Webkit;
+
+namespace SpeedcamApp.Fragments
+{
+    public class HtmlPromoFragment : BaseFragment
+    {
+        string vid_filename;
+
+        WebView promoWebview;
+
+        /// <summary>
+        /// The fragment hosts the given web view directly instead of inflating a layout.
+        /// </summary>
+        public HtmlPromoFragment(WebView promoWebView)
+        {
+            this.promoWebview = promoWebView;
+        }
+
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        {
+            // -1 is MATCH_PARENT, so the web view fills its container both ways.
+            promoWebview.LayoutParameters = new Android.Views.ViewGroup.LayoutParams(-1, -1);
+            return promoWebview;
+        }
+    }
+}

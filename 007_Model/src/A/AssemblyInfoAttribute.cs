@@ -1,0 +1,11 @@
+using System;
+
+namespace A
+{
+    [AttributeUsage(AttributeTargets.Assembly)]
+    class AssemblyInfoAttribute : Attribute
+    {
+        public AssemblyInfoAttribute(string str)
+        {}
+    }
+}
