@@ -29,6 +29,7 @@ namespace EventHub
     public interface IEventHubClientSettings
     {
         string ServiceNamespace { get; }
+        string HttpsServiceAddress { get; }
         string SenderKeyName { get; }
         string SenderKey { get; }
         string EventHubPath { get; }
@@ -41,6 +42,11 @@ namespace EventHub
         public string ServiceNamespace
         {
             get { return "sample-namespace"; }
+        }
+
+        public string HttpsServiceAddress
+        {
+            get { return string.Format("https://{0}.servicebus.windows.net", ServiceNamespace); }
         }
 
         public string SenderKeyName
@@ -122,7 +128,7 @@ namespace EventHub
             // Example: key name "Sender" and group "spd" give the link name "sender-spd".
             _senderLinkName = string.Format("{0}-{1}", _senderKeyName, _group).ToLower();
 
-            _httpsServiceUri = new Uri(string.Format("https://{0}.servicebus.windows.net/{1}/messages?timeout=60&api-version=2015-01", settings.ServiceNamespace, _eventHubPath));
+            _httpsServiceUri = new Uri(string.Format("{0}/{1}/messages?timeout=60&api-version=2015-01", settings.HttpsServiceAddress, _eventHubPath));
             // The token is built once here, valid for ten years, and reused for every HTTPS post;
             // it is signed for the host only, not the full path.
             _httpsSharedAccessSignature = GenerateSharedAccessSignatureToken(_httpsServiceUri, _senderKeyName, _senderKey, DateTime.UtcNow.AddYears(10));
@@ -142,7 +148,7 @@ namespace EventHub
             ClosedCallback onClosed = null;
 
             // internal function for reconnection
-            Action<AmqpObject, Error> reconnect = (sender, error) =>
+            Action<IAmqpObject, Error> reconnect = (sender, error) =>
             {
                 // The state is read before CloseAsync resets it to Closed; only a drop from a live
                 // connection triggers a reconnect.
@@ -190,8 +196,8 @@ namespace EventHub
                             isReconnecting = true;
                         }
 
-                        // CloseAsync clears the Closed handlers before closing, so this teardown
-                        // does not fire the handler again.
+                        // CloseAsync sets the Closing state before closing, so the handler that
+                        // this teardown fires again does nothing.
                         CloseAsync().Wait();
 
                         if (isReconnecting)
@@ -312,7 +318,7 @@ namespace EventHub
                     }
 
                     sentEvent = new ManualResetEvent(false);
-                    _sender.Send(messageValue, (message2, outcome, state) =>
+                    _sender.Send(messageValue, (link, message2, outcome, state) =>
                     {
                         result = (outcome is Accepted);
                         sentEvent.Set();
@@ -432,6 +438,10 @@ namespace EventHub
 
                         retryCount++;
                     }
+                    else
+                    {
+                        break;
+                    }
 
                 } while (retryCount < 3 && !result);
             }
@@ -460,26 +470,23 @@ namespace EventHub
                     // close link
                     if (_sender != null)
                     {
-                        // Handlers are detached first so that a deliberate close is not mistaken
-                        // for a dropped connection and does not cause a reconnect.
-                        _sender.Closed = null;
-                        _sender.Close(60000, null);
+                        // The Closing state keeps the Closed handlers from taking a deliberate
+                        // close for a dropped connection, so they do not reconnect.
+                        _sender.Close(TimeSpan.FromMilliseconds(60000), null);
                         _sender = null;
                     }
 
                     // close session
                     if (_session != null)
                     {
-                        _session.Closed = null;
-                        _session.Close(60000, null);
+                        _session.Close(TimeSpan.FromMilliseconds(60000), null);
                         _session = null;
                     }
 
                     // close connection
                     if (_connection != null)
                     {
-                        _connection.Closed = null;
-                        _connection.Close(60000, null);
+                        _connection.Close(TimeSpan.FromMilliseconds(60000), null);
                         _connection = null;
                     }
 

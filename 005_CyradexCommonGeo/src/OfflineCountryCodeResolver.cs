@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using GeoAPI.Geometries;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.Index.Strtree;
 using System.Reflection;
@@ -22,7 +21,7 @@ namespace Cyradex.Common.Geo
 
         private static readonly object _treeLock = new object();
         private STRtree<CountryPolygon> _tree;
-        private IGeometryFactory _geometryFactory;
+        private GeometryFactory _geometryFactory;
         #endregion
 
         #region constructors
@@ -106,7 +105,7 @@ namespace Cyradex.Common.Geo
 
                 // Coordinates take x first, so longitude goes before latitude, matching the x/y
                 // order read from the polygon file.
-                IPoint point = _geometryFactory.CreatePoint(new Coordinate(lon, lat));
+                Point point = _geometryFactory.CreatePoint(new Coordinate(lon, lat));
 
                 // A point's envelope has zero size, so this returns every polygon whose bounding
                 // box covers the point, not only those that contain it.
@@ -133,7 +132,7 @@ namespace Cyradex.Common.Geo
         /// <param name="stream">The stream containing world polygon data.</param>
         /// <param name="geometryFactory">The geometry factory.</param>
         /// <returns>Spatial index (STR tree) of all country polygons from world polygons file.</returns>
-        private static STRtree<CountryPolygon> ReadWorldPolygons(Stream stream, IGeometryFactory geometryFactory)
+        private static STRtree<CountryPolygon> ReadWorldPolygons(Stream stream, GeometryFactory geometryFactory)
         {
             var tree = new STRtree<CountryPolygon>();
 
@@ -163,8 +162,8 @@ namespace Cyradex.Common.Geo
 
                         // CreateLinearRing throws unless the coordinates form a closed ring with
                         // at least four points. Each polygon is a single outer ring with no holes.
-                        ILinearRing polygonRing = geometryFactory.CreateLinearRing(coords);
-                        IPolygon polygon = geometryFactory.CreatePolygon(polygonRing);
+                        LinearRing polygonRing = geometryFactory.CreateLinearRing(coords);
+                        Polygon polygon = geometryFactory.CreatePolygon(polygonRing);
 
                         var countryPolygon = new CountryPolygon()
                         {
@@ -190,7 +189,7 @@ namespace Cyradex.Common.Geo
         {
             public string CountryCode { get; set; }
 
-            public IPolygon Polygon { get; set; }
+            public Polygon Polygon { get; set; }
         }
         #endregion
     }

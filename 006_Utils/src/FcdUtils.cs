@@ -129,7 +129,7 @@ namespace Utils
 			case NetworkTypeEnum.Wifi:
 				result = 0;
 				break;
-			case NetworkTypeEnum.Cellular:
+			case NetworkTypeEnum.MobileNetwork:
 				result = 2;
 				break;
 			case NetworkTypeEnum.Offline:

@@ -64,14 +64,14 @@ namespace Utils
             switch(Units){
                 // The int cast truncates to a multiple of 10: 1234.5 m gives 1230. Imperial
                 // converts to yards first: 1000 m gives 1093.6 yd, then 1090.
-                case UnitSystem.unitMetric: return Convert.ToDecimal((int)((MetricDistance / 10)) * 10);
-                case UnitSystem.unitImperial: return Convert.ToDecimal((int)(MetricDistance * 1.0936133m / 10) * 10);
+                case UnitSystem.Metric: return Convert.ToDecimal((int)((MetricDistance / 10)) * 10);
+                case UnitSystem.Imperial: return Convert.ToDecimal((int)(MetricDistance * 1.0936133m / 10) * 10);
                 default: return Convert.ToDecimal(MetricDistance);
             }
         }
         public static DistanceInfo FormatDistance(double Distance, UnitSystem unitSystem) {//MetricDistance is in meters, distance rounded to 10m/yd
             DistanceInfo ret = new DistanceInfo() { UnitSystem = unitSystem };
-            if (unitSystem == UnitSystem.unitImperial){
+            if (unitSystem == UnitSystem.Imperial){
                 double distanceInYd = MToYd((float)Distance, false);
                 // Below 1000 yd the value is shown in tens of yards, otherwise in miles to one
                 // decimal. For example, 2000 m is 2187.2 yd, shown as "1.2" mi.

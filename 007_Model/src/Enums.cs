@@ -96,7 +96,8 @@ namespace Model
         /// </summary>
         Europe = 0,
         US,
-        Canada
+        Canada,
+        UnitedKingdom
     }
 
     /// <summary>

@@ -113,13 +113,10 @@ namespace Model
                     subResults[i + 1] = -1;
                 }
                 results[i + 1] = ops[i].Resolve(results[i], results[i + 1]);
-                //we can break here, we don't need to evaluate AND operation for other time domains as this is the last operator operation
-                if (!results[i + 1])
-                    return false;
             }
-            // Also reached when _ops is empty, so with no operators the result is true without
-            // checking any sub domain.
-            return true;
+            // The last slot holds the value of the whole expression. With no operators the result
+            // is true without checking any sub domain.
+            return ops.Count == 0 || results[ops.Count];
         }
     }
 }

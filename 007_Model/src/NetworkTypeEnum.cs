@@ -18,6 +18,11 @@ namespace Model
         /// <summary>
         /// Network type is general mobile network
         /// </summary>
-        MobileNetwork = 2
+        MobileNetwork = 2,
+
+        /// <summary>
+        /// No network is connected
+        /// </summary>
+        Offline = 3
     }
 }
