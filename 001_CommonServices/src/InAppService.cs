@@ -39,12 +39,12 @@ namespace CommonServices {
         /// </summary>
         static InAppService() {
             Dictionary<InAppPurchaseType, string> local = new Dictionary<InAppPurchaseType, string>();
-            local.Add(InAppPurchaseType.Sw1m, TH.F(122));
+            local.Add(InAppPurchaseType.MonthInApp, TH.F(122));
             local.Add(InAppPurchaseType.Sw3m, TH.F(181));
             local.Add(InAppPurchaseType.Sw6m, TH.F(252));
-            local.Add(InAppPurchaseType.SwLifetime, TH.F(331));
-            local.Add(InAppPurchaseType.Sw1yDiscount, TH.F(418));
-            local.Add(InAppPurchaseType.Sw1y, TH.F(487));
+            local.Add(InAppPurchaseType.LifetimeInApp, TH.F(331));
+            local.Add(InAppPurchaseType.YearInAppDiscount, TH.F(418));
+            local.Add(InAppPurchaseType.YearInApp, TH.F(487));
             InAppProductIds = local;
         }
         /// <summary>

@@ -88,7 +88,7 @@ namespace CommonServices
 					    SendEventToInfinario(Strings.EVENT_NAV_TO, parameters);
 					}
 					break;
-				case AppScreen.SettingsActivity:
+				case AppScreen.Settings:
 					{
                     var parameters = new Dictionary<string, string>();
 					    parameters.Add(Strings.NAV_TO_SCREEN_KEY, Strings.SETTINGS_ACTIVITY);
@@ -130,12 +130,12 @@ namespace CommonServices
 					parameters7.Add(Strings.NAV_TO_SCREEN_KEY, Strings.REPORTING_IN_ACTIVITY);
                     this.SendEventToInfinario(Strings.EVENT_NAV_TO, parameters7);
 					break;
-                case AppScreen.AppGetPremiumPromoActivity:
+                case AppScreen.HtmlPromo:
                     var parameters8 = new Dictionary<string, string>();
 					parameters8.Add(Strings.NAV_TO_SCREEN_KEY, Strings.APP_GET_PREMIUM_PROMO);
                     this.SendEventToInfinario(Strings.EVENT_NAV_TO, parameters8);
 					break;
-                case AppScreen.TutorialFlowActivity:
+                case AppScreen.TutorialWelcome:
                     var parameters9 = new Dictionary<string, string>();
 					parameters9.Add(Strings.NAV_TO_SCREEN_KEY, Strings.TUTORIAL_FLOW_ACTIVITY);
                     this.SendEventToInfinario(Strings.EVENT_NAV_TO, parameters9);
@@ -169,7 +169,7 @@ namespace CommonServices
                         parameters13.Add(Strings.SCREEN_NAME, Strings.MENU_SLIDINGPANEL);
                         this.SendEventToInfinario(Strings.EVENT_NAV_TO_PANEL, parameters13);
                         break;
-                    case AppScreen.HelpActivity:
+                    case AppScreen.Help:
                         var parameters14 = new Dictionary<string, string>();
                         parameters14.Add(Strings.NAV_TO_SCREEN_KEY, Strings.HELP);
                         this.SendEventToInfinario(Strings.EVENT_NAV_TO, parameters14);
@@ -385,7 +385,7 @@ namespace CommonServices
 		{
             switch (action)
             {
-                case MainMenuItem.BlackBox:
+                case MainMenuItem.Recordings:
                     {
                         var eventname = Strings.EVENT_OPEN_MENU;
                         var parameters = new Dictionary<string, string>();
@@ -463,11 +463,11 @@ namespace CommonServices
             switch (productId)
             {
                 case Strings.PREMIUM_SUBSCRIPTION_TIME_1_MONTH:
-                    return PremiumProductType.PremiumTime1Month;
+                    return PremiumProductType.Month;
                 case Strings.PREMIUM_SUBSCRIPTION_TIME_1_YEAR:
                 case Strings.PREMIUM_SUBSCRIPTION_TIME_2_YEARS:
                 case Strings.PREMIUM_SUBSCRIPTION_TIME_5_YEARS:
-                    return PremiumProductType.PremiumTime1Year;
+                    return PremiumProductType.Year;
                 case Strings.PREMIUM_PACK_COUNTRY:
                     return PremiumProductType.PremiumCountry;
                 default:

@@ -64,7 +64,7 @@ namespace CommonServices {
             this.triplogService = triplogService;
             // Starts out assuming a 3D fix, so speed alerts are checked before the first status
             // callback arrives.
-            this.gpsStatus = GpsStatusEnum.Gps3D;
+            this.gpsStatus = GpsStatusEnum.Available;
             initialLocation = new GpsLocation();
             // The placeholder location has the worst possible accuracy and zero speed, so speed
             // checks have a value to read before the first real fix.
@@ -115,7 +115,7 @@ namespace CommonServices {
         /// </summary>
         private void Update() {
             this.UpdateStatusMessage();
-            if ((this.gpsStatus == GpsStatusEnum.Gps3D)) {
+            if ((this.gpsStatus == GpsStatusEnum.Available)) {
                 this.CheckSpeedAlert();
             }
         }
@@ -136,7 +136,7 @@ namespace CommonServices {
             if ((this.gpsStatus != status)) {
                 // The alert flag is only reset when someone is subscribed. Without subscribers it
                 // may stay set.
-                if (((status != GpsStatusEnum.Gps3D) 
+                if (((status != GpsStatusEnum.Available) 
                             && (this.OnSpeedAlertChange != null))) {
                     this.OnSpeedAlertChange(false, false);
                     this.speedAlertActive = false;
@@ -186,7 +186,7 @@ namespace CommonServices {
         }
         
         private void HandleReportingComplete(ReportingResult result) {
-            if ((result == ReportingResult.Success)) {
+            if ((result == ReportingResult.Ok)) {
                 this.RateCheck.Reports = (this.RateCheck.Reports + 1);
             }
         }
@@ -250,8 +250,8 @@ namespace CommonServices {
             bool speedLimitAlert;
             int toleranceValue;
             if ((this.speedLimitService != null)) {
-                speedLimitAlert = ((this.settingsManager.SpeedAlertState == SpeedAlertState.FixedAndSpeedLimit) 
-                            || (this.settingsManager.SpeedAlertState == SpeedAlertState.FromSpeedLimit));
+                speedLimitAlert = ((this.settingsManager.SpeedAlertState == SpeedAlertState.RealFixedDiff) 
+                            || (this.settingsManager.SpeedAlertState == SpeedAlertState.RealPercentualDiff));
                 // Speed-limit alerts were just switched off while an alert was showing, so the
                 // alert is cleared before the fixed-limit path below runs.
                 if (((this.speedLimitService.Enabled != speedLimitAlert) 
@@ -263,7 +263,7 @@ namespace CommonServices {
                 if (speedLimitAlert) {
                     speedLimit = this.speedLimitService.CurrentSpeedLimit;
                     fromSpeedLimit = true;
-                    if ((this.settingsManager.SpeedAlertState == SpeedAlertState.FromSpeedLimit)) {
+                    if ((this.settingsManager.SpeedAlertState == SpeedAlertState.RealPercentualDiff)) {
                         // Percent mode: the tolerance scales with the limit.
                         tolerance = ((speedLimit * this.settingsManager.SpeedLimitPercent) 
                                     / 100f);
@@ -273,7 +273,7 @@ namespace CommonServices {
                         // A tolerance setting of 0 leaves the tolerance at 0 and skips the unit
                         // conversion.
                         if ((toleranceValue != 0)) {
-                            if ((this.settingsManager.UnitSystem == UnitSystem.Km)) {
+                            if ((this.settingsManager.UnitSystem == UnitSystem.Metric)) {
                                 tolerance = ((float) (UnitConversionUtils.KmHToMs(((double) toleranceValue), false)));
                             }
                             else {
@@ -287,7 +287,7 @@ namespace CommonServices {
             // converted from the user's unit to m/s.
             if (((fromSpeedLimit == false) 
                         && (this.settingsManager.SpeedAlertState == SpeedAlertState.Fixed))) {
-                if ((this.settingsManager.UnitSystem == UnitSystem.Km)) {
+                if ((this.settingsManager.UnitSystem == UnitSystem.Metric)) {
                     speedLimit = ((float) (UnitConversionUtils.KmHToMs(((double) this.settingsManager.SpeedAlertValue), false)));
                 }
                 else {
@@ -298,7 +298,7 @@ namespace CommonServices {
             if (((this.OnSpeedAlertChange != null) 
                         && (this.locationService != null))) {
                 // A limit of 0 means it is unknown, and never raises an alert.
-                if (((this.settingsManager.SpeedAlertState != SpeedAlertState.None) 
+                if (((this.settingsManager.SpeedAlertState != SpeedAlertState.Disabled) 
                             && (speedLimit > 0f)) 
                             && (this.currentLocation.Speed > alertSpeed)) {
                     // The alert, the rating flag and the sound fire only on the change from
@@ -345,7 +345,7 @@ namespace CommonServices {
                         args.GpsDisabled = true;
                         args.Icon = CharacterUtils.GpsStatusOff;
                         args.MessageLangKey = TH.F(548);
-                        args.Type = StatusMessageType.Disabled;
+                        args.Type = StatusMessageType.GPSDisabled;
                         if ((this.OnStatusMessageChange != null)) {
                             this.OnStatusMessageChange(args);
                         }
@@ -359,7 +359,7 @@ namespace CommonServices {
                     StatusMessageChangeEventArgs args = new StatusMessageChangeEventArgs();
                     args.Icon = CharacterUtils.GpsStatusOff;
                     args.MessageLangKey = TH.F(595);
-                    args.Type = StatusMessageType.Error;
+                    args.Type = StatusMessageType.GPSInaccurate;
                     if ((this.OnStatusMessageChange != null)) {
                         this.OnStatusMessageChange(args);
                     }
@@ -379,7 +379,7 @@ namespace CommonServices {
                     StatusMessageChangeEventArgs args = new StatusMessageChangeEventArgs();
                     args.Icon = CharacterUtils.WarningsDisabled;
                     args.MessageLangKey = TH.F(642);
-                    args.Type = StatusMessageType.NoCameraWarning;
+                    args.Type = StatusMessageType.WarningDisabled;
                     if ((this.OnStatusMessageChange != null)) {
                         this.OnStatusMessageChange(args);
                     }
@@ -394,7 +394,7 @@ namespace CommonServices {
                         args.GpsDisabled = true;
                         args.Icon = CharacterUtils.GpsStatusOk;
                         args.MessageLangKey = TH.F(699);
-                        args.Type = StatusMessageType.Warning;
+                        args.Type = StatusMessageType.MockLocation;
                         if ((this.OnStatusMessageChange != null)) {
                             this.OnStatusMessageChange(args);
                         }
@@ -409,7 +409,7 @@ namespace CommonServices {
                 StatusMessageChangeEventArgs args = new StatusMessageChangeEventArgs();
                 args.Icon = string.Empty;
                 args.MessageLangKey = string.Empty;
-                args.Type = StatusMessageType.Normal;
+                args.Type = StatusMessageType.None;
                 if ((this.OnStatusMessageChange != null)) {
                     this.OnStatusMessageChange(args);
                 }

@@ -19,7 +19,7 @@ namespace CommonServices
     {
         private static short nextReaderId;
         private readonly ILoggingService loggingService;
-        private readonly IDictionary<uint, RG> readers = new Dictionary<uint, RG>();
+        private readonly IDictionary<uint, WorldMapParser> readers = new Dictionary<uint, WorldMapParser>();
 
         public RoadSpeedLimitProvider(IList<Stream> streams, ILoggingService loggingService)
         {
@@ -33,12 +33,12 @@ namespace CommonServices
                 RoadSpeedLimitProvider.nextReaderId = (short)(readerIndex + 1);
                 uint readerId = (uint)(baseId + readerIndex);
 
-                RG rg = new RG(stream, readerId);
+                WorldMapParser rg = new WorldMapParser(stream, readerId);
                 // A reader is kept only if both checks pass; streams that fail are skipped without
                 // an error.
-                if (rg.Z())
+                if (rg.InitializeContent())
                 {
-                    if (rg.BB())
+                    if (rg.IsValid())
                     {
                         readers.Add(rg.ReaderId, rg);
                     }
@@ -57,7 +57,7 @@ namespace CommonServices
             {
                 return false;
             }
-            RG rg;
+            WorldMapParser rg;
             // Skips the first three characters of the section id and reads the rest as a 64-bit
             // number; the upper 32 bits select the reader.
             ulong num = Convert.ToUInt64(roadsSection.SectionId.Substring(3));
@@ -67,7 +67,7 @@ namespace CommonServices
                 // Sections whose reader is unknown count as not from MBTiles.
                 return false;
             }
-            return rg.U(roadsSection);
+            return rg.ParseRoadsSectionData(roadsSection);
         }
     }
 }

@@ -4,7 +4,7 @@ using System.IO;
 using System.Reflection;
 using Contracts;
 using Model;
-using SQLite.Net;
+using SQLite;
 using System.Threading.Tasks;
 using System.Linq;
 using System.Threading;

@@ -12,10 +12,6 @@ using Newtonsoft.Json;
 
 namespace CommonServices
 {
-	public delegate void SpeedlimitChangeHandler(float speedLimit, SpeedLimitSignType signType);
-	public delegate void SpeedlimitRoadChangeHandler();
-	public delegate void SpeedlimitUnavailableHandler(string msg);
-
 	public class SpeedLimitService
 	{
 		#region private fields
@@ -31,7 +27,7 @@ namespace CommonServices
 		DateTime? lastChangeTime = null;
 
 		float speedLimitChange = 0.0f;
-		SpeedLimitSignType signTypeChange = SpeedLimitSignType.SLS_UNKNOWN;
+		SpeedLimitSignType signTypeChange = SpeedLimitSignType.Unknown;
 
 		//offline
 		GeoSquare cachedMapSquare = null;
@@ -47,8 +43,8 @@ namespace CommonServices
 		readonly List<RoadGeometry> lastLinkedRoads = new List<RoadGeometry>();
 
 		//online
-		readonly OnlineMapsManager onlineMapsManager = null;
-		readonly OfflineMapsManager offlineMapsManager = null;
+		readonly A.RoadsSectionProvider onlineMapsManager = null;
+		readonly RoadSpeedLimitProvider offlineMapsManager = null;
 		
 		//events
 		SpeedlimitChangeHandler onSpeedlimitChange;
@@ -89,15 +85,15 @@ namespace CommonServices
 			// offline maps manager
 			if (fileStorage.IsReady() && fileStorage.DirectoryExists(Constants.MapsPath))
 			{
-				var mapFiles = fileStorage.GetFiles(Constants.MapsPath, "*" + Constants.MapFileExtension);
+				var mapFiles = fileStorage.GetFiles(Constants.MapsPath, Constants.MapFileExtension);
 				if (mapFiles != null && mapFiles.Count > 0)
 				{
 					var mapFilesStreams = mapFiles.Select(fileStorage.Read).ToList();
-					offlineMapsManager = new OfflineMapsManager(mapFilesStreams, loggingService);
+					offlineMapsManager = new RoadSpeedLimitProvider(mapFilesStreams, loggingService);
 				}
 			}
 
-			onlineMapsManager = new OnlineMapsManager(fileStorage, deviceInfoService, loggingService, networkService, configService, settingsManager);
+			onlineMapsManager = new A.RoadsSectionProvider(fileStorage, deviceInfoService, loggingService, networkService, configService, settingsManager);
 
 			//speed limit worker thread start
 			StartServiceThread();
@@ -238,7 +234,7 @@ namespace CommonServices
 
 		public GeoSquare GetOnlineSyncSquare()
 		{
-			return onlineMapsManager?.GetOnlineSyncSquare();
+			return onlineMapsManager?.GetCurrentSquare();
 		}
 
 		public string GetTimeDomain(string sectionId, int domainId)
@@ -329,7 +325,7 @@ namespace CommonServices
 		void GpsService_OnGpsStatusChanged(GpsStatusEnum gpsStatus)
 		{
 			ProcessGpsLocationChanged(
-				(gpsStatus == GpsStatusEnum.Fixed) ? gpsService.GetLastKnownLocation() : null
+				(gpsStatus == GpsStatusEnum.Available) ? gpsService.GetLastKnownLocation() : null
 			);
 		}
 
@@ -350,7 +346,7 @@ namespace CommonServices
 						gpsMatched = null;
 						lastChangeTime = DateTime.Now;
 
-						signTypeChange = SpeedLimitSignType.SLS_UNKNOWN;
+						signTypeChange = SpeedLimitSignType.Unknown;
 						speedLimitChange = 0.0f;
 					}
 				}
@@ -456,7 +452,7 @@ namespace CommonServices
 
 				var tasks = new List<Task<Tuple<bool, IList<RoadsSection>>>>();
 
-				tasks.Add( onlineMapsManager.GetRoadSectionsAsync(squarePath) );
+				tasks.Add( onlineMapsManager.GetRoadsSections(squarePath) );
 
 				Task.Factory.ContinueWhenAll(tasks.ToArray(),
 								   (results) =>
@@ -640,7 +636,7 @@ namespace CommonServices
 							countryISO = road.MapIso;
 						}
 						UnitSystem unitSystem = GeoUtils.GetUnitSystem(countryISO);
-						speedMs = (unitSystem == UnitSystem.Kph) ? (float)UnitConversionUtils.KmHToMs(speedLimit, false) : (float)UnitConversionUtils.MpHToMS(speedLimit, false);
+						speedMs = (unitSystem == UnitSystem.Metric) ? (float)UnitConversionUtils.KmHToMs(speedLimit, false) : (float)UnitConversionUtils.MpHToMS(speedLimit, false);
 					}
 
 					// A change is scheduled when the raw limit differs from the linked road's, or
@@ -700,7 +696,7 @@ namespace CommonServices
 
 				foreach (RoadsSection section in cachedSections.Select(o => o.Value))
 				{
-					if ((section is OfflineRoadsSection) && !section.IsLoaded() && !offlineMapsManager.LoadRoadsSectionFromStreamAsync((OfflineRoadsSection)section))
+					if ((section is OfflineRoadsSection) && !section.IsLoaded() && !offlineMapsManager.IsSpeedLimitFromMbTiles((OfflineRoadsSection)section))
 						continue;
 					if (section.SectionBoundary.IsPointInside(position))
 					{
@@ -1168,7 +1164,7 @@ namespace CommonServices
 				foreach (var sectionIt in cachedSections)
 				{
 					var section = sectionIt.Value;
-					if ((section is OfflineRoadsSection) && (!section.IsLoaded() && !offlineMapsManager.LoadRoadsSectionFromStreamAsync((OfflineRoadsSection)section)))
+					if ((section is OfflineRoadsSection) && (!section.IsLoaded() && !offlineMapsManager.IsSpeedLimitFromMbTiles((OfflineRoadsSection)section)))
 						continue;
 					if (section.SectionBoundary.IsPointInside(pos))
 					{
@@ -1266,7 +1262,7 @@ namespace CommonServices
 			// and the defaults remain.
 			foreach (RestrictionInTime restriction in road.Restrictions)
 			{
-				if (restriction.Type == RestrictionInTime.RestrictionType.MaxSpeedTimeDomain)
+				if (restriction.Type == RestrictionInTime.RestrictionType.Speed)
 				{
 					string domainString = section.GetTimeDomain(restriction.TimeDomainOffset);
 					if (string.IsNullOrEmpty(domainString)) continue;
@@ -1283,7 +1279,7 @@ namespace CommonServices
 			var roadDirection = road.DefDirection;
 			foreach (RestrictionInTime restriction in road.Restrictions)
 			{
-				if (restriction.Type == RestrictionInTime.RestrictionType.DirectionTimeDomain)
+				if (restriction.Type == RestrictionInTime.RestrictionType.Direction)
 				{
 					string domainString = section.GetTimeDomain(restriction.TimeDomainOffset);
 					if (string.IsNullOrEmpty(domainString)) continue;
@@ -1306,7 +1302,7 @@ namespace CommonServices
 
 		public void StopService()
 		{
-			onlineMapsManager?.StopService();
+			onlineMapsManager?.Reset();
 		}
 
 		private void NotifyUpdateProgress(string progress)

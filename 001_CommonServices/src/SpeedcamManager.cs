@@ -20,7 +20,7 @@ namespace CommonServices
 			}
 		}
 
-		private readonly HttpSpeedcamProvider _httpProvider;
+		private readonly SpeedcamService _httpProvider;
 
 		private readonly SQLiteOfflineSpeedcamsProvider _sqliteProvider;
 
@@ -47,7 +47,7 @@ namespace CommonServices
 			this._loggingService = loggingService;
 			this._networkService = networkService;
 			this._userSettingsManager = userSettingsManager;
-			this._httpProvider = new HttpSpeedcamProvider(networkService, loggingService, deviceInfoService.DeviceID, deviceInfoService.DeviceUserAgent);
+			this._httpProvider = new SpeedcamService(networkService, loggingService, deviceInfoService.DeviceID, deviceInfoService.DeviceUserAgent);
 			this._sqliteProvider = new SQLiteOfflineSpeedcamsProvider(loggingService, speedcamDatabaseHelper);
 			this._personalProvider = new PersonalSpeedcamProvider(userSettingsManager);
 			this._countryResolver = new OfflineCountryResolver();
@@ -74,7 +74,7 @@ namespace CommonServices
 		/// </summary>
 		private void OnNetworkStateChanged(bool isNetworkAvailable, bool isRoamingState, NetworkTypeEnum networkType)
 		{
-			if (isNetworkAvailable && networkType == NetworkTypeEnum.WiFi)
+			if (isNetworkAvailable && networkType == NetworkTypeEnum.Wifi)
 			{
 				Task updateIfNeededTask = this._offlineSpeedcamsUpdater.UpdateIfNeeded();
 			}
@@ -184,7 +184,7 @@ namespace CommonServices
 							Id = spolecnyspesycam.SpeedcamId,
 							IsOffline = spolecnyspesycam.IsOffline,
 							TimeToLive = spolecnyspesycam.TimeToLive,
-							Type = DangerZoneType.Speedcam,
+							Type = DangerZoneType.ZoneSpeedCamera,
 							Expiration = spolecnyspesycam.Expiration,
 							LatitudeMin = squareByRadius.LatitudeFrom,
 							LatitudeMax = squareByRadius.LatitudeTo,
@@ -284,7 +284,7 @@ namespace CommonServices
 					LongitudeTo = requestSquare.LongitudeTo,
 					Premium = (byte)this._userSettingsManager.SpeedcamsMode
 				};
-				SpeedcamsAndZones speedcamsOnline = await this._httpProvider.GetSpeedcamsAndZonesInGeoSquare(query);
+				SpeedcamsAndZones speedcamsOnline = await this._httpProvider.GetSpeedcamsAndZonesAsync(query);
 				if (speedcamsOnline != null)
 				{
 					this.Debug(string.Concat(new string[]

@@ -60,7 +60,7 @@ namespace CommonServices
                 #region CheckResponse
                 // Any result other than SUCCESS is logged and turned into null rather than partial
                 // data.
-                if (response.result != ResultCode.SUCCESS)
+                if (response.result != ResultCode.Ok)
                 {
                     #region Log & Return
                     this.loggingService.Error("Server returned Error " + response.result.ToString(), null);

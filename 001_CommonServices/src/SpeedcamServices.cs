@@ -34,20 +34,20 @@ namespace CommonServices
 				// empty collection falls through to Twenty.
 				if (this.Speedcams.Count == 1)
 				{
-					return MapPinClusterType.Is;
+					return MapPinClusterType.Cam;
 				}
 
 				else if (this.Speedcams.Count < 10)
 				{
-					return MapPinClusterType.Any;
+					return MapPinClusterType.ClusterSmall;
 				}
 
 				else if (this.Speedcams.Count < 20)
 				{
-					return MapPinClusterType.Ten;
+					return MapPinClusterType.ClusterMedium;
 				}
 
-				return MapPinClusterType.Twenty;
+				return MapPinClusterType.ClusterLarge;
 			}
 		}
 
@@ -95,17 +95,17 @@ namespace CommonServices
 		{
 			// A single camera becomes a MapPinClusterCam so it can carry the camera itself; two or
 			// more become a plain MapPinCluster.
-			var cluster = PinType == MapPinClusterType.Is ? new MapPinClusterCam() : new MapPinCluster();
+			var cluster = PinType == MapPinClusterType.Cam ? new MapPinClusterCam() : new MapPinCluster();
 			cluster.PinId = this.PinId;
 			cluster.PinType = this.PinType;
 			cluster.Latitude = this.Latitude;
 			cluster.Longitude = this.Longitude;
 			cluster.SpeedcamCount = this.Speedcams.Count;
-			if (PinType != MapPinClusterType.Is)
+			if (PinType != MapPinClusterType.Cam)
 				if (this.Speedcams.Count > 1)
 					cluster.BoundingSquare = this.GetBoundingSquare(this.Speedcams);
 
-			if (PinType == MapPinClusterType.Is)
+			if (PinType == MapPinClusterType.Cam)
 				((MapPinClusterCam)cluster).Speedcam = this.Speedcams.First();
 			return cluster;
 		}

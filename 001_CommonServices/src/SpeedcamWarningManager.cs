@@ -641,28 +641,28 @@ namespace CommonServices {
 		{
 			if (WarningsEnabled == false) {
 				if (OnReportingComplete != null) {
-					OnReportingComplete(ReportingResult.UserDisableWarnings);
+					OnReportingComplete(ReportingResult.AbortedWarningsDisabled);
 				}
 				return;
 			}
 
 			if (GpsEnabled == false) {
 				if (OnReportingComplete != null) {
-					OnReportingComplete(ReportingResult.GpsOff);
+					OnReportingComplete(ReportingResult.AbortedGPSDisabled);
 				}
 				return;
 			}
 
 			if (GPSInaccurate) {
 				if (OnReportingComplete != null) {
-					OnReportingComplete(ReportingResult.GpsInaccurate);
+					OnReportingComplete(ReportingResult.AbortedGPSInaccurate);
 				}
 				return;
 			}
 
 			if (DrivingSpeedReached == false) {
 				if (OnReportingComplete != null) {
-					OnReportingComplete(ReportingResult.SpeedNotReached);
+					OnReportingComplete(ReportingResult.AbortedNotDriving);
 					return;
 				}
 				return;
@@ -689,7 +689,7 @@ namespace CommonServices {
 
 			// Only these types are also stored as personal cameras, before the online call, so
 			// they warn even when sending fails.
-			if (type == SpeedcamTypeEnum.SpeedCamera || type == SpeedcamTypeEnum.RedLightCamera || type == SpeedcamTypeEnum.PoliceControl) {
+			if (type == SpeedcamTypeEnum.SpeedCamera || type == SpeedcamTypeEnum.RedLightCamera || type == SpeedcamTypeEnum.CopsPlace) {
 				speedcamManager.AddPersonalSpeedcam(type,  report.Latitude, report.Longitude);
 			}
 
@@ -699,7 +699,7 @@ namespace CommonServices {
 						ReportedAt = DateTime.UtcNow
 				});
 				if (OnReportingComplete != null) {
-					OnReportingComplete(ReportingResult.Reported);
+					OnReportingComplete(ReportingResult.Ok);
 				}
 				return;
 			}
@@ -715,7 +715,7 @@ namespace CommonServices {
 						ReportedAt = DateTime.UtcNow
 				});
 				if (OnReportingComplete != null) {
-					OnReportingComplete(ReportingResult.Reported);
+					OnReportingComplete(ReportingResult.Ok);
 				}
 			} else {
 				if (OnReportingComplete != null) {
@@ -728,14 +728,14 @@ namespace CommonServices {
 		{
 			try {
 				var result = await speedcamClient.ReportSpeedcamAsync(report);
-				if (result == ResultCode.Success) {
-					return ReportingResult.Reported;
+				if (result == ResultCode.Ok) {
+					return ReportingResult.Ok;
 				} else if (result == ResultCode.SpeedcamIsAlreadyReported) {
 					return ReportingResult.AlreadyReported;
 				} else if (result == ResultCode.ExportInProgress) {
 					return ReportingResult.ExportInProgress;
 				}
-				return ReportingResult.ReportingFailed;
+				return ReportingResult.ServerError;
 			} catch (Exception ex) {
 				loggingService.Error(LogResourceHelper.GetMessage("mod_8475"), ex);
 				// SavedToNextExport means the send failed and the report should be kept for the

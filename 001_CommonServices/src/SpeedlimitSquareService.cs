@@ -177,7 +177,7 @@ namespace CommonServices
 					Monitor.Enter(syncRoot, ref flag);
 					// On a failed result the cached area and squares are cleared, so coverage
 					// checks report nothing loaded and the next request fetches again.
-					if (response.result != ResultCode.Success)
+					if (response.result != ResultCode.Ok)
 					{
 						loggingService.Error(TH.F(8546) + response.result, null);
 						loadedArea = null;

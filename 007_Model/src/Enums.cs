@@ -41,7 +41,11 @@ namespace Model
         WeightCheck = 13,
         DistanceCheck = 14,
         Closure = 15,
-        Schoolzone = 16
+        Schoolzone = 16,
+        ARROW_MOBIL = 17,
+        ARROW_MOBIL_TRAFFIC = 18,
+        ARROW_MOBIL_PEDESTRIAN = 19,
+        ARROW_MOBIL_SECTION = 20
     }
 
     /// <summary>
@@ -97,7 +101,8 @@ namespace Model
         Europe = 0,
         US,
         Canada,
-        UnitedKingdom
+        UnitedKingdom,
+        Unknown
     }
 
     /// <summary>
@@ -184,7 +189,22 @@ namespace Model
         SettingsWidget,
 
         RouteDetail,
-        Help
+        Help,
+
+        Splash,
+        MainActivity,
+        ReportingActivity,
+        ReportingSlidingPanel,
+        ReportingInActivity,
+        PremiumUpsellActivity,
+        AutoActivationActivity,
+        WaitingActivationScreen,
+        DrivingModePanel,
+        SearchCitySlidingpanel,
+        AlertActivity,
+        FavouriteSettingsSlidingpanel,
+        SettingsSlidingpanel,
+        MenuSlidingpanel
     }
 
 
@@ -206,7 +226,9 @@ namespace Model
         ForbiddenRegion = 130,
         ProxyError = 200,
         NotAllowed = 300,
-        NotAuthorized = 400
+        NotAuthorized = 400,
+        SpeedcamIsAlreadyReported = 500,
+        ExportInProgress = 510
     }
 
     /// <summary>
@@ -225,6 +247,9 @@ namespace Model
         NetworkError,
         ErrorNotAllowed,
         ErrorForbiddenRegion,
+        AlreadyReported,
+        ExportInProgress,
+        SavedToNextExport,
     }
 
 
@@ -255,6 +280,8 @@ namespace Model
         YearInAppSale = 3,
         TrialInApp = 4,
         LifetimeInApp = 5,
-        YearInAppDiscount = 6
+        YearInAppDiscount = 6,
+        Sw3m = 7,
+        Sw6m = 8
     }
 }

@@ -18,7 +18,7 @@ namespace A
 
         private readonly ILoggingService loggingService;
 
-        private readonly AG sectionSource;
+        private readonly CommonServices.SpeedlimitSquareService sectionSource;
 
         private bool offlineReported;
 
@@ -32,7 +32,7 @@ namespace A
         {
             this.networkService = networkService;
             this.loggingService = loggingService;
-            this.sectionSource = new AG(fileStorage, deviceInfoService, loggingService, configurationService, networkService, userSettingsManager);
+            this.sectionSource = new CommonServices.SpeedlimitSquareService(fileStorage, deviceInfoService, loggingService, configurationService, networkService, userSettingsManager);
         }
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace A
                 bool isOffline = false;
                 if (networkService.HasInternetAccess())
                 {
-                    squares = await sectionSource.NB(square);
+                    squares = await sectionSource.GetSquaresAsync(square);
                 }
                 // Even after an online fetch, a null current square sends the call to the offline
                 // source, and the online result is discarded.
@@ -64,7 +64,7 @@ namespace A
                         offlineReported = true;
                         loggingService.Error(A.TH.F(7111), null);
                     }
-                    squares = await sectionSource.OB(square);
+                    squares = await sectionSource.GetCachedSquaresAsync(square);
                     isOffline = true;
                 }
                 if (squares == null || squares.Count == 0)
@@ -111,15 +111,15 @@ namespace A
             RoadsSection section = null;
             do
             {
-                Stream stream = await sectionSource.LB(square);
+                Stream stream = await sectionSource.OpenSquareAsync(square);
                 Guid id = square.Id;
                 section = new OnlineRoadsSection(id.ToString(A.TH.F(1670)), square.CountryCode, square.LatitudeFrom, square.LatitudeTo, square.LongitudeFrom, square.LongitudeTo);
-                new A.QG(stream, square.CountryCode).U(section);
+                new CommonServices.NationalMapParser(stream, square.CountryCode).ParseRoadsSectionData(section);
                 if (!section.IsValid)
                 {
                     // Called before the retry so the next LB call does not reuse the same invalid
                     // data.
-                    sectionSource.MB(square);
+                    sectionSource.DeleteSquare(square);
                     counter--;
                     await Task.Delay(1000);
                 }
@@ -129,12 +129,12 @@ namespace A
 
         public GeoSquare GetCurrentSquare()
         {
-            return sectionSource?.KB();
+            return sectionSource?.GetLoadedArea();
         }
 
         public void Reset()
         {
-            sectionSource?.QB();
+            sectionSource?.StopBackgroundDownload();
         }
     }
 }

@@ -13,7 +13,9 @@ namespace Model.EventTracking
         Unknown,
         Month,
         Year,
-        Lifetime
+        Lifetime,
+        PremiumCountry,
+        PremiumCity
     }
 
     /// <summary>
@@ -30,7 +32,10 @@ namespace Model.EventTracking
         List,
         Dashboard,
         Map,
-        HUD
+        HUD,
+        Reporting,
+        About,
+        Exit
     }
 
     /// <summary>

@@ -1,0 +1,10 @@
+namespace Contracts
+{
+	/// <summary>
+	/// A clock for measuring intervals.
+	/// </summary>
+	public interface IClockService
+	{
+		long ElapsedRealtime { get; }
+	}
+}
