@@ -68,7 +68,7 @@ namespace CommonServices
                     // The database is replaced before the new ETag is saved, so if the update
                     // throws, the old ETag stays and the next check downloads again.
                     await this.offlineSpeedcamsProvider.UpdateDatabase(await httpResponse.Content.ReadAsStreamAsync());
-                    this.userSettingsManager.OfflineSpeedcamsVersionETag = httpResponse.Headers.GetValues("ETag").First();
+                    this.userSettingsManager.OfflineSpeedcamsVersionETag = httpResponse.Headers.GetValues("ETag").First().Trim('"');
 
                     #region Fire Event
                     // Subscribers are notified only after both the database and the ETag are

@@ -23,6 +23,8 @@ namespace Tests.Support
         private readonly HttpListener _listener = new HttpListener();
         private readonly Func<Request, (int status, string body)> _handler;
         public readonly List<Request> Requests = new List<Request>();
+        /// <summary>Headers added to every response.</summary>
+        public readonly Dictionary<string, string> ResponseHeaders = new Dictionary<string, string>();
         public readonly string BaseAddress;
 
         public FakeServer(Func<Request, (int, string)> handler)
@@ -59,6 +61,7 @@ namespace Tests.Support
                 lock (Requests) Requests.Add(request);
                 var (status, body) = _handler(request);
                 ctx.Response.StatusCode = status;
+                foreach (var header in ResponseHeaders) ctx.Response.Headers[header.Key] = header.Value;
                 var data = Encoding.UTF8.GetBytes(body ?? "");
                 ctx.Response.ContentLength64 = data.Length;
                 ctx.Response.OutputStream.Write(data, 0, data.Length);

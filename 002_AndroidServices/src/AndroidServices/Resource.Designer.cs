@@ -11,6 +11,158 @@ namespace AndroidServices {
 			global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 		}
 		
+		public partial class Drawable {
+			
+			// aapt resource value: 0x7F030000
+			public static int alert_camtrafficlight = 2130903040;
+			
+			// aapt resource value: 0x7F030001
+			public static int alert_laser = 2130903041;
+			
+			// aapt resource value: 0x7F030002
+			public static int alert_police = 2130903042;
+			
+			// aapt resource value: 0x7F030003
+			public static int alert_policecar = 2130903043;
+			
+			// aapt resource value: 0x7F030004
+			public static int alert_van = 2130903044;
+			
+			// aapt resource value: 0x7F030005
+			public static int alert_yellow_camera = 2130903045;
+			
+			// aapt resource value: 0x7F030006
+			public static int button_down_collapsed = 2130903046;
+			
+			// aapt resource value: 0x7F030007
+			public static int button_up_expanded = 2130903047;
+			
+			// aapt resource value: 0x7F030008
+			public static int drag_markers = 2130903048;
+			
+			// aapt resource value: 0x7F030009
+			public static int icon = 2130903049;
+			
+			// aapt resource value: 0x7F03000A
+			public static int speed_limit_eu = 2130903050;
+			
+			// aapt resource value: 0x7F03000B
+			public static int speed_limit_lock_eu = 2130903051;
+			
+			// aapt resource value: 0x7F03000C
+			public static int speed_limit_lock_usa = 2130903052;
+			
+			// aapt resource value: 0x7F03000D
+			public static int speed_limit_usa = 2130903053;
+			
+			// aapt resource value: 0x7F03000E
+			public static int speedalert_background = 2130903054;
+			
+			// aapt resource value: 0x7F03000F
+			public static int speedalert_background_ex = 2130903055;
+			
+			static Drawable() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+		}
+		
+		public partial class Id {
+			
+			// aapt resource value: 0x7F0B0000
+			public static int ReportButton = 2131427328;
+			
+			// aapt resource value: 0x7F0B0001
+			public static int SignSpeedLimit = 2131427329;
+			
+			// aapt resource value: 0x7F0B0002
+			public static int SpeedOverlayBackground = 2131427330;
+			
+			// aapt resource value: 0x7F0B0003
+			public static int ToggleButton = 2131427331;
+			
+			// aapt resource value: 0x7F0B0004
+			public static int imageWarningIcon = 2131427332;
+			
+			// aapt resource value: 0x7F0B0005
+			public static int itemViewVideoCheckBoxSelected = 2131427333;
+			
+			// aapt resource value: 0x7F0B0006
+			public static int itemViewVideoImageViewCloudState = 2131427334;
+			
+			// aapt resource value: 0x7F0B0007
+			public static int itemViewVideoImageViewVideo = 2131427335;
+			
+			// aapt resource value: 0x7F0B0008
+			public static int itemViewVideoProgressBarVideoProcessing = 2131427336;
+			
+			// aapt resource value: 0x7F0B0009
+			public static int itemViewVideoTextViewVideoDate = 2131427337;
+			
+			// aapt resource value: 0x7F0B000A
+			public static int itemViewVideoTextViewVideoInfo = 2131427338;
+			
+			// aapt resource value: 0x7F0B000B
+			public static int itemViewVideoTextViewVideoName = 2131427339;
+			
+			// aapt resource value: 0x7F0B000C
+			public static int textSpeed = 2131427340;
+			
+			// aapt resource value: 0x7F0B000D
+			public static int textSpeedLimit = 2131427341;
+			
+			// aapt resource value: 0x7F0B000E
+			public static int textSpeedUnits = 2131427342;
+			
+			// aapt resource value: 0x7F0B000F
+			public static int textWarningDistance = 2131427343;
+			
+			// aapt resource value: 0x7F0B0010
+			public static int textWarningStreet = 2131427344;
+			
+			static Id() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+		}
+		
+		public partial class Layout {
+			
+			// aapt resource value: 0x7F050000
+			public static int ReportButtonOverlay = 2131034112;
+			
+			// aapt resource value: 0x7F050001
+			public static int SpeedOverlay = 2131034113;
+			
+			// aapt resource value: 0x7F050002
+			public static int SpeedcamWarningOverlay = 2131034114;
+			
+			// aapt resource value: 0x7F050003
+			public static int SpeedlimitOverlay = 2131034115;
+			
+			// aapt resource value: 0x7F050004
+			public static int ToggleOverlay = 2131034116;
+			
+			// aapt resource value: 0x7F050005
+			public static int item_view_video = 2131034117;
+			
+			static Layout() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+		}
+		
+		public partial class Mipmap {
+			
+			// aapt resource value: 0x7F040000
+			public static int appicon = 2130968576;
+			
+			static Mipmap() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+		}
+		
 		public partial class String {
 			
 			// aapt resource value: 0x7F0A0001
@@ -18,6 +170,48 @@ namespace AndroidServices {
 			
 			// aapt resource value: 0x7F0A0000
 			public static int Hello = 2130837504;
+			
+			// aapt resource value: 0x7F0A0002
+			public static int cancel = 2131361794;
+			
+			// aapt resource value: 0x7F0A0003
+			public static int info = 2131361795;
+			
+			// aapt resource value: 0x7F0A0004
+			public static int lock_file_locked = 2131361796;
+			
+			// aapt resource value: 0x7F0A0005
+			public static int no = 2131361797;
+			
+			// aapt resource value: 0x7F0A0006
+			public static int remove_video_question = 2131361798;
+			
+			// aapt resource value: 0x7F0A0007
+			public static int remove_videos_question = 2131361799;
+			
+			// aapt resource value: 0x7F0A0008
+			public static int share_links_title = 2131361800;
+			
+			// aapt resource value: 0x7F0A0009
+			public static int speedunit_kmh = 2131361801;
+			
+			// aapt resource value: 0x7F0A000A
+			public static int speedunit_mph = 2131361802;
+			
+			// aapt resource value: 0x7F0A000B
+			public static int upload = 2131361803;
+			
+			// aapt resource value: 0x7F0A000C
+			public static int video_remove_lock_failed = 2131361804;
+			
+			// aapt resource value: 0x7F0A000D
+			public static int wifi_access_required = 2131361805;
+			
+			// aapt resource value: 0x7F0A000E
+			public static int wifi_access_required_message = 2131361806;
+			
+			// aapt resource value: 0x7F0A000F
+			public static int yes = 2131361807;
 			
 			static String() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

@@ -16,8 +16,62 @@ namespace SpeedcamApp {
 		
 		public static void UpdateIdValues()
 		{
+			global::AndroidServices.Resource.Drawable.alert_camtrafficlight = global::SpeedcamApp.Resource.Drawable.alert_camtrafficlight;
+			global::AndroidServices.Resource.Drawable.alert_laser = global::SpeedcamApp.Resource.Drawable.alert_laser;
+			global::AndroidServices.Resource.Drawable.alert_police = global::SpeedcamApp.Resource.Drawable.alert_police;
+			global::AndroidServices.Resource.Drawable.alert_policecar = global::SpeedcamApp.Resource.Drawable.alert_policecar;
+			global::AndroidServices.Resource.Drawable.alert_van = global::SpeedcamApp.Resource.Drawable.alert_van;
+			global::AndroidServices.Resource.Drawable.alert_yellow_camera = global::SpeedcamApp.Resource.Drawable.alert_yellow_camera;
+			global::AndroidServices.Resource.Drawable.button_down_collapsed = global::SpeedcamApp.Resource.Drawable.button_down_collapsed;
+			global::AndroidServices.Resource.Drawable.button_up_expanded = global::SpeedcamApp.Resource.Drawable.button_up_expanded;
+			global::AndroidServices.Resource.Drawable.drag_markers = global::SpeedcamApp.Resource.Drawable.drag_markers;
+			global::AndroidServices.Resource.Drawable.icon = global::SpeedcamApp.Resource.Drawable.icon;
+			global::AndroidServices.Resource.Drawable.speed_limit_eu = global::SpeedcamApp.Resource.Drawable.speed_limit_eu;
+			global::AndroidServices.Resource.Drawable.speed_limit_lock_eu = global::SpeedcamApp.Resource.Drawable.speed_limit_lock_eu;
+			global::AndroidServices.Resource.Drawable.speed_limit_lock_usa = global::SpeedcamApp.Resource.Drawable.speed_limit_lock_usa;
+			global::AndroidServices.Resource.Drawable.speed_limit_usa = global::SpeedcamApp.Resource.Drawable.speed_limit_usa;
+			global::AndroidServices.Resource.Drawable.speedalert_background = global::SpeedcamApp.Resource.Drawable.speedalert_background;
+			global::AndroidServices.Resource.Drawable.speedalert_background_ex = global::SpeedcamApp.Resource.Drawable.speedalert_background_ex;
+			global::AndroidServices.Resource.Id.ReportButton = global::SpeedcamApp.Resource.Id.ReportButton;
+			global::AndroidServices.Resource.Id.SignSpeedLimit = global::SpeedcamApp.Resource.Id.SignSpeedLimit;
+			global::AndroidServices.Resource.Id.SpeedOverlayBackground = global::SpeedcamApp.Resource.Id.SpeedOverlayBackground;
+			global::AndroidServices.Resource.Id.ToggleButton = global::SpeedcamApp.Resource.Id.ToggleButton;
+			global::AndroidServices.Resource.Id.imageWarningIcon = global::SpeedcamApp.Resource.Id.imageWarningIcon;
+			global::AndroidServices.Resource.Id.itemViewVideoCheckBoxSelected = global::SpeedcamApp.Resource.Id.itemViewVideoCheckBoxSelected;
+			global::AndroidServices.Resource.Id.itemViewVideoImageViewCloudState = global::SpeedcamApp.Resource.Id.itemViewVideoImageViewCloudState;
+			global::AndroidServices.Resource.Id.itemViewVideoImageViewVideo = global::SpeedcamApp.Resource.Id.itemViewVideoImageViewVideo;
+			global::AndroidServices.Resource.Id.itemViewVideoProgressBarVideoProcessing = global::SpeedcamApp.Resource.Id.itemViewVideoProgressBarVideoProcessing;
+			global::AndroidServices.Resource.Id.itemViewVideoTextViewVideoDate = global::SpeedcamApp.Resource.Id.itemViewVideoTextViewVideoDate;
+			global::AndroidServices.Resource.Id.itemViewVideoTextViewVideoInfo = global::SpeedcamApp.Resource.Id.itemViewVideoTextViewVideoInfo;
+			global::AndroidServices.Resource.Id.itemViewVideoTextViewVideoName = global::SpeedcamApp.Resource.Id.itemViewVideoTextViewVideoName;
+			global::AndroidServices.Resource.Id.textSpeed = global::SpeedcamApp.Resource.Id.textSpeed;
+			global::AndroidServices.Resource.Id.textSpeedLimit = global::SpeedcamApp.Resource.Id.textSpeedLimit;
+			global::AndroidServices.Resource.Id.textSpeedUnits = global::SpeedcamApp.Resource.Id.textSpeedUnits;
+			global::AndroidServices.Resource.Id.textWarningDistance = global::SpeedcamApp.Resource.Id.textWarningDistance;
+			global::AndroidServices.Resource.Id.textWarningStreet = global::SpeedcamApp.Resource.Id.textWarningStreet;
+			global::AndroidServices.Resource.Layout.ReportButtonOverlay = global::SpeedcamApp.Resource.Layout.ReportButtonOverlay;
+			global::AndroidServices.Resource.Layout.SpeedOverlay = global::SpeedcamApp.Resource.Layout.SpeedOverlay;
+			global::AndroidServices.Resource.Layout.SpeedcamWarningOverlay = global::SpeedcamApp.Resource.Layout.SpeedcamWarningOverlay;
+			global::AndroidServices.Resource.Layout.SpeedlimitOverlay = global::SpeedcamApp.Resource.Layout.SpeedlimitOverlay;
+			global::AndroidServices.Resource.Layout.ToggleOverlay = global::SpeedcamApp.Resource.Layout.ToggleOverlay;
+			global::AndroidServices.Resource.Layout.item_view_video = global::SpeedcamApp.Resource.Layout.item_view_video;
+			global::AndroidServices.Resource.Mipmap.appicon = global::SpeedcamApp.Resource.Mipmap.appicon;
 			global::AndroidServices.Resource.String.ApplicationName = global::SpeedcamApp.Resource.String.ApplicationName;
 			global::AndroidServices.Resource.String.Hello = global::SpeedcamApp.Resource.String.Hello;
+			global::AndroidServices.Resource.String.cancel = global::SpeedcamApp.Resource.String.cancel;
+			global::AndroidServices.Resource.String.info = global::SpeedcamApp.Resource.String.info;
+			global::AndroidServices.Resource.String.lock_file_locked = global::SpeedcamApp.Resource.String.lock_file_locked;
+			global::AndroidServices.Resource.String.no = global::SpeedcamApp.Resource.String.no;
+			global::AndroidServices.Resource.String.remove_video_question = global::SpeedcamApp.Resource.String.remove_video_question;
+			global::AndroidServices.Resource.String.remove_videos_question = global::SpeedcamApp.Resource.String.remove_videos_question;
+			global::AndroidServices.Resource.String.share_links_title = global::SpeedcamApp.Resource.String.share_links_title;
+			global::AndroidServices.Resource.String.speedunit_kmh = global::SpeedcamApp.Resource.String.speedunit_kmh;
+			global::AndroidServices.Resource.String.speedunit_mph = global::SpeedcamApp.Resource.String.speedunit_mph;
+			global::AndroidServices.Resource.String.upload = global::SpeedcamApp.Resource.String.upload;
+			global::AndroidServices.Resource.String.video_remove_lock_failed = global::SpeedcamApp.Resource.String.video_remove_lock_failed;
+			global::AndroidServices.Resource.String.wifi_access_required = global::SpeedcamApp.Resource.String.wifi_access_required;
+			global::AndroidServices.Resource.String.wifi_access_required_message = global::SpeedcamApp.Resource.String.wifi_access_required_message;
+			global::AndroidServices.Resource.String.yes = global::SpeedcamApp.Resource.String.yes;
 			global::EventHub.Resource.String.ApplicationName = global::SpeedcamApp.Resource.String.ApplicationName;
 			global::EventHub.Resource.String.Hello = global::SpeedcamApp.Resource.String.Hello;
 			global::Gcm.Client.Resource.String.library_name = global::SpeedcamApp.Resource.String.library_name;
@@ -32,6 +86,9 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f040000
 			public const int clockwise_rotation = 2130968576;
+			
+			// aapt resource value: 0x7f040003
+			public const int refresh_warnings = 2130968579;
 			
 			// aapt resource value: 0x7f040001
 			public const int slide_down = 2130968577;
@@ -48,6 +105,9 @@ namespace SpeedcamApp {
 		
 		public partial class Array
 		{
+			
+			// aapt resource value: 0x7f0a001d
+			public const int SpeedAlertModes = 2131361821;
 			
 			// aapt resource value: 0x7f0a0006
 			public const int TTS_American_English = 2131361798;
@@ -112,6 +172,12 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0a001a
 			public const int TTS_infos = 2131361818;
 			
+			// aapt resource value: 0x7f0a001e
+			public const int customer_service_answers = 2131361822;
+			
+			// aapt resource value: 0x7f0a001f
+			public const int customer_service_questions = 2131361823;
+			
 			// aapt resource value: 0x7f0a001c
 			public const int help_answers = 2131361820;
 			
@@ -135,6 +201,12 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f0a0003
 			public const int pref_speedalert_values = 2131361795;
+			
+			// aapt resource value: 0x7f0a0020
+			public const int supported_language_codes_array = 2131361824;
+			
+			// aapt resource value: 0x7f0a0021
+			public const int voices = 2131361825;
 			
 			static Array() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -259,6 +331,9 @@ namespace SpeedcamApp {
 		public partial class Color
 		{
 			
+			// aapt resource value: 0x7f080024
+			public const int AlertColor = 2131230756;
+			
 			// aapt resource value: 0x7f080012
 			public const int BlueDark = 2131230738;
 			
@@ -361,6 +436,9 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f08000e
 			public const int listGray = 2131230734;
 			
+			// aapt resource value: 0x7f080025
+			public const int preference_background_color = 2131230757;
+			
 			// aapt resource value: 0x7f080010
 			public const int redbg = 2131230736;
 			
@@ -399,6 +477,36 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f020000
 			public const int accident_warning = 2130837504;
 			
+			// aapt resource value: 0x7f0200fa
+			public const int alert_camtrafficlight = 2130837754;
+			
+			// aapt resource value: 0x7f0200fb
+			public const int alert_laser = 2130837755;
+			
+			// aapt resource value: 0x7f0200fc
+			public const int alert_police = 2130837756;
+			
+			// aapt resource value: 0x7f0200fd
+			public const int alert_policecar = 2130837757;
+			
+			// aapt resource value: 0x7f0200fe
+			public const int alert_van = 2130837758;
+			
+			// aapt resource value: 0x7f0200ff
+			public const int alert_yellow_camera = 2130837759;
+			
+			// aapt resource value: 0x7f020100
+			public const int background1_laser = 2130837760;
+			
+			// aapt resource value: 0x7f020101
+			public const int background1_peda = 2130837761;
+			
+			// aapt resource value: 0x7f020102
+			public const int Background_Gradient = 2130837762;
+			
+			// aapt resource value: 0x7f020103
+			public const int Background_Gradient_Horizontal = 2130837763;
+			
 			// aapt resource value: 0x7f020001
 			public const int banner_close = 2130837505;
 			
@@ -407,6 +515,12 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f020003
 			public const int black_gradient = 2130837507;
+			
+			// aapt resource value: 0x7f020104
+			public const int blackbox = 2130837764;
+			
+			// aapt resource value: 0x7f020105
+			public const int blackbox_transparent = 2130837765;
 			
 			// aapt resource value: 0x7f020004
 			public const int btn_blue = 2130837508;
@@ -434,6 +548,18 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f02000c
 			public const int btn_stop = 2130837516;
+			
+			// aapt resource value: 0x7f020106
+			public const int button_down_collapsed = 2130837766;
+			
+			// aapt resource value: 0x7f020107
+			public const int button_up_expanded = 2130837767;
+			
+			// aapt resource value: 0x7f020108
+			public const int buttonOffC = 2130837768;
+			
+			// aapt resource value: 0x7f020109
+			public const int buttonOnA = 2130837769;
 			
 			// aapt resource value: 0x7f02000d
 			public const int camera_warning = 2130837517;
@@ -531,11 +657,38 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f02002c
 			public const int common_signin_btn_text_pressed_light = 2130837548;
 			
+			// aapt resource value: 0x7f02010a
+			public const int compare_thumb = 2130837770;
+			
+			// aapt resource value: 0x7f02010b
+			public const int compare_thumb_transparent = 2130837771;
+			
 			// aapt resource value: 0x7f02002d
 			public const int compass = 2130837549;
 			
 			// aapt resource value: 0x7f02002e
 			public const int confirm = 2130837550;
+			
+			// aapt resource value: 0x7f02010c
+			public const int core_traffic_button = 2130837772;
+			
+			// aapt resource value: 0x7f02010d
+			public const int core_traffic_button_disable = 2130837773;
+			
+			// aapt resource value: 0x7f02010e
+			public const int count1 = 2130837774;
+			
+			// aapt resource value: 0x7f02010f
+			public const int count2 = 2130837775;
+			
+			// aapt resource value: 0x7f020110
+			public const int count3 = 2130837776;
+			
+			// aapt resource value: 0x7f020111
+			public const int count4 = 2130837777;
+			
+			// aapt resource value: 0x7f020112
+			public const int count5 = 2130837778;
 			
 			// aapt resource value: 0x7f02002f
 			public const int countdown_1 = 2130837551;
@@ -1038,6 +1191,216 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0200d5
 			public const int cyradex = 2130837717;
 			
+			// aapt resource value: 0x7f020113
+			public const int Dot = 2130837779;
+			
+			// aapt resource value: 0x7f020114
+			public const int drag_markers = 2130837780;
+			
+			// aapt resource value: 0x7f020115
+			public const int ExclamationMark = 2130837781;
+			
+			// aapt resource value: 0x7f020116
+			public const int eye_map_button_follow_states = 2130837782;
+			
+			// aapt resource value: 0x7f020117
+			public const int eye_map_button_follow_states_center = 2130837783;
+			
+			// aapt resource value: 0x7f020118
+			public const int eye_map_button_follow_states_style_1 = 2130837784;
+			
+			// aapt resource value: 0x7f020119
+			public const int eye_map_button_follow_states_style_1_center = 2130837785;
+			
+			// aapt resource value: 0x7f02011a
+			public const int fixed_forward = 2130837786;
+			
+			// aapt resource value: 0x7f02011b
+			public const int fixed_rear = 2130837787;
+			
+			// aapt resource value: 0x7f02011c
+			public const int folder = 2130837788;
+			
+			// aapt resource value: 0x7f02011d
+			public const int HudWar_Distance = 2130837789;
+			
+			// aapt resource value: 0x7f02011e
+			public const int HudWar_SignCategory = 2130837790;
+			
+			// aapt resource value: 0x7f02011f
+			public const int HudWar_SignDanger = 2130837791;
+			
+			// aapt resource value: 0x7f020120
+			public const int HudWar_SignDangerZone = 2130837792;
+			
+			// aapt resource value: 0x7f020121
+			public const int HudWar_SignFixed = 2130837793;
+			
+			// aapt resource value: 0x7f020122
+			public const int HudWar_SignHitBoth = 2130837794;
+			
+			// aapt resource value: 0x7f020123
+			public const int HudWar_SignInc = 2130837795;
+			
+			// aapt resource value: 0x7f020124
+			public const int HudWar_SignRLC = 2130837796;
+			
+			// aapt resource value: 0x7f020125
+			public const int HudWar_SignSection = 2130837797;
+			
+			// aapt resource value: 0x7f020126
+			public const int ic_dialog_warning = 2130837798;
+			
+			// aapt resource value: 0x7f020127
+			public const int ic_home = 2130837799;
+			
+			// aapt resource value: 0x7f020128
+			public const int ic_sign_blue = 2130837800;
+			
+			// aapt resource value: 0x7f020129
+			public const int ic_sign_red = 2130837801;
+			
+			// aapt resource value: 0x7f02012a
+			public const int ic_unlock_blue_bg = 2130837802;
+			
+			// aapt resource value: 0x7f02012b
+			public const int ic_unlock_red_bg = 2130837803;
+			
+			// aapt resource value: 0x7f02012c
+			public const int ic_warning = 2130837804;
+			
+			// aapt resource value: 0x7f02012d
+			public const int ic_work = 2130837805;
+			
+			// aapt resource value: 0x7f02012e
+			public const int icon = 2130837806;
+			
+			// aapt resource value: 0x7f02012f
+			public const int icon_camera_record_disable_orange_50 = 2130837807;
+			
+			// aapt resource value: 0x7f020130
+			public const int item_camera = 2130837808;
+			
+			// aapt resource value: 0x7f020131
+			public const int item_camera_mirrored = 2130837809;
+			
+			// aapt resource value: 0x7f020132
+			public const int map_pin = 2130837810;
+			
+			// aapt resource value: 0x7f020133
+			public const int map_pin_origin = 2130837811;
+			
+			// aapt resource value: 0x7f020134
+			public const int marker = 2130837812;
+			
+			// aapt resource value: 0x7f020135
+			public const int marker_start = 2130837813;
+			
+			// aapt resource value: 0x7f020136
+			public const int menu2_recorded = 2130837814;
+			
+			// aapt resource value: 0x7f020137
+			public const int menu3_premium_locked = 2130837815;
+			
+			// aapt resource value: 0x7f020138
+			public const int menu3b_premium_unlocked = 2130837816;
+			
+			// aapt resource value: 0x7f020139
+			public const int menu4_settings = 2130837817;
+			
+			// aapt resource value: 0x7f02013a
+			public const int menu5_triplog = 2130837818;
+			
+			// aapt resource value: 0x7f02013b
+			public const int menu6_help = 2130837819;
+			
+			// aapt resource value: 0x7f02013c
+			public const int menu7b_route = 2130837820;
+			
+			// aapt resource value: 0x7f02013d
+			public const int mileLia_navigation_arrow = 2130837821;
+			
+			// aapt resource value: 0x7f02013e
+			public const int Reddish_Background = 2130837822;
+			
+			// aapt resource value: 0x7f02013f
+			public const int ReddishSpeedmeter = 2130837823;
+			
+			// aapt resource value: 0x7f020140
+			public const int redlight = 2130837824;
+			
+			// aapt resource value: 0x7f020141
+			public const int redlight_50 = 2130837825;
+			
+			// aapt resource value: 0x7f020142
+			public const int redlight_50_transparent = 2130837826;
+			
+			// aapt resource value: 0x7f020143
+			public const int section = 2130837827;
+			
+			// aapt resource value: 0x7f020144
+			public const int speed_limit_lock_eu = 2130837828;
+			
+			// aapt resource value: 0x7f020145
+			public const int speed_limit_lock_usa = 2130837829;
+			
+			// aapt resource value: 0x7f020146
+			public const int speed_limit_usa = 2130837830;
+			
+			// aapt resource value: 0x7f020147
+			public const int speed_ward_border_red = 2130837831;
+			
+			// aapt resource value: 0x7f020148
+			public const int speed_ward_border_white = 2130837832;
+			
+			// aapt resource value: 0x7f020149
+			public const int speedalert_background = 2130837833;
+			
+			// aapt resource value: 0x7f02014a
+			public const int speedalert_background_ex = 2130837834;
+			
+			// aapt resource value: 0x7f02014b
+			public const int speedcam5 = 2130837835;
+			
+			// aapt resource value: 0x7f02014c
+			public const int speedcam_50_ag = 2130837836;
+			
+			// aapt resource value: 0x7f02014d
+			public const int speedcam_50_ag_transparent = 2130837837;
+			
+			// aapt resource value: 0x7f02014e
+			public const int speedcam_50_r = 2130837838;
+			
+			// aapt resource value: 0x7f02014f
+			public const int speedcam_50_r_transparent = 2130837839;
+			
+			// aapt resource value: 0x7f020150
+			public const int speedcam_detection_icon = 2130837840;
+			
+			// aapt resource value: 0x7f020151
+			public const int speedcam_layout_outer_background_landscape = 2130837841;
+			
+			// aapt resource value: 0x7f020152
+			public const int speedcam_layout_outer_background_portrait = 2130837842;
+			
+			// aapt resource value: 0x7f020153
+			public const int speedcam_warning = 2130837843;
+			
+			// aapt resource value: 0x7f020154
+			public const int SpeedLimitAlert = 2130837844;
+			
+			// aapt resource value: 0x7f020155
+			public const int SpeedlimitSign = 2130837845;
+			
+			// aapt resource value: 0x7f020156
+			public const int SpeedlimitSignMpH = 2130837846;
+			
+			// aapt resource value: 0x7f020157
+			public const int speedtrap_50 = 2130837847;
+			
+			// aapt resource value: 0x7f020158
+			public const int speedtrap_50_transparent = 2130837848;
+			
 			// aapt resource value: 0x7f0200d6
 			public const int tab_indicator = 2130837718;
 			
@@ -1071,14 +1434,47 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0200e0
 			public const int tab_unselected_cyradex = 2130837728;
 			
+			// aapt resource value: 0x7f020159
+			public const int TeaserBgBlackbox = 2130837849;
+			
+			// aapt resource value: 0x7f02015a
+			public const int TeaserBgOverlay = 2130837850;
+			
+			// aapt resource value: 0x7f02015b
+			public const int TeaserBgSpeedCameras = 2130837851;
+			
+			// aapt resource value: 0x7f02015c
+			public const int TeaserBgSpeedLimits = 2130837852;
+			
+			// aapt resource value: 0x7f02015d
+			public const int TeaserBgTTS = 2130837853;
+			
+			// aapt resource value: 0x7f02015e
+			public const int TeaserPhoneHud = 2130837854;
+			
+			// aapt resource value: 0x7f02015f
+			public const int traffic = 2130837855;
+			
+			// aapt resource value: 0x7f020160
+			public const int traffic_ligths_50 = 2130837856;
+			
+			// aapt resource value: 0x7f020161
+			public const int traffic_ligths_50_transparent = 2130837857;
+			
 			// aapt resource value: 0x7f0200e1
 			public const int traffic_off = 2130837729;
 			
 			// aapt resource value: 0x7f0200e2
 			public const int traffic_on = 2130837730;
 			
+			// aapt resource value: 0x7f020162
+			public const int traffic_warden = 2130837858;
+			
 			// aapt resource value: 0x7f0200e3
 			public const int traffic_warning = 2130837731;
+			
+			// aapt resource value: 0x7f020163
+			public const int trafficmobile = 2130837859;
 			
 			// aapt resource value: 0x7f0200e4
 			public const int triplog_icon = 2130837732;
@@ -1092,8 +1488,17 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0200e7
 			public const int VerticalProgressBar = 2130837735;
 			
+			// aapt resource value: 0x7f020164
+			public const int VeryPink_Background = 2130837860;
+			
+			// aapt resource value: 0x7f020165
+			public const int VeryPinkSpeedmeter = 2130837861;
+			
 			// aapt resource value: 0x7f0200e8
 			public const int video_logo = 2130837736;
+			
+			// aapt resource value: 0x7f020166
+			public const int warning = 2130837862;
 			
 			// aapt resource value: 0x7f0200e9
 			public const int WarningGradientBG = 2130837737;
@@ -1146,6 +1551,18 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0200f9
 			public const int zoom_out2 = 2130837753;
 			
+			// aapt resource value: 0x7f020167
+			public const int zoomin_pressed = 2130837863;
+			
+			// aapt resource value: 0x7f020168
+			public const int zoomin_unpressed = 2130837864;
+			
+			// aapt resource value: 0x7f020169
+			public const int zoomout_pressed = 2130837865;
+			
+			// aapt resource value: 0x7f02016a
+			public const int zoomout_unpressed = 2130837866;
+			
 			static Drawable() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
@@ -1156,17 +1573,74 @@ namespace SpeedcamApp {
 		public partial class Id
 		{
 			
+			// aapt resource value: 0x7f0e0166
+			public const int DashboardParent = 2131624294;
+			
+			// aapt resource value: 0x7f0e0167
+			public const int DashboardStatusBackground = 2131624295;
+			
 			// aapt resource value: 0x7f0e000f
 			public const int DashcamDangerZone = 2131623951;
 			
 			// aapt resource value: 0x7f0e000d
 			public const int DashcamStatusBar = 2131623949;
 			
+			// aapt resource value: 0x7f0e0168
+			public const int EmailAddress = 2131624296;
+			
+			// aapt resource value: 0x7f0e0169
+			public const int HUD_DashboardHolder = 2131624297;
+			
+			// aapt resource value: 0x7f0e016a
+			public const int HUD_InfoService_Imperial = 2131624298;
+			
+			// aapt resource value: 0x7f0e016b
+			public const int HUD_InfoService_Metric = 2131624299;
+			
+			// aapt resource value: 0x7f0e016c
+			public const int HUD_Layout = 2131624300;
+			
+			// aapt resource value: 0x7f0e016d
+			public const int HUD_Speed_Imperial = 2131624301;
+			
+			// aapt resource value: 0x7f0e016e
+			public const int HUD_Speed_Metric = 2131624302;
+			
+			// aapt resource value: 0x7f0e016f
+			public const int HUD_SpeedlimitImperialSign = 2131624303;
+			
+			// aapt resource value: 0x7f0e0170
+			public const int HUD_SpeedlimitImperialText = 2131624304;
+			
+			// aapt resource value: 0x7f0e0171
+			public const int HUD_SpeedlimitMetricText = 2131624305;
+			
+			// aapt resource value: 0x7f0e0172
+			public const int HUD_Speedlimit_Imperial = 2131624306;
+			
+			// aapt resource value: 0x7f0e0173
+			public const int HUD_Speedlimit_Metric = 2131624307;
+			
+			// aapt resource value: 0x7f0e0174
+			public const int HUD_WarningSignDistance = 2131624308;
+			
+			// aapt resource value: 0x7f0e0175
+			public const int HUD_WarningSignDistanceIcon = 2131624309;
+			
+			// aapt resource value: 0x7f0e0176
+			public const int HUD_WarningSignDistanceValue = 2131624310;
+			
 			// aapt resource value: 0x7f0e0000
 			public const int LIST_TAG_ID = 2131623936;
 			
 			// aapt resource value: 0x7f0e008a
 			public const int Landscape_RadarScreen = 2131624074;
+			
+			// aapt resource value: 0x7f0e0177
+			public const int LocationInfo = 2131624311;
+			
+			// aapt resource value: 0x7f0e0178
+			public const int LocationInfoLayout = 2131624312;
 			
 			// aapt resource value: 0x7f0e0030
 			public const int Main_RadarScreen = 2131623984;
@@ -1198,6 +1672,12 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e0033
 			public const int RadarDangerZone = 2131623987;
 			
+			// aapt resource value: 0x7f0e0179
+			public const int RadarDashboard_BlackboxButton = 2131624313;
+			
+			// aapt resource value: 0x7f0e017a
+			public const int RadarDashboard_ReportButton = 2131624314;
+			
 			// aapt resource value: 0x7f0e0088
 			public const int RadarItemsImage_RadarScreen = 2131624072;
 			
@@ -1209,6 +1689,9 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f0e0089
 			public const int Radar_RadarScreen = 2131624073;
+			
+			// aapt resource value: 0x7f0e017b
+			public const int ReportButton = 2131624315;
 			
 			// aapt resource value: 0x7f0e0098
 			public const int ReportButtonDetailButtonLayout = 2131624088;
@@ -1267,6 +1750,9 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e008d
 			public const int ReportDetailLayout = 2131624077;
 			
+			// aapt resource value: 0x7f0e017c
+			public const int ReportFragmentContainer = 2131624316;
+			
 			// aapt resource value: 0x7f0e009e
 			public const int ReportMainBackgroundLayout = 2131624094;
 			
@@ -1285,11 +1771,41 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e00a9
 			public const int ReportSchoolZoneLayout = 2131624105;
 			
+			// aapt resource value: 0x7f0e017d
+			public const int ReportTargetsOptionAccident = 2131624317;
+			
+			// aapt resource value: 0x7f0e017e
+			public const int ReportTargetsOptionBadWeather = 2131624318;
+			
+			// aapt resource value: 0x7f0e017f
+			public const int ReportTargetsOptionCamera = 2131624319;
+			
+			// aapt resource value: 0x7f0e0180
+			public const int ReportTargetsOptionRoadHazard = 2131624320;
+			
+			// aapt resource value: 0x7f0e0181
+			public const int ReportTargetsOptionSpeedLimit = 2131624321;
+			
+			// aapt resource value: 0x7f0e0182
+			public const int ReportTargetsOptionTraffic = 2131624322;
+			
 			// aapt resource value: 0x7f0e00a5
 			public const int ReportTrafficLayout = 2131624101;
 			
+			// aapt resource value: 0x7f0e0183
+			public const int RootView = 2131624323;
+			
+			// aapt resource value: 0x7f0e0184
+			public const int SignSpeedLimit = 2131624324;
+			
+			// aapt resource value: 0x7f0e0185
+			public const int SpeedOverlayBackground = 2131624325;
+			
 			// aapt resource value: 0x7f0e008b
 			public const int Speedometer_RadarScreen = 2131624075;
+			
+			// aapt resource value: 0x7f0e0186
+			public const int StackView = 2131624326;
 			
 			// aapt resource value: 0x7f0e004d
 			public const int StatusBar = 2131624013;
@@ -1311,6 +1827,21 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f0e00d0
 			public const int TeaserPager = 2131624144;
+			
+			// aapt resource value: 0x7f0e0187
+			public const int ToggleButton = 2131624327;
+			
+			// aapt resource value: 0x7f0e0188
+			public const int TourBackground = 2131624328;
+			
+			// aapt resource value: 0x7f0e0189
+			public const int TourImagePhoneImageView = 2131624329;
+			
+			// aapt resource value: 0x7f0e018a
+			public const int TourImagePhoneTextView = 2131624330;
+			
+			// aapt resource value: 0x7f0e018b
+			public const int TourTitleTextView = 2131624331;
 			
 			// aapt resource value: 0x7f0e0157
 			public const int TripLogDetailMenuAction_Delete = 2131624279;
@@ -1498,6 +2029,9 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e012f
 			public const int VideoPlayerPreview = 2131624239;
 			
+			// aapt resource value: 0x7f0e018c
+			public const int VideoView = 2131624332;
+			
 			// aapt resource value: 0x7f0e0130
 			public const int VideoViewLogo = 2131624240;
 			
@@ -1513,6 +2047,54 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e0135
 			public const int VoiceListItem_Selected = 2131624245;
 			
+			// aapt resource value: 0x7f0e018d
+			public const int WidgetDelayTime = 2131624333;
+			
+			// aapt resource value: 0x7f0e018e
+			public const int WidgetEmptyView = 2131624334;
+			
+			// aapt resource value: 0x7f0e018f
+			public const int WidgetHeader = 2131624335;
+			
+			// aapt resource value: 0x7f0e0190
+			public const int WidgetHome = 2131624336;
+			
+			// aapt resource value: 0x7f0e0191
+			public const int WidgetList = 2131624337;
+			
+			// aapt resource value: 0x7f0e0192
+			public const int WidgetNotification = 2131624338;
+			
+			// aapt resource value: 0x7f0e0193
+			public const int WidgetOpenApp = 2131624339;
+			
+			// aapt resource value: 0x7f0e0194
+			public const int WidgetPlaceName = 2131624340;
+			
+			// aapt resource value: 0x7f0e0195
+			public const int WidgetProgressBar = 2131624341;
+			
+			// aapt resource value: 0x7f0e0196
+			public const int WidgetRoute = 2131624342;
+			
+			// aapt resource value: 0x7f0e0197
+			public const int WidgetRouteTime = 2131624343;
+			
+			// aapt resource value: 0x7f0e0198
+			public const int WidgetUpdated = 2131624344;
+			
+			// aapt resource value: 0x7f0e0199
+			public const int WidgetWarnings = 2131624345;
+			
+			// aapt resource value: 0x7f0e019a
+			public const int WidgetWork = 2131624346;
+			
+			// aapt resource value: 0x7f0e019b
+			public const int actionDelete = 2131624347;
+			
+			// aapt resource value: 0x7f0e019c
+			public const int actionUploadCancel = 2131624348;
+			
 			// aapt resource value: 0x7f0e006a
 			public const int actual_content = 2131624042;
 			
@@ -1521,6 +2103,21 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f0e0007
 			public const int adjust_width = 2131623943;
+			
+			// aapt resource value: 0x7f0e019d
+			public const int autocompleteTextView = 2131624349;
+			
+			// aapt resource value: 0x7f0e019e
+			public const int avgSpeedLabel = 2131624350;
+			
+			// aapt resource value: 0x7f0e019f
+			public const int avgSpeedSpeed = 2131624351;
+			
+			// aapt resource value: 0x7f0e01a0
+			public const int avgSpeedSpeedLabel = 2131624352;
+			
+			// aapt resource value: 0x7f0e01a1
+			public const int backgroundImageView = 2131624353;
 			
 			// aapt resource value: 0x7f0e0139
 			public const int backgroundWarning = 2131624249;
@@ -1534,6 +2131,24 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e000e
 			public const int blackboxSpeedometerHolder = 2131623950;
 			
+			// aapt resource value: 0x7f0e01a2
+			public const int blackbox_status = 2131624354;
+			
+			// aapt resource value: 0x7f0e01a3
+			public const int btnConfirm = 2131624355;
+			
+			// aapt resource value: 0x7f0e01a4
+			public const int btnDismiss = 2131624356;
+			
+			// aapt resource value: 0x7f0e01a5
+			public const int btnMapZoomIn = 2131624357;
+			
+			// aapt resource value: 0x7f0e01a6
+			public const int btnMapZoomOut = 2131624358;
+			
+			// aapt resource value: 0x7f0e01a7
+			public const int btnSendEmail = 2131624359;
+			
 			// aapt resource value: 0x7f0e00db
 			public const int btnStart = 2131624155;
 			
@@ -1542,6 +2157,9 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f0e004e
 			public const int btnToggleMenuLayout = 2131624014;
+			
+			// aapt resource value: 0x7f0e01a8
+			public const int btnToggleOnRoad = 2131624360;
 			
 			// aapt resource value: 0x7f0e0120
 			public const int btnTutorialWelcome = 2131624224;
@@ -1564,17 +2182,26 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e0012
 			public const int buttonRecord = 2131623954;
 			
+			// aapt resource value: 0x7f0e01a9
+			public const int buttonRefresh = 2131624361;
+			
 			// aapt resource value: 0x7f0e0010
 			public const int buttonReport = 2131623952;
 			
 			// aapt resource value: 0x7f0e0034
 			public const int buttonReport_RadarScreen = 2131623988;
 			
+			// aapt resource value: 0x7f0e01aa
+			public const int buttonResetOrientation = 2131624362;
+			
 			// aapt resource value: 0x7f0e0011
 			public const int buttonSave = 2131623953;
 			
 			// aapt resource value: 0x7f0e0035
 			public const int buttonSave_RadarScreen = 2131623989;
+			
+			// aapt resource value: 0x7f0e01ab
+			public const int buttonTraffic = 2131624363;
 			
 			// aapt resource value: 0x7f0e0075
 			public const int buttonTryAgain = 2131624053;
@@ -1584,6 +2211,12 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f0e002e
 			public const int buttonZoomOut = 2131623982;
+			
+			// aapt resource value: 0x7f0e01ac
+			public const int city = 2131624364;
+			
+			// aapt resource value: 0x7f0e01ad
+			public const int close_button = 2131624365;
 			
 			// aapt resource value: 0x7f0e00eb
 			public const int colorScaleGrid = 2131624171;
@@ -1600,8 +2233,20 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e00ee
 			public const int compas = 2131624174;
 			
+			// aapt resource value: 0x7f0e01ae
+			public const int compass = 2131624366;
+			
+			// aapt resource value: 0x7f0e01af
+			public const int contentFrame = 2131624367;
+			
+			// aapt resource value: 0x7f0e01b0
+			public const int contentMain = 2131624368;
+			
 			// aapt resource value: 0x7f0e0048
 			public const int content_frame = 2131624008;
+			
+			// aapt resource value: 0x7f0e01b1
+			public const int countdownNumber = 2131624369;
 			
 			// aapt resource value: 0x7f0e0039
 			public const int currentDirectory = 2131623993;
@@ -1611,6 +2256,9 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f0e00c3
 			public const int current_value = 2131624131;
+			
+			// aapt resource value: 0x7f0e01b2
+			public const int dangerZoneControl = 2131624370;
 			
 			// aapt resource value: 0x7f0e004a
 			public const int dashboardLayout = 2131624010;
@@ -1624,8 +2272,14 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e004b
 			public const int dashboardPager = 2131624011;
 			
+			// aapt resource value: 0x7f0e01b3
+			public const int dashboardRadar = 2131624371;
+			
 			// aapt resource value: 0x7f0e0051
 			public const int dashboardReporting = 2131624017;
+			
+			// aapt resource value: 0x7f0e01b4
+			public const int dashboardSpeedometer = 2131624372;
 			
 			// aapt resource value: 0x7f0e0050
 			public const int dashboardWarning = 2131624016;
@@ -1633,17 +2287,68 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e0014
 			public const int dashcamUnlock = 2131623956;
 			
+			// aapt resource value: 0x7f0e01b5
+			public const int date = 2131624373;
+			
+			// aapt resource value: 0x7f0e01b6
+			public const int delete_log = 2131624374;
+			
+			// aapt resource value: 0x7f0e01b7
+			public const int destinationLabel = 2131624375;
+			
+			// aapt resource value: 0x7f0e01b8
+			public const int detailsFrame = 2131624376;
+			
 			// aapt resource value: 0x7f0e003b
 			public const int directoryList = 2131623995;
 			
+			// aapt resource value: 0x7f0e01b9
+			public const int dismissBackground = 2131624377;
+			
+			// aapt resource value: 0x7f0e01ba
+			public const int dismisslayout = 2131624378;
+			
+			// aapt resource value: 0x7f0e01bb
+			public const int distanceActivityUnits = 2131624379;
+			
+			// aapt resource value: 0x7f0e01bc
+			public const int distanceActivityValue = 2131624380;
+			
+			// aapt resource value: 0x7f0e01bd
+			public const int distanceCamAhead = 2131624381;
+			
+			// aapt resource value: 0x7f0e01be
+			public const int distanceLabel = 2131624382;
+			
+			// aapt resource value: 0x7f0e01bf
+			public const int distanceUnits = 2131624383;
+			
+			// aapt resource value: 0x7f0e01c0
+			public const int distanceUnitsLabel = 2131624384;
+			
 			// aapt resource value: 0x7f0e0047
 			public const int drawer_layout = 2131624007;
+			
+			// aapt resource value: 0x7f0e01c1
+			public const int durationHours = 2131624385;
+			
+			// aapt resource value: 0x7f0e01c2
+			public const int durationLabel = 2131624386;
+			
+			// aapt resource value: 0x7f0e01c3
+			public const int durationMinutes = 2131624387;
+			
+			// aapt resource value: 0x7f0e01c4
+			public const int editText = 2131624388;
 			
 			// aapt resource value: 0x7f0e00da
 			public const int emailCheckText = 2131624154;
 			
 			// aapt resource value: 0x7f0e00d9
 			public const int emailEditText = 2131624153;
+			
+			// aapt resource value: 0x7f0e01c5
+			public const int emailError = 2131624389;
 			
 			// aapt resource value: 0x7f0e012c
 			public const int empty = 2131624236;
@@ -1657,14 +2362,62 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e012d
 			public const int emptySub = 2131624237;
 			
+			// aapt resource value: 0x7f0e01c6
+			public const int empty_list_text = 2131624390;
+			
+			// aapt resource value: 0x7f0e01c7
+			public const int empty_list_text2 = 2131624391;
+			
+			// aapt resource value: 0x7f0e01c8
+			public const int empty_list_view = 2131624392;
+			
+			// aapt resource value: 0x7f0e01c9
+			public const int extendButton = 2131624393;
+			
 			// aapt resource value: 0x7f0e00dc
 			public const int extendTrial = 2131624156;
+			
+			// aapt resource value: 0x7f0e01ca
+			public const int fileItemViewHolderTag = 2131624394;
+			
+			// aapt resource value: 0x7f0e01cb
+			public const int fragmentContainer = 2131624395;
+			
+			// aapt resource value: 0x7f0e01cc
+			public const int fragmentContainerWarning = 2131624396;
+			
+			// aapt resource value: 0x7f0e01cd
+			public const int fragment_container = 2131624397;
+			
+			// aapt resource value: 0x7f0e01ce
+			public const int fragment_premium_button_nextlevel_button = 2131624398;
+			
+			// aapt resource value: 0x7f0e01cf
+			public const int fragment_premium_button_panel = 2131624399;
+			
+			// aapt resource value: 0x7f0e01d0
+			public const int fragment_premium_button_subscribe_button = 2131624400;
+			
+			// aapt resource value: 0x7f0e01d1
+			public const int fragment_premium_loading_textpanel = 2131624401;
+			
+			// aapt resource value: 0x7f0e01d2
+			public const int fragment_premium_pagerindicator = 2131624402;
+			
+			// aapt resource value: 0x7f0e01d3
+			public const int fragment_premium_status_panel = 2131624403;
+			
+			// aapt resource value: 0x7f0e01d4
+			public const int fragment_premium_viewgager = 2131624404;
 			
 			// aapt resource value: 0x7f0e0069
 			public const int frameLayout1 = 2131624041;
 			
 			// aapt resource value: 0x7f0e0105
 			public const int frameLayout2 = 2131624197;
+			
+			// aapt resource value: 0x7f0e01d5
+			public const int goPremiumButton = 2131624405;
 			
 			// aapt resource value: 0x7f0e003d
 			public const int helpAnswer = 2131623997;
@@ -1735,17 +2488,86 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e0054
 			public const int imageMenuItem = 2131624020;
 			
+			// aapt resource value: 0x7f0e01d6
+			public const int imageRectBack = 2131624406;
+			
+			// aapt resource value: 0x7f0e01d7
+			public const int imageReport = 2131624407;
+			
 			// aapt resource value: 0x7f0e007a
 			public const int imageView1 = 2131624058;
 			
 			// aapt resource value: 0x7f0e00ba
 			public const int imageViewNoSpeedcams = 2131624122;
 			
+			// aapt resource value: 0x7f0e01d8
+			public const int imageView_menubtn = 2131624408;
+			
+			// aapt resource value: 0x7f0e01d9
+			public const int imageWarningIcon = 2131624409;
+			
 			// aapt resource value: 0x7f0e013e
 			public const int imageWarningType = 2131624254;
 			
+			// aapt resource value: 0x7f0e01da
+			public const int imageview = 2131624410;
+			
+			// aapt resource value: 0x7f0e01db
+			public const int imgRec = 2131624411;
+			
+			// aapt resource value: 0x7f0e01dc
+			public const int imgReport = 2131624412;
+			
+			// aapt resource value: 0x7f0e01dd
+			public const int imgViewSpeedcam = 2131624413;
+			
+			// aapt resource value: 0x7f0e01de
+			public const int itemViewVideoCheckBoxSelected = 2131624414;
+			
+			// aapt resource value: 0x7f0e01df
+			public const int itemViewVideoImageViewCloudState = 2131624415;
+			
+			// aapt resource value: 0x7f0e01e0
+			public const int itemViewVideoImageViewVideo = 2131624416;
+			
+			// aapt resource value: 0x7f0e01e1
+			public const int itemViewVideoProgressBarVideoProcessing = 2131624417;
+			
+			// aapt resource value: 0x7f0e01e2
+			public const int itemViewVideoTextViewVideoDate = 2131624418;
+			
+			// aapt resource value: 0x7f0e01e3
+			public const int itemViewVideoTextViewVideoInfo = 2131624419;
+			
+			// aapt resource value: 0x7f0e01e4
+			public const int itemViewVideoTextViewVideoName = 2131624420;
+			
+			// aapt resource value: 0x7f0e01e5
+			public const int ivFlag = 2131624421;
+			
+			// aapt resource value: 0x7f0e01e6
+			public const int kmh_veryTextView = 2131624422;
+			
+			// aapt resource value: 0x7f0e01e7
+			public const int layoutDistance = 2131624423;
+			
 			// aapt resource value: 0x7f0e00b8
 			public const int layoutNoSpeedcamsInList = 2131624120;
+			
+			// aapt resource value: 0x7f0e01e8
+			public const int layoutUnderButton = 2131624424;
+			
+			// aapt resource value: 0x7f0e01e9
+			public const int layoutWarningDistance = 2131624425;
+			
+			// aapt resource value: 0x7f0e01ea
+			public const int leftArrow = 2131624426;
+			
+			// aapt resource value: 0x7f0e01eb
+			public const int leftInfo = 2131624427;
+			
+			// aapt resource value: 0x7f0e01ec
+			public const int leftSpace = 2131624428;
 			
 			// aapt resource value: 0x7f0e0053
 			public const int left_drawer = 2131624019;
@@ -1804,6 +2626,9 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e00fd
 			public const int linearLayoutmaxspeed = 2131624189;
 			
+			// aapt resource value: 0x7f0e01ed
+			public const int listView1 = 2131624429;
+			
 			// aapt resource value: 0x7f0e012a
 			public const int listViewBlackBox = 2131624234;
 			
@@ -1816,17 +2641,89 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e0043
 			public const int list_image = 2131624003;
 			
+			// aapt resource value: 0x7f0e01ee
+			public const int locationLabel = 2131624430;
+			
+			// aapt resource value: 0x7f0e01ef
+			public const int loggingButton = 2131624431;
+			
+			// aapt resource value: 0x7f0e01f0
+			public const int loggingFrame = 2131624432;
+			
+			// aapt resource value: 0x7f0e01f1
+			public const int lvQuestions = 2131624433;
+			
+			// aapt resource value: 0x7f0e01f2
+			public const int mainFrame = 2131624434;
+			
 			// aapt resource value: 0x7f0e0049
 			public const int mainLayout = 2131624009;
+			
+			// aapt resource value: 0x7f0e01f3
+			public const int mainTitles = 2131624435;
+			
+			// aapt resource value: 0x7f0e01f4
+			public const int mainViewPager = 2131624436;
+			
+			// aapt resource value: 0x7f0e01f5
+			public const int map = 2131624437;
+			
+			// aapt resource value: 0x7f0e01f6
+			public const int mapContainer = 2131624438;
 			
 			// aapt resource value: 0x7f0e0029
 			public const int mapFragment = 2131623977;
 			
+			// aapt resource value: 0x7f0e01f7
+			public const int mapFrame = 2131624439;
+			
+			// aapt resource value: 0x7f0e01f8
+			public const int mapLoading = 2131624440;
+			
+			// aapt resource value: 0x7f0e01f9
+			public const int mapOptions = 2131624441;
+			
 			// aapt resource value: 0x7f0e002b
 			public const int mapSpeedometerHolder = 2131623979;
 			
+			// aapt resource value: 0x7f0e01fa
+			public const int maxSpeedLabel = 2131624442;
+			
+			// aapt resource value: 0x7f0e01fb
+			public const int maxSpeedLabelOV = 2131624443;
+			
+			// aapt resource value: 0x7f0e01fc
+			public const int maxSpeedSpeed = 2131624444;
+			
+			// aapt resource value: 0x7f0e01fd
+			public const int maxSpeedSpeedLabel = 2131624445;
+			
+			// aapt resource value: 0x7f0e01fe
+			public const int maxSpeedSpeedOV = 2131624446;
+			
+			// aapt resource value: 0x7f0e01ff
+			public const int menuButtonFrame = 2131624447;
+			
+			// aapt resource value: 0x7f0e0200
+			public const int menuButtonImageView = 2131624448;
+			
+			// aapt resource value: 0x7f0e0201
+			public const int messagefragment_imageview = 2131624449;
+			
+			// aapt resource value: 0x7f0e0202
+			public const int messagefragment_layout = 2131624450;
+			
+			// aapt resource value: 0x7f0e0203
+			public const int messagefragment_textview = 2131624451;
+			
+			// aapt resource value: 0x7f0e0204
+			public const int newDirectoryEditText = 2131624452;
+			
 			// aapt resource value: 0x7f0e005a
 			public const int newFolder = 2131624026;
+			
+			// aapt resource value: 0x7f0e0205
+			public const int noDirectionLayout = 2131624453;
 			
 			// aapt resource value: 0x7f0e0002
 			public const int none = 2131623938;
@@ -1864,8 +2761,23 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e0065
 			public const int overlayToggleButton = 2131624037;
 			
+			// aapt resource value: 0x7f0e0206
+			public const int pickdistance = 2131624454;
+			
+			// aapt resource value: 0x7f0e0207
+			public const int picker = 2131624455;
+			
+			// aapt resource value: 0x7f0e0208
+			public const int portraitSpeedometerLayout = 2131624456;
+			
+			// aapt resource value: 0x7f0e0209
+			public const int portraitSpeedometerLayout2 = 2131624457;
+			
 			// aapt resource value: 0x7f0e0067
 			public const int predicttextview = 2131624039;
+			
+			// aapt resource value: 0x7f0e020a
+			public const int previewSurfaceView = 2131624458;
 			
 			// aapt resource value: 0x7f0e006f
 			public const int progressBar1 = 2131624047;
@@ -1879,6 +2791,21 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e00c9
 			public const int radarSpeedometerBackground = 2131624137;
 			
+			// aapt resource value: 0x7f0e020b
+			public const int radar_items_image = 2131624459;
+			
+			// aapt resource value: 0x7f0e020c
+			public const int radar_view = 2131624460;
+			
+			// aapt resource value: 0x7f0e020d
+			public const int radioButton1 = 2131624461;
+			
+			// aapt resource value: 0x7f0e020e
+			public const int radioButton2 = 2131624462;
+			
+			// aapt resource value: 0x7f0e020f
+			public const int radioGroup1 = 2131624463;
+			
 			// aapt resource value: 0x7f0e0036
 			public const int radioGroup_Directory = 2131623990;
 			
@@ -1888,11 +2815,35 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e0037
 			public const int radio_defaultDirectory = 2131623991;
 			
+			// aapt resource value: 0x7f0e0210
+			public const int reportBackground = 2131624464;
+			
+			// aapt resource value: 0x7f0e0211
+			public const int reportButtonLayout = 2131624465;
+			
 			// aapt resource value: 0x7f0e0140
 			public const int reportButtons = 2131624256;
 			
+			// aapt resource value: 0x7f0e0212
+			public const int reportDetailLayout = 2131624466;
+			
+			// aapt resource value: 0x7f0e0213
+			public const int reportTimerBackground = 2131624467;
+			
+			// aapt resource value: 0x7f0e0214
+			public const int reportType = 2131624468;
+			
+			// aapt resource value: 0x7f0e0215
+			public const int rightArrow = 2131624469;
+			
+			// aapt resource value: 0x7f0e0216
+			public const int rightInfo = 2131624470;
+			
 			// aapt resource value: 0x7f0e00aa
 			public const int routeDetailMainLayout = 2131624106;
+			
+			// aapt resource value: 0x7f0e0217
+			public const int routeDetailMapFragmentContainer = 2131624471;
 			
 			// aapt resource value: 0x7f0e00ac
 			public const int routeDetail_compas = 2131624108;
@@ -1933,6 +2884,9 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e00e0
 			public const int scrollView1 = 2131624160;
 			
+			// aapt resource value: 0x7f0e0218
+			public const int scrollview_root = 2131624472;
+			
 			// aapt resource value: 0x7f0e00c4
 			public const int seek_bar = 2131624132;
 			
@@ -1948,11 +2902,17 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e00c6
 			public const int speed = 2131624134;
 			
+			// aapt resource value: 0x7f0e0219
+			public const int speedColorScaleGrid = 2131624473;
+			
 			// aapt resource value: 0x7f0e00c5
 			public const int speedLayout = 2131624133;
 			
 			// aapt resource value: 0x7f0e005c
 			public const int speedLayoutBorder = 2131624028;
+			
+			// aapt resource value: 0x7f0e021a
+			public const int speedLimitContainer = 2131624474;
 			
 			// aapt resource value: 0x7f0e001e
 			public const int speedLimitEU = 2131623966;
@@ -1963,8 +2923,17 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e001f
 			public const int speedLimitLayoutUS = 2131623967;
 			
+			// aapt resource value: 0x7f0e021b
+			public const int speedLimitParent = 2131624475;
+			
 			// aapt resource value: 0x7f0e00c1
 			public const int speedLimitPicker = 2131624129;
+			
+			// aapt resource value: 0x7f0e021c
+			public const int speedLimitRadar = 2131624476;
+			
+			// aapt resource value: 0x7f0e021d
+			public const int speedLimitSign = 2131624477;
 			
 			// aapt resource value: 0x7f0e00c8
 			public const int speedLimitSignEU = 2131624136;
@@ -1978,11 +2947,35 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e00cc
 			public const int speedLimitSignUSunlock = 2131624140;
 			
+			// aapt resource value: 0x7f0e021e
+			public const int speedLimitTextView = 2131624478;
+			
 			// aapt resource value: 0x7f0e0021
 			public const int speedLimitUS = 2131623969;
 			
+			// aapt resource value: 0x7f0e021f
+			public const int speedLimitUnlockParent = 2131624479;
+			
+			// aapt resource value: 0x7f0e0220
+			public const int speedLimitUnlockSign = 2131624480;
+			
+			// aapt resource value: 0x7f0e0221
+			public const int speedLimitUnlockValue = 2131624481;
+			
+			// aapt resource value: 0x7f0e0222
+			public const int speedLimitValue = 2131624482;
+			
+			// aapt resource value: 0x7f0e0223
+			public const int speedLimitVeryContainer = 2131624483;
+			
 			// aapt resource value: 0x7f0e00c7
 			public const int speedUnit = 2131624135;
+			
+			// aapt resource value: 0x7f0e0224
+			public const int speedValue = 2131624484;
+			
+			// aapt resource value: 0x7f0e0225
+			public const int speedWardBorder = 2131624485;
 			
 			// aapt resource value: 0x7f0e00c0
 			public const int speedcamCustomInfoWindowCopyright = 2131624128;
@@ -1999,17 +2992,62 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e00b7
 			public const int speedcamListView = 2131624119;
 			
+			// aapt resource value: 0x7f0e0226
+			public const int speedcamTypeTextView = 2131624486;
+			
+			// aapt resource value: 0x7f0e0227
+			public const int speedcamdialogamounttext = 2131624487;
+			
+			// aapt resource value: 0x7f0e0228
+			public const int speedlimit_slider = 2131624488;
+			
+			// aapt resource value: 0x7f0e0229
+			public const int speedlimit_value = 2131624489;
+			
+			// aapt resource value: 0x7f0e022a
+			public const int speedmeterStickImageView = 2131624490;
+			
+			// aapt resource value: 0x7f0e022b
+			public const int speedometer = 2131624491;
+			
+			// aapt resource value: 0x7f0e022c
+			public const int speedometerFrame = 2131624492;
+			
 			// aapt resource value: 0x7f0e00cd
 			public const int splashMainLayout = 2131624141;
 			
 			// aapt resource value: 0x7f0e011d
 			public const int startTrialWaitProgress = 2131624221;
 			
+			// aapt resource value: 0x7f0e022d
+			public const int status_button_panel = 2131624493;
+			
+			// aapt resource value: 0x7f0e022e
+			public const int status_message = 2131624494;
+			
+			// aapt resource value: 0x7f0e022f
+			public const int status_statuspanel = 2131624495;
+			
+			// aapt resource value: 0x7f0e0230
+			public const int status_textpanel = 2131624496;
+			
 			// aapt resource value: 0x7f0e003e
 			public const int supportLayout = 2131623998;
 			
+			// aapt resource value: 0x7f0e0231
+			public const int switchVoiceEnabled = 2131624497;
+			
 			// aapt resource value: 0x7f0e0136
 			public const int switchVoices = 2131624246;
+			
+			// aapt resource value: 0x7f0e0232
+			public const int tachometerRadar = 2131624498;
+			
+			// aapt resource value: 0x7f0e0233
+			public const int tag_list_item = 2131624499;
+			
+			// aapt resource value: 0x7f0e0234
+			public const int takeSnapshotImageView = 2131624500;
 			
 			// aapt resource value: 0x7f0e0005
 			public const int terrain = 2131623941;
@@ -2056,6 +3094,15 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e006c
 			public const int textPremiumTitle = 2131624044;
 			
+			// aapt resource value: 0x7f0e0235
+			public const int textSpeed = 2131624501;
+			
+			// aapt resource value: 0x7f0e0236
+			public const int textSpeedLimit = 2131624502;
+			
+			// aapt resource value: 0x7f0e0237
+			public const int textSpeedUnits = 2131624503;
+			
 			// aapt resource value: 0x7f0e00ce
 			public const int textStatusBar = 2131624142;
 			
@@ -2077,11 +3124,32 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e010a
 			public const int textView5 = 2131624202;
 			
+			// aapt resource value: 0x7f0e0238
+			public const int textViewJiggle = 2131624504;
+			
 			// aapt resource value: 0x7f0e00bc
 			public const int textViewNoSpeedcamsSubtitle = 2131624124;
 			
 			// aapt resource value: 0x7f0e00bb
 			public const int textViewNoSpeedcamsTitle = 2131624123;
+			
+			// aapt resource value: 0x7f0e0239
+			public const int textViewRouteDuration = 2131624505;
+			
+			// aapt resource value: 0x7f0e023a
+			public const int textViewRouteTraffic = 2131624506;
+			
+			// aapt resource value: 0x7f0e023b
+			public const int textViewWarnings = 2131624507;
+			
+			// aapt resource value: 0x7f0e023c
+			public const int textView_menubtn = 2131624508;
+			
+			// aapt resource value: 0x7f0e023d
+			public const int textWarningDistance = 2131624509;
+			
+			// aapt resource value: 0x7f0e023e
+			public const int textWarningStreet = 2131624510;
 			
 			// aapt resource value: 0x7f0e013f
 			public const int textWarningType = 2131624255;
@@ -2091,6 +3159,12 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f0e0042
 			public const int thumbnail = 2131624002;
+			
+			// aapt resource value: 0x7f0e023f
+			public const int timeHoursActivityValue = 2131624511;
+			
+			// aapt resource value: 0x7f0e0240
+			public const int timeMinutesActivityValue = 2131624512;
 			
 			// aapt resource value: 0x7f0e00de
 			public const int trialCloseButton = 2131624158;
@@ -2107,14 +3181,65 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e00e1
 			public const int tripHeader = 2131624161;
 			
+			// aapt resource value: 0x7f0e0241
+			public const int tripLogListDividerTextView = 2131624513;
+			
+			// aapt resource value: 0x7f0e0242
+			public const int tripLogListRow3Value = 2131624514;
+			
 			// aapt resource value: 0x7f0e00e7
 			public const int tripMap = 2131624167;
+			
+			// aapt resource value: 0x7f0e0243
+			public const int triplogDateLabel = 2131624515;
+			
+			// aapt resource value: 0x7f0e0244
+			public const int triplogDestinationLabel = 2131624516;
 			
 			// aapt resource value: 0x7f0e00e8
 			public const int triplogDetailMapFragmentContainer = 2131624168;
 			
+			// aapt resource value: 0x7f0e0245
+			public const int triplogForm = 2131624517;
+			
+			// aapt resource value: 0x7f0e0246
+			public const int triplogListRow1Text = 2131624518;
+			
+			// aapt resource value: 0x7f0e0247
+			public const int triplogListRow1Value = 2131624519;
+			
+			// aapt resource value: 0x7f0e0248
+			public const int triplogListRow2Text = 2131624520;
+			
+			// aapt resource value: 0x7f0e0249
+			public const int triplogListRow2Value = 2131624521;
+			
+			// aapt resource value: 0x7f0e024a
+			public const int triplogLocationLabel = 2131624522;
+			
 			// aapt resource value: 0x7f0e00ea
 			public const int triplogMapDesc = 2131624170;
+			
+			// aapt resource value: 0x7f0e024b
+			public const int triplogRowCheckBox = 2131624523;
+			
+			// aapt resource value: 0x7f0e024c
+			public const int triplog_list_empty = 2131624524;
+			
+			// aapt resource value: 0x7f0e024d
+			public const int triplog_list_empty_text = 2131624525;
+			
+			// aapt resource value: 0x7f0e024e
+			public const int triplog_list_view = 2131624526;
+			
+			// aapt resource value: 0x7f0e024f
+			public const int triplog_selection = 2131624527;
+			
+			// aapt resource value: 0x7f0e0250
+			public const int ttsSetupMissingMsg = 2131624528;
+			
+			// aapt resource value: 0x7f0e0251
+			public const int ttsSetupView = 2131624529;
 			
 			// aapt resource value: 0x7f0e011a
 			public const int tutorialTab = 2131624218;
@@ -2122,11 +3247,32 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e011b
 			public const int tutorialTabTitle = 2131624219;
 			
+			// aapt resource value: 0x7f0e0252
+			public const int tvAnswer = 2131624530;
+			
 			// aapt resource value: 0x7f0e0044
 			public const int tvDistance = 2131624004;
 			
+			// aapt resource value: 0x7f0e0253
+			public const int tvPhraseName = 2131624531;
+			
+			// aapt resource value: 0x7f0e0254
+			public const int tvQuestion = 2131624532;
+			
+			// aapt resource value: 0x7f0e0255
+			public const int tvStatus = 2131624533;
+			
 			// aapt resource value: 0x7f0e0045
 			public const int tvStreet = 2131624005;
+			
+			// aapt resource value: 0x7f0e0256
+			public const int tvTtsEngine = 2131624534;
+			
+			// aapt resource value: 0x7f0e0257
+			public const int txtSpeedcamType = 2131624535;
+			
+			// aapt resource value: 0x7f0e0258
+			public const int txtWarningDistance = 2131624536;
 			
 			// aapt resource value: 0x7f0e00c2
 			public const int unitSystem = 2131624130;
@@ -2134,11 +3280,23 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e0009
 			public const int vertical = 2131623945;
 			
+			// aapt resource value: 0x7f0e0259
+			public const int videoListViewPager = 2131624537;
+			
+			// aapt resource value: 0x7f0e025a
+			public const int videoRecordingImageView = 2131624538;
+			
+			// aapt resource value: 0x7f0e025b
+			public const int videoStatusTextView = 2131624539;
+			
 			// aapt resource value: 0x7f0e000c
 			public const int videoView = 2131623948;
 			
 			// aapt resource value: 0x7f0e012e
 			public const int videoViewLayout = 2131624238;
+			
+			// aapt resource value: 0x7f0e025c
+			public const int video_list = 2131624540;
 			
 			// aapt resource value: 0x7f0e0080
 			public const int view1 = 2131624064;
@@ -2146,8 +3304,17 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e0084
 			public const int view2 = 2131624068;
 			
+			// aapt resource value: 0x7f0e025d
+			public const int viewJiggle = 2131624541;
+			
 			// aapt resource value: 0x7f0e0046
 			public const int viewLine = 2131624006;
+			
+			// aapt resource value: 0x7f0e025e
+			public const int viewpager_dashboard = 2131624542;
+			
+			// aapt resource value: 0x7f0e025f
+			public const int voiceDismissBackground = 2131624543;
 			
 			// aapt resource value: 0x7f0e0144
 			public const int warningDistanceBubble = 2131624260;
@@ -2157,6 +3324,12 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f0e013d
 			public const int warningInfoLayout = 2131624253;
+			
+			// aapt resource value: 0x7f0e0260
+			public const int warningMessage = 2131624544;
+			
+			// aapt resource value: 0x7f0e0261
+			public const int warningMessageLayout = 2131624545;
 			
 			// aapt resource value: 0x7f0e013a
 			public const int warningProgressLayout = 2131624250;
@@ -2221,14 +3394,26 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0e0152
 			public const int widget_workIcon = 2131624274;
 			
+			// aapt resource value: 0x7f0e0262
+			public const int widgetcontainer = 2131624546;
+			
+			// aapt resource value: 0x7f0e0263
+			public const int zoomFrame = 2131624547;
+			
 			// aapt resource value: 0x7f0e00f0
 			public const int zoomIn = 2131624176;
+			
+			// aapt resource value: 0x7f0e0264
+			public const int zoomInFrame = 2131624548;
 			
 			// aapt resource value: 0x7f0e00ef
 			public const int zoomLayout = 2131624175;
 			
 			// aapt resource value: 0x7f0e00f1
 			public const int zoomOut = 2131624177;
+			
+			// aapt resource value: 0x7f0e0265
+			public const int zoomOutFrame = 2131624549;
 			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -2259,6 +3444,21 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f030000
 			public const int About = 2130903040;
 			
+			// aapt resource value: 0x7f030051
+			public const int activity_main = 2130903121;
+			
+			// aapt resource value: 0x7f030052
+			public const int BlackBoxDashboard = 2130903122;
+			
+			// aapt resource value: 0x7f030053
+			public const int CamListRowView = 2130903123;
+			
+			// aapt resource value: 0x7f030054
+			public const int Control_SpeedcamWarning = 2130903124;
+			
+			// aapt resource value: 0x7f030055
+			public const int CurrentTripLogListViewRow = 2130903125;
+			
 			// aapt resource value: 0x7f030001
 			public const int DangerZoneFragment = 2130903041;
 			
@@ -2283,8 +3483,56 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f030008
 			public const int DashcamDirectorySetup = 2130903048;
 			
+			// aapt resource value: 0x7f030056
+			public const int dialog_text_picker = 2130903126;
+			
 			// aapt resource value: 0x7f030009
 			public const int DirectoryList = 2130903049;
+			
+			// aapt resource value: 0x7f030057
+			public const int DirectorySelectionLayout = 2130903127;
+			
+			// aapt resource value: 0x7f030058
+			public const int DirectorySelectionListLayout = 2130903128;
+			
+			// aapt resource value: 0x7f030059
+			public const int fragment_dangerzone = 2130903129;
+			
+			// aapt resource value: 0x7f03005a
+			public const int fragment_helpanswer = 2130903130;
+			
+			// aapt resource value: 0x7f03005b
+			public const int fragment_helpquestions = 2130903131;
+			
+			// aapt resource value: 0x7f03005c
+			public const int fragment_reportdetail = 2130903132;
+			
+			// aapt resource value: 0x7f03005d
+			public const int fragment_speedometer_radar = 2130903133;
+			
+			// aapt resource value: 0x7f03005e
+			public const int fragment_status = 2130903134;
+			
+			// aapt resource value: 0x7f03005f
+			public const int fragment_trial_expired = 2130903135;
+			
+			// aapt resource value: 0x7f030060
+			public const int fragment_trial_expires_final = 2130903136;
+			
+			// aapt resource value: 0x7f030061
+			public const int fragment_trial_expires_promo = 2130903137;
+			
+			// aapt resource value: 0x7f030062
+			public const int fragment_widget_container = 2130903138;
+			
+			// aapt resource value: 0x7f030063
+			public const int FragmentMap = 2130903139;
+			
+			// aapt resource value: 0x7f030064
+			public const int FragmentPremium = 2130903140;
+			
+			// aapt resource value: 0x7f030065
+			public const int fraVoiceSetup = 2130903141;
 			
 			// aapt resource value: 0x7f03000a
 			public const int HelpAnswerLayout = 2130903050;
@@ -2294,6 +3542,24 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f03000c
 			public const int HtmlPromo = 2130903052;
+			
+			// aapt resource value: 0x7f030066
+			public const int HudFragment = 2130903142;
+			
+			// aapt resource value: 0x7f030067
+			public const int HudFragmentLandscape = 2130903143;
+			
+			// aapt resource value: 0x7f030068
+			public const int HudFragmentPortrait = 2130903144;
+			
+			// aapt resource value: 0x7f030069
+			public const int item_phrases = 2130903145;
+			
+			// aapt resource value: 0x7f03006a
+			public const int item_view_video = 2130903146;
+			
+			// aapt resource value: 0x7f03006b
+			public const int layout_route_detail = 2130903147;
 			
 			// aapt resource value: 0x7f03000d
 			public const int list_row = 2130903053;
@@ -2306,6 +3572,9 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f030010
 			public const int MessageFragment = 2130903056;
+			
+			// aapt resource value: 0x7f03006c
+			public const int NewDirectoryInputLayout = 2130903148;
 			
 			// aapt resource value: 0x7f030011
 			public const int NewFolder = 2130903057;
@@ -2328,6 +3597,12 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f030017
 			public const int OverlayToggleButton = 2130903063;
 			
+			// aapt resource value: 0x7f03006d
+			public const int Page_VideoPreview = 2130903149;
+			
+			// aapt resource value: 0x7f03006e
+			public const int place_new_location_layout = 2130903150;
+			
 			// aapt resource value: 0x7f030018
 			public const int PlaceSearch = 2130903064;
 			
@@ -2342,6 +3617,9 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f03001c
 			public const int PreferencesGeneral = 2130903068;
+			
+			// aapt resource value: 0x7f03006f
+			public const int PreferenceSlider = 2130903151;
 			
 			// aapt resource value: 0x7f03001d
 			public const int PreferencesMain = 2130903069;
@@ -2373,20 +3651,38 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f030026
 			public const int Premium = 2130903078;
 			
+			// aapt resource value: 0x7f030070
+			public const int Radar = 2130903152;
+			
+			// aapt resource value: 0x7f030071
+			public const int RadarDashboard = 2130903153;
+			
 			// aapt resource value: 0x7f030027
 			public const int RadarFragment = 2130903079;
 			
 			// aapt resource value: 0x7f030028
 			public const int RadarLayout = 2130903080;
 			
+			// aapt resource value: 0x7f030072
+			public const int RadarRadarDashboard = 2130903154;
+			
+			// aapt resource value: 0x7f030073
+			public const int RadarSpeedometerDashboard = 2130903155;
+			
 			// aapt resource value: 0x7f030029
 			public const int RadarSpeedometerLayout = 2130903081;
+			
+			// aapt resource value: 0x7f030074
+			public const int ReportButtonOverlay = 2130903156;
 			
 			// aapt resource value: 0x7f03002a
 			public const int ReportFragmentDetail = 2130903082;
 			
 			// aapt resource value: 0x7f03002b
 			public const int ReportFragmentMain = 2130903083;
+			
+			// aapt resource value: 0x7f030075
+			public const int ReportMainFragment = 2130903157;
 			
 			// aapt resource value: 0x7f03002c
 			public const int RouteDetail = 2130903084;
@@ -2397,17 +3693,29 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f03002e
 			public const int SpeedcamMapInfoWindow = 2130903086;
 			
+			// aapt resource value: 0x7f030076
+			public const int SpeedcamWarningOverlay = 2130903158;
+			
+			// aapt resource value: 0x7f030077
+			public const int SpeedlimitOverlay = 2130903159;
+			
 			// aapt resource value: 0x7f03002f
 			public const int SpeedLimitPicker = 2130903087;
 			
 			// aapt resource value: 0x7f030030
 			public const int SpeedlimitSliderDialog = 2130903088;
 			
+			// aapt resource value: 0x7f030078
+			public const int Speedometer = 2130903160;
+			
 			// aapt resource value: 0x7f030031
 			public const int SpeedometerFragment = 2130903089;
 			
 			// aapt resource value: 0x7f030032
 			public const int SpeedometerRadarFragment = 2130903090;
+			
+			// aapt resource value: 0x7f030079
+			public const int SpeedOverlay = 2130903161;
 			
 			// aapt resource value: 0x7f030033
 			public const int Splash = 2130903091;
@@ -2421,11 +3729,20 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f030036
 			public const int TeaserFragment = 2130903094;
 			
+			// aapt resource value: 0x7f03007a
+			public const int ToggleOverlay = 2130903162;
+			
 			// aapt resource value: 0x7f030037
 			public const int TrialExpiredExtend = 2130903095;
 			
 			// aapt resource value: 0x7f030038
 			public const int TrialExpiredFinal = 2130903096;
+			
+			// aapt resource value: 0x7f03007b
+			public const int triplog_detail_fragment = 2130903163;
+			
+			// aapt resource value: 0x7f03007c
+			public const int triplog_list_fragment_layout = 2130903164;
 			
 			// aapt resource value: 0x7f030039
 			public const int TriplogDetail = 2130903097;
@@ -2441,6 +3758,12 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f03003d
 			public const int TriplogList_Item = 2130903101;
+			
+			// aapt resource value: 0x7f03007d
+			public const int TripLogListDividerRowView = 2130903165;
+			
+			// aapt resource value: 0x7f03007e
+			public const int TripLogListViewRow = 2130903166;
 			
 			// aapt resource value: 0x7f03003e
 			public const int Tutorial = 2130903102;
@@ -2472,6 +3795,12 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f030047
 			public const int TutorialWelcome = 2130903111;
 			
+			// aapt resource value: 0x7f03007f
+			public const int video_list_fragment_inner = 2130903167;
+			
+			// aapt resource value: 0x7f030080
+			public const int video_list_fragment_layout = 2130903168;
+			
 			// aapt resource value: 0x7f030048
 			public const int VideoList = 2130903112;
 			
@@ -2483,6 +3812,9 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f03004b
 			public const int VideoView = 2130903115;
+			
+			// aapt resource value: 0x7f030081
+			public const int ViewMenuButton = 2130903169;
 			
 			// aapt resource value: 0x7f03004c
 			public const int VoiceList_Item = 2130903116;
@@ -2498,6 +3830,12 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f030050
 			public const int Widget_Main = 2130903120;
+			
+			// aapt resource value: 0x7f030082
+			public const int WidgetLayout = 2130903170;
+			
+			// aapt resource value: 0x7f030083
+			public const int WidgetListItem = 2130903171;
 			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -2524,10 +3862,32 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0f0004
 			public const int VideoListMenu = 2131689476;
 			
+			// aapt resource value: 0x7f0f0005
+			public const int triplog_details_actions = 2131689477;
+			
+			// aapt resource value: 0x7f0f0006
+			public const int triplog_list_menu = 2131689478;
+			
+			// aapt resource value: 0x7f0f0007
+			public const int video_storage_menu = 2131689479;
+			
 			static Menu() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
 			}
 			private Menu() {
+			}
+		}
+		
+		public partial class Mipmap
+		{
+			
+			// aapt resource value: 0x7f100000
+			public const int appicon = 2131755008;
+			
+			static Mipmap() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			private Mipmap() {
 			}
 		}
 		
@@ -2556,8 +3916,65 @@ namespace SpeedcamApp {
 		public partial class String
 		{
 			
+			// aapt resource value: 0x7f07022e
+			public const int ABTEST_OVERLAY_PREMIUM_ACTIVE = 2131165742;
+			
+			// aapt resource value: 0x7f07022f
+			public const int ABTEST_OVERLAY_PREMIUM_ACTIVE_LIFETIME = 2131165743;
+			
+			// aapt resource value: 0x7f070230
+			public const int ABTEST_OVERLAY_PREMIUM_ACTIVE_SUBSCRIPTION = 2131165744;
+			
+			// aapt resource value: 0x7f070231
+			public const int ABTEST_OVERLAY_PREMIUM_BILLING_UNAVAILABLE = 2131165745;
+			
+			// aapt resource value: 0x7f070232
+			public const int ABTEST_OVERLAY_PREMIUM_ERROR = 2131165746;
+			
+			// aapt resource value: 0x7f070233
+			public const int ABTEST_OVERLAY_PREMIUM_ITEM_ALREADY_OWNED = 2131165747;
+			
+			// aapt resource value: 0x7f070234
+			public const int ABTEST_OVERLAY_PREMIUM_NODATA = 2131165748;
+			
+			// aapt resource value: 0x7f070235
+			public const int ABTEST_OVERLAY_PREMIUM_NO_INTERNET = 2131165749;
+			
+			// aapt resource value: 0x7f070236
+			public const int ABTEST_OVERLAY_PREMIUM_SERVICE_UNAVAILABLE = 2131165750;
+			
+			// aapt resource value: 0x7f070237
+			public const int ABTEST_OVERLAY_PREMIUM_TEASER_LOADING = 2131165751;
+			
+			// aapt resource value: 0x7f070238
+			public const int ActivityExportEmailSubject = 2131165752;
+			
+			// aapt resource value: 0x7f070239
+			public const int ActivityExportFilename = 2131165753;
+			
 			// aapt resource value: 0x7f070023
 			public const int ApplicationName = 2131165219;
+			
+			// aapt resource value: 0x7f07023a
+			public const int Cancel = 2131165754;
+			
+			// aapt resource value: 0x7f07023b
+			public const int CouldNotStartCamera = 2131165755;
+			
+			// aapt resource value: 0x7f07023c
+			public const int Currently_recording = 2131165756;
+			
+			// aapt resource value: 0x7f07023d
+			public const int ExitBackAgainToClose = 2131165757;
+			
+			// aapt resource value: 0x7f07023e
+			public const int Feet = 2131165758;
+			
+			// aapt resource value: 0x7f07023f
+			public const int HUD_SpeedUnitImperial = 2131165759;
+			
+			// aapt resource value: 0x7f070240
+			public const int HUD_SpeedUnitMetric = 2131165760;
 			
 			// aapt resource value: 0x7f0701f5
 			public const int HUD_speedunits_Kmh = 2131165685;
@@ -2567,6 +3984,75 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f070022
 			public const int Hello = 2131165218;
+			
+			// aapt resource value: 0x7f070241
+			public const int Jiggle1 = 2131165761;
+			
+			// aapt resource value: 0x7f070242
+			public const int NO = 2131165762;
+			
+			// aapt resource value: 0x7f070243
+			public const int No = 2131165763;
+			
+			// aapt resource value: 0x7f070244
+			public const int NotificationEveningNewRouteTitle = 2131165764;
+			
+			// aapt resource value: 0x7f070245
+			public const int NotificationMorningNewRouteTitle = 2131165765;
+			
+			// aapt resource value: 0x7f070246
+			public const int OK = 2131165766;
+			
+			// aapt resource value: 0x7f070247
+			public const int Older = 2131165767;
+			
+			// aapt resource value: 0x7f070248
+			public const int PremiumNeededMessage = 2131165768;
+			
+			// aapt resource value: 0x7f070249
+			public const int PremiumNeededTitle = 2131165769;
+			
+			// aapt resource value: 0x7f07024a
+			public const int RTC = 2131165770;
+			
+			// aapt resource value: 0x7f07024b
+			public const int RTF = 2131165771;
+			
+			// aapt resource value: 0x7f07024c
+			public const int RTL = 2131165772;
+			
+			// aapt resource value: 0x7f07024d
+			public const int RTM = 2131165773;
+			
+			// aapt resource value: 0x7f07024e
+			public const int RTP = 2131165774;
+			
+			// aapt resource value: 0x7f07024f
+			public const int RTS = 2131165775;
+			
+			// aapt resource value: 0x7f070250
+			public const int SHARE = 2131165776;
+			
+			// aapt resource value: 0x7f070251
+			public const int Settings_Background_DialogMessage = 2131165777;
+			
+			// aapt resource value: 0x7f070252
+			public const int Settings_Background_DialogTitle = 2131165778;
+			
+			// aapt resource value: 0x7f070253
+			public const int Settings_Warning_Acoustic_Type_Off = 2131165779;
+			
+			// aapt resource value: 0x7f070254
+			public const int Settings_Warning_Acoustic_Type_ValueIn = 2131165780;
+			
+			// aapt resource value: 0x7f070255
+			public const int Settings_Warning_Acoustic_Type_ValueLimit = 2131165781;
+			
+			// aapt resource value: 0x7f070256
+			public const int Settings_Warnings = 2131165782;
+			
+			// aapt resource value: 0x7f070257
+			public const int Started = 2131165783;
 			
 			// aapt resource value: 0x7f070206
 			public const int TTS_GPSLost = 2131165702;
@@ -2646,6 +4132,72 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f07020d
 			public const int TTS_trafficWarning_Address = 2131165709;
 			
+			// aapt resource value: 0x7f070258
+			public const int Today = 2131165784;
+			
+			// aapt resource value: 0x7f070259
+			public const int TourDescBlackbox = 2131165785;
+			
+			// aapt resource value: 0x7f07025a
+			public const int TourDescHud = 2131165786;
+			
+			// aapt resource value: 0x7f07025b
+			public const int TourDescOverlay = 2131165787;
+			
+			// aapt resource value: 0x7f07025c
+			public const int TourDescSpeedCameras = 2131165788;
+			
+			// aapt resource value: 0x7f07025d
+			public const int TourDescSpeedLimit = 2131165789;
+			
+			// aapt resource value: 0x7f07025e
+			public const int TourDescTTS = 2131165790;
+			
+			// aapt resource value: 0x7f07025f
+			public const int TourTitleBlackbox = 2131165791;
+			
+			// aapt resource value: 0x7f070260
+			public const int TourTitleHud = 2131165792;
+			
+			// aapt resource value: 0x7f070261
+			public const int TourTitleOverlay = 2131165793;
+			
+			// aapt resource value: 0x7f070262
+			public const int TourTitleSpeedCameras = 2131165794;
+			
+			// aapt resource value: 0x7f070263
+			public const int TourTitleSpeedLimit = 2131165795;
+			
+			// aapt resource value: 0x7f070264
+			public const int TourTitleTTS = 2131165796;
+			
+			// aapt resource value: 0x7f070265
+			public const int UPGRADE_TO_PREMIUM = 2131165797;
+			
+			// aapt resource value: 0x7f070266
+			public const int UPGRADE_TO_SUBSCRIPTION = 2131165798;
+			
+			// aapt resource value: 0x7f070267
+			public const int UnitKmh = 2131165799;
+			
+			// aapt resource value: 0x7f070268
+			public const int UnitMph = 2131165800;
+			
+			// aapt resource value: 0x7f070269
+			public const int UnknownRouteTimeMessage = 2131165801;
+			
+			// aapt resource value: 0x7f07026a
+			public const int UpgradeToPremium = 2131165802;
+			
+			// aapt resource value: 0x7f07026b
+			public const int YES = 2131165803;
+			
+			// aapt resource value: 0x7f07026c
+			public const int Yes = 2131165804;
+			
+			// aapt resource value: 0x7f07026d
+			public const int Yesterday = 2131165805;
+			
 			// aapt resource value: 0x7f070182
 			public const int about_feedback_CannotSendMail_Desc = 2131165570;
 			
@@ -2679,11 +4231,86 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f07017e
 			public const int about_versionTitle = 2131165566;
 			
+			// aapt resource value: 0x7f07026e
+			public const int actionMenu_help = 2131165806;
+			
+			// aapt resource value: 0x7f07026f
+			public const int action_overlay_settings = 2131165807;
+			
+			// aapt resource value: 0x7f070270
+			public const int activate = 2131165808;
+			
+			// aapt resource value: 0x7f070271
+			public const int ago = 2131165809;
+			
+			// aapt resource value: 0x7f070272
+			public const int alert_main_text2 = 2131165810;
+			
+			// aapt resource value: 0x7f070273
+			public const int alert_notavailable_premiumfeature_button_cancel = 2131165811;
+			
+			// aapt resource value: 0x7f070274
+			public const int alert_notavailable_premiumfeature_button_upgrade = 2131165812;
+			
+			// aapt resource value: 0x7f070275
+			public const int alert_notavailable_premiumfeature_title = 2131165813;
+			
+			// aapt resource value: 0x7f070276
+			public const int alert_notavailable_ttssettings_message = 2131165814;
+			
+			// aapt resource value: 0x7f070277
+			public const int alert_premiumrequired = 2131165815;
+			
+			// aapt resource value: 0x7f070278
+			public const int alert_premiumrequiredspeed = 2131165816;
+			
+			// aapt resource value: 0x7f070279
+			public const int attention = 2131165817;
+			
 			// aapt resource value: 0x7f070001
 			public const int auth_google_play_services_client_facebook_display_name = 2131165185;
 			
 			// aapt resource value: 0x7f070000
 			public const int auth_google_play_services_client_google_display_name = 2131165184;
+			
+			// aapt resource value: 0x7f07027a
+			public const int avg_speed_tag = 2131165818;
+			
+			// aapt resource value: 0x7f07027b
+			public const int blackbox_recording_interrupted = 2131165819;
+			
+			// aapt resource value: 0x7f07027c
+			public const int blackbox_recording_paused_gps_lost = 2131165820;
+			
+			// aapt resource value: 0x7f07027d
+			public const int blackbox_recording_resumed_gps_found = 2131165821;
+			
+			// aapt resource value: 0x7f07027e
+			public const int blackbox_recording_running_out_of_storage_space = 2131165822;
+			
+			// aapt resource value: 0x7f07027f
+			public const int blackbox_recording_started = 2131165823;
+			
+			// aapt resource value: 0x7f070280
+			public const int blackbox_recording_stopped = 2131165824;
+			
+			// aapt resource value: 0x7f070281
+			public const int blackbox_settings_dialog_title = 2131165825;
+			
+			// aapt resource value: 0x7f070282
+			public const int blackbox_turned_off = 2131165826;
+			
+			// aapt resource value: 0x7f070283
+			public const int camera_record = 2131165827;
+			
+			// aapt resource value: 0x7f070284
+			public const int cancel = 2131165828;
+			
+			// aapt resource value: 0x7f070285
+			public const int checkbox_widget_and_alerts = 2131165829;
+			
+			// aapt resource value: 0x7f070286
+			public const int close = 2131165830;
 			
 			// aapt resource value: 0x7f070004
 			public const int common_android_wear_notification_needs_update_text = 2131165188;
@@ -2693,6 +4320,9 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f07000f
 			public const int common_android_wear_update_title = 2131165199;
+			
+			// aapt resource value: 0x7f070287
+			public const int common_error = 2131165831;
 			
 			// aapt resource value: 0x7f07001f
 			public const int common_google_play_services_api_unavailable_text = 2131165215;
@@ -2781,6 +4411,9 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f07001d
 			public const int common_signin_button_text_long = 2131165213;
 			
+			// aapt resource value: 0x7f070288
+			public const int connection_lost = 2131165832;
+			
 			// aapt resource value: 0x7f0701d2
 			public const int corruptedvideo_confirmCancel = 2131165650;
 			
@@ -2793,6 +4426,15 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0701d0
 			public const int corruptedvideo_confirmTitle = 2131165648;
 			
+			// aapt resource value: 0x7f070289
+			public const int create = 2131165833;
+			
+			// aapt resource value: 0x7f07028a
+			public const int customerservice_describe_problem = 2131165834;
+			
+			// aapt resource value: 0x7f07028b
+			public const int customerservice_send_title = 2131165835;
+			
 			// aapt resource value: 0x7f0701cf
 			public const int dashcam_camera_access_denied_cancel = 2131165647;
 			
@@ -2804,6 +4446,72 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f0701cc
 			public const int dashcam_camera_access_denied_title = 2131165644;
+			
+			// aapt resource value: 0x7f07028c
+			public const int dashcam_optimal = 2131165836;
+			
+			// aapt resource value: 0x7f07028d
+			public const int dashcam_optimal_message = 2131165837;
+			
+			// aapt resource value: 0x7f07028e
+			public const int date_time_fmt = 2131165838;
+			
+			// aapt resource value: 0x7f07028f
+			public const int default_folder = 2131165839;
+			
+			// aapt resource value: 0x7f070290
+			public const int deleteMultipleTriplogsQuery = 2131165840;
+			
+			// aapt resource value: 0x7f070291
+			public const int deleteTriplogs_Success = 2131165841;
+			
+			// aapt resource value: 0x7f070292
+			public const int deleteTriplogs_Title = 2131165842;
+			
+			// aapt resource value: 0x7f070293
+			public const int destination_tag = 2131165843;
+			
+			// aapt resource value: 0x7f070294
+			public const int distance_tag = 2131165844;
+			
+			// aapt resource value: 0x7f070295
+			public const int duration_tag = 2131165845;
+			
+			// aapt resource value: 0x7f070296
+			public const int earlier_today_tag = 2131165846;
+			
+			// aapt resource value: 0x7f070297
+			public const int error = 2131165847;
+			
+			// aapt resource value: 0x7f070298
+			public const int error_computing_route_cannot_obtain_position = 2131165848;
+			
+			// aapt resource value: 0x7f070299
+			public const int error_computing_route_no_position = 2131165849;
+			
+			// aapt resource value: 0x7f07029a
+			public const int error_computing_route_no_response = 2131165850;
+			
+			// aapt resource value: 0x7f07029b
+			public const int error_invalid_folder = 2131165851;
+			
+			// aapt resource value: 0x7f07029c
+			public const int error_no_gps = 2131165852;
+			
+			// aapt resource value: 0x7f07029d
+			public const int error_sending_speedcam = 2131165853;
+			
+			// aapt resource value: 0x7f07029e
+			public const int exportFailedTitle = 2131165854;
+			
+			// aapt resource value: 0x7f07029f
+			public const int exportTriplogFailedRetry = 2131165855;
+			
+			// aapt resource value: 0x7f0702a0
+			public const int exportingTriplog = 2131165856;
+			
+			// aapt resource value: 0x7f0702a1
+			public const int exportingTriplogSuccessful = 2131165857;
 			
 			// aapt resource value: 0x7f070049
 			public const int general_button_back = 2131165257;
@@ -2828,6 +4536,9 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f070047
 			public const int general_button_yes = 2131165255;
+			
+			// aapt resource value: 0x7f0702a2
+			public const int general_cancel = 2131165858;
 			
 			// aapt resource value: 0x7f070043
 			public const int general_language_ar = 2131165251;
@@ -2871,6 +4582,9 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f070040
 			public const int general_language_tr = 2131165248;
 			
+			// aapt resource value: 0x7f0702a3
+			public const int general_location_notavailable = 2131165859;
+			
 			// aapt resource value: 0x7f07004c
 			public const int general_notification_ServiceRunning = 2131165260;
 			
@@ -2879,6 +4593,9 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f07004d
 			public const int general_notification_SpeedcamDbUpdatedTitle = 2131165261;
+			
+			// aapt resource value: 0x7f0702a4
+			public const int general_okay = 2131165860;
 			
 			// aapt resource value: 0x7f070031
 			public const int general_speedcamType_Closure = 2131165233;
@@ -2930,6 +4647,21 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f070033
 			public const int general_zoneType_ZoneSpeedCamera = 2131165235;
+			
+			// aapt resource value: 0x7f0702a5
+			public const int gps_coords_fmt = 2131165861;
+			
+			// aapt resource value: 0x7f0702a6
+			public const int gps_inaccurate = 2131165862;
+			
+			// aapt resource value: 0x7f0702a7
+			public const int gps_not_enabled = 2131165863;
+			
+			// aapt resource value: 0x7f0702a8
+			public const int gps_not_enabled_app_closes = 2131165864;
+			
+			// aapt resource value: 0x7f0702a9
+			public const int gps_not_enabled_show_settings = 2131165865;
 			
 			// aapt resource value: 0x7f07022b
 			public const int help_answer_dashcam = 2131165739;
@@ -2984,6 +4716,12 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f070226
 			public const int help_question_voting = 2131165734;
+			
+			// aapt resource value: 0x7f0702aa
+			public const int home = 2131165866;
+			
+			// aapt resource value: 0x7f0702ab
+			public const int info = 2131165867;
 			
 			// aapt resource value: 0x7f0701d8
 			public const int intro_features_freeTitle = 2131165656;
@@ -3078,6 +4816,51 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0701d5
 			public const int intro_welcome_welcomeText = 2131165653;
 			
+			// aapt resource value: 0x7f0702ac
+			public const int kmh = 2131165868;
+			
+			// aapt resource value: 0x7f0702ad
+			public const int label_cancel = 2131165869;
+			
+			// aapt resource value: 0x7f0702ae
+			public const int label_gopremium = 2131165870;
+			
+			// aapt resource value: 0x7f0702af
+			public const int label_kmh = 2131165871;
+			
+			// aapt resource value: 0x7f0702b0
+			public const int label_mph = 2131165872;
+			
+			// aapt resource value: 0x7f0702b1
+			public const int label_speedalerts = 2131165873;
+			
+			// aapt resource value: 0x7f0702b2
+			public const int label_speedlimit = 2131165874;
+			
+			// aapt resource value: 0x7f0702b3
+			public const int lbl_backgroundCheck_overlay_dialog_message = 2131165875;
+			
+			// aapt resource value: 0x7f0702b4
+			public const int lbl_cancel = 2131165876;
+			
+			// aapt resource value: 0x7f0702b5
+			public const int lbl_no = 2131165877;
+			
+			// aapt resource value: 0x7f0702b6
+			public const int lbl_premiumOnlyScreen_subTitle = 2131165878;
+			
+			// aapt resource value: 0x7f0702b7
+			public const int lbl_premiumOnly_dialog_title = 2131165879;
+			
+			// aapt resource value: 0x7f0702b8
+			public const int lbl_save = 2131165880;
+			
+			// aapt resource value: 0x7f0702b9
+			public const int lbl_showPremium = 2131165881;
+			
+			// aapt resource value: 0x7f0702ba
+			public const int lbl_yes = 2131165882;
+			
 			// aapt resource value: 0x7f070024
 			public const int library_name = 2131165220;
 			
@@ -3105,6 +4888,9 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f07009b
 			public const int list_screenTitle_WP = 2131165339;
 			
+			// aapt resource value: 0x7f0702bb
+			public const int loading = 2131165883;
+			
 			// aapt resource value: 0x7f0700a3
 			public const int location_LocationServices = 2131165347;
 			
@@ -3113,6 +4899,9 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f0700a2
 			public const int location_Title = 2131165346;
+			
+			// aapt resource value: 0x7f0702bc
+			public const int lock_file_locked = 2131165884;
 			
 			// aapt resource value: 0x7f070051
 			public const int main_GPSstatus_Disabled = 2131165265;
@@ -3339,6 +5128,9 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0701d4
 			public const int map_screenTitle = 2131165652;
 			
+			// aapt resource value: 0x7f0702bd
+			public const int max_speed_tag = 2131165885;
+			
 			// aapt resource value: 0x7f0701f4
 			public const int menu_HUD = 2131165684;
 			
@@ -3378,11 +5170,107 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f07010e
 			public const int menu_triplogShort = 2131165454;
 			
+			// aapt resource value: 0x7f0702be
+			public const int menutextview2 = 2131165886;
+			
+			// aapt resource value: 0x7f0702bf
+			public const int menutextview3_premium_locked = 2131165887;
+			
+			// aapt resource value: 0x7f0702c0
+			public const int menutextview3_premium_unlocked = 2131165888;
+			
+			// aapt resource value: 0x7f0702c1
+			public const int menutextview4 = 2131165889;
+			
+			// aapt resource value: 0x7f0702c2
+			public const int menutextview5 = 2131165890;
+			
+			// aapt resource value: 0x7f0702c3
+			public const int menutextview6 = 2131165891;
+			
+			// aapt resource value: 0x7f0702c4
+			public const int menutextview7 = 2131165892;
+			
+			// aapt resource value: 0x7f0702c5
+			public const int meters = 2131165893;
+			
+			// aapt resource value: 0x7f0702c6
+			public const int minutes = 2131165894;
+			
+			// aapt resource value: 0x7f0702c7
+			public const int mph = 2131165895;
+			
+			// aapt resource value: 0x7f0702c8
+			public const int newFolder = 2131165896;
+			
+			// aapt resource value: 0x7f0702c9
+			public const int no = 2131165897;
+			
+			// aapt resource value: 0x7f0702ca
+			public const int no_internet_connection = 2131165898;
+			
+			// aapt resource value: 0x7f0702cb
+			public const int no_range_enforcement = 2131165899;
+			
+			// aapt resource value: 0x7f0702cc
+			public const int no_range_enforcement_low_speed = 2131165900;
+			
+			// aapt resource value: 0x7f0702cd
+			public const int no_way = 2131165901;
+			
 			// aapt resource value: 0x7f07021a
 			public const int notification_DailyAlert_HomeToWorkTitle = 2131165722;
 			
 			// aapt resource value: 0x7f07021b
 			public const int notification_DailyAlert_WorkToHomeTitle = 2131165723;
+			
+			// aapt resource value: 0x7f0702ce
+			public const int off = 2131165902;
+			
+			// aapt resource value: 0x7f0702cf
+			public const int ok = 2131165903;
+			
+			// aapt resource value: 0x7f0702d0
+			public const int on = 2131165904;
+			
+			// aapt resource value: 0x7f0702d1
+			public const int please_reply = 2131165905;
+			
+			// aapt resource value: 0x7f0702d2
+			public const int prefTitle_resolutionForDistances = 2131165906;
+			
+			// aapt resource value: 0x7f0702d3
+			public const int prefTitle_speedLimitOffset = 2131165907;
+			
+			// aapt resource value: 0x7f0702d4
+			public const int pref_description_email = 2131165908;
+			
+			// aapt resource value: 0x7f0702d5
+			public const int pref_place_not_configured = 2131165909;
+			
+			// aapt resource value: 0x7f0702d6
+			public const int pref_thanks_ok = 2131165910;
+			
+			// aapt resource value: 0x7f0702d7
+			public const int pref_thanks_title = 2131165911;
+			
+			// aapt resource value: 0x7f0702d8
+			public const int pref_travel_route_0 = 2131165912;
+			
+			// aapt resource value: 0x7f0702d9
+			public const int pref_travel_route_1 = 2131165913;
+			
+			// aapt resource value: 0x7f0702da
+			public const int pref_travel_route_2 = 2131165914;
+			
+			// aapt resource value: 0x7f0702db
+			public const int pref_travel_route_3 = 2131165915;
+			
+			// aapt resource value: 0x7f0702dc
+			public const int prefs_report_a_bug = 2131165916;
+			
+			// aapt resource value: 0x7f0702dd
+			public const int prefs_report_a_bug_email_subject = 2131165917;
 			
 			// aapt resource value: 0x7f070165
 			public const int premium_button_freeTrial = 2131165541;
@@ -3548,6 +5436,60 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f07016b
 			public const int premium_trial_until = 2131165547;
+			
+			// aapt resource value: 0x7f0702de
+			public const int purchase_error_message = 2131165918;
+			
+			// aapt resource value: 0x7f0702df
+			public const int purchase_error_message_already_owned = 2131165919;
+			
+			// aapt resource value: 0x7f0702e0
+			public const int purchase_error_message_bad_response = 2131165920;
+			
+			// aapt resource value: 0x7f0702e1
+			public const int purchase_error_message_billing_unavailable = 2131165921;
+			
+			// aapt resource value: 0x7f0702e2
+			public const int purchase_error_message_service_unavailable = 2131165922;
+			
+			// aapt resource value: 0x7f0702e3
+			public const int purchase_message_speedcam = 2131165923;
+			
+			// aapt resource value: 0x7f0702e4
+			public const int purchase_message_speedcam_warnings = 2131165924;
+			
+			// aapt resource value: 0x7f0702e5
+			public const int purchase_message_warnings = 2131165925;
+			
+			// aapt resource value: 0x7f0702e6
+			public const int range_camera_sent_for_validation = 2131165926;
+			
+			// aapt resource value: 0x7f0702e7
+			public const int rate_now = 2131165927;
+			
+			// aapt resource value: 0x7f0702e8
+			public const int rate_the_app = 2131165928;
+			
+			// aapt resource value: 0x7f0702e9
+			public const int rate_title = 2131165929;
+			
+			// aapt resource value: 0x7f0702ea
+			public const int remove_video_question = 2131165930;
+			
+			// aapt resource value: 0x7f0702eb
+			public const int remove_videos_question = 2131165931;
+			
+			// aapt resource value: 0x7f0702ec
+			public const int select = 2131165932;
+			
+			// aapt resource value: 0x7f0702ed
+			public const int selectFolder = 2131165933;
+			
+			// aapt resource value: 0x7f0702ee
+			public const int service_offline_lost_status = 2131165934;
+			
+			// aapt resource value: 0x7f0702ef
+			public const int settings = 2131165935;
 			
 			// aapt resource value: 0x7f0700a8
 			public const int settings_About_submenuTitle = 2131165352;
@@ -3759,8 +5701,14 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0700e7
 			public const int settings_dashcam_warningTitle = 2131165415;
 			
+			// aapt resource value: 0x7f0702f0
+			public const int settings_feedback_chooser = 2131165936;
+			
 			// aapt resource value: 0x7f0700c2
 			public const int settings_goPremium = 2131165378;
+			
+			// aapt resource value: 0x7f0702f1
+			public const int settings_imperial = 2131165937;
 			
 			// aapt resource value: 0x7f0700bd
 			public const int settings_market_OtherApps = 2131165373;
@@ -3770,6 +5718,18 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f0700bb
 			public const int settings_market_Title = 2131165371;
+			
+			// aapt resource value: 0x7f0702f2
+			public const int settings_menu_about = 2131165938;
+			
+			// aapt resource value: 0x7f0702f3
+			public const int settings_menu_general = 2131165939;
+			
+			// aapt resource value: 0x7f0702f4
+			public const int settings_metric = 2131165940;
+			
+			// aapt resource value: 0x7f0702f5
+			public const int settings_new_folder = 2131165941;
 			
 			// aapt resource value: 0x7f0700cf
 			public const int settings_premiumFeature_cancel = 2131165391;
@@ -3782,6 +5742,9 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f0700cc
 			public const int settings_premiumFeature_title = 2131165388;
+			
+			// aapt resource value: 0x7f0702f6
+			public const int settings_reporttechdata = 2131165942;
 			
 			// aapt resource value: 0x7f0700a5
 			public const int settings_screenTitle = 2131165349;
@@ -3822,6 +5785,12 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0700c9
 			public const int settings_speedalertOption_Real = 2131165385;
 			
+			// aapt resource value: 0x7f0702f7
+			public const int settings_system = 2131165943;
+			
+			// aapt resource value: 0x7f0702f8
+			public const int settings_tts_disabled = 2131165944;
+			
 			// aapt resource value: 0x7f0700bf
 			public const int settings_unitsystemOption_Imperial = 2131165375;
 			
@@ -3852,6 +5821,72 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0700fb
 			public const int settings_widget_submenuTitle = 2131165435;
 			
+			// aapt resource value: 0x7f0702f9
+			public const int share_links_title = 2131165945;
+			
+			// aapt resource value: 0x7f0702fa
+			public const int sound_settings = 2131165946;
+			
+			// aapt resource value: 0x7f0702fb
+			public const int speedcam_already_reported = 2131165947;
+			
+			// aapt resource value: 0x7f0702fc
+			public const int speedcam_cannot_be_reported_yet = 2131165948;
+			
+			// aapt resource value: 0x7f0702fd
+			public const int speedcam_type_averagespeed = 2131165949;
+			
+			// aapt resource value: 0x7f0702fe
+			public const int speedcam_type_fixed_forward = 2131165950;
+			
+			// aapt resource value: 0x7f0702ff
+			public const int speedcam_type_fixed_rear = 2131165951;
+			
+			// aapt resource value: 0x7f070300
+			public const int speedcam_type_mobiletraffic = 2131165952;
+			
+			// aapt resource value: 0x7f070301
+			public const int speedcam_type_redlight = 2131165953;
+			
+			// aapt resource value: 0x7f070302
+			public const int speedcam_type_traffic = 2131165954;
+			
+			// aapt resource value: 0x7f070303
+			public const int speedcam_type_traffic_warden = 2131165955;
+			
+			// aapt resource value: 0x7f070304
+			public const int speedcam_warning_disabled = 2131165956;
+			
+			// aapt resource value: 0x7f070305
+			public const int speedunit_kmh = 2131165957;
+			
+			// aapt resource value: 0x7f070306
+			public const int speedunit_mph = 2131165958;
+			
+			// aapt resource value: 0x7f070307
+			public const int start_location_tag = 2131165959;
+			
+			// aapt resource value: 0x7f070308
+			public const int startend_time_fmt = 2131165960;
+			
+			// aapt resource value: 0x7f070309
+			public const int status_premium_expired_amtm = 2131165961;
+			
+			// aapt resource value: 0x7f07030a
+			public const int status_premium_expired_premium = 2131165962;
+			
+			// aapt resource value: 0x7f07030b
+			public const int thank_you = 2131165963;
+			
+			// aapt resource value: 0x7f07030c
+			public const int this_feature_requires_internet = 2131165964;
+			
+			// aapt resource value: 0x7f07030d
+			public const int title_licenses = 2131165965;
+			
+			// aapt resource value: 0x7f07030e
+			public const int today_tag = 2131165966;
+			
 			// aapt resource value: 0x7f070174
 			public const int trialExpired_ExtendText = 2131165556;
 			
@@ -3869,6 +5904,9 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f070178
 			public const int trialExpired_UseFree = 2131165560;
+			
+			// aapt resource value: 0x7f07030f
+			public const int trip = 2131165967;
 			
 			// aapt resource value: 0x7f07012b
 			public const int triplog_action_Delete = 2131165483;
@@ -3906,6 +5944,9 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f070122
 			public const int triplog_detail_screenTitle = 2131165474;
 			
+			// aapt resource value: 0x7f070310
+			public const int triplog_detail_title = 2131165968;
+			
 			// aapt resource value: 0x7f07013b
 			public const int triplog_export_EmailSubject = 2131165499;
 			
@@ -3929,6 +5970,9 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f070120
 			public const int triplog_list_previous = 2131165472;
+			
+			// aapt resource value: 0x7f070311
+			public const int triplog_list_title = 2131165969;
 			
 			// aapt resource value: 0x7f07012f
 			public const int triplog_message_DeleteConfirmText = 2131165487;
@@ -3972,6 +6016,18 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f07011f
 			public const int triplog_screenTitle = 2131165471;
 			
+			// aapt resource value: 0x7f070312
+			public const int tts_missing_data = 2131165970;
+			
+			// aapt resource value: 0x7f070313
+			public const int tts_premium_recall = 2131165971;
+			
+			// aapt resource value: 0x7f070314
+			public const int txt_no_triplogs = 2131165972;
+			
+			// aapt resource value: 0x7f070315
+			public const int upload = 2131165973;
+			
 			// aapt resource value: 0x7f0701cb
 			public const int video_camera_error = 2131165643;
 			
@@ -4001,6 +6057,9 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f070187
 			public const int video_list_DeleteSingleConfirmText = 2131165575;
+			
+			// aapt resource value: 0x7f070316
+			public const int video_list_cancel_upload_toast = 2131165974;
 			
 			// aapt resource value: 0x7f0701a5
 			public const int video_list_cloudCancel = 2131165605;
@@ -4059,6 +6118,24 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0701a3
 			public const int video_list_cloudUploading = 2131165603;
 			
+			// aapt resource value: 0x7f070317
+			public const int video_list_cloud_empty_text1 = 2131165975;
+			
+			// aapt resource value: 0x7f070318
+			public const int video_list_cloud_empty_text2 = 2131165976;
+			
+			// aapt resource value: 0x7f070319
+			public const int video_list_damaged_video_cancel = 2131165977;
+			
+			// aapt resource value: 0x7f07031a
+			public const int video_list_damaged_video_delete = 2131165978;
+			
+			// aapt resource value: 0x7f07031b
+			public const int video_list_damaged_video_message = 2131165979;
+			
+			// aapt resource value: 0x7f07031c
+			public const int video_list_damaged_video_title = 2131165980;
+			
 			// aapt resource value: 0x7f070193
 			public const int video_list_deselectAll = 2131165587;
 			
@@ -4088,6 +6165,9 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f07018b
 			public const int video_list_exporting = 2131165579;
+			
+			// aapt resource value: 0x7f07031d
+			public const int video_list_loop_title = 2131165981;
 			
 			// aapt resource value: 0x7f0701ab
 			public const int video_list_mailSubject = 2131165611;
@@ -4119,8 +6199,17 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f070195
 			public const int video_list_noTemporary_Title = 2131165589;
 			
+			// aapt resource value: 0x7f07031e
+			public const int video_list_recording_ring_empty_text = 2131165982;
+			
+			// aapt resource value: 0x7f07031f
+			public const int video_list_recording_saved_empty_text = 2131165983;
+			
 			// aapt resource value: 0x7f070198
 			public const int video_list_savedTitle = 2131165592;
+			
+			// aapt resource value: 0x7f070320
+			public const int video_list_saved_but_not_uploaded_title = 2131165984;
 			
 			// aapt resource value: 0x7f070199
 			public const int video_list_screenTitle = 2131165593;
@@ -4133,6 +6222,12 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f07019a
 			public const int video_list_temporaryTitle = 2131165594;
+			
+			// aapt resource value: 0x7f070321
+			public const int video_list_title = 2131165985;
+			
+			// aapt resource value: 0x7f070322
+			public const int video_list_uploaded_title = 2131165986;
 			
 			// aapt resource value: 0x7f0701bc
 			public const int video_lowSpace_failedText = 2131165628;
@@ -4188,6 +6283,12 @@ namespace SpeedcamApp {
 			// aapt resource value: 0x7f0701ca
 			public const int video_preview_startRecordingHint = 2131165642;
 			
+			// aapt resource value: 0x7f070323
+			public const int video_remove_lock_failed = 2131165987;
+			
+			// aapt resource value: 0x7f070324
+			public const int voice_cues = 2131165988;
+			
 			// aapt resource value: 0x7f070086
 			public const int warning_button_Confirm = 2131165318;
 			
@@ -4229,6 +6330,24 @@ namespace SpeedcamApp {
 			
 			// aapt resource value: 0x7f070215
 			public const int widget_warnings = 2131165717;
+			
+			// aapt resource value: 0x7f070325
+			public const int wifi_access_required = 2131165989;
+			
+			// aapt resource value: 0x7f070326
+			public const int wifi_access_required_message = 2131165990;
+			
+			// aapt resource value: 0x7f070327
+			public const int work = 2131165991;
+			
+			// aapt resource value: 0x7f070328
+			public const int yes = 2131165992;
+			
+			// aapt resource value: 0x7f070329
+			public const int yes_continue = 2131165993;
+			
+			// aapt resource value: 0x7f07032a
+			public const int yesterday_tag = 2131165994;
 			
 			static String() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -4313,8 +6432,41 @@ namespace SpeedcamApp {
 		public partial class Xml
 		{
 			
+			// aapt resource value: 0x7f050001
+			public const int DashcamPreferences = 2131034113;
+			
+			// aapt resource value: 0x7f050002
+			public const int MainPreferences = 2131034114;
+			
+			// aapt resource value: 0x7f050003
+			public const int PreferenceFragment = 2131034115;
+			
+			// aapt resource value: 0x7f050004
+			public const int SpeedAlertFragment = 2131034116;
+			
+			// aapt resource value: 0x7f050005
+			public const int WarningPreferences = 2131034117;
+			
+			// aapt resource value: 0x7f050006
+			public const int copyrightsSettings = 2131034118;
+			
+			// aapt resource value: 0x7f050007
+			public const int overlay_settings = 2131034119;
+			
+			// aapt resource value: 0x7f050008
+			public const int preferences = 2131034120;
+			
+			// aapt resource value: 0x7f050009
+			public const int sounds = 2131034121;
+			
 			// aapt resource value: 0x7f050000
 			public const int speedcamapp_widget_provider = 2131034112;
+			
+			// aapt resource value: 0x7f05000a
+			public const int ui_about_preferences = 2131034122;
+			
+			// aapt resource value: 0x7f05000b
+			public const int ui_general_preferences = 2131034123;
 			
 			static Xml() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
