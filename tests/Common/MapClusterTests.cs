@@ -13,7 +13,7 @@ namespace Tests.Common
         private static SpeedcamPin Pin(int lat, int lon, params int[] ids)
         {
             var pin = new SpeedcamPin { ClusterLatitude = lat, ClusterLongitude = lon, ClusterLatitudeHeight = 100, ClusterLongitudeWidth = 100, Speedcams = new SpeedcamAppCollection() };
-            foreach (var id in ids) pin.Speedcams.Add(new SpeedcamApp { SpeedcamId = id, Latitude = lat + id, Longitude = lon + 2 * id });
+            foreach (var id in ids) pin.Speedcams.Add(new Model.SpeedcamApp { SpeedcamId = id, Latitude = lat + id, Longitude = lon + 2 * id });
             return pin;
         }
 

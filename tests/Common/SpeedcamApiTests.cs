@@ -113,7 +113,7 @@ namespace Tests.Common
         {
             int status = 0;
             using var server = new FakeServer(r => (200, "{\"result\":" + status + "}"));
-            var rate = new SpeedcamAppRate { Action = 2, Speedcam = new SpeedcamApp { SpeedcamId = 7 } };
+            var rate = new SpeedcamAppRate { Action = 2, Speedcam = new Model.SpeedcamApp { SpeedcamId = 7 } };
             var client = await WithApi(server, () => Task.FromResult(new SpeedcamsApiHttpClient("TestAgent/1.0")));
 
             Assert.True(await client.RateSpeedcamAsync("dev-1", rate));

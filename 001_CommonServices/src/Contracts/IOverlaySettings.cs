@@ -5,7 +5,7 @@ namespace Contracts
 	/// </summary>
 	public interface IOverlaySettings
 	{
-		string OverlaySize { get; set; }
+		string OverlaySize { get; }
 		float OverlaySpeedLayoutX { get; set; }
 		float OverlaySpeedLayoutY { get; set; }
 		float OverlaySpeedLimitLayoutX { get; set; }

@@ -9,9 +9,9 @@ namespace Contracts
 	public interface IUserSettingsManager
 	{
 		string Language { get; set; }
-		UnitSystem UnitSystem { get; set; }
-		bool SoundsEnabled { get; set; }
-		bool WarningsEnabled { get; set; }
+		UnitSystem UnitSystem { get; }
+		bool SoundsEnabled { get; }
+		bool WarningsEnabled { get; }
 		SpeedAlertState SpeedAlertState { get; set; }
 		int SpeedAlertValue { get; set; }
 		int SpeedLimitValue { get; set; }

@@ -14,7 +14,6 @@ using Utils;
 namespace AndroidServices
 {
 
-	public delegate void OverlayClick();
 
 /// <summary>
 /// This class provides functionality for displaying and updating system overlays. It does not require
@@ -654,11 +653,11 @@ public abstract class AOverlayManager
 				// Sign types not listed here keep their current background.
 				switch (signType)
 				{
-					case SpeedLimitSignType.USA:
-					case SpeedLimitSignType.USA_IMPERIAL_PERSON:
+					case SpeedLimitSignType.US:
+					case SpeedLimitSignType.Canada:
 						signLayout.SetBackgroundResource(ResourceId_Drawable_speed_limit_lock_usa);
 						break;
-					case SpeedLimitSignType.EU:
+					case SpeedLimitSignType.Europe:
 						signLayout.SetBackgroundResource(ResourceId_Drawable_speed_limit_lock_eu);
 						break;
 				}
@@ -691,8 +690,8 @@ public abstract class AOverlayManager
 
 			switch (signType)
 			{
-				case SpeedLimitSignType.USA:
-				case SpeedLimitSignType.USA_IMPERIAL_PERSON:
+				case SpeedLimitSignType.US:
+				case SpeedLimitSignType.Canada:
 					using (LinearLayout sign = speedlimitOverlayLayout.FindViewById<LinearLayout>(ResourceId_SignSpeedLimit))
 					{
 						sign.SetBackgroundResource(ResourceId_Drawable_speed_limit_usa);
@@ -710,7 +709,7 @@ public abstract class AOverlayManager
 						speedlimit.SetPadding(0, 0, 0, -textheight / 20);
 					}
 					break;
-				case SpeedLimitSignType.EU:
+				case SpeedLimitSignType.Europe:
 					using (LinearLayout sign = speedlimitOverlayLayout.FindViewById<LinearLayout>(ResourceId_SignSpeedLimit))
 					{
 						sign.SetBackgroundResource(ResourceId_Drawable_speed_limit_eu);

@@ -128,7 +128,7 @@ namespace AndroidServices
             get { return string.Format("{0}/{1} ({2} {3})", AppName, AppVersion, OsFamily, OsVersion); }
         }
 
-        public Model.OSType OSType { get { return Model.OSType.Android; } }
+        public Model.OSType OSType { get { return Model.OSType.aOS; } }
 
 
         private string _deviceName;

@@ -181,10 +181,10 @@ namespace AndroidServices
 				// Any status not listed keeps the Available default.
 				switch (status) {
 				case Availability.OutOfService:
-					result = GpsStatusEnum.NotAvailable;
+					result = GpsStatusEnum.OutOfService;
 					break;
 				case Availability.TemporarilyUnavailable:
-					result = GpsStatusEnum.Acquiring;
+					result = GpsStatusEnum.TemporarilyUnavailable;
 					break;
 				case Availability.Available:
 					result = GpsStatusEnum.Available;
@@ -283,7 +283,7 @@ namespace AndroidServices
 				} else {
 
 					if (OnGpsStatusChanged != null) {
-						OnGpsStatusChanged (GpsStatusEnum.NotAvailable);
+						OnGpsStatusChanged (GpsStatusEnum.OutOfService);
 					}
 					// The fix has been lost.
 				}

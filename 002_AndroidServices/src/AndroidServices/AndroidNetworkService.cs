@@ -55,10 +55,10 @@ namespace AndroidServices
                 switch (networkInfo.Type)
                 {
                     case ConnectivityType.Wifi:
-                        OnNetworkStateChanged(networkInfo.IsConnected, networkInfo.IsRoaming, Model.NetworkTypeEnum.WiFi);
+                        OnNetworkStateChanged(networkInfo.IsConnected, networkInfo.IsRoaming, Model.NetworkTypeEnum.Wifi);
                         break;
                     case ConnectivityType.Mobile:
-                        OnNetworkStateChanged(networkInfo.IsConnected, networkInfo.IsRoaming, Model.NetworkTypeEnum.Cellular);
+                        OnNetworkStateChanged(networkInfo.IsConnected, networkInfo.IsRoaming, Model.NetworkTypeEnum.MobileNetwork);
                         break;
                 }
             }

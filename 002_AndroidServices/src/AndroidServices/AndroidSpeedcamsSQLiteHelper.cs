@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 using Contracts;
-using SQLite.Net;
-using SQLite.Net.Interop;
-using SQLite.Net.Platform.XamarinAndroid;
+using SQLite;
 
 namespace AndroidServices
 {
@@ -55,8 +53,7 @@ namespace AndroidServices
                 {
                     if (conn == null)
                     {
-                        var sqlitePlatform = new SQLitePlatformAndroid();
-                        conn = new SQLiteConnection(sqlitePlatform, dbPath, SQLiteOpenFlags.ReadOnly | SQLiteOpenFlags.FullMutex, false);
+                        conn = new SQLiteConnection(dbPath, SQLiteOpenFlags.ReadOnly | SQLiteOpenFlags.FullMutex, false);
                     }
                 }
             }

@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 using Contracts;
-using SQLite.Net;
-using SQLite.Net.Interop;
-using SQLite.Net.Platform.XamarinAndroid;
+using SQLite;
 
 namespace AndroidServices
 {
@@ -33,10 +31,9 @@ namespace AndroidServices
                 {
                     if (conn == null)
                     {
-                        var sqlitePlatform = new SQLitePlatformAndroid();
                         // Create makes the trip log file on first use, so no setup step is needed
                         // before the first call.
-                        conn = new SQLiteConnection(sqlitePlatform, dbPath, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.FullMutex, false);
+                        conn = new SQLiteConnection(dbPath, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.FullMutex, false);
                     }
                 }
             }

@@ -18,12 +18,9 @@ using Android.Runtime;
 using Android.Views;
 using Contracts;
 using Java.IO;
-using Javax.Microedition.Khronos.Egl;
-using AndroidServices.TinyEventBus;
 using JavaObject = Java.Lang.Object;
 using Model;
 using Newtonsoft.Json;
-using Services;
 using SpeedcamApp.AndroidComponents;
 using File = System.IO.File;
 
@@ -1086,7 +1083,7 @@ namespace AndroidServices
 		{
 			// Without a fix, lastLocation is null, and a null VideoLocation entry marks the gap in
 			// the track.
-			lastLocation = status == GpsStatusEnum.GpsFix ? locationService.GetLastKnownLocation() : null;
+			lastLocation = status == GpsStatusEnum.Available ? locationService.GetLastKnownLocation() : null;
 
 			if (!IsRecording)
 				return;
