@@ -22,6 +22,7 @@ namespace CommonServices
 		private const string METHOD_HTML_PROMO = "promo/html";
 		private const string METHOD_PUSH_REGISTRATION = "push/register";
 		private const string METHOD_DELETE_BLACKBOX_VIDEO = "blackbox/delete";
+		private const string METHOD_ROUTE_ALERT_PROFILE = "alert/route";
 
 		HttpClient client;
 		JsonSerializerSettings jsonSettings = new JsonSerializerSettings { DateTimeZoneHandling = DateTimeZoneHandling.Utc };
@@ -68,6 +69,15 @@ namespace CommonServices
 		public async Task<bool> SendPushRegistration(string deviceId, string registrationId)
 		{
 			var r = await PostAsync<ServiceProxyResponse>(METHOD_PUSH_REGISTRATION, deviceId, new { DeviceId = deviceId, RegistrationId = registrationId });
+			return r.result == ResultCode.Ok;
+		}
+
+		/// <summary>
+		/// True when the server has stored the daily route alert.
+		/// </summary>
+		public async Task<bool> UpdateRouteAlertProfile(UpdateRouteAlertProfileQuery query)
+		{
+			var r = await PostAsync<ServiceProxyResponse>(METHOD_ROUTE_ALERT_PROFILE, query.DeviceId, query);
 			return r.result == ResultCode.Ok;
 		}
 

@@ -16,6 +16,19 @@ namespace Model
         /// <summary>
         /// Datanger zones and favourite cops
         /// </summary>
-        FavouriteCopsZone = 3
+        FavouriteCopsZone = 3,
+        /// <summary>
+        /// Section (average-speed) measurement zone. Named only by the app; the offline database
+        /// has no known code for it, so the value is kept clear of 1 to 3.
+        /// </summary>
+        SECTION_MEASUREMENT = 101,
+        /// <summary>
+        /// Shifted lane markings (road works). No known database code.
+        /// </summary>
+        VerlaufendeFahrbahnmarkierung = 102,
+        /// <summary>
+        /// Construction site. No known database code.
+        /// </summary>
+        ComplaintsConstructionSiteSpeedKm0 = 103
     }
 }

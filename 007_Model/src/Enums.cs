@@ -45,7 +45,72 @@ namespace Model
         ARROW_MOBIL = 17,
         ARROW_MOBIL_TRAFFIC = 18,
         ARROW_MOBIL_PEDESTRIAN = 19,
-        ARROW_MOBIL_SECTION = 20
+        ARROW_MOBIL_SECTION = 20,
+
+        /// <summary>
+        /// Types that only the app's screens name (004). The server and the offline database have
+        /// no known code for them, so they start at 101, clear of the server's range 1 to 20.
+        /// Fixed camera combined with another check.
+        /// </summary>
+        FixedCombined = 101,
+        /// <summary>Place where mobile cameras stand often.</summary>
+        MobileFrequent = 102,
+        /// <summary>Camera in a tunnel.</summary>
+        Tunnel = 103,
+        /// <summary>Accident.</summary>
+        Accident = 104,
+        /// <summary>Speed camera on a traffic-monitoring mast.</summary>
+        SpeedcamOnTraffic = 105,
+        /// <summary>Red-light camera that also measures speed (a caller pairs it with RedLight).</summary>
+        RedLightSpeedcam = 106,
+        /// <summary>Speed camera of unknown kind.</summary>
+        UnknownSpeedcam = 107,
+        /// <summary>Time-based check of the maximum speed.</summary>
+        TimeControlMaxSpeed = 108,
+        /// <summary>Railway crossing camera.</summary>
+        RailwayCrossing = 109,
+        /// <summary>Traffic lights.</summary>
+        TrafficLights = 110,
+        /// <summary>Black box (shown with the dash-cam icon).</summary>
+        BlackBox = 111,
+        /// <summary>Comparison marker.</summary>
+        Compare = 112,
+        /// <summary>Police van.</summary>
+        PoliceVan = 113,
+        /// <summary>Hand-held (laser) speed check.</summary>
+        HandHeld = 114,
+        /// <summary>Hand-held speed check, 2013 kind.</summary>
+        HandHeld2013 = 115,
+        /// <summary>NastVigorVin camera.</summary>
+        NastVigorVin = 116,
+        /// <summary>Fixed camera facing forward.</summary>
+        FixedForward = 117,
+        /// <summary>Traffic warden.</summary>
+        TrafficWarden = 118,
+        /// <summary>Moving police officer.</summary>
+        MovingPoliceMan = 119,
+        /// <summary>Traffic-signal camera.</summary>
+        TrafficSignal = 120,
+        /// <summary>Light and speed camera (a caller pairs it with TrafficLightSpeed).</summary>
+        LightSpeed = 121,
+        /// <summary>Temporary fixed camera.</summary>
+        TEMPORARY_FIXED = 122,
+        /// <summary>Red-light police check.</summary>
+        RED_LIGHT_POLICE = 123,
+        /// <summary>Traffic-light camera that photographs both ways.</summary>
+        TRAFFIC_LIGHT_CAMERA_GEOPHOTO_BOTH = 124,
+        /// <summary>Average-speed check, rear side.</summary>
+        AVERAGE_SPEED_CHECK_REAR_SIDE = 125,
+        /// <summary>In-car camera.</summary>
+        IN_CAR_CAMERA = 126,
+        /// <summary>Reported mobile speed check (report button ESPEED).</summary>
+        ESpeed = 127,
+        /// <summary>Reported safe zone.</summary>
+        SafeZone = 128,
+        /// <summary>Reported laser check.</summary>
+        Laser = 129,
+        /// <summary>Construction site.</summary>
+        Construction = 130
     }
 
     /// <summary>
@@ -60,7 +125,11 @@ namespace Model
         WarningDisabled,
         GPSDisabled,
         GPSInaccurate,
-        MockLocation
+        MockLocation,
+        /// <summary>
+        /// A message whose MessageLangKey is the literal text to show, not a language key.
+        /// </summary>
+        EXLICIT
         
     }
 
@@ -87,7 +156,22 @@ namespace Model
         /// <summary>
         /// Speed warning is enabled with real vs percentual difference
         /// </summary>
-        RealPercentualDiff
+        RealPercentualDiff,
+
+        /// <summary>
+        /// Speed warning is given as a sound (set for trial users on first launch)
+        /// </summary>
+        Sound,
+
+        /// <summary>
+        /// Speed warning is given by voice
+        /// </summary>
+        Voice,
+
+        /// <summary>
+        /// Speed warning is switched on by a premium purchase, mode not named
+        /// </summary>
+        Active
     } ;
 
     /// <summary>
@@ -102,7 +186,19 @@ namespace Model
         US,
         Canada,
         UnitedKingdom,
-        Unknown
+        Unknown,
+        /// <summary>
+        /// Implied city limit (the speedometer shows it as a locked sign).
+        /// </summary>
+        City,
+        /// <summary>
+        /// Implied country-road limit (the speedometer shows it as a locked sign).
+        /// </summary>
+        CountryRoad,
+        /// <summary>
+        /// Mph sign without the distance plate under it.
+        /// </summary>
+        MPH_NO_DISTANCE_UNDER_SIGN
     }
 
     /// <summary>
@@ -133,7 +229,31 @@ namespace Model
         /// <summary>
         /// Reports a school zone
         /// </summary>
-        SchoolZone
+        SchoolZone,
+        /// <summary>
+        /// Reports a speed limit
+        /// </summary>
+        SpeedLimit,
+        /// <summary>
+        /// Reports bad weather
+        /// </summary>
+        BadWeather,
+        /// <summary>
+        /// Reports a road hazard
+        /// </summary>
+        RoadHazard,
+        /// <summary>
+        /// Reports a mobile speed check (sent as SpeedcamTypeEnum.ESpeed)
+        /// </summary>
+        ESPEED,
+        /// <summary>
+        /// Reports a laser check (sent as SpeedcamTypeEnum.Laser)
+        /// </summary>
+        LASER,
+        /// <summary>
+        /// Reports a safe zone (sent as SpeedcamTypeEnum.SafeZone)
+        /// </summary>
+        SAFEZONE
     }
 
     /// <summary>
@@ -204,7 +324,18 @@ namespace Model
         AlertActivity,
         FavouriteSettingsSlidingpanel,
         SettingsSlidingpanel,
-        MenuSlidingpanel
+        MenuSlidingpanel,
+
+        // Speedometer as tracked by its container: no parent, the two portrait layouts, and any
+        // other (landscape) parent.
+        Speedometer,
+        PortraitSpeedometer,
+        PortraitSpeedometer2,
+        LandspaceSpeedometer,
+        // Sound settings screen (SoundPreferenceFragment).
+        SOUND_SETTINGS,
+        // Speed alert setup screen (SpeedAlertSetupFragment).
+        AppScreenSetupView
     }
 
 
@@ -250,6 +381,14 @@ namespace Model
         AlreadyReported,
         ExportInProgress,
         SavedToNextExport,
+        // Server rejected the report's address.
+        AddressInvalid,
+        // A camera of another type was already reported nearby.
+        ReportedNear,
+        // A camera was already reported, farther away.
+        ReportedFar,
+        // Outcome not known.
+        Unknown,
     }
 
 
@@ -260,7 +399,12 @@ namespace Model
     {
         Free = 0,
         All,
-        Flat
+        Flat,
+        /// <summary>
+        /// Paid product other than the subscription. 3 is sent as SpeedcamsQuery.Premium; no
+        /// server meaning is known for it.
+        /// </summary>
+        Basic
     }
 
     public enum PremiumExpiredEnum
@@ -282,6 +426,12 @@ namespace Model
         LifetimeInApp = 5,
         YearInAppDiscount = 6,
         Sw3m = 7,
-        Sw6m = 8
+        Sw6m = 8,
+        // Products of the store's other product ids. InAppService.InAppProductIds has no entry
+        // for them, so RegisterPurchase fails for them as it does for TrialInApp.
+        Subscription = 9,
+        NoAds = 10,
+        Mediapass = 11,
+        DoublePass = 12
     }
 }

@@ -18,6 +18,12 @@ namespace AndroidServices
         SnapshotSaved,
         SnapshotNotSupported,
         CameraError,
-        FullDisk
+        FullDisk,
+        // The dash cam was turned off.
+        BlackboxOff,
+        // Recording paused because the GPS fix was lost.
+        BlackboxRecordingPausedGpsLost,
+        // Recording resumed because the GPS fix came back.
+        BlackboxRecordingResumedGpsFound
     }
 }

@@ -7,13 +7,14 @@ using Android.Graphics;
 using Model;
 using SpeedcamApp.AndroidComponents;
 using Utils;
+using Resource = SpeedcamApp.Resource;
 
 // ReSharper disable once CheckNamespace
 
 namespace A
 {
 	// ReSharper disable once InconsistentNaming
-	internal class IZ : VO
+	internal class IZ : SpeedcamApp.Fragments.MapBaseController
 	{
 		Circle checkPositionCircle = null;
 		Circle matchDistanceCircle = null;
@@ -28,7 +29,7 @@ namespace A
 
 		public IZ(MapFragment fragment) : base(fragment)
 		{
-			// Subscribes only if the service is ready at construction. BK unsubscribes under the
+			// Subscribes only if the service is ready at construction. UnregisterMap unsubscribes under the
 			// same check.
 			if (MainService.Ready)
 			{
@@ -40,7 +41,7 @@ namespace A
 		/// Unsubscribes, then removes and disposes every shape and marker and empties the lists, so
 		/// nothing of this layer remains on the map.
 		/// </summary>
-		public override void BK()
+		public override void UnregisterMap()
 		{
 			if (MainService.Ready)
 			{
@@ -115,7 +116,7 @@ namespace A
 		/// <summary>
 		/// Location updates are not used. Drawing follows speed-limit road changes only.
 		/// </summary>
-		public override void OK(GpsLocation location)
+		public override void UpdateCurrentGpsLocation(GpsLocation location)
 		{
 		}
 
@@ -124,13 +125,13 @@ namespace A
 		{
 			// Skips the redraw once the fragment view or the map is gone, for example after
 			// teardown.
-			if (I == null || I.View == null || K == null)
+			if (_map_fragment == null || _map_fragment.View == null || _map == null)
 			{
 				return;
 			}
 			// Post runs Refresh on the view's UI thread, where map shapes and the overlay text may
 			// be changed.
-			I.View.Post(Refresh);
+			_map_fragment.View.Post(Refresh);
 		}
 
 		private void DrawLastCheckPosition()
@@ -145,7 +146,7 @@ namespace A
 				if (checkPositionCircle == null)
 				{
 					// The check position is a fixed 3-unit dot. Only its centre moves afterwards.
-					checkPositionCircle = ZK(center, 3, Color.Black, 2, 1000);
+					checkPositionCircle = DrawCircle(center, 3, Color.Black, 2, 1000);
 				}
 				else
 				{
@@ -171,14 +172,14 @@ namespace A
 					bear = bear.SetRotation(MainService.Instance.SpeedlimitService.LastCheckBearing);
 					bear = bear.SetPosition(center);
 					bear = bear.Flat(true);
-					bearingMarker = K.AddMarker(bear);
+					bearingMarker = _map.AddMarker(bear);
 				}
 
 				if (matchDistanceCircle == null)
 				{
 					// The radius is re-read on every refresh, so a change in MaxMatchDistance is
 					// reflected.
-					matchDistanceCircle = ZK(center, MainService.Instance.SpeedlimitService.MaxMatchDistance, Color.Black, 2, 5);
+					matchDistanceCircle = DrawCircle(center, MainService.Instance.SpeedlimitService.MaxMatchDistance, Color.Black, 2, 5);
 				}
 				else
 				{
@@ -199,14 +200,14 @@ namespace A
 			// is shown and the next refresh tries again.
 			if (roadInfoText == null)
 			{
-				Android.Views.ViewGroup parent = (Android.Views.ViewGroup)I.View.Parent;
+				Android.Views.ViewGroup parent = (Android.Views.ViewGroup)_map_fragment.View.Parent;
 				if (parent == null)
 				{
 					return;
 				}
 				Android.Util.DisplayMetrics metrics = new Android.Util.DisplayMetrics();
-				I.Activity.WindowManager.DefaultDisplay.GetMetrics(metrics);
-				roadInfoText = new Android.Widget.TextView(I.Activity);
+				_map_fragment.Activity.WindowManager.DefaultDisplay.GetMetrics(metrics);
+				roadInfoText = new Android.Widget.TextView(_map_fragment.Activity);
 				Android.Widget.RelativeLayout.LayoutParams layoutParams = new Android.Widget.RelativeLayout.LayoutParams(-2, -2);
 				layoutParams.AddRule(Android.Widget.LayoutRules.AlignParentStart);
 				// Margins are scaled by display density. At density 2, 150 becomes 300 px.
@@ -220,14 +221,14 @@ namespace A
 			string text = XF.K(17852) + road.DefSpeedLimit + XF.K(17891) + XF.K(17894) + road.DefDirection + XF.K(17891);
 			// With timed restrictions, the current limit and direction are added, then one line
 			// per restriction with its time domain.
-			if (road.HasTimedRestrictions(RestrictionInTime.RestrictionType.RT_ANY))
+			if (road.HasTimedRestrictions(RestrictionInTime.RestrictionType.Any))
 			{
 				text = text + XF.K(17929) + road.SpeedLimit + XF.K(17891);
 				text = text + XF.K(17974) + road.Direction + XF.K(17891);
 				foreach (RestrictionInTime restriction in road.Restrictions)
 				{
 					string timeDomain = MainService.Instance.SpeedlimitService.GetTimeDomain(road.RoadId.SectionId, restriction.TimeDomainOffset);
-					if (restriction.Type == RestrictionInTime.RestrictionType.RT_SPEED_LIMIT)
+					if (restriction.Type == RestrictionInTime.RestrictionType.Speed)
 					{
 						text = text + timeDomain + XF.K(18015) + restriction.Value + XF.K(17891);
 					}
@@ -254,7 +255,7 @@ namespace A
 			}
 			// Width grows with road class. Maximum z-index keeps the matched road above the
 			// candidate roads.
-			linkedRoadLine = FK(points.ToArray(), Color.Green, road.RoadClass + 5, float.MaxValue);
+			linkedRoadLine = DrawLine(points.ToArray(), Color.Green, road.RoadClass + 5, float.MaxValue);
 			// Points are disposed once the line has been built from them.
 			foreach (LatLng point in points)
 			{
@@ -291,7 +292,7 @@ namespace A
 					new LatLng(GeoUtils.FromCyradexCoordinate(boundary.LatitudeTo), GeoUtils.FromCyradexCoordinate(boundary.LongitudeTo)),
 					new LatLng(GeoUtils.FromCyradexCoordinate(boundary.LatitudeTo), GeoUtils.FromCyradexCoordinate(boundary.LongitudeFrom))
 				};
-				sectionPolygons.Add(UK(corners, Color.Black, 1, 0));
+				sectionPolygons.Add(DrawPoly(corners, Color.Black, 1, 0));
 				foreach (LatLng corner in corners)
 				{
 					corner.Dispose();
@@ -319,7 +320,7 @@ namespace A
 				new LatLng(GeoUtils.FromCyradexCoordinate(square.LatitudeTo), GeoUtils.FromCyradexCoordinate(square.LongitudeTo)),
 				new LatLng(GeoUtils.FromCyradexCoordinate(square.LatitudeTo), GeoUtils.FromCyradexCoordinate(square.LongitudeFrom))
 			};
-			cacheSquarePolygon = UK(corners, Color.Red, 2, 0);
+			cacheSquarePolygon = DrawPoly(corners, Color.Red, 2, 0);
 			foreach (LatLng corner in corners)
 			{
 				corner.Dispose();
@@ -346,7 +347,7 @@ namespace A
 				new LatLng(GeoUtils.FromCyradexCoordinate(square.LatitudeTo), GeoUtils.FromCyradexCoordinate(square.LongitudeTo)),
 				new LatLng(GeoUtils.FromCyradexCoordinate(square.LatitudeTo), GeoUtils.FromCyradexCoordinate(square.LongitudeFrom))
 			};
-			onlineSyncSquarePolygon = UK(corners, Color.Purple, 2, 0);
+			onlineSyncSquarePolygon = DrawPoly(corners, Color.Purple, 2, 0);
 			foreach (LatLng corner in corners)
 			{
 				corner.Dispose();
@@ -390,15 +391,15 @@ namespace A
 				}
 				// Black marks standard-direction roads. Blue roads also get a direction arrow
 				// below.
-				Color lineColor = ((possibleRoad.Road.Direction == RoadGeometry.DirectionEnum.DIR_STANDARD) ? Color.Black : Color.Blue);
+				Color lineColor = ((possibleRoad.Road.Direction == RoadGeometry.DirectionEnum.OpenBothDir) ? Color.Black : Color.Blue);
 				// Candidate roads are drawn two units wider than their road class, below the
 				// matched road.
-				possibleRoadLines.Add(FK(points.ToArray(), lineColor, possibleRoad.Road.RoadClass + 2, 0));
+				possibleRoadLines.Add(DrawLine(points.ToArray(), lineColor, possibleRoad.Road.RoadClass + 2, 0));
 				foreach (LatLng item3 in points)
 				{
 					item3.Dispose();
 				}
-				if (possibleRoad.Road.Direction != RoadGeometry.DirectionEnum.DIR_STANDARD)
+				if (possibleRoad.Road.Direction != RoadGeometry.DirectionEnum.OpenBothDir)
 				{
 					float bearing = possibleRoad.SegmentBearing;
 					if (possibleRoad.Road.IsOpenNegativeDir)
@@ -420,7 +421,7 @@ namespace A
 					{
 						markerOptions = markerOptions.SetPosition(markerPosition);
 					}
-					directionMarkers.Add(K.AddMarker(markerOptions));
+					directionMarkers.Add(_map.AddMarker(markerOptions));
 				}
 			}
 		}

@@ -17,6 +17,7 @@ using Model;
 using SpeedcamApp.AndroidComponents;
 using Utils;
 using Xamarin.InAppBilling;
+using Activity = Android.App.Activity;
 
 namespace A
 {
@@ -30,7 +31,7 @@ namespace A
 
 		private InAppService inAppService;
 
-		private RO storage;
+		private SecurePreferences storage;
 
 		private UserSettingsManager userSettings;
 
@@ -103,7 +104,7 @@ namespace A
 			this.activity = activity;
 			this.logger = logger;
 			this.userSettings = userSettings;
-			storage = new RO(activity, XF.K(8515), XO.I() + deviceInfoService.DeviceID);
+			storage = new SecurePreferences(activity, XF.K(8515), XO.I() + deviceInfoService.DeviceID);
 			inAppService = new InAppService(logger, deviceInfoService);
 			deviceId = deviceInfoService.DeviceID;
 			if (PurchaseProcessingSemaphore == null)
@@ -121,7 +122,7 @@ namespace A
 				return true;
 			}
 			var connectionResult = new TaskCompletionSource<bool>();
-			billingConnection = new InAppBillingServiceConnection(activity, RO.O(encodedPublicKey, XO.I()));
+			billingConnection = new InAppBillingServiceConnection(activity, SecurePreferences.Decrypt(encodedPublicKey, XO.I()));
 			InAppBillingServiceConnection.OnConnectedDelegate onConnected = null;
 			InAppBillingServiceConnection.OnInAppBillingErrorDelegate onError = null;
 			InAppBillingServiceConnection.OnDisconnectedDelegate onDisconnected = null;
@@ -213,7 +214,7 @@ namespace A
 			}
 			if (premiumStateLoaded && !isPremium)
 			{
-				return !string.IsNullOrEmpty(storage.E(XF.K(23771)));
+				return !string.IsNullOrEmpty(storage.GetString(XF.K(23771)));
 			}
 			return false;
 		}
@@ -224,12 +225,12 @@ namespace A
 			{
 				await LoadPremiumStateAsync();
 			}
-			return !string.IsNullOrEmpty(storage.E(XF.K(23771)));
+			return !string.IsNullOrEmpty(storage.GetString(XF.K(23771)));
 		}
 
 		public DateTime? GetTrialExpirationDate()
 		{
-			string text = storage.E(XF.K(12931));
+			string text = storage.GetString(XF.K(12931));
 			if (!string.IsNullOrEmpty(text))
 			{
 				return DateTime.ParseExact(text, XF.K(12936), CultureInfo.InvariantCulture);
@@ -254,9 +255,9 @@ namespace A
 				premiumStateSemaphore.Release();
 				return;
 			}
-			DR.Q(XF.K(23776));
-			string trialExpiration = storage.E(XF.K(12931));
-			string trialSyncDate = storage.E(XF.K(23835));
+			SpeedcamApp.LogHelper.Debug(XF.K(23776));
+			string trialExpiration = storage.GetString(XF.K(12931));
+			string trialSyncDate = storage.GetString(XF.K(23835));
 			if (!string.IsNullOrEmpty(trialExpiration) && string.IsNullOrEmpty(trialSyncDate))
 			{
 				await registrationSemaphore.WaitAsync().ConfigureAwait(false);
@@ -264,17 +265,17 @@ namespace A
 				{
 					try
 					{
-						PremiumStateResult result = await inAppService.RegisterPurchase(InAppPurchaseType.Reward, deviceId, string.Empty);
+						PremiumStateResult result = await inAppService.RegisterPurchase(InAppPurchaseType.TrialInApp, deviceId, string.Empty);
 						if (result != null)
 						{
 							if (result.ExpirationDate.HasValue)
 							{
-								storage.Y(XF.K(12931), result.ExpirationDate.Value.ToString(XF.K(12936)));
-								storage.Y(XF.K(23835), DateTime.UtcNow.ToString(XF.K(12936)));
+								storage.PutValue(XF.K(12931), result.ExpirationDate.Value.ToString(XF.K(12936)));
+								storage.PutValue(XF.K(23835), DateTime.UtcNow.ToString(XF.K(12936)));
 							}
 							if (result.IsPremium)
 							{
-								userSettings.SpeedcamsMode = SpeedcamsMode.Normal;
+								userSettings.SpeedcamsMode = SpeedcamsMode.All;
 								premiumStateLoaded = true;
 								isPremium = true;
 								isTrialActive = true;
@@ -292,7 +293,7 @@ namespace A
 					registrationSemaphore.Release();
 				}
 			}
-			trialExpiration = storage.E(XF.K(12931));
+			trialExpiration = storage.GetString(XF.K(12931));
 			DateTime? trialExpirationDate = null;
 			if (!string.IsNullOrEmpty(trialExpiration))
 			{
@@ -311,8 +312,8 @@ namespace A
 			{
 				try
 				{
-					string lastRegistration = storage.E(XF.K(23840));
-					string lastPurchaseCheck = storage.E(XF.K(23845));
+					string lastRegistration = storage.GetString(XF.K(23840));
+					string lastPurchaseCheck = storage.GetString(XF.K(23845));
 					DateTime? lastPurchaseCheckDate = null;
 					if (!string.IsNullOrEmpty(lastPurchaseCheck))
 					{
@@ -321,7 +322,7 @@ namespace A
 					if (!string.IsNullOrEmpty(lastPurchaseCheck) && !(lastPurchaseCheckDate.Value.AddDays(1.0) < DateTime.UtcNow) && !string.IsNullOrEmpty(lastRegistration))
 					{
 						premiumStateLoaded = true;
-						string premiumExpiration = storage.E(XF.K(24107));
+						string premiumExpiration = storage.GetString(XF.K(24107));
 						if (string.IsNullOrEmpty(premiumExpiration))
 						{
 							isPremium = false;
@@ -329,7 +330,7 @@ namespace A
 						else
 						{
 							DateTime premiumExpirationDate = DateTime.ParseExact(premiumExpiration, XF.K(12936), CultureInfo.InvariantCulture);
-							activeProductId = storage.E(XF.K(1));
+							activeProductId = storage.GetString(XF.K(1));
 							isPremium = premiumExpirationDate > DateTime.UtcNow;
 						}
 						return;
@@ -354,7 +355,7 @@ namespace A
 					else
 					{
 						logger.Error(XF.K(23996), null);
-						DR.Q(XF.K(23996));
+						SpeedcamApp.LogHelper.Debug(XF.K(23996));
 						premiumStateLoaded = true;
 						isPremium = false;
 					}
@@ -372,14 +373,14 @@ namespace A
 
 		private async Task RestorePurchasesAsync()
 		{
-			DR.Q(XF.K(24135));
+			SpeedcamApp.LogHelper.Debug(XF.K(24135));
 			if (billingConnection == null || !billingConnection.Connected)
 			{
 				throw new InvalidOperationException(XF.K(12939));
 			}
 			IList<Purchase> productPurchases = billingConnection.BillingHandler.GetPurchases(XF.K(24202));
 			IList<Purchase> subscriptionPurchases = billingConnection.BillingHandler.GetPurchases(XF.K(24211));
-			storage.Y(XF.K(23845), DateTime.UtcNow.ToString(XF.K(12936)));
+			storage.PutValue(XF.K(23845), DateTime.UtcNow.ToString(XF.K(12936)));
 			Purchase noAdsPurchase = productPurchases.SingleOrDefault(IsActiveNoAdsPurchase);
 			Purchase passPurchase = productPurchases.FirstOrDefault(IsActivePassPurchase);
 			Purchase subscriptionPurchase = subscriptionPurchases.SingleOrDefault(IsActiveSubscriptionPurchase);
@@ -398,8 +399,8 @@ namespace A
 			}
 			if (activePurchase != null)
 			{
-				DR.Q(XF.K(24222) + activePurchase.ProductId);
-				if (string.IsNullOrEmpty(storage.E(XF.K(1))))
+				SpeedcamApp.LogHelper.Debug(XF.K(24222) + activePurchase.ProductId);
+				if (string.IsNullOrEmpty(storage.GetString(XF.K(1))))
 				{
 					await registrationSemaphore.WaitAsync().ConfigureAwait(false);
 					try
@@ -408,7 +409,7 @@ namespace A
 						{
 							logger.Warn(XF.K(24301));
 							await inAppService.RegisterClient(activePurchase.PurchaseToken);
-							storage.Y(XF.K(23840), DateTime.UtcNow.ToString(XF.K(12936)));
+							storage.PutValue(XF.K(23840), DateTime.UtcNow.ToString(XF.K(12936)));
 							logger.Warn(XF.K(24408));
 						}
 						catch (Exception ex)
@@ -421,9 +422,9 @@ namespace A
 						registrationSemaphore.Release();
 					}
 				}
-				else if (string.IsNullOrEmpty(storage.E(XF.K(23840))))
+				else if (string.IsNullOrEmpty(storage.GetString(XF.K(23840))))
 				{
-					if (!string.IsNullOrEmpty(storage.E(XF.K(24556))))
+					if (!string.IsNullOrEmpty(storage.GetString(XF.K(24556))))
 					{
 						await registrationSemaphore.WaitAsync().ConfigureAwait(false);
 						try
@@ -448,7 +449,7 @@ namespace A
 									purchaseType = InAppPurchaseType.Subscription;
 								}
 								await inAppService.RegisterPurchase(purchaseType, activePurchase.PurchaseToken, null);
-								storage.Y(XF.K(23840), DateTime.UtcNow.ToString(XF.K(12936)));
+								storage.PutValue(XF.K(23840), DateTime.UtcNow.ToString(XF.K(12936)));
 							}
 							catch (Exception ex)
 							{
@@ -469,7 +470,7 @@ namespace A
 							{
 								logger.Warn(XF.K(24678));
 								await inAppService.RegisterClient(activePurchase.PurchaseToken);
-								storage.Y(XF.K(23840), DateTime.UtcNow.ToString(XF.K(12936)));
+								storage.PutValue(XF.K(23840), DateTime.UtcNow.ToString(XF.K(12936)));
 								logger.Warn(XF.K(24408));
 							}
 							catch (Exception ex)
@@ -483,12 +484,12 @@ namespace A
 						}
 					}
 				}
-				storage.Y(XF.K(1), activePurchase.ProductId);
-				storage.Y(XF.K(24107), DateTime.UtcNow.AddDays(10.0).ToString(XF.K(12936)));
-				storage.Y(XF.K(23771), activePurchase.PurchaseToken);
+				storage.PutValue(XF.K(1), activePurchase.ProductId);
+				storage.PutValue(XF.K(24107), DateTime.UtcNow.AddDays(10.0).ToString(XF.K(12936)));
+				storage.PutValue(XF.K(23771), activePurchase.PurchaseToken);
 				if (activePurchase.ProductId == SubscriptionProductId)
 				{
-					userSettings.SpeedcamsMode = SpeedcamsMode.Normal;
+					userSettings.SpeedcamsMode = SpeedcamsMode.All;
 				}
 				else
 				{
@@ -499,10 +500,10 @@ namespace A
 			}
 			else
 			{
-				DR.Q(XF.K(24920));
-				storage.Y(XF.K(1), null);
-				storage.Y(XF.K(24107), null);
-				storage.Y(XF.K(23840), null);
+				SpeedcamApp.LogHelper.Debug(XF.K(24920));
+				storage.PutValue(XF.K(1), null);
+				storage.PutValue(XF.K(24107), null);
+				storage.PutValue(XF.K(23840), null);
 				userSettings.SpeedcamsMode = SpeedcamsMode.Free;
 				isPremium = false;
 			}
@@ -512,31 +513,31 @@ namespace A
 		public async Task StartTrialAsync()
 		{
 			bool premium = await IsPremiumAsync();
-			string trialExpiration = storage.E(XF.K(12931));
+			string trialExpiration = storage.GetString(XF.K(12931));
 			if (premium || !string.IsNullOrEmpty(trialExpiration))
 			{
 				return;
 			}
-			storage.Y(XF.K(12931), DateTime.UtcNow.AddDays(14.0).ToString(XF.K(12936)));
+			storage.PutValue(XF.K(12931), DateTime.UtcNow.AddDays(14.0).ToString(XF.K(12936)));
 			await registrationSemaphore.WaitAsync().ConfigureAwait(false);
 			try
 			{
 				try
 				{
-					PremiumStateResult result = await inAppService.RegisterPurchase(InAppPurchaseType.Reward, deviceId, string.Empty);
+					PremiumStateResult result = await inAppService.RegisterPurchase(InAppPurchaseType.TrialInApp, deviceId, string.Empty);
 					if (result != null)
 					{
 						if (result.ExpirationDate.HasValue)
 						{
-							storage.Y(XF.K(12931), result.ExpirationDate.Value.ToString(XF.K(12936)));
-							storage.Y(XF.K(23835), DateTime.UtcNow.ToString(XF.K(12936)));
+							storage.PutValue(XF.K(12931), result.ExpirationDate.Value.ToString(XF.K(12936)));
+							storage.PutValue(XF.K(23835), DateTime.UtcNow.ToString(XF.K(12936)));
 						}
 						if (result.IsPremium)
 						{
 							premiumStateLoaded = true;
 							isPremium = true;
 							isTrialActive = true;
-							userSettings.SpeedcamsMode = SpeedcamsMode.Normal;
+							userSettings.SpeedcamsMode = SpeedcamsMode.All;
 							MainService.Instance.SetPremiumActive(isActive: true);
 						}
 					}
@@ -546,7 +547,7 @@ namespace A
 					premiumStateLoaded = true;
 					isPremium = true;
 					isTrialActive = true;
-					userSettings.SpeedcamsMode = SpeedcamsMode.Normal;
+					userSettings.SpeedcamsMode = SpeedcamsMode.All;
 					MainService.Instance.SetPremiumActive(isActive: true);
 				}
 			}
@@ -602,7 +603,7 @@ namespace A
 			{
 				throw new InvalidOperationException(XF.K(12939));
 			}
-			DR.Q(XF.K(13026) + product.ProductId);
+			SpeedcamApp.LogHelper.Debug(XF.K(13026) + product.ProductId);
 			logger.Warn(XF.K(13026) + product.ProductId);
 			billingConnection.BillingHandler.BuyProduct(product);
 		}
@@ -615,7 +616,7 @@ namespace A
 
 		private void OnProductPurchasedError(int responseCode, string sku)
 		{
-			DR.Q(XF.K(13079) + responseCode);
+			SpeedcamApp.LogHelper.Debug(XF.K(13079) + responseCode);
 			logger.Error(XF.K(13079) + responseCode, null);
 			if (PurchaseError != null)
 			{
@@ -626,7 +627,7 @@ namespace A
 
 		private void OnBuyProductError(int responseCode, string sku)
 		{
-			DR.Q(XF.K(13126) + responseCode);
+			SpeedcamApp.LogHelper.Debug(XF.K(13126) + responseCode);
 			logger.Error(XF.K(13126) + responseCode, null);
 			if (PurchaseError != null)
 			{
@@ -637,37 +638,37 @@ namespace A
 
 		private void OnUserCanceled()
 		{
-			DR.Q(XF.K(8938));
+			SpeedcamApp.LogHelper.Debug(XF.K(8938));
 			logger.Warn(XF.K(8938));
 			PurchaseProcessingSemaphore.Release();
 		}
 
 		private void OnPurchaseFailedValidation(Purchase purchase, string purchaseData, string purchaseSignature)
 		{
-			DR.Q(XF.K(13159));
+			SpeedcamApp.LogHelper.Debug(XF.K(13159));
 			logger.Error(XF.K(13212), null);
 			PurchaseProcessingSemaphore.Release();
 		}
 
 		private void OnInAppBillingProcessingError(string message)
 		{
-			DR.Q(XF.K(13269) + message);
+			SpeedcamApp.LogHelper.Debug(XF.K(13269) + message);
 			logger.Error(XF.K(13269) + message, null);
 			PurchaseProcessingSemaphore.Release();
 		}
 
 		private async void OnProductPurchased(int response, Purchase purchase, string purchaseData, string purchaseSignature)
 		{
-			DR.Q(XF.K(25001) + purchase.PurchaseState);
+			SpeedcamApp.LogHelper.Debug(XF.K(25001) + purchase.PurchaseState);
 			if (purchase.PurchaseState == 0 || purchase.PurchaseState == 7)
 			{
 				MainService.Instance.EventTrackingService.PremiumProductPurchased(purchase.ProductId, lastPrice, lastCurrency);
 				if (purchase.ProductId == NoAdsProductId)
 				{
-					storage.Y(XF.K(1), purchase.ProductId);
-					storage.Y(XF.K(24107), DateTime.UtcNow.AddDays(10.0).ToString(XF.K(12936)));
-					storage.Y(XF.K(23771), purchase.PurchaseToken);
-					storage.Y(XF.K(24556), DateTime.UtcNow.ToString(XF.K(12936)));
+					storage.PutValue(XF.K(1), purchase.ProductId);
+					storage.PutValue(XF.K(24107), DateTime.UtcNow.AddDays(10.0).ToString(XF.K(12936)));
+					storage.PutValue(XF.K(23771), purchase.PurchaseToken);
+					storage.PutValue(XF.K(24556), DateTime.UtcNow.ToString(XF.K(12936)));
 					await registrationSemaphore.WaitAsync().ConfigureAwait(false);
 					try
 					{
@@ -675,7 +676,7 @@ namespace A
 						{
 							logger.Warn(XF.K(25070) + purchase.ProductId);
 							await inAppService.RegisterPurchase(InAppPurchaseType.NoAds, purchase.PurchaseToken, null);
-							storage.Y(XF.K(23840), DateTime.UtcNow.ToString(XF.K(12936)));
+							storage.PutValue(XF.K(23840), DateTime.UtcNow.ToString(XF.K(12936)));
 							logger.Warn(XF.K(25151));
 						}
 						catch (Exception ex)
@@ -698,10 +699,10 @@ namespace A
 				}
 				else if (purchase.ProductId == DoublePassProductId)
 				{
-					storage.Y(XF.K(1), purchase.ProductId);
-					storage.Y(XF.K(24107), DateTime.UtcNow.AddDays(10.0).ToString(XF.K(12936)));
-					storage.Y(XF.K(23771), purchase.PurchaseToken);
-					storage.Y(XF.K(24556), DateTime.UtcNow.ToString(XF.K(12936)));
+					storage.PutValue(XF.K(1), purchase.ProductId);
+					storage.PutValue(XF.K(24107), DateTime.UtcNow.AddDays(10.0).ToString(XF.K(12936)));
+					storage.PutValue(XF.K(23771), purchase.PurchaseToken);
+					storage.PutValue(XF.K(24556), DateTime.UtcNow.ToString(XF.K(12936)));
 					await registrationSemaphore.WaitAsync().ConfigureAwait(false);
 					try
 					{
@@ -709,7 +710,7 @@ namespace A
 						{
 							logger.Warn(XF.K(25070) + purchase.ProductId);
 							await inAppService.RegisterPurchase(InAppPurchaseType.DoublePass, purchase.PurchaseToken, null);
-							storage.Y(XF.K(23840), DateTime.UtcNow.ToString(XF.K(12936)));
+							storage.PutValue(XF.K(23840), DateTime.UtcNow.ToString(XF.K(12936)));
 							logger.Warn(XF.K(25151));
 						}
 						catch (Exception ex)
@@ -732,10 +733,10 @@ namespace A
 				}
 				else if (purchase.ProductId == SubscriptionProductId)
 				{
-					storage.Y(XF.K(1), purchase.ProductId);
-					storage.Y(XF.K(24107), DateTime.UtcNow.AddMonths(12).ToString(XF.K(12936)));
-					storage.Y(XF.K(23771), purchase.PurchaseToken);
-					storage.Y(XF.K(24556), DateTime.UtcNow.ToString(XF.K(12936)));
+					storage.PutValue(XF.K(1), purchase.ProductId);
+					storage.PutValue(XF.K(24107), DateTime.UtcNow.AddMonths(12).ToString(XF.K(12936)));
+					storage.PutValue(XF.K(23771), purchase.PurchaseToken);
+					storage.PutValue(XF.K(24556), DateTime.UtcNow.ToString(XF.K(12936)));
 					await registrationSemaphore.WaitAsync().ConfigureAwait(false);
 					try
 					{
@@ -743,7 +744,7 @@ namespace A
 						{
 							logger.Warn(XF.K(25070) + purchase.ProductId);
 							await inAppService.RegisterPurchase(InAppPurchaseType.Subscription, purchase.PurchaseToken, null);
-							storage.Y(XF.K(23840), DateTime.UtcNow.ToString(XF.K(12936)));
+							storage.PutValue(XF.K(23840), DateTime.UtcNow.ToString(XF.K(12936)));
 							logger.Warn(XF.K(25151));
 						}
 						catch (Exception ex)
@@ -760,8 +761,8 @@ namespace A
 					isTrialActive = false;
 					activeProductId = purchase.ProductId;
 					MainService.Instance.SetPremiumActive(isActive: true);
-					DR.Q(XF.K(25929));
-					userSettings.SpeedcamsMode = SpeedcamsMode.Normal;
+					SpeedcamApp.LogHelper.Debug(XF.K(25929));
+					userSettings.SpeedcamsMode = SpeedcamsMode.All;
 					userSettings.SpeedAlertState = SpeedAlertState.Active;
 					userSettings.OverlayShowSpeedlimits = true;
 					logger.Warn(XF.K(25406));
@@ -818,27 +819,27 @@ namespace A
 				Purchase purchase = purchases.SingleOrDefault(IsSubscriptionPurchase);
 				if (purchase != null)
 				{
-					DR.Q(XF.K(26108) + SubscriptionProductId + XF.K(26137));
+					SpeedcamApp.LogHelper.Debug(XF.K(26108) + SubscriptionProductId + XF.K(26137));
 					if (billingConnection.BillingHandler.ConsumePurchase(purchase))
 					{
-						DR.Q(XF.K(26166));
+						SpeedcamApp.LogHelper.Debug(XF.K(26166));
 						Toast.MakeText(activity, XF.K(26199), ToastLength.Short).Show();
-						storage.Y(XF.K(1), null);
-						storage.Y(XF.K(24107), null);
-						storage.Y(XF.K(23771), null);
-						storage.Y(XF.K(23840), null);
+						storage.PutValue(XF.K(1), null);
+						storage.PutValue(XF.K(24107), null);
+						storage.PutValue(XF.K(23771), null);
+						storage.PutValue(XF.K(23840), null);
 						isPremium = false;
 						premiumStateLoaded = true;
 					}
 					else
 					{
-						DR.Q(XF.K(26250));
+						SpeedcamApp.LogHelper.Debug(XF.K(26250));
 						Toast.MakeText(activity, XF.K(26291), ToastLength.Short).Show();
 					}
 				}
 				else
 				{
-					DR.Q(XF.K(26344));
+					SpeedcamApp.LogHelper.Debug(XF.K(26344));
 				}
 			}
 		}

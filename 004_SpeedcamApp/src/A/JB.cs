@@ -17,6 +17,7 @@ using Java.Text;
 using Model;
 using SpeedcamApp;
 using SpeedcamApp.AndroidComponents;
+using Resource = SpeedcamApp.Resource;
 
 namespace A
 {
@@ -30,7 +31,7 @@ namespace A
 		private readonly object _itemRefreshCloudStateLockObj = new object();
 		#endregion
 		#region  [ RESOURCE FIELDS ]
-		readonly HZ _fragment;
+		readonly SpeedcamApp.Fragments.Adapters.VideoListTabFragment _fragment;
 		#endregion
 		#region  [ MODE FIELDS ]
 		bool _isProcessing;
@@ -61,7 +62,7 @@ namespace A
 		#endregion
 
 		#region  [ INITIALIZATION ]
-		public JB(LayoutInflater layoutInflater, HZ fragment, string videoRecordingPath)
+		public JB(LayoutInflater layoutInflater, SpeedcamApp.Fragments.Adapters.VideoListTabFragment fragment, string videoRecordingPath)
 		{
 			string directoryPath = videoRecordingPath;
 			if (string.IsNullOrEmpty(directoryPath))
@@ -99,7 +100,7 @@ namespace A
 						else
 						{
 							video.FileInfoAvailable = true;
-							if (fragment.QL(videoFile.FullName))
+							if (fragment.IsUploadingThisVideo(videoFile.FullName))
 							{
 								video.IsProtectedFile = true;
 								video.DateInfoOrError = fragment.Resources.GetString(Resource.String.lock_file_locked);

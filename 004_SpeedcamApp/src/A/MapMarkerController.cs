@@ -250,15 +250,15 @@ namespace A
 			{
 				switch (mapPinCluster.PinType)
 				{
-				case MapPinClusterType.ClusterSpeedcam:
+				case MapPinClusterType.ClusterSmall:
 					icon = 2130837520;
 					num += mapPinCluster.SpeedcamCount * 0.01f;
 					break;
-				case MapPinClusterType.ClusterWarning:
+				case MapPinClusterType.ClusterMedium:
 					icon = 2130837521;
 					num += 0.1f + mapPinCluster.SpeedcamCount * 0.01f;
 					break;
-				case MapPinClusterType.ClusterOverview:
+				case MapPinClusterType.ClusterLarge:
 					icon = 2130837522;
 					num += 0.2f + mapPinCluster.SpeedcamCount * 0.01f;
 					break;
@@ -267,7 +267,7 @@ namespace A
 				markerOptions.Anchor(0.5f, 0.5f);
 				if (mapPinCluster is MapPinClusterCam)
 				{
-					markerOptions.SetTitle(BB.I(this._mapFragment.Activity, SpeedcamDistance.GetTypeName(((MapPinClusterCam)mapPinCluster).Speedcam.Type)));
+					markerOptions.SetTitle(SpeedCamerasApp.Utilities.ResourceHelper.GetStringByName(this._mapFragment.Activity, SpeedcamDistance.GetTypeName(((MapPinClusterCam)mapPinCluster).Speedcam.Type)));
 					markerOptions.SetSnippet(this.GetSnippet((MapPinClusterCam)mapPinCluster));
 				}
 			}
@@ -276,29 +276,29 @@ namespace A
 				mapPinCam = (pin as MapPinCam);
 				if (mapPinCam != null)
 				{
-					markerOptions.SetTitle(BB.I(this._mapFragment.Activity, SpeedcamDistance.GetTypeName(mapPinCam.Speedcam.Type)));
+					markerOptions.SetTitle(SpeedCamerasApp.Utilities.ResourceHelper.GetStringByName(this._mapFragment.Activity, SpeedcamDistance.GetTypeName(mapPinCam.Speedcam.Type)));
 					markerOptions.SetSnippet(this.GetSnippet(mapPinCam));
 					switch (mapPinCam.Speedcam.Type)
 					{
-						case SpeedcamTypeEnum.Fixed:
+						case SpeedcamTypeEnum.SpeedCamera:
 						case SpeedcamTypeEnum.FixedCombined:
-						case SpeedcamTypeEnum.SpeedAndRedLight:
+						case SpeedcamTypeEnum.SpeedRedLightCamera:
 							icon = 2130837611;
 							break;
-						case SpeedcamTypeEnum.Mobile:
+						case SpeedcamTypeEnum.ARROW_MOBIL:
 						case SpeedcamTypeEnum.MobileFrequent:
 							icon = 2130837609;
 							break;
-						case SpeedcamTypeEnum.RedLight:
+						case SpeedcamTypeEnum.RedLightCamera:
 							icon = 2130837608;
 							break;
-						case SpeedcamTypeEnum.AverageSpeed:
+						case SpeedcamTypeEnum.ZoneSpeedCamera:
 							icon = 2130837607;
 							break;
 						case SpeedcamTypeEnum.Tunnel:
 							icon = 2130837612;
 							break;
-						case SpeedcamTypeEnum.Police:
+						case SpeedcamTypeEnum.CopsPlace:
 							icon = 2130837606;
 							break;
 						case SpeedcamTypeEnum.Accident:

@@ -3,10 +3,9 @@ using Android.Content;
 using Android.Graphics;
 using Android.Views;
 using Android.Widget;
-using Contracts.Helper;
-using Contracts.ServiceInterfaces;
 using SpeedcamApp.Activities;
 using Utils;
+using Resource = SpeedcamApp.Resource;
 
 namespace A
 {
@@ -17,9 +16,9 @@ namespace A
     {
         LayoutInflater inflater;
 
-        EO premiumService;
+        InAppPurchaseManager premiumService;
 
-        public MenuAdapter(EO premiumService)
+        public MenuAdapter(InAppPurchaseManager premiumService)
         {           
             this.inflater = (LayoutInflater)Android.App.Application.Context.GetSystemService(XF.K(4572));
             this.premiumService = premiumService;
@@ -73,9 +72,9 @@ namespace A
                         case SpeedcamApp.AndroidComponents.MenuID.Premium:
                             String name = string.Empty;
 
-                            // Unlocked only when TK is true and IA is false. Reading .Result waits
+                            // Unlocked only when premium and not in trial. Reading .Result waits
                             // for both tasks before the row is returned.
-                            if (this.premiumService.TK().Result == true && !this.premiumService.IA().Result)
+                            if (this.premiumService.IsPremiumAsync().Result == true && !this.premiumService.IsTrialActiveAsync().Result)
                             {
                                 name = this.inflater.Context.Resources.GetString(Resource.String.menutextview3_premium_unlocked);
                                 item.SetTextColor(Color.ParseColor(XF.K(18393)));

@@ -60,7 +60,7 @@ namespace A
 			{
 				menu.RemoveItem(2131624289);
 			}
-			adapter.YK = true;
+			adapter.SelectionModeActive = true;
 			// Kept so FinishActionMode can close the mode from outside the callback.
 			actionMode = mode;
 			return true;
@@ -68,10 +68,10 @@ namespace A
 
 		public void OnItemCheckedStateChanged(ActionMode mode, int position, long id, bool @checked)
 		{
-			JB.KB kB = (JB.KB)adapter[position];
+			JB.VideoItem kB = (JB.VideoItem)adapter[position];
 			if (kB != null)
 			{
-				kB.H = @checked;
+				kB.IsSelected = @checked;
 				adapter.NotifyDataSetChanged();
 			}
 		}
@@ -83,28 +83,28 @@ namespace A
 				// The first two actions leave the mode open, the next three close it once they
 				// run, and the last two change selection only.
 				case 2131624285:
-					bool flag2 = adapter.JK(mode);
+					bool flag2 = adapter.OnDeleteItemsModeFinished(mode);
 					break;
 				case 2131624289:
-					bool flag = adapter.BK(mode);
+					bool flag = adapter.OnDeleteCloudItemsModeFinished(mode);
 					break;
 				case 2131624287:
-					adapter.FK();
+					adapter.UploadVideosToCloud();
 					mode.Finish();
 					break;
 				case 2131624286:
-					adapter.ZK();
+					adapter.OnProtectItemFinished();
 					mode.Finish();
 					break;
 				case 2131624288:
-					bool flag3 = adapter.CK();
+					bool flag3 = adapter.OnShareVideosFinished();
 					mode.Finish();
 					break;
 				case 2131624290:
-					adapter.MK(true);
+					adapter.SelectAllItems(true);
 					break;
 				case 2131624291:
-					adapter.MK(false);
+					adapter.SelectAllItems(false);
 					break;
 			}
 			return true;
@@ -112,7 +112,7 @@ namespace A
 
 		public void OnDestroyActionMode(ActionMode mode)
 		{
-			adapter.YK = false;
+			adapter.SelectionModeActive = false;
 		}
 
 		public bool OnPrepareActionMode(ActionMode mode, IMenu menu)

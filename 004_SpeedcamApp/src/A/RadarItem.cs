@@ -5,6 +5,7 @@ using Model;
 using Java.Lang;
 using Utils;
 using Android.Widget;
+using Resource = SpeedcamApp.Resource;
 
 
 namespace A

@@ -51,7 +51,7 @@ namespace A
 
         protected override string GetSpeedcamTypeTranslation(SpeedcamDistance speedcam)
         {
-            return BB.I(serviceContext, speedcam.GetTypeName());
+            return SpeedCamerasApp.Utilities.ResourceHelper.GetStringByName(serviceContext, speedcam.GetTypeName());
         }
 
         /// <summary>
@@ -73,11 +73,11 @@ namespace A
                     return Resource.Drawable.alert_laser;
                 case SpeedcamTypeEnum.HandHeld2013:
                     return Resource.Drawable.alert_police;
-                case SpeedcamTypeEnum.MobileSpeedcam:
+                case SpeedcamTypeEnum.ARROW_MOBIL:
                     return Resource.Drawable.alert_policecar;
                 case SpeedcamTypeEnum.NastVigorVin:
                     return Resource.Drawable.alert_yellow_camera;
-                case SpeedcamTypeEnum.TrafficLightSpeedcam:
+                case SpeedcamTypeEnum.SpeedRedLightCamera:
                     return Resource.Drawable.alert_camtrafficlight;
                 default:
                     return Resource.Drawable.icon;

@@ -11,9 +11,9 @@ namespace A
 	/// </summary>
 	internal class TripLogMultiChoiceListener : Java.Lang.Object, AbsListView.IMultiChoiceModeListener, ActionMode.ICallback, IJavaObject, IDisposable
 	{
-		private RZ adapter;
+		private SpeedcamApp.AndroidComponents.MainService.TripLogAdapter adapter;
 
-		public TripLogMultiChoiceListener(RZ adapter)
+		public TripLogMultiChoiceListener(SpeedcamApp.AndroidComponents.MainService.TripLogAdapter adapter)
 			: base()
 		{
 			this.adapter = adapter;
@@ -22,7 +22,7 @@ namespace A
 		public void OnItemCheckedStateChanged(ActionMode mode, int position, long id, bool @checked)
 		{
 			// A position with no item is ignored, so no refresh happens for it.
-			Model.TripLog tripLog = adapter.V(position);
+			Model.TripLog tripLog = adapter.GetItem(position);
 			if (tripLog != null)
 			{
 				tripLog.Selected = @checked;
@@ -35,16 +35,16 @@ namespace A
 			switch (item.ItemId)
 			{
 				case 2131624281:
-					bool flag = adapter.KK(mode);
+					bool flag = adapter.DeleteSelectedTriplogs(mode);
 					break;
 				case 2131624282:
-					adapter.AK();
+					adapter.ExportSelectedTriplogsAndShareFile();
 					break;
 				case 2131624283:
-					adapter.QK(true);
+					adapter.SelectAllTriplogs(true);
 					break;
 				case 2131624284:
-					adapter.QK(false);
+					adapter.SelectAllTriplogs(false);
 					break;
 			}
 			// Every click is reported as handled, including ids not listed here.
@@ -56,13 +56,13 @@ namespace A
 			mode.MenuInflater.Inflate(2131689474, menu);
 			// The flag is set while the mode is open and cleared in OnDestroyActionMode, so it is
 			// true only while selection mode is active.
-			adapter.IK = true;
+			adapter.InSelectMode = true;
 			return true;
 		}
 
 		public void OnDestroyActionMode(ActionMode mode)
 		{
-			adapter.IK = false;
+			adapter.InSelectMode = false;
 		}
 
 		public bool OnPrepareActionMode(ActionMode mode, IMenu menu)

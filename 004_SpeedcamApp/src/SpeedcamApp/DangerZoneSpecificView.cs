@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Model;
-using CommonServices.Contracts;
 using Graphics = Android.Graphics;
 using Android.Media;
 using Android.OS;
@@ -50,7 +49,7 @@ namespace SpeedcamApp
         {
             switch (dangerZone)
             {
-                case DangerZoneType.DangerousPlace:
+                case DangerZoneType.DangerZone:
                     return isOverviewIcon ? 2130837654 : 2130837653;
 
                 case DangerZoneType.VerlaufendeFahrbahnmarkierung:

@@ -190,9 +190,9 @@ namespace SpeedcamApp
         {
             List<PlaceData> Pdata = new List<PlaceData>();
 
-            var locs = Activity.ContentResolver.Call(PlaceDataProvider.ContentUri, PlaceDataProvider.GetLocationsFromContentProvider, null, null);
+            var locs = Activity.ContentResolver.Call(PlaceDataProvider.ContentUri, PlaceDataProvider.GetPlacesMethod, null, null);
 
-            IList<string> jsonlocations = locs.GetStringArrayList(PlaceDataProvider.GetLocationsFromContentProviderPlaces);
+            IList<string> jsonlocations = locs.GetStringArrayList("places");
 
             foreach (string loc in jsonlocations)
             {

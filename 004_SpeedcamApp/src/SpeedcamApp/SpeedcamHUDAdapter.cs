@@ -56,7 +56,7 @@ namespace SpeedcamApp
         {
             switch (type)
             {
-                case SpeedcamTypeEnum.Speedcam:
+                case SpeedcamTypeEnum.SpeedCamera:
                 case SpeedcamTypeEnum.SpeedcamOnTraffic:
                     if (!transparent)
 
@@ -64,7 +64,7 @@ namespace SpeedcamApp
 
                     return Resource.Drawable.speedcam_50_ag_transparent;
 
-                case SpeedcamTypeEnum.TrafficLightsSpeedcam:
+                case SpeedcamTypeEnum.SpeedRedLightCamera:
                 case SpeedcamTypeEnum.UnknownSpeedcam:
                 case SpeedcamTypeEnum.TimeControlMaxSpeed:
                     if (!transparent)
@@ -73,7 +73,7 @@ namespace SpeedcamApp
 
                     return Resource.Drawable.speedcam_50_r_transparent;
 
-                case SpeedcamTypeEnum.Speedtrap:
+                case SpeedcamTypeEnum.CopsPlace:
                     if (!transparent)
 
                         return Resource.Drawable.speedtrap_50;
@@ -81,7 +81,7 @@ namespace SpeedcamApp
                     return Resource.Drawable.speedtrap_50_transparent;
 
 
-                case SpeedcamTypeEnum.RedLight:
+                case SpeedcamTypeEnum.RedLightCamera:
                 case SpeedcamTypeEnum.RedLightSpeedcam:
                 case SpeedcamTypeEnum.RailwayCrossing:
                     if (!transparent)

@@ -15,7 +15,11 @@ namespace Model.EventTracking
         Year,
         Lifetime,
         PremiumCountry,
-        PremiumCity
+        PremiumCity,
+        /// <summary>
+        /// Subscription product whose period is not named.
+        /// </summary>
+        Subscription
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 // Stand-in for Mono.Android: Android.Content (Context, ContextWrapper, Intent, IntentFilter, BroadcastReceiver,
-// ComponentName, ContentResolver, shared preferences), Android.Content.PM and Android.Content.Res.
+// ComponentName, ContentResolver, ContentProvider, ContentValues, shared preferences, dialog clicks),
+// Android.Content.PM and Android.Content.Res.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,8 +20,10 @@ namespace Android.Content
 	{
 		public const string AudioService = "audio";
 		public const string ConnectivityService = "connectivity";
+		public const string InputMethodService = "input_method";
 		public const string LayoutInflaterService = "layout_inflater";
 		public const string LocationService = "location";
+		public const string PowerService = "power";
 		public const string SensorService = "sensor";
 		public const string WifiService = "wifi";
 		public const string WindowService = "window";
@@ -49,6 +52,23 @@ namespace Android.Content
 		public virtual ContentResolver ContentResolver
 		{
 			get { return Host.ContentResolver; }
+		}
+
+		/// <summary>The device's resources: its configuration and display, and no app resources.</summary>
+		public virtual Res.Resources Resources
+		{
+			get { return Res.Resources.System; }
+		}
+
+		/// <summary>The app ships no assets.</summary>
+		public virtual Res.AssetManager Assets
+		{
+			get { return Res.AssetManager.Instance; }
+		}
+
+		public virtual Res.Resources.Theme Theme
+		{
+			get { return Res.Resources.Theme.Default; }
 		}
 
 		public virtual Java.Lang.ClassLoader ClassLoader
@@ -92,13 +112,21 @@ namespace Android.Content
 		/// <summary>No values resources are shipped, so every string id is unknown.</summary>
 		public string GetString(int resId)
 		{
-			throw new Res.Resources.NotFoundException("String resource ID #0x" + resId.ToString("x"));
+			return Resources.GetString(resId);
 		}
 
+		/// <summary>The preferences of that name, kept in memory for the life of the process.</summary>
+		public virtual ISharedPreferences GetSharedPreferences(string name, [GeneratedEnum] FileCreationMode mode)
+		{
+			return Host.GetSharedPreferences(name);
+		}
+
+		/// <summary>Registers the receiver (none when null) and returns the sticky intent that matches the filter, if any.</summary>
 		public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
 		{
-			Host.RegisterReceiver(this, receiver, filter);
-			return null;
+			if (receiver != null)
+				Host.RegisterReceiver(this, receiver, filter);
+			return Host.StickyIntent(filter);
 		}
 
 		/// <summary>Throws IllegalArgumentException for a receiver that is not registered.</summary>
@@ -138,10 +166,51 @@ namespace Android.Content
 		public Context BaseContext { get; internal set; }
 	}
 
-	public class Intent : Java.Lang.Object
+	[Flags]
+	public enum ActivityFlags
 	{
+		SingleTop = 0x20000000,
+		NewTask = 0x10000000,
+		ClearTop = 0x04000000
+	}
+
+	public enum IntentUriType
+	{
+		None = 0,
+		Scheme = 1
+	}
+
+	public enum FileCreationMode
+	{
+		Private = 0
+	}
+
+	/// <summary>An action or an explicit component, with data, type, flags and extras (a Bundle).</summary>
+	public class Intent : Java.Lang.Object, IParcelable
+	{
+		public const string ActionBatteryChanged = "android.intent.action.BATTERY_CHANGED";
+		public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
+		internal const string ActionChooser = "android.intent.action.CHOOSER";
+		public const string ActionMain = "android.intent.action.MAIN";
+		public const string ActionPackageAdded = "android.intent.action.PACKAGE_ADDED";
+		public const string ActionPackageRemoved = "android.intent.action.PACKAGE_REMOVED";
+		public const string ActionScreenOff = "android.intent.action.SCREEN_OFF";
+		public const string ActionScreenOn = "android.intent.action.SCREEN_ON";
+		public const string ActionSend = "android.intent.action.SEND";
+		public const string ActionSendMultiple = "android.intent.action.SEND_MULTIPLE";
+		public const string ActionSendto = "android.intent.action.SENDTO";
+		public const string ActionUserPresent = "android.intent.action.USER_PRESENT";
+		public const string ActionView = "android.intent.action.VIEW";
+		public const string ExtraEmail = "android.intent.extra.EMAIL";
+		internal const string ExtraIntent = "android.intent.extra.INTENT";
+		public const string ExtraStream = "android.intent.extra.STREAM";
+		public const string ExtraSubject = "android.intent.extra.SUBJECT";
+		public const string ExtraText = "android.intent.extra.TEXT";
+		internal const string ExtraTitle = "android.intent.extra.TITLE";
+
 		/// <summary>The component class that an explicit intent names.</summary>
 		internal Type ComponentType;
+		private Bundle extras;
 
 		public Intent()
 		{
@@ -152,17 +221,136 @@ namespace Android.Content
 			Action = action;
 		}
 
+		public Intent(string action, Android.Net.Uri uri)
+		{
+			Action = action;
+			Data = uri;
+		}
+
 		public Intent(Context packageContext, Type type)
 		{
 			ComponentType = type;
 		}
 
+		internal Intent Copy()
+		{
+			var copy = new Intent(Action, Data) { ComponentType = ComponentType, Type = Type, Package = Package, Flags = Flags };
+			if (extras != null)
+				copy.extras = new Bundle(extras);
+			return copy;
+		}
+
 		public string Action { get; set; }
+		public Android.Net.Uri Data { get; private set; }
+		public string Type { get; private set; }
+		public string Package { get; private set; }
+		public ActivityFlags Flags { get; private set; }
+
+		/// <summary>A copy of the extras, or null when there are none.</summary>
+		public Bundle Extras
+		{
+			get { return extras == null ? null : new Bundle(extras); }
+		}
+
+		public Intent SetAction(string action) { Action = action; return this; }
+		public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
+		public Intent SetType(string type) { Type = type; return this; }
+		public Intent SetPackage(string packageName) { Package = packageName; return this; }
+		public Intent SetFlags([GeneratedEnum] ActivityFlags flags) { Flags = flags; return this; }
+		public Intent AddFlags([GeneratedEnum] ActivityFlags flags) { Flags |= flags; return this; }
+
+		private Bundle Bundle
+		{
+			get { return extras ?? (extras = new Bundle()); }
+		}
+
+		public Intent PutExtra(string name, string value) { Bundle.PutString(name, value); return this; }
+		public Intent PutExtra(string name, string[] value) { Bundle.Put(name, value); return this; }
+		public Intent PutExtra(string name, int value) { Bundle.PutInt(name, value); return this; }
+		public Intent PutExtra(string name, IParcelable value) { Bundle.Put(name, value); return this; }
+		public Intent PutExtras(Bundle extras) { Bundle.PutAll(extras); return this; }
+		public Intent PutStringArrayListExtra(string name, IList<string> value) { Bundle.PutStringArrayList(name, value); return this; }
+
+		public bool HasExtra(string name)
+		{
+			return extras != null && extras.ContainsKey(name);
+		}
+
+		public void RemoveExtra(string name)
+		{
+			extras?.Remove(name);
+		}
+
+		public string GetStringExtra(string name)
+		{
+			return extras?.GetString(name);
+		}
+
+		public int GetIntExtra(string name, int defaultValue)
+		{
+			return extras == null ? defaultValue : extras.GetInt(name, defaultValue);
+		}
+
+		public IList<string> GetStringArrayListExtra(string name)
+		{
+			return extras?.GetStringArrayList(name);
+		}
+
+		public IParcelable GetParcelableExtra(string name)
+		{
+			return extras?.Get(name) as IParcelable;
+		}
+
+		/// <summary>The chooser intent that wraps the target, as Android builds it.</summary>
+		public static Intent CreateChooser(Intent target, string title)
+		{
+			var intent = new Intent(ActionChooser);
+			intent.PutExtra(ExtraIntent, target);
+			intent.PutExtra(ExtraTitle, title);
+			return intent;
+		}
+
+		/// <summary>The app's activity that answers the intent, or null: the stand-in device has no other app.</summary>
+		public ComponentName ResolveActivity(Android.Content.PM.PackageManager pm)
+		{
+			var type = Host.ActivityFor(this);
+			return type == null ? null : new ComponentName(Application.Context?.PackageName, type.FullName);
+		}
+
+		/// <summary>The intent as a URI, in Android's "intent:" form, with its action, component, flags and string and int extras.</summary>
+		public string ToUri([GeneratedEnum] IntentUriType flags)
+		{
+			var uri = new System.Text.StringBuilder();
+			uri.Append(Data?.ToString()).Append("#Intent;");
+			if (flags == IntentUriType.Scheme && Data == null)
+				uri.Insert(0, "intent:");
+			if (Action != null) uri.Append("action=").Append(Escape(Action)).Append(';');
+			if (Type != null) uri.Append("type=").Append(Escape(Type)).Append(';');
+			if (Package != null) uri.Append("package=").Append(Escape(Package)).Append(';');
+			if (Flags != 0) uri.Append("launchFlags=0x").Append(((int)Flags).ToString("x")).Append(';');
+			if (ComponentType != null) uri.Append("component=").Append(Escape(ComponentType.FullName)).Append(';');
+			if (extras != null)
+			{
+				foreach (var key in extras.KeySet())
+				{
+					var value = extras.GetValue(key);
+					if (value is string text) uri.Append("S.").Append(Escape(key)).Append('=').Append(Escape(text)).Append(';');
+					else if (value is int number) uri.Append("i.").Append(Escape(key)).Append('=').Append(number).Append(';');
+				}
+			}
+			return uri.Append("end").ToString();
+		}
+
+		private static string Escape(string s)
+		{
+			return System.Uri.EscapeDataString(s);
+		}
 	}
 
 	public class IntentFilter : Java.Lang.Object
 	{
 		private readonly List<string> actions = new List<string>();
+		private readonly List<string> schemes = new List<string>();
 
 		public IntentFilter()
 		{
@@ -173,15 +361,55 @@ namespace Android.Content
 			actions.Add(action);
 		}
 
+		public void AddDataScheme(string scheme)
+		{
+			schemes.Add(scheme);
+		}
+
 		internal bool HasAction(string action)
 		{
 			return actions.Contains(action);
+		}
+
+		/// <summary>As Android matches data: a filter with schemes takes data of one of them; one without takes no data.</summary>
+		internal bool MatchesData(Android.Net.Uri data)
+		{
+			return schemes.Count == 0 ? data == null : data != null && schemes.Contains(data.Scheme);
 		}
 	}
 
 	public abstract class BroadcastReceiver : Java.Lang.Object
 	{
 		public abstract void OnReceive(Context context, Intent intent);
+	}
+
+	public sealed class IntentSender : Java.Lang.Object
+	{
+		private IntentSender()
+		{
+		}
+
+		public class SendIntentException : Android.Util.AndroidException
+		{
+			public SendIntentException(string message) : base(message) { }
+		}
+	}
+
+	public enum DialogButtonType
+	{
+		Positive = -1,
+		Negative = -2,
+		Neutral = -3
+	}
+
+	public class DialogClickEventArgs : EventArgs
+	{
+		public DialogClickEventArgs(int which)
+		{
+			Which = which;
+		}
+
+		public int Which { get; }
 	}
 
 	public class ActivityNotFoundException : Java.Lang.Exception
@@ -197,12 +425,139 @@ namespace Android.Content
 			ClassName = cls;
 		}
 
+		public ComponentName(Context pkg, string cls) : this(pkg.PackageName, cls)
+		{
+		}
+
 		public string PackageName { get; }
 		public string ClassName { get; }
 	}
 
+	/// <summary>
+	/// Hands each call to the app's [ContentProvider] whose authority the URI names (created, with
+	/// OnCreate, on first use), and tells the registered observers about changes.
+	/// </summary>
 	public class ContentResolver : Java.Lang.Object
 	{
+		public const string SchemeAndroidResource = "android.resource";
+
+		private readonly List<(Android.Net.Uri uri, bool descendants, Android.Database.ContentObserver observer)> observers = new List<(Android.Net.Uri, bool, Android.Database.ContentObserver)>();
+
+		internal ContentResolver()
+		{
+		}
+
+		public Bundle Call(Android.Net.Uri uri, string method, string arg, Bundle extras)
+		{
+			return Provider(uri).Call(method, arg, extras);
+		}
+
+		public Android.Database.ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
+		{
+			return Provider(uri).Query(uri, projection, selection, selectionArgs, sortOrder);
+		}
+
+		public int Update(Android.Net.Uri uri, ContentValues values, string where, string[] selectionArgs)
+		{
+			return Provider(uri).Update(uri, values, where, selectionArgs);
+		}
+
+		public void RegisterContentObserver(Android.Net.Uri uri, bool notifyForDescendents, Android.Database.ContentObserver observer)
+		{
+			lock (observers) observers.Add((uri, notifyForDescendents, observer));
+		}
+
+		/// <summary>Calls OnChange of the observers of the URI (or of a parent, when they asked for descendants).</summary>
+		public void NotifyChange(Android.Net.Uri uri, Android.Database.ContentObserver observer)
+		{
+			List<Android.Database.ContentObserver> targets;
+			var changed = uri.ToString();
+			lock (observers)
+			{
+				targets = observers.Where(o => o.observer != observer
+					&& (o.uri.ToString() == changed || (o.descendants && changed.StartsWith(o.uri.ToString().TrimEnd('/') + "/", StringComparison.Ordinal))))
+					.Select(o => o.observer).ToList();
+			}
+			foreach (var target in targets)
+				target.OnChange(false);
+		}
+
+		private static ContentProvider Provider(Android.Net.Uri uri)
+		{
+			var provider = Host.ContentProvider(uri.Authority);
+			if (provider == null)
+				throw new Java.Lang.IllegalArgumentException("Unknown URI " + uri);
+			return provider;
+		}
+	}
+
+	/// <summary>Declares the app's content provider for its authorities (see ContentResolver).</summary>
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class ContentProviderAttribute : Attribute
+	{
+		public ContentProviderAttribute(string[] authorities)
+		{
+			Authorities = authorities;
+		}
+
+		public string[] Authorities { get; }
+		public bool Exported { get; set; }
+		public string Name { get; set; }
+	}
+
+	public abstract class ContentProvider : Java.Lang.Object
+	{
+		public Context Context { get; internal set; }
+
+		public abstract bool OnCreate();
+		public abstract Android.Database.ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder);
+		public abstract string GetType(Android.Net.Uri uri);
+		public abstract Android.Net.Uri Insert(Android.Net.Uri uri, ContentValues values);
+		public abstract int Delete(Android.Net.Uri uri, string selection, string[] selectionArgs);
+		public abstract int Update(Android.Net.Uri uri, ContentValues values, string selection, string[] selectionArgs);
+
+		public virtual Bundle Call(string method, string arg, Bundle extras)
+		{
+			return null;
+		}
+	}
+
+	/// <summary>Column values by name.</summary>
+	public sealed class ContentValues : Java.Lang.Object
+	{
+		private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+		public void Put(string key, string value) { values[key] = value; }
+		public void Put(string key, bool value) { values[key] = value; }
+		public void Put(string key, double value) { values[key] = value; }
+
+		public bool ContainsKey(string key)
+		{
+			return values.ContainsKey(key);
+		}
+
+		public string GetAsString(string key)
+		{
+			return values.TryGetValue(key, out var value) ? value?.ToString() : null;
+		}
+
+		public double GetAsDouble(string key)
+		{
+			return Convert.ToDouble(values[key], System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		public bool GetAsBoolean(string key)
+		{
+			return values[key] is string text ? bool.Parse(text) : Convert.ToBoolean(values[key]);
+		}
+	}
+
+	public static class ContentUris
+	{
+		public static Android.Net.Uri WithAppendedId(Android.Net.Uri contentUri, long id)
+		{
+			return Android.Net.Uri.Parse(contentUri.ToString().TrimEnd('/') + "/" + id);
+		}
 	}
 
 	public interface ISharedPreferences : IJavaObject
@@ -210,6 +565,8 @@ namespace Android.Content
 		bool Contains(string key);
 		ISharedPreferencesEditor Edit();
 		bool GetBoolean(string key, bool defValue);
+		int GetInt(string key, int defValue);
+		long GetLong(string key, long defValue);
 		string GetString(string key, string defValue);
 		ICollection<string> GetStringSet(string key, ICollection<string> defValues);
 		void RegisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener);
@@ -219,7 +576,10 @@ namespace Android.Content
 	public interface ISharedPreferencesEditor : IJavaObject
 	{
 		ISharedPreferencesEditor PutBoolean(string key, bool value);
+		ISharedPreferencesEditor PutInt(string key, int value);
+		ISharedPreferencesEditor PutLong(string key, long value);
 		ISharedPreferencesEditor PutString(string key, string value);
+		ISharedPreferencesEditor Remove(string key);
 		ISharedPreferencesEditor PutStringSet(string key, ICollection<string> values);
 		void Apply();
 		bool Commit();
@@ -249,6 +609,16 @@ namespace Android.Content
 		public bool GetBoolean(string key, bool defValue)
 		{
 			return (bool)Get(key, defValue);
+		}
+
+		public int GetInt(string key, int defValue)
+		{
+			return (int)Get(key, defValue);
+		}
+
+		public long GetLong(string key, long defValue)
+		{
+			return (long)Get(key, defValue);
 		}
 
 		public string GetString(string key, string defValue)
@@ -284,6 +654,12 @@ namespace Android.Content
 			{
 				foreach (var edit in edits)
 				{
+					if (edit.Value == Editor.Removed)
+					{
+						if (values.Remove(edit.Key))
+							changed.Add(edit.Key);
+						continue;
+					}
 					if (values.TryGetValue(edit.Key, out var old) && Equals(old, edit.Value))
 						continue;
 					values[edit.Key] = edit.Value;
@@ -299,6 +675,9 @@ namespace Android.Content
 
 		private sealed class Editor : Java.Lang.Object, ISharedPreferencesEditor
 		{
+			/// <summary>Marks a key to remove.</summary>
+			internal static readonly object Removed = new object();
+
 			private readonly SharedPreferences preferences;
 			private readonly Dictionary<string, object> edits = new Dictionary<string, object>();
 
@@ -313,9 +692,27 @@ namespace Android.Content
 				return this;
 			}
 
+			public ISharedPreferencesEditor PutInt(string key, int value)
+			{
+				edits[key] = value;
+				return this;
+			}
+
+			public ISharedPreferencesEditor PutLong(string key, long value)
+			{
+				edits[key] = value;
+				return this;
+			}
+
 			public ISharedPreferencesEditor PutString(string key, string value)
 			{
 				edits[key] = value;
+				return this;
+			}
+
+			public ISharedPreferencesEditor Remove(string key)
+			{
+				edits[key] = Removed;
 				return this;
 			}
 
@@ -358,6 +755,16 @@ namespace Android.Content.PM
 	{
 		Orientation = 128,
 		ScreenSize = 1024
+	}
+
+	public enum ScreenOrientation
+	{
+		Unspecified = -1,
+		Landscape = 0,
+		Portrait = 1,
+		ReverseLandscape = 8,
+		ReversePortrait = 9,
+		FullSensor = 10
 	}
 
 	public enum LaunchMode
@@ -405,15 +812,120 @@ namespace Android.Content.PM
 
 namespace Android.Content.Res
 {
-	public class Configuration : Java.Lang.Object
+	public enum Orientation
 	{
+		Undefined = 0,
+		Portrait = 1,
+		Landscape = 2
 	}
 
+	/// <summary>The device's configuration: the host's locale, in portrait.</summary>
+	public class Configuration : Java.Lang.Object
+	{
+		public Configuration()
+		{
+		}
+
+		public Configuration(Configuration o)
+		{
+			Locale = o.Locale;
+			Orientation = o.Orientation;
+		}
+
+		public Java.Util.Locale Locale { get; set; } = Java.Util.Locale.Default;
+		public Orientation Orientation { get; set; } = Orientation.Portrait;
+	}
+
+	/// <summary>
+	/// The device's resources: its configuration and its 1080×1920 display of density 1. The
+	/// stand-in ships no app resources, so a lookup by id throws NotFoundException and
+	/// GetIdentifier finds nothing (0).
+	/// </summary>
 	public class Resources : Java.Lang.Object
 	{
+		internal static readonly Resources System = new Resources();
+
+		private Resources()
+		{
+		}
+
+		public Configuration Configuration { get; private set; } = new Configuration();
+		public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics { WidthPixels = 1080, HeightPixels = 1920, Density = 1 };
+
+		public void UpdateConfiguration(Configuration config, Android.Util.DisplayMetrics metrics)
+		{
+			Configuration = config;
+		}
+
+		public string GetString(int id) { throw NotFound(id); }
+		public string GetText(int id) { throw NotFound(id); }
+		public string[] GetStringArray(int id) { throw NotFound(id); }
+		public Android.Graphics.Color GetColor(int id) { throw NotFound(id); }
+		public Android.Graphics.Drawables.Drawable GetDrawable(int id) { throw NotFound(id); }
+		public TypedArray ObtainTypedArray(int id) { throw NotFound(id); }
+		public string GetResourceName(int resid) { throw NotFound(resid); }
+		public string GetResourceEntryName(int resid) { throw NotFound(resid); }
+
+		public int GetIdentifier(string name, string defType, string defPackage)
+		{
+			return 0;
+		}
+
+		private static NotFoundException NotFound(int id)
+		{
+			return new NotFoundException("Resource ID #0x" + id.ToString("x"));
+		}
+
 		public class NotFoundException : Java.Lang.Exception
 		{
 			public NotFoundException(string message) : base(message) { }
+		}
+
+		/// <summary>The device's theme, which has no attributes the app asks for.</summary>
+		public sealed class Theme : Java.Lang.Object
+		{
+			internal static readonly Theme Default = new Theme();
+
+			private Theme()
+			{
+			}
+
+			public bool ResolveAttribute(int resid, Android.Util.TypedValue outValue, bool resolveRefs)
+			{
+				return false;
+			}
+		}
+	}
+
+	/// <summary>Only obtained from resources, which the stand-in does not have.</summary>
+	public class TypedArray : Java.Lang.Object
+	{
+		private TypedArray()
+		{
+		}
+
+		public int GetResourceId(int index, int defValue)
+		{
+			return defValue;
+		}
+
+		public int Length()
+		{
+			return 0;
+		}
+
+		public void Recycle()
+		{
+		}
+	}
+
+	/// <summary>The app's assets: the stand-in app ships none.</summary>
+	public sealed class AssetManager : Java.Lang.Object
+	{
+		internal static readonly AssetManager Instance = new AssetManager();
+
+		private AssetManager()
+		{
 		}
 	}
 }

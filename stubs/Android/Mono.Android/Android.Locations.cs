@@ -1,15 +1,16 @@
-// Stand-in for Mono.Android: Android.Locations (Location, LocationManager and its listeners, Criteria, Geocoder).
+// Stand-in for Mono.Android: Android.Locations (Location, LocationManager and its listeners and pending intents, Criteria, Geocoder).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Runtime;
 
 namespace Android.Locations
 {
-	public class Location : Java.Lang.Object
+	public class Location : Java.Lang.Object, IParcelable
 	{
 		private float speed, bearing, accuracy;
 		private double altitude;
@@ -17,6 +18,24 @@ namespace Android.Locations
 		public Location(string provider)
 		{
 			Provider = provider;
+		}
+
+		/// <summary>A copy of the location.</summary>
+		public Location(Location l)
+		{
+			Provider = l.Provider;
+			Latitude = l.Latitude;
+			Longitude = l.Longitude;
+			Time = l.Time;
+			speed = l.speed;
+			bearing = l.bearing;
+			accuracy = l.accuracy;
+			altitude = l.altitude;
+			HasSpeed = l.HasSpeed;
+			HasBearing = l.HasBearing;
+			HasAccuracy = l.HasAccuracy;
+			HasAltitude = l.HasAltitude;
+			IsFromMockProvider = l.IsFromMockProvider;
 		}
 
 		public string Provider { get; set; }
@@ -34,6 +53,9 @@ namespace Android.Locations
 		public bool HasBearing { get; private set; }
 		public bool HasAccuracy { get; private set; }
 		public bool HasAltitude { get; private set; }
+
+		/// <summary>True for a fix that came from a test provider.</summary>
+		public bool IsFromMockProvider { get; internal set; }
 
 		/// <summary>Writes the distance in metres into results[0]: the great circle on a sphere of the Earth's mean radius.</summary>
 		public static void DistanceBetween(double startLatitude, double startLongitude, double endLatitude, double endLongitude, float[] results)
@@ -104,11 +126,13 @@ namespace Android.Locations
 	{
 		public const string GpsProvider = "gps";
 		public const string NetworkProvider = "network";
+		internal const string KeyLocationChanged = "location";
 
 		private readonly object sync = new object();
 		private readonly Dictionary<string, bool> providers = new Dictionary<string, bool> { { GpsProvider, true }, { NetworkProvider, true } };
 		private readonly HashSet<string> testProviders = new HashSet<string>();
 		private readonly List<(string provider, ILocationListener listener)> listeners = new List<(string, ILocationListener)>();
+		private readonly List<(string provider, PendingIntent intent)> intentRequests = new List<(string, PendingIntent)>();
 		private readonly List<GpsStatus.IListener> statusListeners = new List<GpsStatus.IListener>();
 		private readonly Dictionary<string, Location> lastKnown = new Dictionary<string, Location>();
 		private bool hasGpsFix;
@@ -185,6 +209,23 @@ namespace Android.Locations
 			lock (sync) listeners.RemoveAll(l => l.listener == listener);
 		}
 
+		/// <summary>Every fix of the provider is sent with the pending intent, in the extra "location" (KeyLocationChanged).</summary>
+		public void RequestLocationUpdates(string provider, long minTime, float minDistance, PendingIntent intent)
+		{
+			lock (sync)
+			{
+				if (!providers.ContainsKey(provider))
+					throw new Java.Lang.IllegalArgumentException("provider doesn't exist: " + provider);
+				intentRequests.RemoveAll(r => r.intent.SameAs(intent));
+				intentRequests.Add((provider, intent));
+			}
+		}
+
+		public void RemoveUpdates(PendingIntent intent)
+		{
+			lock (sync) intentRequests.RemoveAll(r => r.intent.SameAs(intent));
+		}
+
 		public bool AddGpsStatusListener(GpsStatus.IListener listener)
 		{
 			lock (sync) statusListeners.Add(listener);
@@ -221,6 +262,7 @@ namespace Android.Locations
 		public void SetTestProviderLocation(string provider, Location loc)
 		{
 			CheckTestProvider(provider);
+			loc.IsFromMockProvider = true;
 			Deliver(provider, loc);
 		}
 
@@ -237,6 +279,7 @@ namespace Android.Locations
 		private void Deliver(string provider, Location location)
 		{
 			List<ILocationListener> targets;
+			List<PendingIntent> intents;
 			List<GpsStatus.IListener> firstFix = new List<GpsStatus.IListener>();
 			lock (sync)
 			{
@@ -244,6 +287,7 @@ namespace Android.Locations
 					return;
 				lastKnown[provider] = location;
 				targets = listeners.Where(l => l.provider == provider).Select(l => l.listener).ToList();
+				intents = intentRequests.Where(r => r.provider == provider).Select(r => r.intent).ToList();
 				if (provider == GpsProvider && !hasGpsFix)
 				{
 					hasGpsFix = true;
@@ -254,6 +298,8 @@ namespace Android.Locations
 				listener.OnGpsStatusChanged(GpsEvent.FirstFix);
 			foreach (var listener in targets)
 				listener.OnLocationChanged(location);
+			foreach (var intent in intents)
+				intent.Send(fillIn => fillIn.PutExtra(KeyLocationChanged, location));
 		}
 	}
 

@@ -1,5 +1,6 @@
-// Stand-in for Mono.Android: Android.Media (MediaRecorder, CamcorderProfile, AudioManager, ThumbnailUtils).
-// The recorder records what it is asked and writes an empty file; nothing is encoded.
+// Stand-in for Mono.Android: Android.Media (MediaRecorder, CamcorderProfile, AudioManager, MediaPlayer,
+// ThumbnailUtils). The recorder records what it is asked and writes an empty file; nothing is encoded or played.
+using System;
 using System.IO;
 using Android.Graphics;
 using Android.Hardware;
@@ -158,14 +159,146 @@ namespace Android.Media
 		}
 	}
 
-	/// <summary>The device's audio: it keeps the ringer mode.</summary>
+	public enum AudioFocus { Gain = 1, GainTransient = 2, GainTransientMayDuck = 3, Loss = -1, LossTransient = -2, LossTransientCanDuck = -3 }
+	public enum AudioFocusRequest { Failed = 0, Granted = 1 }
+	public enum Stream { VoiceCall = 0, Music = 3 }
+	public enum Mode { Normal = 0, InCall = 2 }
+	public enum ScoAudioState { Error = -1, Disconnected = 0, Connected = 1, Connecting = 2 }
+
+	/// <summary>
+	/// The device's audio: it keeps the ringer mode, the audio mode and speaker state, and who
+	/// holds the audio focus (granted to each request; the holder before is told it lost it). The
+	/// device has no Bluetooth audio.
+	/// </summary>
 	public class AudioManager : Java.Lang.Object
 	{
+		public const string ActionScoAudioStateUpdated = "android.media.ACTION_SCO_AUDIO_STATE_UPDATED";
+		public const string ExtraScoAudioState = "android.media.extra.SCO_AUDIO_STATE";
+
+		private IOnAudioFocusChangeListener focusHolder;
+
 		internal AudioManager()
 		{
 		}
 
 		public RingerMode RingerMode { get; set; } = RingerMode.Normal;
+		public Mode Mode { get; set; } = Mode.Normal;
+		public bool SpeakerphoneOn { get; set; }
+		public bool BluetoothScoOn { get; set; }
+
+		public bool BluetoothA2dpOn
+		{
+			get { return false; }
+		}
+
+		public bool IsBluetoothScoAvailableOffCall
+		{
+			get { return false; }
+		}
+
+		public AudioFocusRequest RequestAudioFocus(IOnAudioFocusChangeListener l, [GeneratedEnum] Stream streamType, [GeneratedEnum] AudioFocus durationHint)
+		{
+			IOnAudioFocusChangeListener previous;
+			lock (this)
+			{
+				previous = focusHolder;
+				focusHolder = l;
+			}
+			if (previous != null && previous != l)
+				previous.OnAudioFocusChange(AudioFocus.Loss);
+			return AudioFocusRequest.Granted;
+		}
+
+		public AudioFocusRequest AbandonAudioFocus(IOnAudioFocusChangeListener l)
+		{
+			lock (this)
+			{
+				if (focusHolder == l)
+					focusHolder = null;
+			}
+			return AudioFocusRequest.Granted;
+		}
+
+		/// <summary>Without Bluetooth, the SCO link fails at once (ACTION_SCO_AUDIO_STATE_UPDATED with ERROR).</summary>
+		public void StartBluetoothSco()
+		{
+			var intent = new Android.Content.Intent(ActionScoAudioStateUpdated);
+			intent.PutExtra(ExtraScoAudioState, (int)ScoAudioState.Error);
+			Android.App.Host.SendBroadcast(Android.App.Application.Context, intent);
+		}
+
+		public void StopBluetoothSco()
+		{
+		}
+
+		public interface IOnAudioFocusChangeListener : IJavaObject
+		{
+			void OnAudioFocusChange([GeneratedEnum] AudioFocus focusChange);
+		}
+	}
+
+	/// <summary>
+	/// Keeps its data source and follows Android's states (Prepare after SetDataSource, Start after
+	/// Prepare). There is nothing to render, so a started sound completes at once (Completion).
+	/// </summary>
+	public class MediaPlayer : Java.Lang.Object
+	{
+		private enum State { Idle, Initialized, Prepared, Started, Stopped, Released }
+
+		private State state = State.Idle;
+		internal Android.Net.Uri DataSource;
+		internal Stream StreamType = Stream.Music;
+
+		public event EventHandler Completion;
+
+		public bool IsPlaying
+		{
+			get { return state == State.Started; }
+		}
+
+		public void SetAudioStreamType([GeneratedEnum] Stream streamtype)
+		{
+			StreamType = streamtype;
+		}
+
+		public void SetDataSource(Android.Content.Context context, Android.Net.Uri uri)
+		{
+			Expect(State.Idle, "setDataSource");
+			DataSource = uri;
+			state = State.Initialized;
+		}
+
+		public void Prepare()
+		{
+			if (state != State.Initialized && state != State.Stopped)
+				throw new Java.Lang.IllegalStateException("prepare called in state " + state);
+			state = State.Prepared;
+		}
+
+		public void Start()
+		{
+			Expect(State.Prepared, "start");
+			state = State.Started;
+			state = State.Prepared;
+			Completion?.Invoke(this, EventArgs.Empty);
+		}
+
+		public void Stop()
+		{
+			if (state == State.Prepared || state == State.Started)
+				state = State.Stopped;
+		}
+
+		public void Release()
+		{
+			state = State.Released;
+		}
+
+		private void Expect(State expected, string call)
+		{
+			if (state != expected)
+				throw new Java.Lang.IllegalStateException(call + " called in state " + state);
+		}
 	}
 
 	public static class ThumbnailUtils

@@ -52,9 +52,80 @@ namespace Android.Net
 		}
 	}
 
-	/// <summary>Only named by the code (an alias); none of its members is used.</summary>
-	public abstract class Uri : Java.Lang.Object
+	/// <summary>A URI kept as its text: scheme, then "//authority/path" or an opaque part.</summary>
+	public abstract class Uri : Java.Lang.Object, Android.OS.IParcelable
 	{
+		private readonly string text;
+
+		private protected Uri(string text)
+		{
+			this.text = text;
+		}
+
+		internal string Scheme
+		{
+			get
+			{
+				var colon = text.IndexOf(':');
+				var end = text.IndexOfAny(new[] { '/', '?', '#' });
+				return colon > 0 && (end < 0 || colon < end) ? text.Substring(0, colon) : null;
+			}
+		}
+
+		/// <summary>The part between "//" and the next "/", "?" or "#"; null for an opaque URI.</summary>
+		internal string Authority
+		{
+			get
+			{
+				var rest = Scheme == null ? text : text.Substring(Scheme.Length + 1);
+				if (!rest.StartsWith("//", System.StringComparison.Ordinal))
+					return null;
+				rest = rest.Substring(2);
+				var end = rest.IndexOfAny(new[] { '/', '?', '#' });
+				return end < 0 ? rest : rest.Substring(0, end);
+			}
+		}
+
+		public static Uri Parse(string uriString)
+		{
+			if (uriString == null)
+				throw new Java.Lang.NullPointerException("uriString");
+			return new StringUri(uriString);
+		}
+
+		/// <summary>An opaque URI, such as "mailto:someone@example.org"; the parts are encoded.</summary>
+		public static Uri FromParts(string scheme, string ssp, string fragment)
+		{
+			var text = scheme + ":" + System.Uri.EscapeDataString(ssp ?? "");
+			return new StringUri(fragment == null ? text : text + "#" + System.Uri.EscapeDataString(fragment));
+		}
+
+		public static Uri FromFile(Java.IO.File file)
+		{
+			return new StringUri("file://" + file.AbsolutePath);
+		}
+
+		public override string ToString()
+		{
+			return text;
+		}
+
+		public override bool Equals(object obj)
+		{
+			return obj is Uri other && other.text == text;
+		}
+
+		public override int GetHashCode()
+		{
+			return text.GetHashCode();
+		}
+
+		private sealed class StringUri : Uri
+		{
+			internal StringUri(string text) : base(text)
+			{
+			}
+		}
 	}
 }
 

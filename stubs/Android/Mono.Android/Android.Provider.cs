@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android: Android.Provider (Settings.Secure, ThumbnailKind) and Android.Preferences.PreferenceManager.
+// Stand-in for Mono.Android: Android.Provider (Settings, Settings.Secure, ThumbnailKind).
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -10,6 +10,8 @@ namespace Android.Provider
 {
 	public static class Settings
 	{
+		public const string ActionLocationSourceSettings = "android.settings.LOCATION_SOURCE_SETTINGS";
+
 		/// <summary>The device's secure settings: mock locations off, and an id made from the host's name.</summary>
 		public static class Secure
 		{
@@ -38,17 +40,5 @@ namespace Android.Provider
 	public enum ThumbnailKind
 	{
 		MicroKind = 3
-	}
-}
-
-namespace Android.Preferences
-{
-	public static class PreferenceManager
-	{
-		/// <summary>The preferences named "{package}_preferences", as on Android.</summary>
-		public static ISharedPreferences GetDefaultSharedPreferences(Context context)
-		{
-			return Host.GetSharedPreferences(context.PackageName + "_preferences");
-		}
 	}
 }

@@ -1,8 +1,13 @@
-// Stand-in for Mono.Android: Android.Views (View, ViewGroup, LayoutInflater, the window manager and
-// its layout parameters, Display, MotionEvent, surfaces). Views keep what is set on them and draw nothing.
+// Stand-in for Mono.Android: Android.Views (View, ViewGroup, LayoutInflater, Window, the window manager and
+// its layout parameters, Display, MotionEvent, surfaces, menus and action modes). Views keep what is set
+// on them and draw nothing; there is no layout pass, so a view's size is the exact size of its layout
+// parameters (else 0). FindViewById finds the views added to a group.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Android.Content;
 using Android.Graphics;
+using Android.OS;
 using Android.Runtime;
 using Android.Util;
 
@@ -12,9 +17,14 @@ namespace Android.Views
 	public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3 }
 	public enum SurfaceOrientation { Rotation0 = 0, Rotation90 = 1, Rotation180 = 2, Rotation270 = 3 }
 	public enum WindowManagerTypes { Phone = 2002 }
+	public enum LayoutDirection { Ltr = 0, Rtl = 1, Inherit = 2, Locale = 3 }
+	public enum DescendantFocusability { BeforeDescendants = 0x20000, AfterDescendants = 0x40000, BlockDescendants = 0x60000 }
 
 	[Flags]
-	public enum WindowManagerFlags { NotFocusable = 8 }
+	public enum SoftInput { StateVisible = 4 }
+
+	[Flags]
+	public enum WindowManagerFlags { NotFocusable = 8, Fullscreen = 1024, NotFullscreen = 2048 }
 
 	[Flags]
 	public enum GravityFlags
@@ -25,13 +35,24 @@ namespace Android.Views
 		CenterVertical = 16,
 		Center = 17,
 		Top = 48,
-		Bottom = 80
+		Bottom = 80,
+		Start = 8388611,
+		End = 8388613
+	}
+
+	public interface IViewParent : IJavaObject
+	{
 	}
 
 	public class View : Java.Lang.Object
 	{
+		private readonly Dictionary<int, Java.Lang.Object> tags = new Dictionary<int, Java.Lang.Object>();
+		private readonly List<IOnLayoutChangeListener> layoutListeners = new List<IOnLayoutChangeListener>();
+		private Handler handler;
 		private int backgroundResource;
-		private int paddingLeft, paddingTop, paddingRight, paddingBottom;
+		private int minimumHeight;
+		private bool willNotDraw;
+		private Animations.Animation animation;
 
 		public View(Context context)
 		{
@@ -51,34 +72,183 @@ namespace Android.Views
 		}
 
 		public event EventHandler Click;
+		public event EventHandler<FocusChangeEventArgs> FocusChange;
+		public event EventHandler<LayoutChangeEventArgs> LayoutChange;
 
 		public Context Context { get; }
 		public virtual int Id { get; set; }
 		public virtual ViewStates Visibility { get; set; }
 		public virtual ViewGroup.LayoutParams LayoutParameters { get; set; }
+		public IViewParent Parent { get; internal set; }
+		public bool Enabled { get; set; } = true;
+		public bool Selected { get; set; }
+		public float Alpha { get; set; } = 1;
+		public float PivotX { get; set; }
+		public float PivotY { get; set; }
+		public float ScaleX { get; set; } = 1;
+		public float ScaleY { get; set; } = 1;
+		public float Rotation { get; set; }
+		public float RotationY { get; set; }
+		public float TranslationX { get; set; }
+		public float TranslationY { get; set; }
+		public Java.Lang.Object Tag { get; set; }
+		public LayoutDirection LayoutDirection { get; set; }
+		public Graphics.Drawables.Drawable Background { get; set; }
+		internal int PaddingLeft { get; private set; }
+		public int PaddingTop { get; private set; }
+		internal int PaddingRight { get; private set; }
+		public int PaddingBottom { get; private set; }
+
+		/// <summary>The exact width of the layout parameters; there is no layout pass.</summary>
+		public int Width
+		{
+			get { return LayoutParameters != null && LayoutParameters.Width > 0 ? LayoutParameters.Width : 0; }
+		}
+
+		/// <summary>The exact height of the layout parameters; there is no layout pass.</summary>
+		public int Height
+		{
+			get { return LayoutParameters != null && LayoutParameters.Height > 0 ? LayoutParameters.Height : 0; }
+		}
+
+		public int Left { get { return 0; } }
+		public int Top { get { return 0; } }
+		public int Right { get { return Width; } }
+		public int Bottom { get { return Height; } }
+
+		/// <summary>The top of the hierarchy the view is in.</summary>
+		public View RootView
+		{
+			get
+			{
+				var view = this;
+				while (view.Parent is View parent)
+					view = parent;
+				return view;
+			}
+		}
+
+		/// <summary>Visible, and so are its parents.</summary>
+		public bool IsShown
+		{
+			get
+			{
+				for (var view = this; view != null; view = view.Parent as View)
+				{
+					if (view.Visibility != ViewStates.Visible)
+						return false;
+				}
+				return true;
+			}
+		}
+
+		/// <summary>The token of the window the view is in; the stand-in has one window.</summary>
+		public IBinder WindowToken
+		{
+			get { return null; }
+		}
 
 		public virtual void SetBackgroundResource(int resid)
 		{
 			backgroundResource = resid;
 		}
 
-		public virtual void SetPadding(int left, int top, int right, int bottom)
+		public virtual void SetBackgroundColor(Color color)
 		{
-			paddingLeft = left;
-			paddingTop = top;
-			paddingRight = right;
-			paddingBottom = bottom;
+			Background = null;
 		}
 
-		/// <summary>This view when it has the id; a plain view has no children.</summary>
+		public virtual void SetPadding(int left, int top, int right, int bottom)
+		{
+			PaddingLeft = left;
+			PaddingTop = top;
+			PaddingRight = right;
+			PaddingBottom = bottom;
+		}
+
+		public void SetMinimumHeight(int minHeight)
+		{
+			minimumHeight = minHeight;
+		}
+
+		public void SetWillNotDraw(bool willNotDraw)
+		{
+			this.willNotDraw = willNotDraw;
+		}
+
+		public void SetTag(int key, Java.Lang.Object tag)
+		{
+			tags[key] = tag;
+		}
+
+		public Java.Lang.Object GetTag(int key)
+		{
+			return tags.TryGetValue(key, out var tag) ? tag : null;
+		}
+
+		/// <summary>The listener's OnClick is called on each click.</summary>
+		public void SetOnClickListener(IOnClickListener l)
+		{
+			Click += (sender, e) => l.OnClick(this);
+		}
+
+		public void AddOnLayoutChangeListener(IOnLayoutChangeListener listener)
+		{
+			layoutListeners.Add(listener);
+		}
+
+		public void Invalidate()
+		{
+		}
+
+		/// <summary>There is no layout pass on the stand-in.</summary>
+		public void RequestLayout()
+		{
+		}
+
+		/// <summary>The view takes focus when it is enabled and visible.</summary>
+		public bool RequestFocus()
+		{
+			return Enabled && Visibility == ViewStates.Visible;
+		}
+
+		public void StartAnimation(Animations.Animation animation)
+		{
+			this.animation = animation;
+		}
+
+		public void ClearAnimation()
+		{
+			animation = null;
+		}
+
+		/// <summary>Runs the action at once.</summary>
+		public bool Post(Action action)
+		{
+			action();
+			return true;
+		}
+
+		/// <summary>Runs the action after the delay, as Handler.PostDelayed does.</summary>
+		public bool PostDelayed(Action action, long delayMillis)
+		{
+			return (handler ?? (handler = new Handler())).PostDelayed(action, delayMillis);
+		}
+
+		/// <summary>This view when it has the id, else a view of that id among its children.</summary>
 		public View FindViewById(int id)
 		{
-			return Id == id ? this : null;
+			return FindViewTraversal(id);
 		}
 
 		public T FindViewById<T>(int id) where T : View
 		{
 			return FindViewById(id) as T;
+		}
+
+		internal virtual View FindViewTraversal(int id)
+		{
+			return Id == id ? this : null;
 		}
 
 		/// <summary>The whole display of the stand-in window manager.</summary>
@@ -98,19 +268,140 @@ namespace Android.Views
 			location[1] = windowParams == null ? 0 : windowParams.Y;
 		}
 
-		/// <summary>No child takes the touch.</summary>
+		/// <summary>No child takes the touch; the view itself handles it (OnTouchEvent).</summary>
 		public virtual bool DispatchTouchEvent(MotionEvent e)
+		{
+			return OnTouchEvent(e);
+		}
+
+		/// <summary>A plain view does not handle touches.</summary>
+		public virtual bool OnTouchEvent(MotionEvent e)
 		{
 			return false;
 		}
+
+		/// <summary>Nothing is drawn on the stand-in.</summary>
+		protected virtual void OnDraw(Canvas canvas)
+		{
+		}
+
+		public interface IOnClickListener : IJavaObject
+		{
+			void OnClick(View v);
+		}
+
+		public interface IOnLayoutChangeListener : IJavaObject
+		{
+			void OnLayoutChange(View v, int left, int top, int right, int bottom, int oldLeft, int oldTop, int oldRight, int oldBottom);
+		}
+
+		public class FocusChangeEventArgs : EventArgs
+		{
+			public FocusChangeEventArgs(bool handled, bool hasFocus)
+			{
+				Handled = handled;
+				HasFocus = hasFocus;
+			}
+
+			public bool Handled { get; set; }
+			public bool HasFocus { get; }
+		}
+
+		public class LayoutChangeEventArgs : EventArgs
+		{
+			public LayoutChangeEventArgs(int left, int top, int right, int bottom, int oldLeft, int oldTop, int oldRight, int oldBottom)
+			{
+				Left = left;
+				Top = top;
+				Right = right;
+				Bottom = bottom;
+				OldLeft = oldLeft;
+				OldTop = oldTop;
+				OldRight = oldRight;
+				OldBottom = oldBottom;
+			}
+
+			public int Left { get; }
+			public int Top { get; }
+			public int Right { get; }
+			public int Bottom { get; }
+			internal int OldLeft { get; }
+			internal int OldTop { get; }
+			internal int OldRight { get; }
+			internal int OldBottom { get; }
+		}
 	}
 
-	public class ViewGroup : View
+	/// <summary>Keeps its children in order.</summary>
+	public class ViewGroup : View, IViewParent
 	{
+		private readonly List<View> children = new List<View>();
+
 		public ViewGroup(Context context) : base(context) { }
 		public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
 		public ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { }
+
+		public int ChildCount
+		{
+			get { return children.Count; }
+		}
+
+		public DescendantFocusability DescendantFocusability { get; set; } = DescendantFocusability.BeforeDescendants;
+
+		public View GetChildAt(int index)
+		{
+			return index >= 0 && index < children.Count ? children[index] : null;
+		}
+
+		/// <summary>Throws IllegalStateException when the child already has a parent, as Android does.</summary>
+		public virtual void AddView(View child)
+		{
+			if (child.Parent != null)
+				throw new Java.Lang.IllegalStateException("The specified child already has a parent. You must call removeView() on the child's parent first.");
+			child.Parent = this;
+			children.Add(child);
+		}
+
+		public virtual void AddView(View child, LayoutParams @params)
+		{
+			child.LayoutParameters = @params;
+			AddView(child);
+		}
+
+		public virtual void RemoveView(View view)
+		{
+			if (children.Remove(view))
+				view.Parent = null;
+		}
+
+		public virtual void RemoveAllViews()
+		{
+			foreach (var child in children)
+				child.Parent = null;
+			children.Clear();
+		}
+
+		public void RequestTransparentRegion(View child)
+		{
+		}
+
+		protected virtual void DispatchDraw(Canvas canvas)
+		{
+		}
+
+		internal override View FindViewTraversal(int id)
+		{
+			if (Id == id)
+				return this;
+			foreach (var child in children.ToList())
+			{
+				var found = child.FindViewTraversal(id);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
 
 		public class LayoutParams : Java.Lang.Object
 		{
@@ -125,6 +416,57 @@ namespace Android.Views
 
 			public int Width { get; set; }
 			public int Height { get; set; }
+		}
+
+		public class MarginLayoutParams : LayoutParams
+		{
+			public MarginLayoutParams(int width, int height) : base(width, height)
+			{
+			}
+
+			internal int LeftMargin { get; set; }
+			public int TopMargin { get; set; }
+			internal int RightMargin { get; set; }
+			public int BottomMargin { get; set; }
+
+			public void SetMargins(int left, int top, int right, int bottom)
+			{
+				LeftMargin = left;
+				TopMargin = top;
+				RightMargin = right;
+				BottomMargin = bottom;
+			}
+		}
+	}
+
+	/// <summary>An activity's or dialog's window: its decor view holds the content view.</summary>
+	public class Window : Java.Lang.Object
+	{
+		internal Window(Context context)
+		{
+			DecorView = new Widget.FrameLayout(context);
+		}
+
+		public View DecorView { get; }
+		internal WindowManagerFlags Flags { get; private set; }
+		internal SoftInput SoftInputMode { get; private set; }
+
+		public void SetFlags([GeneratedEnum] WindowManagerFlags flags, [GeneratedEnum] WindowManagerFlags mask)
+		{
+			Flags = (Flags & ~mask) | (flags & mask);
+		}
+
+		public void SetSoftInputMode([GeneratedEnum] SoftInput mode)
+		{
+			SoftInputMode = mode;
+		}
+
+		internal void SetContentView(View view)
+		{
+			var decor = (ViewGroup)DecorView;
+			decor.RemoveAllViews();
+			(view.Parent as ViewGroup)?.RemoveView(view);
+			decor.AddView(view);
 		}
 	}
 
@@ -172,6 +514,14 @@ namespace Android.Views
 			outSize.Y = height;
 		}
 
+		/// <summary>The display's size at a density of 1.</summary>
+		public void GetMetrics(DisplayMetrics outMetrics)
+		{
+			outMetrics.WidthPixels = width;
+			outMetrics.HeightPixels = height;
+			outMetrics.Density = 1;
+		}
+
 		public void GetRectSize(Rect outSize)
 		{
 			outSize.Left = 0;
@@ -191,14 +541,26 @@ namespace Android.Views
 
 		public Context Context { get; }
 
+		public static LayoutInflater From(Context context)
+		{
+			return new LayoutInflater(context);
+		}
+
 		public View Inflate(int resource, ViewGroup root)
 		{
 			throw new Android.Content.Res.Resources.NotFoundException("Resource ID #0x" + resource.ToString("x"));
+		}
+
+		public View Inflate(int resource, ViewGroup root, bool attachToRoot)
+		{
+			return Inflate(resource, root);
 		}
 	}
 
 	public sealed class MotionEvent : Java.Lang.Object
 	{
+		private float x, y;
+
 		private MotionEvent()
 		{
 		}
@@ -206,6 +568,22 @@ namespace Android.Views
 		public MotionEventActions Action { get; private set; }
 		public float RawX { get; private set; }
 		public float RawY { get; private set; }
+
+		public float GetX()
+		{
+			return x;
+		}
+
+		public float GetY()
+		{
+			return y;
+		}
+
+		public void SetLocation(float x, float y)
+		{
+			this.x = x;
+			this.y = y;
+		}
 	}
 
 	public static class ViewConfiguration
@@ -224,5 +602,167 @@ namespace Android.Views
 	public interface ISurfaceHolder : IJavaObject
 	{
 		Surface Surface { get; }
+
+		/// <summary>A holder that keeps no callbacks ignores them.</summary>
+		void AddCallback(ISurfaceHolderCallback callback)
+		{
+		}
+	}
+
+	public interface ISurfaceHolderCallback : IJavaObject
+	{
+		void SurfaceChanged(ISurfaceHolder holder, [GeneratedEnum] Format format, int width, int height);
+		void SurfaceCreated(ISurfaceHolder holder);
+		void SurfaceDestroyed(ISurfaceHolder holder);
+	}
+
+	/// <summary>Its surface is never created: nothing is shown on the stand-in, so the holder only keeps its callbacks.</summary>
+	public class SurfaceView : View
+	{
+		public SurfaceView(Context context) : base(context)
+		{
+		}
+
+		public ISurfaceHolder Holder { get; } = new SurfaceHolder();
+
+		private sealed class SurfaceHolder : Java.Lang.Object, ISurfaceHolder
+		{
+			private readonly List<ISurfaceHolderCallback> callbacks = new List<ISurfaceHolderCallback>();
+
+			public Surface Surface { get; } = new Surface();
+
+			public void AddCallback(ISurfaceHolderCallback callback)
+			{
+				callbacks.Add(callback);
+			}
+		}
+	}
+
+	public interface IMenuItem : IJavaObject
+	{
+		int ItemId { get; }
+		bool IsVisible { get; }
+		IMenuItem SetVisible(bool visible);
+	}
+
+	public interface IMenu : IJavaObject
+	{
+		void Clear();
+		IMenuItem FindItem(int id);
+		void RemoveItem(int id);
+	}
+
+	/// <summary>The stand-in has no menu resources: Inflate throws Resources.NotFoundException.</summary>
+	public class MenuInflater : Java.Lang.Object
+	{
+		internal MenuInflater(Context context)
+		{
+		}
+
+		public void Inflate(int menuRes, IMenu menu)
+		{
+			throw new Android.Content.Res.Resources.NotFoundException("Resource ID #0x" + menuRes.ToString("x"));
+		}
+	}
+
+	/// <summary>An action mode and its menu; Finish tells the callback (OnDestroyActionMode) once.</summary>
+	public class ActionMode : Java.Lang.Object
+	{
+		private readonly ICallback callback;
+		private bool finished;
+
+		internal ActionMode(ICallback callback, MenuInflater inflater)
+		{
+			this.callback = callback;
+			MenuInflater = inflater;
+		}
+
+		public MenuInflater MenuInflater { get; }
+		internal IMenu Menu { get; } = new MenuItems();
+
+		public void Finish()
+		{
+			if (finished)
+				return;
+			finished = true;
+			callback.OnDestroyActionMode(this);
+		}
+
+		public interface ICallback : IJavaObject
+		{
+			bool OnActionItemClicked(ActionMode mode, IMenuItem item);
+			bool OnCreateActionMode(ActionMode mode, IMenu menu);
+			void OnDestroyActionMode(ActionMode mode);
+			bool OnPrepareActionMode(ActionMode mode, IMenu menu);
+		}
+
+		/// <summary>A menu that keeps its items.</summary>
+		private sealed class MenuItems : Java.Lang.Object, IMenu
+		{
+			private readonly List<IMenuItem> items = new List<IMenuItem>();
+
+			public void Clear()
+			{
+				items.Clear();
+			}
+
+			public IMenuItem FindItem(int id)
+			{
+				return items.FirstOrDefault(i => i.ItemId == id);
+			}
+
+			public void RemoveItem(int id)
+			{
+				items.RemoveAll(i => i.ItemId == id);
+			}
+		}
+	}
+}
+
+namespace Android.Views.Animations
+{
+	public class Animation : Java.Lang.Object
+	{
+		public int RepeatCount { get; set; }
+	}
+
+	/// <summary>The stand-in has no animation resources: LoadAnimation throws Resources.NotFoundException.</summary>
+	public static class AnimationUtils
+	{
+		public static Animation LoadAnimation(Context context, int id)
+		{
+			throw new Android.Content.Res.Resources.NotFoundException("Resource ID #0x" + id.ToString("x"));
+		}
+	}
+}
+
+namespace Android.Views.InputMethods
+{
+	[Flags]
+	public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
+
+	[Flags]
+	public enum ShowFlags { Implicit = 1, Forced = 2 }
+
+	/// <summary>The soft keyboard: it is shown or hidden, and nothing is typed.</summary>
+	public class InputMethodManager : Java.Lang.Object
+	{
+		internal InputMethodManager()
+		{
+		}
+
+		internal bool Showing { get; private set; }
+
+		public bool HideSoftInputFromWindow(IBinder windowToken, [GeneratedEnum] HideSoftInputFlags flags)
+		{
+			bool was = Showing;
+			Showing = false;
+			return was;
+		}
+
+		public void ToggleSoftInput([GeneratedEnum] ShowFlags showFlags, [GeneratedEnum] HideSoftInputFlags hideFlags)
+		{
+			Showing = !Showing;
+		}
 	}
 }

@@ -1,32 +1,199 @@
-// Stand-in for Mono.Android: Android.Widget (TextView, ImageView, FrameLayout, LinearLayout) and
-// Android.Text.TextPaint. They keep what is set on them.
+// Stand-in for Mono.Android: Android.Widget (text views, buttons, images, layouts, lists and their adapters,
+// pickers, bars, Toast, video, remote views) and Android.Text (TextPaint, InputTypes, TextChangedEventArgs,
+// DateUtils). They keep what is set on them and draw nothing. Setting a value raises the change event that
+// Android raises for it (TextChanged, CheckedChange, ProgressChanged). There are no string resources, so a
+// resource id given for a text throws Resources.NotFoundException.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.App;
 using Android.Content;
 using Android.Graphics;
+using Android.OS;
+using Android.Runtime;
 using Android.Text;
 using Android.Util;
 using Android.Views;
 
 namespace Android.Widget
 {
+	public enum ToastLength { Short = 0, Long = 1 }
+	public enum Orientation { Horizontal = 0, Vertical = 1 }
+	public enum ChoiceMode { None = 0, Single = 1, Multiple = 2, MultipleModal = 3 }
+	public enum StretchMode { NoStretch = 0, StretchSpacing = 1, StretchColumnWidth = 2, StretchSpacingUniform = 3 }
+
+	public enum LayoutRules
+	{
+		LeftOf = 0,
+		Above = 2,
+		AlignLeft = 5,
+		AlignRight = 7,
+		AlignParentLeft = 9,
+		AlignParentRight = 11,
+		AlignParentBottom = 12,
+		AlignStart = 18,
+		AlignEnd = 19,
+		AlignParentStart = 20,
+		AlignParentEnd = 21
+	}
+
 	public class TextView : View
 	{
+		private string text;
+
 		public TextView(Context context) : base(context)
 		{
 		}
 
-		public string Text { get; set; }
+		public TextView(Context context, IAttributeSet attrs) : base(context, attrs)
+		{
+		}
+
+		public event EventHandler<TextChangedEventArgs> TextChanged;
+
+		/// <summary>A change raises TextChanged.</summary>
+		public string Text
+		{
+			get { return text; }
+			set
+			{
+				var before = text ?? "";
+				text = value;
+				if (before != (value ?? ""))
+					TextChanged?.Invoke(this, new TextChangedEventArgs(new Java.Lang.String(value ?? ""), 0, before.Length, (value ?? "").Length));
+			}
+		}
+
 		public TextPaint Paint { get; } = new TextPaint();
+		internal Color CurrentTextColor { get; private set; } = Color.Black;
+		public Typeface Typeface { get; set; }
+		internal TypefaceStyle TypefaceStyle { get; private set; }
+		public GravityFlags Gravity { get; set; } = GravityFlags.Top | GravityFlags.Start;
+		public InputTypes InputType { get; set; }
+
+		public PaintFlags PaintFlags
+		{
+			get { return paintFlags; }
+			set { paintFlags = value; }
+		}
+
+		private PaintFlags paintFlags;
+
+		/// <summary>In pixels.</summary>
+		public float TextSize
+		{
+			get { return Paint.TextSize; }
+			set { Paint.TextSize = value; }
+		}
+
+		public void SetText(int resid)
+		{
+			Text = Context.Resources.GetString(resid);
+		}
+
+		public void SetTextColor(Color color)
+		{
+			CurrentTextColor = color;
+		}
 
 		/// <summary>The stand-in display has a density of 1, so every unit is a pixel.</summary>
 		public void SetTextSize(ComplexUnitType unit, float size)
 		{
 			Paint.TextSize = size;
 		}
+
+		public void SetTypeface(Typeface tf, [GeneratedEnum] TypefaceStyle style)
+		{
+			Typeface = tf;
+			TypefaceStyle = style;
+		}
+	}
+
+	public class EditText : TextView
+	{
+		public EditText(Context context) : base(context)
+		{
+		}
+	}
+
+	public class AutoCompleteTextView : EditText
+	{
+		private int dropDownBackgroundResource;
+
+		public AutoCompleteTextView(Context context) : base(context)
+		{
+		}
+
+		public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
+
+		public IListAdapter Adapter { get; set; }
+
+		public void SetDropDownBackgroundResource(int id)
+		{
+			dropDownBackgroundResource = id;
+		}
+	}
+
+	public class Button : TextView
+	{
+		public Button(Context context) : base(context)
+		{
+		}
+	}
+
+	public abstract class CompoundButton : Button
+	{
+		private bool isChecked;
+
+		protected CompoundButton(Context context) : base(context)
+		{
+		}
+
+		public event EventHandler<CheckedChangeEventArgs> CheckedChange;
+
+		/// <summary>A change raises CheckedChange.</summary>
+		public bool Checked
+		{
+			get { return isChecked; }
+			set
+			{
+				if (isChecked == value)
+					return;
+				isChecked = value;
+				CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
+			}
+		}
+
+		public class CheckedChangeEventArgs : EventArgs
+		{
+			public CheckedChangeEventArgs(bool isChecked)
+			{
+				IsChecked = isChecked;
+			}
+
+			public bool IsChecked { get; }
+		}
+	}
+
+	public class CheckBox : CompoundButton
+	{
+		public CheckBox(Context context) : base(context)
+		{
+		}
+	}
+
+	public class Switch : CompoundButton
+	{
+		public Switch(Context context) : base(context)
+		{
+		}
 	}
 
 	public class ImageView : View
 	{
 		private int imageResource;
+		private Bitmap imageBitmap;
+		private ScaleType scaleType = ScaleType.FitCenter;
 
 		public ImageView(Context context) : base(context)
 		{
@@ -35,6 +202,98 @@ namespace Android.Widget
 		public void SetImageResource(int resId)
 		{
 			imageResource = resId;
+			imageBitmap = null;
+		}
+
+		public void SetImageBitmap(Bitmap bm)
+		{
+			imageBitmap = bm;
+			imageResource = 0;
+		}
+
+		public void SetScaleType(ScaleType scaleType)
+		{
+			this.scaleType = scaleType;
+		}
+
+		public sealed class ScaleType : Java.Lang.Object
+		{
+			private ScaleType()
+			{
+			}
+
+			internal static readonly ScaleType FitCenter = new ScaleType();
+			public static readonly ScaleType FitEnd = new ScaleType();
+			public static readonly ScaleType FitStart = new ScaleType();
+		}
+	}
+
+	public class ImageButton : ImageView
+	{
+		public ImageButton(Context context) : base(context)
+		{
+		}
+	}
+
+	public class ProgressBar : View
+	{
+		private int progress;
+
+		public ProgressBar(Context context) : base(context)
+		{
+		}
+
+		public bool Indeterminate { get; set; }
+		public int Max { get; set; } = 100;
+
+		/// <summary>Kept between 0 and Max.</summary>
+		public int Progress
+		{
+			get { return progress; }
+			set
+			{
+				var clamped = Math.Max(0, Math.Min(Max, value));
+				if (clamped == progress)
+					return;
+				progress = clamped;
+				OnProgressSet(clamped);
+			}
+		}
+
+		internal virtual void OnProgressSet(int progress)
+		{
+		}
+	}
+
+	public class SeekBar : ProgressBar
+	{
+		public SeekBar(Context context) : base(context)
+		{
+		}
+
+		/// <summary>Raised when Progress changes.</summary>
+		public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
+
+		internal override void OnProgressSet(int progress)
+		{
+			ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, progress, false));
+		}
+
+		public class ProgressChangedEventArgs : EventArgs
+		{
+			public ProgressChangedEventArgs(SeekBar seekBar, int progress, bool fromUser)
+			{
+				Progress = progress;
+			}
+
+			public int Progress { get; }
+		}
+	}
+
+	public class Space : View
+	{
+		public Space(Context context) : base(context)
+		{
 		}
 	}
 
@@ -46,17 +305,519 @@ namespace Android.Widget
 		public FrameLayout(Context context, IAttributeSet attrs, int defStyleAttr, int defStyleRes) : base(context, attrs, defStyleAttr, defStyleRes) { }
 	}
 
+	public class ScrollView : FrameLayout
+	{
+		public ScrollView(Context context) : base(context)
+		{
+		}
+	}
+
 	public class LinearLayout : ViewGroup
 	{
 		private GravityFlags gravity;
 
-		public LinearLayout(Context context) : base(context)
-		{
-		}
+		public LinearLayout(Context context) : base(context) { }
+		public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
+		public LinearLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
+
+		public Orientation Orientation { get; set; }
 
 		public void SetGravity(GravityFlags gravity)
 		{
 			this.gravity = gravity;
+		}
+
+		public new class LayoutParams : MarginLayoutParams
+		{
+			public LayoutParams(int width, int height) : base(width, height)
+			{
+			}
+
+			public float Weight { get; set; }
+		}
+	}
+
+	public class RelativeLayout : ViewGroup
+	{
+		public RelativeLayout(Context context) : base(context)
+		{
+		}
+
+		/// <summary>Keeps its rules: a rule's anchor id, or -1 (true) for a rule without anchor; 0 removes it.</summary>
+		public new class LayoutParams : MarginLayoutParams
+		{
+			private readonly Dictionary<LayoutRules, int> rules = new Dictionary<LayoutRules, int>();
+
+			public LayoutParams(int w, int h) : base(w, h)
+			{
+			}
+
+			public void AddRule([GeneratedEnum] LayoutRules verb)
+			{
+				rules[verb] = -1;
+			}
+
+			public void AddRule([GeneratedEnum] LayoutRules verb, int subject)
+			{
+				if (subject == 0)
+					rules.Remove(verb);
+				else
+					rules[verb] = subject;
+			}
+		}
+	}
+
+	/// <summary>A checked radio button (by id) and its change event.</summary>
+	public class RadioGroup : LinearLayout
+	{
+		public RadioGroup(Context context) : base(context)
+		{
+		}
+
+		public event EventHandler<CheckedChangeEventArgs> CheckedChange;
+
+		internal int CheckedRadioButtonId { get; private set; } = -1;
+
+		public void Check(int id)
+		{
+			if (id == CheckedRadioButtonId)
+				return;
+			CheckedRadioButtonId = id;
+			CheckedChange?.Invoke(this, new CheckedChangeEventArgs(id));
+		}
+
+		public class CheckedChangeEventArgs : EventArgs
+		{
+			public CheckedChangeEventArgs(int checkedId)
+			{
+				CheckedId = checkedId;
+			}
+
+			public int CheckedId { get; }
+		}
+	}
+
+	/// <summary>Keeps its range, value and displayed values; its text field is its one child, as on Android.</summary>
+	public class NumberPicker : LinearLayout
+	{
+		private readonly EditText input;
+		private string[] displayedValues;
+		private int value;
+
+		public NumberPicker(Context context) : base(context)
+		{
+			input = new EditText(context);
+			AddView(input);
+			ShowValue();
+		}
+
+		public int MinValue { get; set; }
+		public int MaxValue { get; set; }
+		public bool WrapSelectorWheel { get; set; }
+
+		public int Value
+		{
+			get { return value; }
+			set
+			{
+				this.value = Math.Max(MinValue, Math.Min(MaxValue, value));
+				ShowValue();
+			}
+		}
+
+		public void SetDisplayedValues(string[] displayedValues)
+		{
+			this.displayedValues = displayedValues;
+			ShowValue();
+		}
+
+		private void ShowValue()
+		{
+			var index = value - MinValue;
+			input.Text = displayedValues != null && index >= 0 && index < displayedValues.Length ? displayedValues[index] : value.ToString();
+		}
+	}
+
+	public interface IListAdapter : IJavaObject
+	{
+	}
+
+	public abstract class BaseAdapter : Java.Lang.Object, IListAdapter
+	{
+		public abstract int Count { get; }
+		public abstract Java.Lang.Object GetItem(int position);
+		public abstract long GetItemId(int position);
+		public abstract View GetView(int position, View convertView, ViewGroup parent);
+
+		public virtual bool IsEnabled(int position)
+		{
+			return true;
+		}
+
+		internal event EventHandler Changed;
+
+		public void NotifyDataSetChanged()
+		{
+			Changed?.Invoke(this, EventArgs.Empty);
+		}
+
+		public void NotifyDataSetInvalidated()
+		{
+			Changed?.Invoke(this, EventArgs.Empty);
+		}
+	}
+
+	public abstract class BaseAdapter<T> : BaseAdapter
+	{
+		public abstract T this[int position] { get; }
+
+		public override Java.Lang.Object GetItem(int position)
+		{
+			return Java.Lang.Object.Box(this[position]);
+		}
+	}
+
+	/// <summary>Keeps its items; its own row views come from a layout resource, which the stand-in does not have.</summary>
+	public class ArrayAdapter<T> : BaseAdapter<T>
+	{
+		private readonly List<T> items = new List<T>();
+		private readonly int resource;
+
+		public ArrayAdapter(Context context, int textViewResourceId)
+		{
+			Context = context;
+			resource = textViewResourceId;
+		}
+
+		public Context Context { get; }
+
+		public override int Count
+		{
+			get { return items.Count; }
+		}
+
+		public override T this[int position]
+		{
+			get { return items[position]; }
+		}
+
+		public virtual Filter Filter
+		{
+			get { return null; }
+		}
+
+		public void Add(T @object)
+		{
+			items.Add(@object);
+			NotifyDataSetChanged();
+		}
+
+		public void AddAll(ICollection<T> collection)
+		{
+			items.AddRange(collection);
+			NotifyDataSetChanged();
+		}
+
+		public void Clear()
+		{
+			items.Clear();
+			NotifyDataSetChanged();
+		}
+
+		public new T GetItem(int position)
+		{
+			return items[position];
+		}
+
+		public override long GetItemId(int position)
+		{
+			return position;
+		}
+
+		public override View GetView(int position, View convertView, ViewGroup parent)
+		{
+			return convertView ?? LayoutInflater.From(Context).Inflate(resource, parent, false);
+		}
+	}
+
+	public class ArrayAdapter : ArrayAdapter<Java.Lang.Object>
+	{
+		public ArrayAdapter(Context context, int textViewResourceId) : base(context, textViewResourceId)
+		{
+		}
+
+		/// <summary>The items are a string array resource, which the stand-in does not have.</summary>
+		public static ArrayAdapter CreateFromResource(Context context, int textArrayResId, int textViewResId)
+		{
+			context.Resources.GetStringArray(textArrayResId);
+			return new ArrayAdapter(context, textViewResId);
+		}
+	}
+
+	public class FilterResults : Java.Lang.Object
+	{
+		public int Count { get; set; }
+		public Java.Lang.Object Values { get; set; }
+	}
+
+	public abstract class Filter : Java.Lang.Object
+	{
+		protected abstract FilterResults PerformFiltering(Java.Lang.ICharSequence constraint);
+		protected abstract void PublishResults(Java.Lang.ICharSequence constraint, FilterResults results);
+	}
+
+	public abstract class AdapterView : ViewGroup
+	{
+		protected AdapterView(Context context) : base(context)
+		{
+		}
+
+		public event EventHandler<ItemClickEventArgs> ItemClick;
+
+		public class ItemClickEventArgs : EventArgs
+		{
+			public ItemClickEventArgs(AdapterView parent, View view, int position, long id)
+			{
+				Parent = parent;
+				View = view;
+				Position = position;
+				Id = id;
+			}
+
+			public AdapterView Parent { get; }
+			public View View { get; }
+			public int Position { get; }
+			public long Id { get; }
+		}
+	}
+
+	public abstract class AbsListView : AdapterView
+	{
+		private IMultiChoiceModeListener multiChoiceModeListener;
+
+		protected AbsListView(Context context) : base(context)
+		{
+		}
+
+		public ChoiceMode ChoiceMode { get; set; }
+
+		public void SetMultiChoiceModeListener(IMultiChoiceModeListener listener)
+		{
+			multiChoiceModeListener = listener;
+		}
+
+		public interface IMultiChoiceModeListener : ActionMode.ICallback
+		{
+			void OnItemCheckedStateChanged(ActionMode mode, int position, long id, bool @checked);
+		}
+
+		public new class LayoutParams : ViewGroup.LayoutParams
+		{
+			public LayoutParams(int w, int h) : base(w, h)
+			{
+			}
+		}
+	}
+
+	public class ListView : AbsListView
+	{
+		public ListView(Context context) : base(context)
+		{
+		}
+
+		public IListAdapter Adapter { get; set; }
+		public View EmptyView { get; set; }
+	}
+
+	public class GridView : AbsListView
+	{
+		public GridView(Context context) : base(context)
+		{
+		}
+
+		public IListAdapter Adapter { get; set; }
+		public StretchMode StretchMode { get; set; } = StretchMode.StretchColumnWidth;
+		internal int NumColumns { get; private set; } = 1;
+
+		public void SetNumColumns(int numColumns)
+		{
+			NumColumns = numColumns;
+		}
+	}
+
+	/// <summary>Keeps its text and whether it was shown; nothing is displayed.</summary>
+	public class Toast : Java.Lang.Object
+	{
+		private Toast(string text, ToastLength duration)
+		{
+			Text = text;
+			Duration = duration;
+		}
+
+		internal string Text { get; }
+		internal ToastLength Duration { get; }
+		internal bool Shown { get; private set; }
+		internal GravityFlags Gravity { get; private set; }
+
+		public static Toast MakeText(Context context, string text, [GeneratedEnum] ToastLength duration)
+		{
+			return new Toast(text, duration);
+		}
+
+		/// <summary>The text is a string resource, which the stand-in does not have.</summary>
+		public static Toast MakeText(Context context, int resId, [GeneratedEnum] ToastLength duration)
+		{
+			return new Toast(context.Resources.GetText(resId), duration);
+		}
+
+		public void SetGravity([GeneratedEnum] GravityFlags gravity, int xOffset, int yOffset)
+		{
+			Gravity = gravity;
+		}
+
+		public void Show()
+		{
+			Shown = true;
+		}
+
+		public void Cancel()
+		{
+			Shown = false;
+		}
+	}
+
+	/// <summary>Keeps its anchor and player; nothing is shown.</summary>
+	public class MediaController : FrameLayout
+	{
+		private View anchor;
+		private IMediaPlayerControl player;
+
+		public MediaController(Context context) : base(context)
+		{
+		}
+
+		internal bool IsShowing { get; private set; }
+
+		public void SetAnchorView(View view)
+		{
+			anchor = view;
+		}
+
+		public void SetMediaPlayer(IMediaPlayerControl player)
+		{
+			this.player = player;
+		}
+
+		public void Show()
+		{
+			IsShowing = true;
+		}
+
+		public interface IMediaPlayerControl : IJavaObject
+		{
+			int CurrentPosition { get; }
+			int Duration { get; }
+			bool IsPlaying { get; }
+			void Start();
+			void SeekTo(int pos);
+		}
+	}
+
+	/// <summary>
+	/// Keeps its video path and playback state. The stand-in has no video decoder, so a video never
+	/// gets prepared: it has no duration and Prepared and Completion are not raised.
+	/// </summary>
+	public class VideoView : SurfaceView, MediaController.IMediaPlayerControl
+	{
+		private MediaController controller;
+		private bool mediaOverlay;
+
+		public VideoView(Context context) : base(context)
+		{
+		}
+
+		public event EventHandler Prepared;
+		public event EventHandler Completion;
+
+		internal string VideoPath { get; private set; }
+		public int CurrentPosition { get; private set; }
+		public int Duration { get { return 0; } }
+		public bool IsPlaying { get; private set; }
+
+		public void SetVideoPath(string path)
+		{
+			VideoPath = path;
+			CurrentPosition = 0;
+		}
+
+		public void SetMediaController(MediaController controller)
+		{
+			this.controller = controller;
+			controller?.SetMediaPlayer(this);
+		}
+
+		public void SetZOrderMediaOverlay(bool isMediaOverlay)
+		{
+			mediaOverlay = isMediaOverlay;
+		}
+
+		public void Start()
+		{
+			IsPlaying = VideoPath != null;
+		}
+
+		public void SeekTo(int msec)
+		{
+			CurrentPosition = Math.Max(0, Math.Min(Duration, msec));
+		}
+	}
+
+	/// <summary>Records what is set on the views of a layout that another process shows; nothing is shown.</summary>
+	public class RemoteViews : Java.Lang.Object
+	{
+		private readonly List<(int viewId, string what, object value)> actions = new List<(int, string, object)>();
+
+		public RemoteViews(string packageName, int layoutId)
+		{
+			Package = packageName;
+			LayoutId = layoutId;
+		}
+
+		internal string Package { get; }
+		internal int LayoutId { get; }
+
+		public void SetTextViewText(int viewId, string text) { actions.Add((viewId, "setText", text)); }
+		public void SetTextColor(int viewId, Color color) { actions.Add((viewId, "setTextColor", color)); }
+		public void SetViewVisibility(int viewId, [GeneratedEnum] ViewStates visibility) { actions.Add((viewId, "setVisibility", visibility)); }
+		public void SetInt(int viewId, string methodName, int value) { actions.Add((viewId, methodName, value)); }
+		public void SetOnClickFillInIntent(int viewId, Intent fillInIntent) { actions.Add((viewId, "setOnClickFillInIntent", fillInIntent)); }
+		public void SetOnClickPendingIntent(int viewId, PendingIntent pendingIntent) { actions.Add((viewId, "setOnClickPendingIntent", pendingIntent)); }
+		public void SetPendingIntentTemplate(int viewId, PendingIntent pendingIntentTemplate) { actions.Add((viewId, "setPendingIntentTemplate", pendingIntentTemplate)); }
+		public void SetRemoteAdapter(int viewId, Intent intent) { actions.Add((viewId, "setRemoteAdapter", intent)); }
+		public void SetEmptyView(int viewId, int emptyViewId) { actions.Add((viewId, "setEmptyView", emptyViewId)); }
+	}
+
+	/// <summary>The service that gives a widget's collection its remote views (OnGetViewFactory).</summary>
+	public abstract class RemoteViewsService : Service
+	{
+		public abstract IRemoteViewsFactory OnGetViewFactory(Intent intent);
+
+		public override IBinder OnBind(Intent intent)
+		{
+			return null;
+		}
+
+		public interface IRemoteViewsFactory : IJavaObject
+		{
+			int Count { get; }
+			bool HasStableIds { get; }
+			RemoteViews LoadingView { get; }
+			int ViewTypeCount { get; }
+			long GetItemId(int position);
+			RemoteViews GetViewAt(int position);
+			void OnCreate();
+			void OnDataSetChanged();
+			void OnDestroy();
 		}
 	}
 }
@@ -65,5 +826,63 @@ namespace Android.Text
 {
 	public class TextPaint : Paint
 	{
+	}
+
+	[Flags]
+	public enum InputTypes
+	{
+		TextVariationUri = 0x10,
+		TextVariationEmailAddress = 0x20,
+		TextFlagNoSuggestions = 0x80000
+	}
+
+	public class TextChangedEventArgs : EventArgs
+	{
+		public TextChangedEventArgs(Java.Lang.ICharSequence text, int start, int before, int after)
+		{
+			Text = text.ToString();
+		}
+
+		public IEnumerable<char> Text { get; }
+	}
+}
+
+namespace Android.Text.Format
+{
+	[Flags]
+	public enum FormatStyleFlags
+	{
+		NoYear = 8
+	}
+
+	public static class DateUtils
+	{
+		public const long DayInMillis = 86400000;
+
+		/// <summary>"in N units" or "N units ago", in the largest unit of at least minResolution, or "0 minutes ago".</summary>
+		public static string GetRelativeTimeSpanString(long time, long now, long minResolution)
+		{
+			var diff = now - time;
+			var span = Math.Abs(diff);
+			string unit;
+			long count;
+			if (span < 60000 && minResolution < 60000) { count = span / 1000; unit = "second"; }
+			else if (span < 3600000 && minResolution < 3600000) { count = span / 60000; unit = "minute"; }
+			else if (span < DayInMillis && minResolution < DayInMillis) { count = span / 3600000; unit = "hour"; }
+			else { count = span / DayInMillis; unit = "day"; }
+			var text = count + " " + unit + (count == 1 ? "" : "s");
+			return diff >= 0 ? text + " ago" : "in " + text;
+		}
+
+		/// <summary>As above, with days for spans of a day and more (older than a week given as the date).</summary>
+		public static string GetRelativeTimeSpanString(long time, long now, long minResolution, [GeneratedEnum] FormatStyleFlags flags)
+		{
+			if (Math.Abs(now - time) >= 7 * DayInMillis)
+			{
+				var date = DateTimeOffset.FromUnixTimeMilliseconds(time).LocalDateTime;
+				return date.ToString(flags.HasFlag(FormatStyleFlags.NoYear) ? "MMM d" : "MMM d, yyyy", System.Globalization.CultureInfo.CurrentCulture);
+			}
+			return GetRelativeTimeSpanString(time, now, minResolution);
+		}
 	}
 }

@@ -1,5 +1,6 @@
 // Stand-in for Mono.Android: the Android system behind Context — the device's storage, its system
-// services, the app's components (by their attributes) and the broadcast receivers.
+// services, the app's components (by their attributes: activities, services, broadcast receivers
+// and content providers) and the broadcast receivers.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,7 +13,9 @@ using Android.Locations;
 using Android.Media;
 using Android.Net;
 using Android.Net.Wifi;
+using Android.OS;
 using Android.Views;
+using Android.Views.InputMethods;
 
 namespace Android.App
 {
@@ -23,6 +26,7 @@ namespace Android.App
 		private static readonly Dictionary<string, SharedPreferences> preferences = new Dictionary<string, SharedPreferences>();
 		private static readonly List<(Context context, BroadcastReceiver receiver, IntentFilter filter)> receivers = new List<(Context, BroadcastReceiver, IntentFilter)>();
 		private static readonly Dictionary<Type, Service> runningServices = new Dictionary<Type, Service>();
+		private static readonly Dictionary<string, ContentProvider> providers = new Dictionary<string, ContentProvider>();
 		private static int lastStartId;
 
 		internal static readonly ContentResolver ContentResolver = new ContentResolver();
@@ -67,10 +71,14 @@ namespace Android.App
 		{
 			switch (name)
 			{
+				case "alarm": return new AlarmManager();
+				case "notification": return new NotificationManager();
 				case Context.AudioService: return new AudioManager();
 				case Context.ConnectivityService: return new ConnectivityManager();
+				case Context.InputMethodService: return new InputMethodManager();
 				case Context.LayoutInflaterService: return new LayoutInflater(Application.Context);
 				case Context.LocationService: return new LocationManager();
+				case Context.PowerService: return new PowerManager();
 				case Context.SensorService: return new SensorManager();
 				case Context.WifiService: return new WifiManager();
 				case Context.WindowService: return new WindowManager();
@@ -102,6 +110,17 @@ namespace Android.App
 			}
 		}
 
+		/// <summary>The sticky broadcast that matches the filter: the battery's state (discharging, unplugged).</summary>
+		internal static Intent StickyIntent(IntentFilter filter)
+		{
+			if (!filter.HasAction(Intent.ActionBatteryChanged))
+				return null;
+			var battery = new Intent(Intent.ActionBatteryChanged);
+			battery.PutExtra(BatteryManager.ExtraStatus, (int)BatteryStatus.Discharging);
+			battery.PutExtra(BatteryManager.ExtraPlugged, 0);
+			return battery;
+		}
+
 		/// <summary>
 		/// Delivers at once: to the component an explicit intent names, else to the registered
 		/// receivers whose filter has the action and to every [BroadcastReceiver] class whose
@@ -116,25 +135,37 @@ namespace Android.App
 				return;
 			}
 			List<(Context context, BroadcastReceiver receiver, IntentFilter filter)> matching;
-			lock (sync) matching = receivers.Where(r => r.filter.HasAction(intent.Action)).ToList();
+			lock (sync) matching = receivers.Where(r => r.filter.HasAction(intent.Action) && r.filter.MatchesData(intent.Data)).ToList();
 			foreach (var r in matching)
 				r.receiver.OnReceive(r.context, intent);
 			foreach (var type in Declared<BroadcastReceiverAttribute, BroadcastReceiver>(intent.Action))
 				Create<BroadcastReceiver>(type).OnReceive(appContext, intent);
 		}
 
-		/// <summary>Creates the activity and runs OnCreate, OnStart and OnResume.</summary>
+		/// <summary>The app's activity class that the intent names, or whose [IntentFilter] lists its action.</summary>
+		internal static Type ActivityFor(Intent intent)
+		{
+			return intent.ComponentType ?? Declared<ActivityAttribute, Activity>(intent.Action).FirstOrDefault();
+		}
+
+		/// <summary>Creates the activity and runs OnCreate, OnStart and OnResume; OnDestroy instead when OnCreate finished it.</summary>
 		internal static void StartActivity(Context sender, Intent intent)
 		{
-			var type = intent.ComponentType ?? Declared<ActivityAttribute, Activity>(intent.Action).FirstOrDefault();
+			var type = ActivityFor(intent);
 			if (type == null)
 				throw new ActivityNotFoundException("No Activity found to handle " + intent.Action);
 			var activity = Create<Activity>(type);
 			activity.BaseContext = Application.Context ?? sender;
 			activity.Intent = intent;
 			activity.OnCreate(null);
+			if (activity.IsFinishing)
+			{
+				activity.OnDestroy();
+				return;
+			}
 			activity.OnStart();
 			activity.OnResume();
+			activity.IsResumed = !activity.IsFinishing;
 		}
 
 		/// <summary>
@@ -179,6 +210,31 @@ namespace Android.App
 			}
 			service.OnDestroy();
 			return true;
+		}
+
+		/// <summary>
+		/// The app's [ContentProvider] for the authority, created with the app's context and
+		/// OnCreate on first use; null when no provider declares it.
+		/// </summary>
+		internal static ContentProvider ContentProvider(string authority)
+		{
+			ContentProvider provider;
+			lock (sync)
+			{
+				if (providers.TryGetValue(authority ?? "", out provider))
+					return provider;
+				var type = AppDomain.CurrentDomain.GetAssemblies()
+					.SelectMany(Types)
+					.FirstOrDefault(t => !t.IsAbstract && typeof(ContentProvider).IsAssignableFrom(t)
+						&& t.GetCustomAttribute<ContentProviderAttribute>(false)?.Authorities?.Contains(authority) == true);
+				if (type == null)
+					return null;
+				provider = Create<ContentProvider>(type);
+				provider.Context = Application.Context;
+				providers[authority] = provider;
+			}
+			provider.OnCreate();
+			return provider;
 		}
 
 		private static T Create<T>(Type type) where T : class

@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android: Java.Lang (Object, String, Class, JavaSystem, exceptions) and Java.Lang.Reflect.Method.
+// Stand-in for Mono.Android: Java.Lang (Object, String, ICharSequence, Class, JavaSystem, exceptions) and Java.Lang.Reflect.Method.
 using System;
 using System.Diagnostics;
 using System.Linq;
@@ -6,9 +6,38 @@ using Android.Runtime;
 
 namespace Java.Lang
 {
-	/// <summary>The base of every Java-side object: a plain .NET object here.</summary>
+	/// <summary>
+	/// The base of every Java-side object: a plain .NET object here. Its handle is a number the
+	/// stand-in JNIEnv knows it by. Strings and numbers convert to it, boxed, as in Xamarin.
+	/// </summary>
 	public class Object : IJavaObject, IDisposable
 	{
+		private IntPtr handle;
+
+		public Object()
+		{
+		}
+
+		public Object(IntPtr handle, JniHandleOwnership transfer)
+		{
+		}
+
+		public IntPtr Handle
+		{
+			get
+			{
+				if (handle == IntPtr.Zero)
+					handle = JNIEnv.NewRef(this);
+				return handle;
+			}
+		}
+
+		/// <summary>The object that the handle stands for, as T.</summary>
+		public static T GetObject<T>(IntPtr handle, JniHandleOwnership transfer) where T : class, IJavaObject
+		{
+			return Box(JNIEnv.Deref(handle)) as T;
+		}
+
 		public void Dispose()
 		{
 			Dispose(true);
@@ -17,12 +46,75 @@ namespace Java.Lang
 		protected virtual void Dispose(bool disposing)
 		{
 		}
+
+		public static implicit operator Object(string value) { return Box(value); }
+		public static implicit operator Object(int value) { return Box(value); }
+		public static implicit operator Object(long value) { return Box(value); }
+		public static implicit operator Object(bool value) { return Box(value); }
+		public static implicit operator Object(double value) { return Box(value); }
+
+		/// <summary>A Java object for the value: itself, a Java string, or a boxed number.</summary>
+		internal static Object Box(object value)
+		{
+			switch (value)
+			{
+				case null: return null;
+				case Object o: return o;
+				case string s: return new String(s);
+				default: return new Boxed(value);
+			}
+		}
+
+		internal static object Unbox(Object value)
+		{
+			switch (value)
+			{
+				case Boxed b: return b.Value;
+				case String s: return s.ToString();
+				default: return value;
+			}
+		}
+
+		private sealed class Boxed : Object
+		{
+			internal readonly object Value;
+
+			internal Boxed(object value)
+			{
+				Value = value;
+			}
+
+			public override string ToString()
+			{
+				return Convert.ToString(Value, System.Globalization.CultureInfo.InvariantCulture);
+			}
+
+			public override bool Equals(object obj)
+			{
+				return obj is Boxed other && Equals(Value, other.Value);
+			}
+
+			public override int GetHashCode()
+			{
+				return Value.GetHashCode();
+			}
+		}
+	}
+
+	public interface ICharSequence : IJavaObject
+	{
 	}
 
 	public class Throwable : System.Exception
 	{
 		public Throwable() { }
 		public Throwable(string message) : base(message) { }
+
+		/// <summary>Writes the exception to the host's standard error.</summary>
+		public void PrintStackTrace()
+		{
+			Console.Error.WriteLine(ToString());
+		}
 	}
 
 	public class Exception : Throwable
@@ -46,12 +138,32 @@ namespace Java.Lang
 		public IllegalArgumentException(string message) : base(message) { }
 	}
 
+	public class UnsupportedOperationException : RuntimeException
+	{
+		public UnsupportedOperationException(string message) : base(message) { }
+	}
+
+	public class IndexOutOfBoundsException : RuntimeException
+	{
+		public IndexOutOfBoundsException(string message) : base(message) { }
+	}
+
+	public class NullPointerException : RuntimeException
+	{
+		public NullPointerException(string message) : base(message) { }
+	}
+
+	public class NoSuchMethodError : Throwable
+	{
+		public NoSuchMethodError(string message) : base(message) { }
+	}
+
 	public class ClassNotFoundException : Exception
 	{
 		public ClassNotFoundException(string message) : base(message) { }
 	}
 
-	public sealed class String : Object
+	public sealed class String : Object, ICharSequence
 	{
 		private readonly string value;
 
@@ -63,6 +175,16 @@ namespace Java.Lang
 		public override string ToString()
 		{
 			return value;
+		}
+
+		public override bool Equals(object obj)
+		{
+			return obj is String other && value == other.value;
+		}
+
+		public override int GetHashCode()
+		{
+			return value?.GetHashCode() ?? 0;
 		}
 	}
 
@@ -79,6 +201,12 @@ namespace Java.Lang
 		public static Class FromType(Type type)
 		{
 			return new Class(type);
+		}
+
+		/// <summary>The class's name: here the full name of its .NET type.</summary>
+		public string Name
+		{
+			get { return Type.FullName; }
 		}
 
 		/// <summary>Throws NoSuchMethodException when the class has no public method of that name and parameter classes.</summary>

@@ -9,8 +9,6 @@ using Android.Graphics;
 using Android.Views;
 using CommonServices.EventTracking;
 using System.Linq;
-using SpeedcamApp.Resources.Values;
-using CommonServices.Logging;
 
 namespace SpeedcamApp.Activities
 {
@@ -21,6 +19,11 @@ namespace SpeedcamApp.Activities
     [Activity(ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public abstract class BaseActivity : Activity
     {
+        /// <summary>
+        /// The daily-alert notification opens the route detail with the route as JSON.
+        /// </summary>
+        public const string TheAction = SpeedcamApp.Widget.WidgetConstants.MSG_SHOW_ROUTE_DETAIL;
+        public const string TheRouteInfoJson = SpeedcamApp.Widget.WidgetConstants.EXTRA_ROUTE_INFO;
         public static Typeface FontCyradex;
         public static Typeface FontRobotoLight;
         protected abstract void WireMainServiceEvents();

@@ -39,6 +39,10 @@ namespace SpeedcamApp.Activities
     using Utils;
     using Xamarin.InAppBilling;
     using CirclePageIndicator = SpeedcamApp.AndroidComponents.CirclePageIndicator;
+    using InAppPurchaseManager = A.InAppPurchaseManager;
+    using Resource = SpeedcamApp.Resource;
+    using Constants = SpeedcamApp.Constants;
+    using SpeedcamApp.AndroidComponents.Common;
 
     [Activity(Label = "@string/ApplicationName", Theme = "@style/AppTheme", ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize, LaunchMode = LaunchMode.SingleTask)]
     public class MainActivity : BaseActivity, DrawerLayout.IDrawerListener, ISharedPreferencesOnSharedPreferenceChangeListener, Android.Gms.Common.Apis.IGoogleApiClientConnectionCallbacks, Android.Gms.Common.Apis.IGoogleApiClientOnConnectionFailedListener, Android.Gms.Common.Apis.IResultCallback
@@ -78,7 +82,7 @@ namespace SpeedcamApp.Activities
         public float LastSpeed;
         private DateTime _lastLocationTime = DateTime.UtcNow;
         private ViewPager _viewPager = null;
-        private MainFragementPagerAdapter _mainFragmentPagerAdapter = null;
+        private CustomPagerAdapter _mainFragmentPagerAdapter = null;
         private bool _dashboardVisible = true;
         private DateTime _lastBackPressed = DateTime.MinValue;
         private bool _isTrialExpired = false;
@@ -95,12 +99,25 @@ namespace SpeedcamApp.Activities
             get { return _inAppPurchaseManager; }
         }
 
+        /// <summary>
+        /// Blocks like OnTrial until the premium state is known.
+        /// </summary>
+        internal bool IsPremium
+        {
+            get { return _inAppPurchaseManager.IsPremiumAsync().Result; }
+        }
+
+        internal bool IsDashboardFragmentVisible
+        {
+            get { return _dashboardVisible; }
+        }
+
         internal bool OnTrial
         {
             // Blocks the calling thread until the trial check finishes, because it reads
             // Task.Result. SetupViewPager and InitSpeedAlertSettings call this on the UI thread
             // during OnCreate, so a slow OnTrial() also slows the first frame.
-            get { return _inAppPurchaseManager.OnTrial().Result; }
+            get { return _inAppPurchaseManager.IsTrialActiveAsync().Result; }
         }
 
         protected override void OnCreate(Bundle bundle)
@@ -134,7 +151,7 @@ namespace SpeedcamApp.Activities
 
         private void InitInAppPurcase()
         {
-            _inAppPurchaseManager = new InAppPurchaseManager(this, MainService.Instance.LoggingService, new AndroidDeviceInfoService(this), UserSettingsManager);
+            _inAppPurchaseManager = new InAppPurchaseManager(this, MainService.Instance.LoggingService, new GoogleAnalyticsDeviceInfoPublisherAndroid(this), UserSettingsManager);
         }
 
         private void Initialize()
@@ -170,7 +187,7 @@ namespace SpeedcamApp.Activities
                 // The adapter is built on the platform FragmentManager, not the support one,
                 // because the fragment containers and back stack used in this class all go through
                 // FragmentManager.
-                this._mainFragmentPagerAdapter = new MainFragementPagerAdapter(this.FragmentManager, this._viewPager);
+                this._mainFragmentPagerAdapter = new CustomPagerAdapter(this.FragmentManager, this._viewPager);
                 _viewPager.Adapter = _mainFragmentPagerAdapter;
                 var pageIndicator = FindViewById<CirclePageIndicator>(Resource.Id.mainTitles);
                 pageIndicator.SetViewPager(_viewPager);
@@ -306,7 +323,7 @@ namespace SpeedcamApp.Activities
             {
                 if (UserSettingsManager.SpeedAlertState == SpeedAlertState.Sound || UserSettingsManager.SpeedAlertState == SpeedAlertState.Voice)
                 {
-                    UserSettingsManager.SpeedAlertState = SpeedAlertState.Off;
+                    UserSettingsManager.SpeedAlertState = SpeedAlertState.Disabled;
                 }
                 UserSettingsManager.TtsEnabled = false;
             }
@@ -326,7 +343,7 @@ namespace SpeedcamApp.Activities
         }
 
         /// <summary>
-        /// These indexes must match the page order in MainFragementPagerAdapter: 0 speed, 1
+        /// These indexes must match the page order in CustomPagerAdapter: 0 speed, 1
         /// blackbox, 2 map, 3 HUD. Any other index is reported as the map.
         /// </summary>
         private AppScreen GetAppScreen(int position)
@@ -334,13 +351,13 @@ namespace SpeedcamApp.Activities
             switch (position)
             {
                 case 0:
-                    return AppScreen.DashboardSpeed;
+                    return AppScreen.DashboardRadar;
                 case 1:
                     return AppScreen.DashboardBlackbox;
                 case 2:
                     return AppScreen.DashboardMap;
                 case 3:
-                    return AppScreen.DashboardHud;
+                    return AppScreen.DashboardHUD;
                 default:
                     return AppScreen.DashboardMap;
             }
@@ -410,7 +427,7 @@ namespace SpeedcamApp.Activities
             _drawerLayout.SetDrawerLockMode(DrawerLayout.LockModeLockedClosed);
             _drawerLayout.SetDrawerListener(this);
             _drawerList = FindViewById<ListView>(Resource.Id.left_drawer);
-            _drawerList.Adapter = new NavigationDrawerAdapter(InAppPurchaseManager);
+            _drawerList.Adapter = new A.MenuAdapter(InAppPurchaseManager);
             _drawerList.ItemClick += drawerList_ItemClick;
             var frame = FindViewById<RelativeLayout>(Resource.Id.menuButtonFrame);
             try
@@ -527,7 +544,7 @@ namespace SpeedcamApp.Activities
                         ShowDashboard(false);
                         if (EventTrackingService != null) {
                             EventTrackingService.MenuItemClicked(MainMenuItem.Recordings);
-                            EventTrackingService.SetScreen(AppScreen.Blackbox);
+                            EventTrackingService.SetScreen(AppScreen.RecordingsTemp);
                         }
                         break;
                     }
@@ -539,8 +556,8 @@ namespace SpeedcamApp.Activities
                         fragmentTransaction.Commit();
                         ShowDashboard(false);
                         if (EventTrackingService != null) {
-                            EventTrackingService.MenuItemClicked(MainMenuItem.Intelligent_Triplogs);
-                            EventTrackingService.SetScreen(AppScreen.Intelligent_Triplogs);
+                            EventTrackingService.MenuItemClicked(MainMenuItem.Triplog);
+                            EventTrackingService.SetScreen(AppScreen.TriplogList);
                         }
                         break;
                     }
@@ -646,7 +663,7 @@ namespace SpeedcamApp.Activities
                             EventTrackingService.SetScreen(AppScreen.PremiumOverlay);
 							break;
                         case TeaserScreenEnum.SpeedCameras:
-                            EventTrackingService.SetScreen(AppScreen.PremiumSpeedCameras);
+                            EventTrackingService.SetScreen(AppScreen.PremiumSpeedcams);
 							break;
                         case TeaserScreenEnum.Speedlimits:
                             EventTrackingService.SetScreen(AppScreen.PremiumSpeedlimits);
@@ -670,7 +687,7 @@ namespace SpeedcamApp.Activities
                 this.ShowDashboard(false);
 
                 if (EventTrackingService != null) {
-                    EventTrackingService.SetScreen(AppScreen.WidgetSettings);
+                    EventTrackingService.SetScreen(AppScreen.SettingsWidget);
                 }
             });
         }
@@ -694,7 +711,7 @@ namespace SpeedcamApp.Activities
                 if (_drawerList != null)
                 {
                     if (this._drawerList.Adapter != null)
-                        _drawerList.Post(() => (_drawerList.Adapter as NavigationDrawerAdapter).NotifyDataSetChanged());
+                        _drawerList.Post(() => (_drawerList.Adapter as A.MenuAdapter).NotifyDataSetChanged());
                 }
                 if (_drawerLayout != null && (int)Build.VERSION.SdkInt >= 17)
                 {
@@ -729,14 +746,14 @@ namespace SpeedcamApp.Activities
                     dash.Dispose();
             }
 
-            // The current dashboard is told when it is hidden or shown. OnHide turns mirror mode
+            // The current dashboard is told when it is hidden or shown. OnHidden turns mirror mode
             // off so the orientation lock is not kept on other screens.
             var selectedFragment = this._mainFragmentPagerAdapter.GetItem(_viewPager.CurrentItem) as DashboardFragment;
             if (selectedFragment != null)
             {
                 if (show)
                 {
-                    selectedFragment.OnShow();
+                    selectedFragment.OnShown();
                     if (selectedFragment.GetDashboardType() == DashboardEnum.HUD)
                     {
                         HudMirrorModeChange(((HudFragment)selectedFragment).IsMirrored);
@@ -747,7 +764,7 @@ namespace SpeedcamApp.Activities
                 }
                 else
                 {
-                    selectedFragment.OnHide();
+                    selectedFragment.OnHidden();
                     HudMirrorModeChange(false);
                 }
             }
@@ -868,7 +885,7 @@ namespace SpeedcamApp.Activities
 								int x = fragmentTransaction.Commit();
 								this.ShowDashboard(false);
                                 if (EventTrackingService != null) {
-								    EventTrackingService.SetScreen(AppScreen.RouteDetailFragment);
+								    EventTrackingService.SetScreen(AppScreen.RouteDetail);
 								    EventTrackingService.DailyAlertNotificationOpened();
                                 }
 							});
@@ -895,7 +912,7 @@ namespace SpeedcamApp.Activities
 								int x = fragmentTransaction.Commit();
 								this.ShowDashboard(false);
                                 if (EventTrackingService != null) {
-								    EventTrackingService.SetScreen(AppScreen.RouteDetailFragment);
+								    EventTrackingService.SetScreen(AppScreen.RouteDetail);
                                 }
 							});
 						}
@@ -928,7 +945,7 @@ namespace SpeedcamApp.Activities
                     var fragment = (DashboardFragment)this._mainFragmentPagerAdapter.GetItem(currentItem);
                     if (fragment != null)
                     {
-                        fragment.OnShow();
+                        fragment.OnShown();
                         if (this.OnDashboardSelected != null)
                         {
                             this.OnDashboardSelected(fragment.GetDashboardType());
@@ -940,8 +957,8 @@ namespace SpeedcamApp.Activities
             {
                 // Purchase and billing-error handlers are attached only while resumed, so their
                 // dialogs never open on a paused activity.
-                InAppPurchaseManager.PurchaseProductResult += OnProductPurchase;
-                InAppPurchaseManager.BillingExceptionThrown += OnBillingError;
+                InAppPurchaseManager.ProductPurchased += OnProductPurchase;
+                InAppPurchaseManager.PurchaseError += OnBillingError;
             }
         }
 
@@ -950,8 +967,8 @@ namespace SpeedcamApp.Activities
             PreferenceManager.GetDefaultSharedPreferences(this).UnregisterOnSharedPreferenceChangeListener(this);
             if (InAppPurchaseManager != null)
             {
-                InAppPurchaseManager.PurchaseProductResult -= OnProductPurchase;
-                InAppPurchaseManager.BillingExceptionThrown -= OnBillingError;
+                InAppPurchaseManager.ProductPurchased -= OnProductPurchase;
+                InAppPurchaseManager.PurchaseError -= OnBillingError;
             }
             base.OnPause();
         }
@@ -962,7 +979,7 @@ namespace SpeedcamApp.Activities
 
             if (_inAppPurchaseManager != null)
             {
-                _inAppPurchaseManager.Cleanup();
+                _inAppPurchaseManager.Disconnect();
             }
         }
 
@@ -1012,19 +1029,19 @@ namespace SpeedcamApp.Activities
             }
             switch (message)
             {
-            case BlackboxMessage.StartRecording:
+            case BlackboxMessage.RecordingStarted:
                 EventTrackingService.BlackboxRecordingStarted();
                 break;
-            case BlackboxMessage.StopRecording:
+            case BlackboxMessage.RecordingStoped:
                 EventTrackingService.BlackboxRecordingStopped();
                 break;
-            case BlackboxMessage.Save:
+            case BlackboxMessage.VideoSaved:
                 EventTrackingService.BlackboxRecordingSaved();
                 break;
-            case BlackboxMessage.SnapshotSaveError:
+            case BlackboxMessage.SnapshotNotSupported:
                 EventTrackingService.BlackboxSnapshotNotSupported();
                 break;
-            case BlackboxMessage.Snapshot:
+            case BlackboxMessage.SnapshotSaved:
                 EventTrackingService.BlackboxSnapshotSaved();
                 break;
             case BlackboxMessage.CameraError:
@@ -1052,7 +1069,7 @@ namespace SpeedcamApp.Activities
 			// service's AlertedSpeedcam, not from the speedcam argument.
 			Model.EventTracking.SpeedcamOrigin origin = Model.EventTracking.SpeedcamOrigin.Offline;
 			if (!MainService.Instance.AlertedSpeedcam.Speedcam.IsOffline) {
-				origin = MainService.Instance.AlertedSpeedcam.Speedcam.Score > 0 ? Model.EventTracking.SpeedcamOrigin.Crowdsource : Model.EventTracking.SpeedcamOrigin.Official;
+				origin = MainService.Instance.AlertedSpeedcam.Speedcam.Score > 0 ? Model.EventTracking.SpeedcamOrigin.OnlineCommunity : Model.EventTracking.SpeedcamOrigin.OnlinePremium;
 			}
             EventTrackingService.SpeedcamWarningShow(MainService.Instance.AlertedSpeedcam.Speedcam.Type, origin);
             ShowWarningFragment(speedcam, gpsLocation);
@@ -1069,7 +1086,7 @@ namespace SpeedcamApp.Activities
             var mainViewPager = this.FindViewById<ViewPager>(Resource.Id.mainViewPager);
             if (mainViewPager != null)
             {
-                var fragmentPagerAdapter = mainViewPager.Adapter as MainFragementPagerAdapter;
+                var fragmentPagerAdapter = mainViewPager.Adapter as CustomPagerAdapter;
                 if (fragmentPagerAdapter != null)
                 {
                     var fr = fragmentPagerAdapter.GetItem(mainViewPager.CurrentItem) as DashboardFragment;
@@ -1507,15 +1524,15 @@ namespace SpeedcamApp.Activities
                 return;
             }
             int messageId;
-            if (purchase.ProductId == InAppPurchaseManager.SkuSpeedcam)
+            if (purchase.ProductId == InAppPurchaseManager.PassProductId)
             {
                 messageId = Resource.String.purchase_message_speedcam;
             }
-            else if (purchase.ProductId == InAppPurchaseManager.SkuWarnings)
+            else if (purchase.ProductId == InAppPurchaseManager.MediapassProductId)
             {
                 messageId = Resource.String.purchase_message_warnings;
             }
-            else if (purchase.ProductId == InAppPurchaseManager.SkuSpeedcamWarnings)
+            else if (purchase.ProductId == InAppPurchaseManager.DoublePassProductId)
             {
                 messageId = Resource.String.purchase_message_speedcam_warnings;
             }
@@ -1605,7 +1622,7 @@ namespace SpeedcamApp.Activities
 								})
                                 .SetNeutralButton(this.Resources.GetString(Resource.String.cancel), delegate
                                 {
-                                    var mailer = new AndroidDeviceInfoService(this);
+                                    var mailer = new GoogleAnalyticsDeviceInfoPublisherAndroid(this);
                                     var sendMail = new Intent(Intent.ActionSendto, Android.Net.Uri.FromParts("mailto", "support@mail.example", null));
                                     sendMail.PutExtra(Intent.ExtraSubject, "Speedcam Android - Support");
                                     sendMail.PutExtra(Intent.ExtraText, (
@@ -1626,12 +1643,12 @@ namespace SpeedcamApp.Activities
 		{
             // The checks run in a continuation on a worker thread. UI work is posted with
             // RunOnUiThread.
-            var checkTask = InAppPurchaseManager.HasPaid().ContinueWith((task) => {
+            var checkTask = InAppPurchaseManager.IsPremiumAsync().ContinueWith((task) => {
                 if (task.Result)
                 {
                     return;
                 }
-                var trialExpiration = InAppPurchaseManager.GetTrialExpiration();
+                var trialExpiration = InAppPurchaseManager.GetTrialExpirationDate();
                 if (trialExpiration == null)
                     return;
 
@@ -1654,7 +1671,7 @@ namespace SpeedcamApp.Activities
                             fragmentTransaction.Commit();
                             this.ShowDashboard(false);
                             if (EventTrackingService != null) {
-                                EventTrackingService.SetScreen(AppScreen.DiscountFragment);
+                                EventTrackingService.SetScreen(AppScreen.TrialExtend);
                             }
                         });
                         return;
@@ -1678,7 +1695,7 @@ namespace SpeedcamApp.Activities
                         // This event is sent from the worker thread, not inside the UI block that
                         // shows the fragment.
                         if (EventTrackingService != null) {
-                            EventTrackingService.SetScreen(AppScreen.TrialExpiredFragment);
+                            EventTrackingService.SetScreen(AppScreen.TrialExpired);
                         }
                     }
                 }
@@ -1687,8 +1704,8 @@ namespace SpeedcamApp.Activities
 
         private async Task CheckPromo()
         {
-            var promoManager = new PromoManager(new AndroidDeviceInfoService(this), MainService.Instance.NetworkService, UserSettingsManager);
-            var promoId = await InAppPurchaseManager.GetPromoId();
+            var promoManager = new PromoManager(new GoogleAnalyticsDeviceInfoPublisherAndroid(this), MainService.Instance.NetworkService, UserSettingsManager);
+            var promoId = await InAppPurchaseManager.GetActiveProductIdAsync();
             var promo = await promoManager.GetPromo(promoId);
             if (promo != null && !string.IsNullOrEmpty(promo.Url)) {
                 var promotionManager = new HtmlPromotionManager(this);
@@ -1703,7 +1720,7 @@ namespace SpeedcamApp.Activities
                         fragmentTransaction.Commit();
                         this.ShowDashboard(false);
                         promoManager.MarkPromoVisited(promo.Id);
-                        MainService.Instance.EventTrackingService.SetScreen(AppScreen.PromoFragment);
+                        MainService.Instance.EventTrackingService.SetScreen(AppScreen.HtmlPromo);
                     });
                 }
             }

@@ -18,14 +18,14 @@ namespace SpeedcamApp.Adapter
 	internal sealed class PhrasesAdapter : BaseAdapter<object>
 	{
 	    readonly LayoutInflater _inflater;
-		private readonly List<PhrasesItem> _items = new List<PhrasesItem>();
+		private readonly List<A.VoiceInfo> _items = new List<A.VoiceInfo>();
 
 		public PhrasesAdapter(LayoutInflater inflater)
 		{
 		    this._inflater = inflater;
 		}
 
-		public void AddItems(IList<PhrasesItem> items)
+		public void AddItems(IList<A.VoiceInfo> items)
 		{
 			if (items != null)
 				_items.AddRange(items);
@@ -105,7 +105,7 @@ namespace SpeedcamApp.Adapter
 			get { return _items[position]; }
 		}
 
-        public void SetActive(PhrasesItem activeItem)
+        public void SetActive(A.VoiceInfo activeItem)
         {
             foreach (var item in _items)
             {

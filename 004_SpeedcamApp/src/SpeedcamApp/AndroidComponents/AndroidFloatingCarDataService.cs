@@ -83,7 +83,7 @@ namespace SpeedcamApp.AndroidComponents
             _networkService = new AndroidNetworkService(this);
             _networkService.RegisterBroadcastReceiver();
             _networkService.OnNetworkStateChanged += NetworkState;
-            var settings = new GeneralSettings(this);
+            var settings = new GoogleAnalyticsDeviceInfoPublisherAndroid(this);
             _deviceSpecialId = settings.DeviceSpecialID;
             if (!String.IsNullOrEmpty(_deviceSpecialId))
             {
@@ -101,7 +101,7 @@ namespace SpeedcamApp.AndroidComponents
             // The session id is renewed in SendFcdsTask after 20 minutes without a successful
             // send.
             _sessionGuid = GenerateID();
-            _networkType = NetworkTypeEnum.Unknown;
+            _networkType = NetworkTypeEnum.NotDefined;
             _lastLocation = null;
             _previousLocation = null;
             _lastFcdLocalElapsedRealtimeTime = 0;

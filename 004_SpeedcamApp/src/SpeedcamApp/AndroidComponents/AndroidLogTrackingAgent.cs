@@ -16,7 +16,7 @@ namespace SpeedcamApp.AndroidComponents
 		/// The tag is the name of the tracker type, so every entry from this agent can be filtered
 		/// under one name.
 		/// </summary>
-		private const string Tag = nameof(SpeedcamAppEventTracker);
+		private const string Tag = nameof(CommonServices.EventTracking.EventTrackingService);
 
 		public void StartSession(object context)
 		{

@@ -42,7 +42,7 @@ namespace SpeedcamApp.AndroidComponents
         private bool _screenOn;
         private Orientation _deviceOrientation;
 
-        private ScreenStateListener _screenStateListener;
+        private A.HB _screenStateListener;
         private NetworkChangeListener _networkChangeListener;
         private bool _networkConnected;
 
@@ -186,9 +186,8 @@ namespace SpeedcamApp.AndroidComponents
             _deviceOrientation = this.Resources.Configuration.Orientation;
 
 
-            this._screenStateListener = new ScreenStateListener();
-            this._screenStateListener.ScreenTurnedOn += new ScreenStateListener.ScreenOnHandler(this.OnScreenTurnedOn);
-            this._screenStateListener.ScreenTurnedOff += new ScreenStateListener.ScreenOffHandler(this.OnScreenTurnedOff);
+            this._screenStateListener = new A.HB();
+            this._screenStateListener.K += new A.CB(this.OnScreenStateChanged);
 
             this._locationManager = (LocationManager)this.GetSystemService(Android.Content.Context.LocationService);
             // Same component and request code 0 as GetActivityDetectionPendingIntent; with
@@ -248,7 +247,7 @@ namespace SpeedcamApp.AndroidComponents
 
             if (this._screenStateListener != null)
             {
-                this._screenStateListener.Start(this);
+                this._screenStateListener.Q(this);
             }
 
             if (this._locationManager != null)
@@ -304,7 +303,7 @@ namespace SpeedcamApp.AndroidComponents
 
             if (this._screenStateListener != null)
             {
-                this._screenStateListener.Stop(this);
+                this._screenStateListener.N(this);
             }
 
             LogMessage("stopped service");
@@ -352,6 +351,22 @@ namespace SpeedcamApp.AndroidComponents
             this._screenOn = true;
         }
 
+        /// <summary>
+        /// The screen receiver reports both actions through one handler: true for on, false for
+        /// off.
+        /// </summary>
+        private void OnScreenStateChanged(bool screenOn)
+        {
+            if (screenOn)
+            {
+                this.OnScreenTurnedOn();
+            }
+            else
+            {
+                this.OnScreenTurnedOff();
+            }
+        }
+
         private void OnScreenTurnedOff()
         {
             LogMessage("screen turned off");
@@ -382,8 +397,7 @@ namespace SpeedcamApp.AndroidComponents
 
             if (this._screenStateListener != null)
             {
-                this._screenStateListener.ScreenTurnedOn -= new ScreenStateListener.ScreenOnHandler(this.OnScreenTurnedOn);
-                this._screenStateListener.ScreenTurnedOff -= new ScreenStateListener.ScreenOffHandler(this.OnScreenTurnedOff);
+                this._screenStateListener.K -= new A.CB(this.OnScreenStateChanged);
             }
 
             _instance = null;

@@ -147,7 +147,7 @@ namespace SpeedcamApp.AndroidComponents
                     mLoggingService.Error("fileUrl not received!", null);
                     OnBlackboxVideoProcessingStateChanged?.Invoke(videoFilePath, new VideoOperationProgress()
                     {
-                        State = mCancellationTokenSource.IsCancellationRequested ? VideoOperationState.UploadCanceled : VideoOperationState.UploadFailed
+                        State = mCancellationTokenSource.IsCancellationRequested ? VideoOperationState.UploadCancelled : VideoOperationState.UploadFailed
                     });
                 }
             }
@@ -198,7 +198,7 @@ namespace SpeedcamApp.AndroidComponents
             {
                 DeviceId = mDeviceInfoService.DeviceID,
                 Culture = mUserSettingsManager.Language,
-                ImperialUnits = mUserSettingsManager.UnitSystem == UnitSystem.IMPERIAL
+                ImperialUnits = mUserSettingsManager.UnitSystem == UnitSystem.Imperial
             };
 
             var queryData = JsonConvert.SerializeObject(query);
@@ -218,7 +218,7 @@ namespace SpeedcamApp.AndroidComponents
             if (!string.IsNullOrEmpty(responseString))
             {
                 var response = JsonConvert.DeserializeObject<BlackboxProcessingResponse>(responseString);
-                if (response.result == ResultCode.Success)
+                if (response.result == ResultCode.Ok)
                 {
                     return response.data.Uri;
                 }
@@ -295,7 +295,7 @@ namespace SpeedcamApp.AndroidComponents
                     };
 
                     var result = await mHttpClient.DeleteVideoAsync(query);
-                    if (result == ResultCode.Success)
+                    if (result == ResultCode.Ok)
                     {
                         mLoggingService.Info("DeleteBlackboxVideoRequest completed successfuly. Request queued in the cloud.");
                         //clear the local file's metadata.CloudUrl and delete the metadata file from the cloud folder,

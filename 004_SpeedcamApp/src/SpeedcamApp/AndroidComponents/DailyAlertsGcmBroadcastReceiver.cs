@@ -38,6 +38,6 @@ namespace SpeedcamApp.AndroidComponents
 	{
 		// Sender IDs passed to the service base; registration and message delivery are tied to
 		// these IDs.
-		public static string[] SENDER_IDS = new[] { SelnetorAndroid.XF.K(3405) };
+		public static string[] SENDER_IDS = new[] { A.XF.K(3405) };
 	}
 }

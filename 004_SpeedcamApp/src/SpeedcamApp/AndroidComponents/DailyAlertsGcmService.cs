@@ -47,9 +47,9 @@ namespace SpeedcamApp.AndroidComponents
 		protected override async void OnRegistered (Context context, string registrationId)
 		{
 			// Register with our backend server.
-		    SelnetorAndroid.DR.N(SelnetorAndroid.XF.K(22848) + registrationId);
+		    LogHelper.Debug(A.XF.K(22848) + registrationId);
 				try {
-                    var gcmInfo = new GcmRegistrationInfo(this);
+                    var gcmInfo = new GoogleAnalyticsDeviceInfoPublisherAndroid(this);
                     var userSettingsManager = new UserSettingsManager(this);
                     var apiClient = new SpeedometerApiHttpClient(gcmInfo.DeviceUserAgent, false);
                     // The flag is set only when the backend confirms; a false result or an
@@ -64,17 +64,17 @@ namespace SpeedcamApp.AndroidComponents
                     // alone, so it is checked before use.
                     if (MainService.Instance.LoggingService != null)
                     {
-                        MainService.Instance.LoggingService.Error(SelnetorAndroid.XF.K(22881), exc);
+                        MainService.Instance.LoggingService.Error(A.XF.K(22881), exc);
                     }
                 }
 		}
 
 		protected override void OnUnRegistered (Context context, string registrationId)
 		{
-            SelnetorAndroid.DR.N(SelnetorAndroid.XF.K(3430) + registrationId);
+            LogHelper.Debug(A.XF.K(3430) + registrationId);
             if (MainService.Instance.LoggingService != null)
             {
-                MainService.Instance.LoggingService.Error(SelnetorAndroid.XF.K(3467), null);
+                MainService.Instance.LoggingService.Error(A.XF.K(3467), null);
             }
         }
 
@@ -84,9 +84,9 @@ namespace SpeedcamApp.AndroidComponents
 		    {
                 if (intent.Extras != null)
                 {
-                    if (intent.HasExtra(SelnetorAndroid.XF.K(3502)))
+                    if (intent.HasExtra(A.XF.K(3502)))
                     {
-                        var message = intent.GetStringExtra(SelnetorAndroid.XF.K(3502));
+                        var message = intent.GetStringExtra(A.XF.K(3502));
                         // Only messages carrying the route-alert prefix are handled; the remainder
                         // after the prefix becomes the route id.
                         if (message.StartsWith(TheMessageTag))
@@ -146,7 +146,7 @@ namespace SpeedcamApp.AndroidComponents
 		{
             if(MainService.Instance.LoggingService != null)
             {
-                MainService.Instance.LoggingService.Error(SelnetorAndroid.XF.K(3578) + errorId, null);
+                MainService.Instance.LoggingService.Error(A.XF.K(3578) + errorId, null);
             }
         }
 
@@ -164,8 +164,8 @@ namespace SpeedcamApp.AndroidComponents
             }
 
             var places = new List<PlaceData>();
-            var bundle = ContentResolver.Call(PlaceDataProvider.ContentUri, SelnetorAndroid.XF.K(6356), null, null);
-            var placesJson = bundle.GetStringArrayList(SelnetorAndroid.XF.K(6375));
+            var bundle = ContentResolver.Call(PlaceDataProvider.ContentUri, A.XF.K(6356), null, null);
+            var placesJson = bundle.GetStringArrayList(A.XF.K(6375));
             foreach (var json in placesJson)
             {
                 var place = PlaceData.CreateFromJson(json);
@@ -207,9 +207,9 @@ namespace SpeedcamApp.AndroidComponents
                 {
                     var routeTime = RouteInfo.GetTravelTime(ApplicationContext.Resources, routeInfo.RouteTime);
                     // The separator before the delay text depends on whether there is any delay.
-                    routeTime += (routeInfo.DelayTime != 0 ? SelnetorAndroid.XF.K(5635) : SelnetorAndroid.XF.K(12654));
+                    routeTime += (routeInfo.DelayTime != 0 ? A.XF.K(5635) : A.XF.K(12654));
                     routeTime += RouteInfo.GetDelayTime(ApplicationContext.Resources, routeInfo.DelayTime);
-                    routeTime += SelnetorAndroid.XF.K(12654);
+                    routeTime += A.XF.K(12654);
                     routeTime += RouteInfo.GetWarningsCount(ApplicationContext.Resources, routeInfo.WarningsCount);
 
                     var builder = new Notification.Builder(this)
@@ -223,7 +223,7 @@ namespace SpeedcamApp.AndroidComponents
 
                     Intent intent = new Intent(ApplicationContext, typeof(SplashActivity));
                     intent.SetAction(BaseActivity.TheAction);
-                    intent.PutExtra(SelnetorAndroid.XF.K(717), 0);
+                    intent.PutExtra(A.XF.K(717), 0);
                     intent.PutExtra(BaseActivity.TheRouteInfoJson, routeInfo.ToJson());
                     // UpdateCurrent replaces the extras of an existing pending intent with the
                     // same request code, so the latest route JSON always wins.
@@ -231,7 +231,7 @@ namespace SpeedcamApp.AndroidComponents
 
                     builder.SetContentIntent(pendingIntent);
 
-                    var notificationManager = (NotificationManager)GetSystemService(SelnetorAndroid.XF.K(12459));
+                    var notificationManager = (NotificationManager)GetSystemService(A.XF.K(12459));
 #pragma warning disable 618
                     // Build() exists only from API 16; older devices use the obsolete Notification
                     // property.
@@ -239,7 +239,7 @@ namespace SpeedcamApp.AndroidComponents
 #pragma warning restore 618
                     // A fixed notification id means each alert replaces the previous one instead
                     // of stacking.
-                    notificationManager.Notify(SelnetorAndroid.GE.LE.K, notification);
+                    notificationManager.Notify(GE.LE.K, notification);
                     
                     if (MainService.Ready)
                     {

@@ -9,13 +9,10 @@ using Android.Gms.Analytics.Ecommerce;
 using CommonServices;
 using Model;
 using Model.EventTracking;
-using CommonServices.Localization;
 using Java.Lang;
-using System.Reflection.Emit;
 using Utils;
 using System.Collections;
 using Exception = System.Exception;
-using Model.SpeedcamManagement;
 
 namespace SpeedcamApp.AndroidComponents
 {
@@ -295,7 +292,7 @@ namespace SpeedcamApp.AndroidComponents
 
 			Track(builder.Build());
 
-			A.DR.Q("PremiumProductPurchased event tracked in GA");
+			LogHelper.Debug("PremiumProductPurchased event tracked in GA");
 		}
 
 		public void PremiumProductPurchaseCancelledByUser(string productId)

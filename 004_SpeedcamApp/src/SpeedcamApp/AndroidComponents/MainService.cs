@@ -16,7 +16,6 @@ using System.Timers;
 using Android.OS;
 using SpeedcamApp.AndroidComponents;
 
-using SpeedcamApp.Utils;
 using CommonServices;
 using SpeedcamApp.Activities;
 using Model;
@@ -98,7 +97,7 @@ namespace SpeedcamApp.AndroidComponents
                 }
                 else
                 {
-                    holder.TextViewCity.Text = GetSpeedcamTypeNameString(Application.Context, entry.GetTypeName());
+                    holder.TextViewCity.Text = SpeedCamerasApp.Utilities.ResourceHelper.GetStringByName(Application.Context, entry.GetTypeName());
                 }
                 holder.TextViewDistance.Text = UnitConversionUtils.FormatDistance(entry.Distance, settings.UnitSystem).ToString();
 
@@ -107,16 +106,16 @@ namespace SpeedcamApp.AndroidComponents
                 // through to the police glyph.
                 switch (entry.Speedcam.Type)
                 {
-                    case SpeedcamTypeEnum.SectionControlStart:
+                    case SpeedcamTypeEnum.ZoneSpeedCamera:
                         holder.TextViewSpeedcamType.Text = CharacterUtils.Danger;
                         break;
-                    case SpeedcamTypeEnum.Fixed:
+                    case SpeedcamTypeEnum.SpeedCamera:
                     case SpeedcamTypeEnum.MovingPoliceMan:
                     case SpeedcamTypeEnum.TrafficSignal:
                         holder.TextViewSpeedcamType.Text = CharacterUtils.Speedcamera;
                         break;
                     case SpeedcamTypeEnum.LightSpeed:
-                    case SpeedcamTypeEnum.TrafficLightSpeed:
+                    case SpeedcamTypeEnum.SpeedRedLightCamera:
                         holder.TextViewSpeedcamType.Text = CharacterUtils.Redlight;
                         break;
                     default:

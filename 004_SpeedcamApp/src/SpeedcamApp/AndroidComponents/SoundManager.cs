@@ -6,7 +6,6 @@ using System;
 using Android.Net;
 using System.Threading.Tasks;
 using AndroidServices;
-using SpeedcamApp.Utils;
 using Android.Util;
 using System.Threading;
 using System.IO;

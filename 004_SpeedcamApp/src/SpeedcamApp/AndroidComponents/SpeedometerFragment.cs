@@ -229,7 +229,7 @@ namespace SpeedcamApp.AndroidComponents
 
         protected void InitLayout()
         {
-            var isPremium = ((MainActivity)Activity).IsPremiumUser;
+            var isPremium = ((MainActivity)Activity).IsPremium;
 
             if (isPremium)
             {
@@ -239,7 +239,7 @@ namespace SpeedcamApp.AndroidComponents
                 }
                 else {
                     // Zero makes ShowSpeedLimit hide both signs until the service is ready.
-                    ShowSpeedLimit(0, SpeedLimitSignType.NotInit);
+                    ShowSpeedLimit(0, SpeedLimitSignType.Unknown);
                 }
             }
             else {
@@ -274,7 +274,7 @@ namespace SpeedcamApp.AndroidComponents
 
                             // Premium status is checked again because the user may have upgraded
                             // while the lookup ran.
-                            if (View != null && Activity != null && !((MainActivity)Activity).IsPremiumUser)
+                            if (View != null && Activity != null && !((MainActivity)Activity).IsPremium)
                                 View.Post(() => ShowHideUnlock(hidden));
 
                         }
@@ -318,7 +318,7 @@ namespace SpeedcamApp.AndroidComponents
                             screen = AppScreen.LandspaceSpeedometer;
                     }
 
-                    mainActivity.EventTrackingService.LockedFeatureClicked(screen, PremiumFeature.SpeedLimitBar);
+                    mainActivity.EventTrackingService.LockedFeatureClicked(screen, PremiumFeature.Speedlimits);
                 }
             }         
         }
@@ -446,7 +446,7 @@ namespace SpeedcamApp.AndroidComponents
                             speedLimitUnlockValue.SetPadding(0, 0, 0, -textSize/20);
                         }
                         break;                   
-                    case SpeedLimitSignType.NotInit:
+                    case SpeedLimitSignType.Unknown:
                         speedLimitParent.Visibility = ViewStates.Visible;
                         speedLimitUnlock.Visibility = ViewStates.Invisible;
 
@@ -510,7 +510,7 @@ namespace SpeedcamApp.AndroidComponents
 			// users.
 			if (MainService.Ready)
             {
-                if (((MainActivity)Activity).IsPremiumUser)
+                if (((MainActivity)Activity).IsPremium)
                 {
                     ShowSpeedLimit(MainService.Instance.InfoService.GetRealSpeedLimit(), MainService.Instance.InfoService.GetSignType());
                 }

@@ -1,6 +1,6 @@
 using Android.App;
 using Android.OS;
-using SelnetorAndroid;
+using A;
 
 namespace SpeedcamApp.Fragments
 {
@@ -14,25 +14,25 @@ namespace SpeedcamApp.Fragments
         {
             base.OnCreate(savedInstanceState);
             // GetType() gives the runtime subclass, not BaseFragment.
-            DR.K(XF.K(3635) + GetType().FullName);
+            LogHelper.Debug(XF.K(3635) + GetType().FullName);
         }
 
         public override void OnResume()
         {
             base.OnResume();
-            DR.K(XF.K(3654) + GetType().FullName);
+            LogHelper.Debug(XF.K(3654) + GetType().FullName);
         }
 
         public override void OnPause()
         {
             base.OnPause();
-            DR.K(XF.K(3673) + GetType().FullName);
+            LogHelper.Debug(XF.K(3673) + GetType().FullName);
         }
 
         public override void OnStop()
         {
             base.OnStop();
-            DR.K(XF.K(3690) + GetType().FullName);
+            LogHelper.Debug(XF.K(3690) + GetType().FullName);
         }
 
     }

@@ -10,8 +10,6 @@ using SpeedcamApp.Activities;
 using System;
 using EnvironmentE = System.Environment;
 using XF = A.XF;
-using DR = A.DR;
-using GR = A.GR;
 using System.Text;
 
 namespace SpeedcamApp.Fragments
@@ -58,7 +56,7 @@ namespace SpeedcamApp.Fragments
                                               // The back stack entry name includes the clicked
                                               // position, so each opened answer gets its own
                                               // entry.
-                                              DR.I(transaction, XF.K(17412) + args.Position);
+                                              LogHelper.AddToBackStack(transaction, XF.K(17412) + args.Position);
                                               transaction.Commit();
 
                                               if (Activity is BaseActivity activity)
@@ -88,7 +86,7 @@ namespace SpeedcamApp.Fragments
                     {
                         // Device details for the e-mail body are read from this helper when the
                         // button is clicked.
-                        var gov = new GR(Activity);
+                        var gov = new AndroidComponents.GoogleAnalyticsDeviceInfoPublisherAndroid(Activity);
 
                         var intent = new Intent(XF.K(17437), Android.Net.Uri.FromParts(XF.K(17494), XF.K(17507), null));
                         intent.PutExtra(XF.K(10454), XF.K(17550));

@@ -12,7 +12,6 @@ using Android.Widget;
 using SpeedcamApp.AndroidComponents;
 using SpeedcamApp.AndroidComponents.Teaser;
 using SpeedcamApp.Activities;
-using CommonServices.Contracts;
 using Contracts;
 using Xamarin.InAppBilling;
 using Utils;
@@ -82,26 +81,26 @@ namespace SpeedcamApp.Fragments
             {
                 // Screens not listed in the switch, HUD included, are tracked as the general
                 // premium screen.
-                AppScreen appScreen = AppScreen.Premium;
+                AppScreen appScreen = AppScreen.PremiumUpsellActivity;
                 switch (fragment.TeaserScreen)
                 {
                     case TeaserScreenEnum.Blackbox:
-                        appScreen = AppScreen.BlackboxPremium;
+                        appScreen = AppScreen.PremiumBlackbox;
                         break;
                     case TeaserScreenEnum.HUD:
-                        appScreen = AppScreen.Premium;
+                        appScreen = AppScreen.PremiumUpsellActivity;
                         break;
                     case TeaserScreenEnum.Overlay:
-                        appScreen = AppScreen.OverlayPremium;
+                        appScreen = AppScreen.PremiumOverlay;
                         break;
                     case TeaserScreenEnum.SpeedCameras:
-                        appScreen = AppScreen.SpeedcamPremium;
+                        appScreen = AppScreen.PremiumSpeedcams;
                         break;
                     case TeaserScreenEnum.Speedlimits:
-                        appScreen = AppScreen.SpeedlimitsPremium;
+                        appScreen = AppScreen.PremiumSpeedlimits;
                         break;
                     case TeaserScreenEnum.TTS:
-                        appScreen = AppScreen.TTSPremium;
+                        appScreen = AppScreen.PremiumTTS;
                         break;
                 }
 
@@ -122,8 +121,8 @@ namespace SpeedcamApp.Fragments
             
             // Subscribed here and removed in OnPause, so billing callbacks reach this fragment
             // only while it is resumed; the two must stay paired or handlers pile up.
-            _activity._inAppBillingHandler.OnProductPurchasedEvent += HandleProductPurchased;
-            _activity._inAppBillingHandler.OnPurchaseFinishedEvent += HandleOnPurchaseFinishedEvent;
+            _activity.InAppPurchaseManager.ProductPurchased += HandleProductPurchased;
+            _activity.InAppPurchaseManager.PurchaseError += HandleOnPurchaseFinishedEvent;
 
             ReloadFonts();
             CheckPremiumStatus();
@@ -131,8 +130,8 @@ namespace SpeedcamApp.Fragments
 
         public override void OnPause()
         {
-            _activity._inAppBillingHandler.OnProductPurchasedEvent -= HandleProductPurchased;
-            _activity._inAppBillingHandler.OnPurchaseFinishedEvent -= HandleOnPurchaseFinishedEvent;
+            _activity.InAppPurchaseManager.ProductPurchased -= HandleProductPurchased;
+            _activity.InAppPurchaseManager.PurchaseError -= HandleOnPurchaseFinishedEvent;
 
             base.OnPause();
         }
@@ -166,11 +165,11 @@ namespace SpeedcamApp.Fragments
 
             // Save status request
             await EasyPurchase.PurchaseProcessingSemaphore.WaitAsync();
-            var purchasePremiumState = await _activity._inAppBillingHandler.IsPurchasePremiumDone();
-            var restoreSubscriptionState = await _activity._inAppBillingHandler.IsRestorePurchaseDone();
+            var purchasePremiumState = await _activity.InAppPurchaseManager.IsPremiumAsync();
+            var restoreSubscriptionState = await _activity.InAppPurchaseManager.IsTrialActiveAsync();
             EasyPurchase.PurchaseProcessingSemaphore.Release();
 
-            DebugLog.Log("Premium status: isPremiumBought=" + purchasePremiumState + " isSubscriptionAlive=" + restoreSubscriptionState);
+            LogHelper.Debug("Premium status: isPremiumBought=" + purchasePremiumState + " isSubscriptionAlive=" + restoreSubscriptionState);
 
             // Premium subscription okay and valid
             if (purchasePremiumState && !restoreSubscriptionState)
@@ -179,7 +178,7 @@ namespace SpeedcamApp.Fragments
                 int currentStatusText = Resource.String.ABTEST_OVERLAY_PREMIUM_NODATA;
                 // Only reached on active premium; the product id picks which active-plan text is
                 // shown, and an unknown id keeps the no-data text and is logged.
-                string productId = await _activity._inAppBillingHandler.GetActivePurchaseProductId();
+                string productId = await _activity.InAppPurchaseManager.GetActiveProductIdAsync();
                 
                 if (productId == EasyPurchase.SpeedCamPremiumPromotion)
                 {
@@ -208,7 +207,7 @@ namespace SpeedcamApp.Fragments
             }
             else
             {
-                List<Product> skuDetails = await _activity._inAppBillingHandler.GetNotPurchasedSubscription();
+                List<Product> skuDetails = await _activity.InAppPurchaseManager.GetProductsAsync();
 
                 // A null or empty list also covers billing being unsupported; the flag only
                 // chooses which message explains it.
@@ -216,7 +215,7 @@ namespace SpeedcamApp.Fragments
                 {
                     // no product Ids
                     SetButtonPanelVisiblity(ViewStates.Visible);
-                    if (_activity._inAppBillingHandler.BillingNotSupported)
+                    if (_activity.InAppPurchaseManager.BillingNotSupported)
                         SetNoInternetConnection(Resource.String.ABTEST_OVERLAY_PREMIUM_BILLING_UNAVAILABLE);
                     else
                         SetNoInternetConnection(Resource.String.ABTEST_OVERLAY_PREMIUM_NODATA);
@@ -241,10 +240,10 @@ namespace SpeedcamApp.Fragments
                         {
                            // Purchase is posted to the view's queue instead of run inline, so the
                            // billing flow starts after the click handler returns.
-                           View.Post(() => _activity._inAppBillingHandler.Purchase(premiumProduct));
+                           View.Post(() => _activity.InAppPurchaseManager.BuyProduct(premiumProduct));
 
                             if (_activity != null)
-                                _activity.EventTrackingService.PremiumProductSelected(PremiumProductType.OnetimePurchase);
+                                _activity.EventTrackingService.PremiumProductSelected(PremiumProductType.Lifetime);
                         };
                     }
                     // Same rule as above for the subscription product: exactly one entry must
@@ -255,7 +254,7 @@ namespace SpeedcamApp.Fragments
                         subscriptionButton.Text = GetString(Resource.String.UPGRADE_TO_SUBSCRIPTION) + ": " + subscriptionProduct.Price;
                         subscriptionButton.Click += (sender, args) =>
                         {
-                            bool e = View.Post(() => _activity._inAppBillingHandler.Purchase(subscriptionProduct));
+                            bool e = View.Post(() => _activity.InAppPurchaseManager.BuyProduct(subscriptionProduct));
 
                             if (_activity != null)
                                 _activity.EventTrackingService.PremiumProductSelected(PremiumProductType.Subscription);
@@ -407,7 +406,7 @@ namespace SpeedcamApp.Fragments
                                             string purchaseData, string dataSignature)
         {
 
-            DebugLog.Log("Premium - Purchase finished");
+            LogHelper.Debug("Premium - Purchase finished");
 
             // A purchase state of 0 is treated as completed; anything else triggers a full status
             // re-check instead of trusting the event.

@@ -73,7 +73,7 @@ namespace SpeedcamApp.Fragments
                     if (this.dismissLayout != null)
                     {
                         this.dismissLayout.SetGravity(GravityFlags.Bottom);
-                        this.dismissLayout.Orientation = Orientation.Vertical;
+                        this.dismissLayout.Orientation = Android.Widget.Orientation.Vertical;
                     }
                     layoutParameters.Width = ViewGroup.LayoutParams.MatchParent;
                     layoutParameters.Height = ViewGroup.LayoutParams.WrapContent;
@@ -83,7 +83,7 @@ namespace SpeedcamApp.Fragments
                     if (this.dismissLayout != null)
                     {
                         this.dismissLayout.SetGravity(GravityFlags.Left | GravityFlags.CenterVertical);
-                        this.dismissLayout.Orientation = Orientation.Horizontal;
+                        this.dismissLayout.Orientation = Android.Widget.Orientation.Horizontal;
                     }
 
                     // In landscape the panel takes 60% of the screen width, e.g. 1920 px gives
@@ -122,13 +122,13 @@ namespace SpeedcamApp.Fragments
                 case ReportButtonType.SAFEZONE:
                     MainService.Instance.ReportTrap(SpeedcamTypeEnum.SafeZone, defaultSpeedcamSide);
                     break;
-                case ReportButtonType.FIXED:
-                    MainService.Instance.ReportTrap(SpeedcamTypeEnum.Fixed, defaultSpeedcamSide);
+                case ReportButtonType.Camera:
+                    MainService.Instance.ReportTrap(SpeedcamTypeEnum.SpeedCamera, defaultSpeedcamSide);
                     break;
-                case ReportButtonType.POLICECAR:
-                    MainService.Instance.ReportTrap(SpeedcamTypeEnum.PoliceCar, defaultSpeedcamSide);
+                case ReportButtonType.Police:
+                    MainService.Instance.ReportTrap(SpeedcamTypeEnum.CopsPlace, defaultSpeedcamSide);
                     break;
-                case ReportButtonType.PEDAFLOW:
+                case ReportButtonType.Traffic:
                     MainService.Instance.ReportTrap(SpeedcamTypeEnum.Traffic, defaultSpeedcamSide);
                     break;
                 case ReportButtonType.LASER:
@@ -177,7 +177,7 @@ namespace SpeedcamApp.Fragments
                             {
                                 // Traffic and laser reports offer no direction choice, so both
                                 // side selectors are hidden and the default side is reported.
-                                case ReportButtonType.PEDAFLOW:
+                                case ReportButtonType.Traffic:
                                     dismissBackground.Visibility = ViewStates.Gone;
                                     voiceDismissBackground.Visibility = ViewStates.Gone;
                                     noDirectionLayout.Visibility = ViewStates.Visible;
@@ -272,16 +272,16 @@ namespace SpeedcamApp.Fragments
             {
                 switch (reportType)
                 {
-                    case ReportButtonType.FIXED:
+                    case ReportButtonType.Camera:
                         reportTypeTextView.SetText(Resource.String.RTF);
                         break;
-                    case ReportButtonType.POLICECAR:
+                    case ReportButtonType.Police:
                         reportTypeTextView.SetText(Resource.String.RTC);
                         break;
                     case ReportButtonType.ESPEED:
                         reportTypeTextView.SetText(Resource.String.RTM);
                         break;
-                    case ReportButtonType.PEDAFLOW:
+                    case ReportButtonType.Traffic:
                         reportTypeTextView.SetText(Resource.String.RTP);
                         break;
                     case ReportButtonType.LASER:

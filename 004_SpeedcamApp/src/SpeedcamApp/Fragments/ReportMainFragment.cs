@@ -8,12 +8,8 @@ using Android.Content;
 using Android.Graphics;
 using AndroidServices;
 using Utils;
-using Logger = Utils.Logger;
 using EventHub;
 using Model;
-using AndroidServices.ServiceConnections;
-using CommonServices.Locations;
-using Service;
 
 namespace SpeedcamApp.Fragments
 {

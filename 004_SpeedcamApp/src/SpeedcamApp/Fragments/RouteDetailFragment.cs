@@ -28,8 +28,8 @@ namespace SpeedcamApp.Fragments
         MapFragment _route_map_fragment;
         GoogleMap _map;
         RouteInfo _route_info;
-        MapLinesController _lines_controller;
-        MapWarningsController _map_warnings_controller;
+        A.MapMarkerController _lines_controller;
+        UI.UiRouteProperties _map_warnings_controller;
         CancellationTokenSource CTS;
         DateTimeOffset? lastUpdateTimestamp;
         LatLngBounds visibleWorldBounds;
@@ -56,8 +56,8 @@ namespace SpeedcamApp.Fragments
             {
                 if (!string.IsNullOrWhiteSpace(_place_ID))
                 {
-                    Bundle data = this.Activity.ContentResolver.Call(PlaceDataProvider.ContentUri, "GETROUTEINFO", _place_ID, null);
-                    PlaceData place = PlaceData.CreateFromJson(data.GetString(PlaceDataProvider.ArgRouteJson));
+                    Bundle data = this.Activity.ContentResolver.Call(PlaceDataProvider.ContentUri, PlaceDataProvider.GetPlaceMethod, _place_ID, null);
+                    PlaceData place = PlaceData.CreateFromJson(data.GetString(PlaceDataProvider.GetPlaceKey));
                     _route_info = place.LastRouteInfo;
                 }
             }
@@ -66,7 +66,7 @@ namespace SpeedcamApp.Fragments
             this.routeReceiver = new RouteBroadcastReceiver();
             // The receiver is registered once per creation and unregistered in OnDestroy; OnResume
             // and OnPause only attach and detach the RouteChanged handler.
-            Intent intentFilter = this.Activity.RegisterReceiver(this.routeReceiver, new IntentFilter(RouteBroadcastReceiver.WidgetDataIntent));
+            Intent intentFilter = this.Activity.RegisterReceiver(this.routeReceiver, new IntentFilter(RouteInfoService.RouteChangedAction));
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -102,9 +102,9 @@ namespace SpeedcamApp.Fragments
             // OnMapReady through CreateMapLinesController.
             if (_map != null && _lines_controller == null)
             {
-                _lines_controller = new MapLinesController();
-                _lines_controller.RegisterMap(_route_map_fragment, _map);
-                _lines_controller.OnZoomChange += MapZoomToBounds;
+                _lines_controller = new A.MapMarkerController();
+                _lines_controller.Initialize(_route_map_fragment, _map);
+                _lines_controller.ClusterClicked += MapZoomToBounds;
             }
 
             // OnPause clears _map, so every resume asks the map fragment for the map again and
@@ -156,15 +156,15 @@ namespace SpeedcamApp.Fragments
 
             if (_lines_controller == null)
             {
-                _lines_controller = new MapLinesController();
-                _lines_controller.RegisterMap(_route_map_fragment, _map);
-                _lines_controller.OnZoomChange += MapZoomToBounds;
+                _lines_controller = new A.MapMarkerController();
+                _lines_controller.Initialize(_route_map_fragment, _map);
+                _lines_controller.ClusterClicked += MapZoomToBounds;
             }
 
             if (_map_warnings_controller == null)
             {
-                _map_warnings_controller = new MapWarningsController();
-                _map_warnings_controller.RegisterMap(_route_map_fragment, _map, _route_info);
+                _map_warnings_controller = new UI.UiRouteProperties();
+                _map_warnings_controller.Update(_route_map_fragment, _map, _route_info);
             }
         }
 
@@ -176,14 +176,14 @@ namespace SpeedcamApp.Fragments
         {
             if (_map_warnings_controller != null)
             {
-                _map_warnings_controller.UnregisterMap();
+                _map_warnings_controller.Clear();
                 _map_warnings_controller = null;
             }
 
             if (_lines_controller != null)
             {
-                _lines_controller.OnZoomChange -= MapZoomToBounds;
-                _lines_controller.UnregisterMap();
+                _lines_controller.ClusterClicked -= MapZoomToBounds;
+                _lines_controller.Release();
                 _lines_controller = null;
             }
         }
@@ -352,8 +352,8 @@ namespace SpeedcamApp.Fragments
                 // it first so a new route gets a fresh controller.
                 if (_route_map_fragment != null && _map != null && _map_warnings_controller == null)
                 {
-                    _map_warnings_controller = new MapWarningsController();
-                    _map_warnings_controller.RegisterMap(_route_map_fragment, _map, _route_info);
+                    _map_warnings_controller = new UI.UiRouteProperties();
+                    _map_warnings_controller.Update(_route_map_fragment, _map, _route_info);
                 }
             }
         }
@@ -453,7 +453,7 @@ namespace SpeedcamApp.Fragments
                         LongitudeFrom = Utils.GeoUtils.ToCyradexCoordinate(this.visibleWorldBounds.Southwest.Longitude),
                         LongitudeTo = Utils.GeoUtils.ToCyradexCoordinate(this.visibleWorldBounds.Northeast.Longitude)
                     };
-                    this._lines_controller.UpdateRegion(queryBounds);
+                    this._lines_controller.ChangeVisibleArea(queryBounds);
                     // Clearing the timestamp prevents the same area from being requested again
                     // until the camera moves.
                     this.lastUpdateTimestamp = null;
@@ -470,7 +470,7 @@ namespace SpeedcamApp.Fragments
 
             if (this._map_warnings_controller != null)
             {
-                this._map_warnings_controller.UnregisterMap();
+                this._map_warnings_controller.Clear();
                 this._map_warnings_controller = null;
             }
 
@@ -483,7 +483,7 @@ namespace SpeedcamApp.Fragments
             {
                 // Requests a new route for the same two places; the spinning animation runs with
                 // RepeatCount -1 until OnNewRouteReceived clears it.
-                RoutePlanner.RequestRoute(this.Activity.ApplicationContext, _route_info.EndPlaceID, _route_info.StartPlaceID);
+                SpeedcamappWidgetProvider.ShowRouteAction(this.Activity.ApplicationContext, _route_info.EndPlaceID, _route_info.StartPlaceID);
 
                 var anim = AnimationUtils.LoadAnimation(this.Activity, Resource.Animation.refresh_warnings);
                 anim.RepeatCount = -1;

@@ -25,7 +25,7 @@ namespace SpeedcamApp.Fragments
         /// dashcam status line.
         /// </summary>
         private Handler handler;
-        private PremiumExpiredEnum premiumExpired = PremiumExpiredEnum.NO;
+        private PremiumExpiredEnum premiumExpired = PremiumExpiredEnum.None;
         private bool inRadarMode;
 
         public StatusFragment()
@@ -65,7 +65,7 @@ namespace SpeedcamApp.Fragments
             if (MainActivity != null)
             {
                 MainActivity.OnDashboardSelected += OnDashboardSelected;
-                MainActivity.InAppBilling.OnPurchaseCompleted += OnProductPurchased;
+                MainActivity.InAppPurchaseManager.ProductPurchased += OnProductPurchased;
             }
             // Premium state is computed before the replay below, because the INFO branch of
             // OnStatusMessageChanged depends on it.
@@ -90,7 +90,7 @@ namespace SpeedcamApp.Fragments
             if (MainActivity != null)
             {
                 MainActivity.OnDashboardSelected -= OnDashboardSelected;
-                MainActivity.InAppBilling.OnPurchaseCompleted -= OnProductPurchased;
+                MainActivity.InAppPurchaseManager.ProductPurchased -= OnProductPurchased;
             }
 
             // Hides the dashcam line right away and drops any pending delayed hide. Otherwise the
@@ -135,7 +135,7 @@ namespace SpeedcamApp.Fragments
             if (View == null)
                 return;
             if (o == null)
-                o = new StatusMessageChangeEventArgs { Type = StatusMessageType.INFO };
+                o = new StatusMessageChangeEventArgs { Type = StatusMessageType.None };
 
             Activity.RunOnUiThread(() =>
             {
@@ -151,22 +151,22 @@ namespace SpeedcamApp.Fragments
                         // up as a language key.
                         switch (o.Type)
                         {
-                            case StatusMessageType.INFO:
-                                if (premiumExpired == PremiumExpiredEnum.NO)
+                            case StatusMessageType.None:
+                                if (premiumExpired == PremiumExpiredEnum.None)
                                 {
                                     statusMessageTextView.Visibility = ViewStates.Gone;
                                     statusMessageTextView.SetBackgroundColor(Color.Blue);
                                 }
                                 else
                                 {
-                                    // When premiumExpired is neither NO, PREMIUM nor AMTM, the
+                                    // When premiumExpired is neither None, Subscription nor Trial, the
                                     // text view keeps whatever text it had before and is shown in
                                     // red.
-                                    if (premiumExpired == PremiumExpiredEnum.PREMIUM)
+                                    if (premiumExpired == PremiumExpiredEnum.Subscription)
                                     {
                                         statusMessageTextView.Text = Resources.GetString(Resource.String.status_premium_expired_premium);
                                     }
-                                    else if (premiumExpired == PremiumExpiredEnum.AMTM)
+                                    else if (premiumExpired == PremiumExpiredEnum.Trial)
                                     {
                                         statusMessageTextView.Text = Resources.GetString(Resource.String.status_premium_expired_amtm);
                                     }
@@ -174,19 +174,19 @@ namespace SpeedcamApp.Fragments
                                     statusMessageTextView.Visibility = ViewStates.Visible;
                                 }
                                 break;
-                            case StatusMessageType.STATUS:
+                            case StatusMessageType.WarningDisabled:
                                 statusMessageTextView.Visibility = ViewStates.Visible;
-                                statusMessageTextView.Text = LanguageUtils.GetLanguageResource(Activity, o.MessageLangKey);
+                                statusMessageTextView.Text = SpeedCamerasApp.Utilities.ResourceHelper.GetStringByName(Activity, o.MessageLangKey);
                                 statusMessageTextView.SetBackgroundColor(Color.Orange);
                                 break;
-                            case StatusMessageType.ERROR:
+                            case StatusMessageType.GPSInaccurate:
                                 statusMessageTextView.Visibility = ViewStates.Visible;
-                                statusMessageTextView.Text = LanguageUtils.GetLanguageResource(Activity, o.MessageLangKey);
+                                statusMessageTextView.Text = SpeedCamerasApp.Utilities.ResourceHelper.GetStringByName(Activity, o.MessageLangKey);
                                 statusMessageTextView.SetBackgroundColor(Color.Red);
                                 break;
-                            case StatusMessageType.WARNING:
+                            case StatusMessageType.MockLocation:
                                 statusMessageTextView.Visibility = ViewStates.Visible;
-                                statusMessageTextView.Text = LanguageUtils.GetLanguageResource(Activity, o.MessageLangKey);
+                                statusMessageTextView.Text = SpeedCamerasApp.Utilities.ResourceHelper.GetStringByName(Activity, o.MessageLangKey);
                                 statusMessageTextView.SetBackgroundColor(Color.Orange);
                                 break;
                             case StatusMessageType.EXLICIT:
@@ -226,16 +226,16 @@ namespace SpeedcamApp.Fragments
         {
             switch (M)
             {
-                case BlackboxMessage.BlackboxRecordingStarted:
+                case BlackboxMessage.RecordingStarted:
                     ChangeBlackBoxStatus(GetText(Resource.String.blackbox_recording_started));
                     break;
-                case BlackboxMessage.BlackboxRecordingStopped:
+                case BlackboxMessage.RecordingStoped:
                     ChangeBlackBoxStatus(GetText(Resource.String.blackbox_recording_stopped));
                     break;
-                case BlackboxMessage.BlackboxInterrupted:
+                case BlackboxMessage.RecordingError:
                     ChangeBlackBoxStatus(GetText(Resource.String.blackbox_recording_interrupted));
                     break;
-                case BlackboxMessage.RunningOutOfStorage:
+                case BlackboxMessage.FullDisk:
                     ChangeBlackBoxStatus(GetText(Resource.String.blackbox_recording_running_out_of_storage_space));
                     break;
                 case BlackboxMessage.BlackboxOff:
@@ -271,7 +271,7 @@ namespace SpeedcamApp.Fragments
         {
             switch (R)
             {
-                case ReportingResult.Success:
+                case ReportingResult.Ok:
                     return Resources.GetString(Resource.String.thank_you);
                 case ReportingResult.AddressInvalid:
                     return Resources.GetString(Resource.String.error_sending_speedcam);
@@ -279,13 +279,13 @@ namespace SpeedcamApp.Fragments
                     return Resources.GetString(Resource.String.speedcam_already_reported);
                 case ReportingResult.ReportedFar:
                     return Resources.GetString(Resource.String.speedcam_already_reported);
-                case ReportingResult.ReportedNearSameType:
+                case ReportingResult.AlreadyReported:
                     return Resources.GetString(Resource.String.thank_you);
-                case ReportingResult.WaitingForGPS:
+                case ReportingResult.AbortedGPSInaccurate:
                     return Resources.GetString(Resource.String.no_internet_connection);
-                case ReportingResult.NoInternetAvailable:
+                case ReportingResult.AbortedNoInternet:
                     return Resources.GetString(Resource.String.range_camera_sent_for_validation);
-                case ReportingResult.MissingLocationService:
+                case ReportingResult.AbortedGPSDisabled:
                     return Resources.GetString(Resource.String.no_range_enforcement);
                 case ReportingResult.Unknown:
                     return Resources.GetString(Resource.String.speedcam_cannot_be_reported_yet);
@@ -302,27 +302,28 @@ namespace SpeedcamApp.Fragments
         }
 
         /// <summary>
-        /// Reset to NO first, so the activity being gone or a trial both count as not expired.
-        /// PREMIUM expiry takes priority, and AMTM is only checked when PREMIUM is still valid. The
+        /// Reset to None first, so the activity being gone or a trial both count as not expired.
+        /// Subscription expiry takes priority, and the trial is only checked when no purchase has
+        /// expired. The
         /// .Result calls block the calling thread until billing answers.
         /// </summary>
         private void SetPremiumStatus()
         {
-            premiumExpired = PremiumExpiredEnum.NO;
+            premiumExpired = PremiumExpiredEnum.None;
             var MainActivity = Activity as MainActivity;
             if (MainActivity != null)
             {
-                if (!MainActivity.IsTrial)
+                if (!MainActivity.OnTrial)
                 {
-                    if (MainActivity.InAppBilling.PremiumExpired().Result)
+                    if (MainActivity.InAppPurchaseManager.HasExpiredPurchaseAsync().Result)
                     {
-                        premiumExpired = PremiumExpiredEnum.PREMIUM;
+                        premiumExpired = PremiumExpiredEnum.Subscription;
                     }
                     else
                     {
-                        if (MainActivity.InAppBilling.AMTMIsExpired().Result)
+                        if (MainActivity.InAppPurchaseManager.IsTrialExpiredAsync().Result)
                         {
-                            premiumExpired = PremiumExpiredEnum.AMTM;
+                            premiumExpired = PremiumExpiredEnum.Trial;
                         }
                     }
                 }

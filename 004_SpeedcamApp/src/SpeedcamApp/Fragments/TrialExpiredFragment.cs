@@ -102,7 +102,7 @@ namespace SpeedcamApp.Fragments
                                 activity.UserSettingsManager.Email = userEmail;
 
                                 CommonServices.TraceManager tm = new CommonServices.TraceManager(AndroidComponents.MainService.Instance.NetworkService,
-                                    new AndroidDeviceInfoService(activity),
+                                    new AndroidComponents.GoogleAnalyticsDeviceInfoPublisherAndroid(activity),
                                     (AndroidServices.AndroidLoggingService)AndroidComponents.MainService.Instance.LoggingService,
                                     activity.UserSettingsManager);
                                 // Not awaited, so the screen closes without waiting for the send.

@@ -614,7 +614,7 @@ namespace SpeedcamApp.Fragments {
 				speedsGrid.StretchMode = StretchMode.StretchColumnWidth;
 				// One legend column for each colour in the speed scale.
 				speedsGrid.SetNumColumns(TripLogPath.SpeedColorScale.Length);
-				speedsGrid.Adapter=new SpeedLegendAdapter();
+				speedsGrid.Adapter=new Utilities.Commons.Adapters.TripLogPathColorializationAdapter();
 			}
 		}
 		void OnZoomInClick(object sender, EventArgs e) {

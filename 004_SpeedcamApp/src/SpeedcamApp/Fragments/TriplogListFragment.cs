@@ -32,7 +32,7 @@ namespace SpeedcamApp.Fragments
 		/// event never rebuild the list at the same time.
 		/// </summary>
 		private SemaphoreSlim Semaphore = new SemaphoreSlim(1);
-		private Adapters.TriplogListAdapter Adapter;
+		private MainService.TripLogAdapter Adapter;
 
 		public TriplogListFragment()
 			: base()
@@ -88,9 +88,9 @@ namespace SpeedcamApp.Fragments
 						// Captured here so a row click can tell the trip still being recorded
 						// apart from finished logs.
 						CurrentTripLogID = MainService.Instance.TriplogService.CurrentLogID;
-						Adapter = new Adapters.TriplogListAdapter((BaseActivity)Activity, Triplogs, CurrentTripLogID, ((BaseActivity)Activity).UserSettingsManager.UnitSystem, MainService.Instance.TriplogService);
+						Adapter = new MainService.TripLogAdapter((BaseActivity)Activity, Triplogs, CurrentTripLogID, ((BaseActivity)Activity).UserSettingsManager.UnitSystem, MainService.Instance.TriplogService);
 						triplogIDList.ChoiceMode = ChoiceMode.MultipleModal;
-						triplogIDList.SetMultiChoiceModeListener(new TriplogSelector(Adapter));
+						triplogIDList.SetMultiChoiceModeListener(new A.TripLogMultiChoiceListener(Adapter));
 						triplogIDList.Adapter = Adapter;
 						// OnPause removes this handler, so each resume adds it exactly once.
 						triplogIDList.ItemClick += triplogIDList_ItemClick;
@@ -151,7 +151,7 @@ namespace SpeedcamApp.Fragments
 				{
 					// The selector wraps the list's current adapter; if no adapter was set because
 					// the service was not ready, it receives null.
-					Android.Views.ActionMode actionMode = Activity.StartActionMode(new TriplogSelector((triplogIDList.Adapter as Adapters.TriplogListAdapter)));
+					Android.Views.ActionMode actionMode = Activity.StartActionMode(new A.TripLogMultiChoiceListener((triplogIDList.Adapter as MainService.TripLogAdapter)));
 				}
 			}
 
@@ -169,7 +169,7 @@ namespace SpeedcamApp.Fragments
 			{
 				using (ListView triplogIDList = Activity.FindViewById<ListView>(Resource.Id.triplog_list_view))
 				{
-					Adapters.TriplogListAdapter adapter = triplogIDList.Adapter as Adapters.TriplogListAdapter;
+					MainService.TripLogAdapter adapter = triplogIDList.Adapter as MainService.TripLogAdapter;
 
 					if (adapter != null)
 					{
@@ -199,13 +199,13 @@ namespace SpeedcamApp.Fragments
 		{
 			using (ListView triplogIDList = Activity.FindViewById<ListView>(Resource.Id.triplog_list_view))
 			{
-				Adapters.TriplogListAdapter adapter = triplogIDList.Adapter as Adapters.TriplogListAdapter;
+				MainService.TripLogAdapter adapter = triplogIDList.Adapter as MainService.TripLogAdapter;
 
 				// In selection mode a click only toggles the row's selection instead of opening
 				// details.
-				if (adapter.SelectionMode)
+				if (adapter.InSelectMode)
 				{
-					TripLog selectedTriplog = adapter.GetItemAt(e.Position);
+					TripLog selectedTriplog = adapter.GetItem(e.Position);
 					selectedTriplog.Selected = !selectedTriplog.Selected;
 					adapter.NotifyDataSetChanged();
 				}
@@ -229,11 +229,11 @@ namespace SpeedcamApp.Fragments
 					// built.
 					if (e.Id == CurrentTripLogID)
 					{
-						MainService.Instance.EventTrackingService.SetScreen(AppScreen.CurrentTriplog);
+						MainService.Instance.EventTrackingService.SetScreen(AppScreen.TriplogDetailCurrent);
 					}
 					else
 					{
-						MainService.Instance.EventTrackingService.SetScreen(AppScreen.LoggedTriplog);
+						MainService.Instance.EventTrackingService.SetScreen(AppScreen.TriplogDetail);
 					}
 				}
 			}
@@ -279,11 +279,11 @@ namespace SpeedcamApp.Fragments
 					this.Triplogs = MainService.Instance.TriplogService.GetLogs().ToList();
 					this.CurrentTripLogID = MainService.Instance.TriplogService.CurrentLogID;
 
-					this.Adapter = new Adapters.TriplogListAdapter((BaseActivity)this.Activity, this.Triplogs, this.CurrentTripLogID, ((BaseActivity)this.Activity).UserSettingsManager.UnitSystem, MainService.Instance.TriplogService);
+					this.Adapter = new MainService.TripLogAdapter((BaseActivity)this.Activity, this.Triplogs, this.CurrentTripLogID, ((BaseActivity)this.Activity).UserSettingsManager.UnitSystem, MainService.Instance.TriplogService);
 
 					// The selection listener must be replaced too, or it would keep acting on the
 					// old adapter.
-					triplogIDList.SetMultiChoiceModeListener(new TriplogSelector(Adapter));
+					triplogIDList.SetMultiChoiceModeListener(new A.TripLogMultiChoiceListener(Adapter));
 
 					triplogIDList.Adapter = this.Adapter;
 					this.Adapter.NotifyDataSetChanged();

@@ -136,17 +136,17 @@ namespace SpeedcamApp.Fragments
 			if (tab.Position == 0)
 			{
 				currentFragment = new Fragments.Adapters.VideoListLoopFragment();
-				MainService.Instance.EventTrackingService.SetScreen(AppScreen.VideoLoop);
+				MainService.Instance.EventTrackingService.SetScreen(AppScreen.RecordingsTemp);
 			}
 			else if (tab.Position == 1)
 			{
 				currentFragment = new Fragments.Adapters.VideoListSavedFragment();
-				MainService.Instance.EventTrackingService.SetScreen(AppScreen.VideoSaved);
+				MainService.Instance.EventTrackingService.SetScreen(AppScreen.RecordingsSaved);
 			}
 			else
 			{
 				currentFragment = new Fragments.Adapters.VideoListCloudFragment();
-				MainService.Instance.EventTrackingService.SetScreen(AppScreen.VideoCloud);
+				MainService.Instance.EventTrackingService.SetScreen(AppScreen.RecordingsCloud);
 			}
 
 			FragmentManager.BeginTransaction().Replace(Resource.Id.videoListViewPager, currentFragment)
@@ -205,27 +205,27 @@ namespace SpeedcamApp.Fragments
 			{
 				if (currentTab != -1)
 				{
-					BulkVideoActionHelper.BulkVideoActions actions = BulkVideoActionHelper.BulkVideoActions.None;
+					A.MultiChoiceActionListener.MenuActions actions = A.MultiChoiceActionListener.MenuActions.None;
 
 					// Each tab offers its own set of bulk actions, matching those its inner
 					// fragment passes to its own selection helper.
 					if (currentTab == 0)
 					{
 						// loop
-						actions = BulkVideoActionHelper.BulkVideoActions.LoopVideo | BulkVideoActionHelper.BulkVideoActions.Delete;
+						actions = A.MultiChoiceActionListener.MenuActions.Action4 | A.MultiChoiceActionListener.MenuActions.Action1;
 					}
 					else if (currentTab == 1)
 					{
 						// saved
-						actions = BulkVideoActionHelper.BulkVideoActions.LoopVideo | BulkVideoActionHelper.BulkVideoActions.Upload;
+						actions = A.MultiChoiceActionListener.MenuActions.Action4 | A.MultiChoiceActionListener.MenuActions.Action3;
 					}
 					else if (currentTab == 2)
 					{
 						// cloud
-						actions = BulkVideoActionHelper.BulkVideoActions.SaveVideo | BulkVideoActionHelper.BulkVideoActions.DeleteFromCloud;
+						actions = A.MultiChoiceActionListener.MenuActions.Action2 | A.MultiChoiceActionListener.MenuActions.Action5;
 					}
 
-					this.myActionMode = Activity.StartActionMode(new BulkVideoActionHelper(this.currentFragment.AdapterData, actions));
+					this.myActionMode = Activity.StartActionMode(new A.MultiChoiceActionListener(this.currentFragment.AdapterData, actions));
 				}
 			}
 			else if (item.ItemId == Resource.Id.actionUploadCancel)

@@ -202,16 +202,16 @@ namespace SpeedcamApp.Fragments
                     var baseActivity = Activity as MainActivity;
                     if (baseActivity != null)
                     {
-                        if (baseActivity.UserSettingsManager.UnitSystem == UnitSystem.METRIC)
+                        if (baseActivity.UserSettingsManager.UnitSystem == UnitSystem.Metric)
                         {
                             // Speed is stored in m/s and converted to the user's unit. For
                             // example, 25 m/s gives "90" km/h.
-                            velocityStr = UnitConversionUtils.MsToKmH(metaLocation.Location.Speed).ToString("0");
+                            velocityStr = UnitConversionUtils.MsToKmH(metaLocation.Location.Speed, false).ToString("0");
                             velocityStr = velocityStr + Resources.GetString(Resource.String.kmh);
                         }
                         else
                         {
-                            velocityStr = UnitConversionUtils.MsToMpH(metaLocation.Location.Speed).ToString("0");
+                            velocityStr = UnitConversionUtils.MsToMpH(metaLocation.Location.Speed, false).ToString("0");
                             velocityStr = velocityStr + Resources.GetString(Resource.String.mph);
                         }
                     }

@@ -16,9 +16,6 @@ using Model.EventTracking;
 
 namespace SpeedcamApp.Fragments
 {
-    public delegate void OnConfirmClickedHandler();
-    public delegate void OnDismissClickedHandler();
-
     /// <summary>
     /// Shows the warning for one camera: its icon and type, and a distance gauge that shrinks as
     /// the camera gets closer. Confirm and dismiss send a rating for the currently alerted camera.
@@ -297,7 +294,7 @@ namespace SpeedcamApp.Fragments
                                 icSpeedcam.SetImageResource(SpeedcamApp.Resource.Drawable.traffic);
                                 txtSpeedcamType.SetText(SpeedcamApp.Resource.String.speedcam_type_traffic);
                                 break;
-                            case SpeedcamTypeEnum.MobileTraffic:
+                            case SpeedcamTypeEnum.ARROW_MOBIL_TRAFFIC:
                                 icSpeedcam.SetImageResource(SpeedcamApp.Resource.Drawable.trafficmobile);
                                 txtSpeedcamType.SetText(SpeedcamApp.Resource.String.speedcam_type_mobiletraffic);
                                 break;
@@ -305,11 +302,11 @@ namespace SpeedcamApp.Fragments
                                 icSpeedcam.SetImageResource(SpeedcamApp.Resource.Drawable.fixed_forward);
                                 txtSpeedcamType.SetText(SpeedcamApp.Resource.String.speedcam_type_fixed_forward);
                                 break;
-                            case SpeedcamTypeEnum.RedLight:
+                            case SpeedcamTypeEnum.RedLightCamera:
                                 icSpeedcam.SetImageResource(SpeedcamApp.Resource.Drawable.redlight);
                                 txtSpeedcamType.SetText(SpeedcamApp.Resource.String.speedcam_type_redlight);
                                 break;
-                            case SpeedcamTypeEnum.AverageSpeed:
+                            case SpeedcamTypeEnum.ZoneSpeedCamera:
                                 icSpeedcam.SetImageResource(SpeedcamApp.Resource.Drawable.section);
                                 txtSpeedcamType.SetText(SpeedcamApp.Resource.String.speedcam_type_averagespeed);
                                 break;
@@ -360,7 +357,7 @@ namespace SpeedcamApp.Fragments
                                 var baseActivity = Activity as BaseActivity;
                                 if (baseActivity != null)
                                 {
-                                    var unitStr = baseActivity.UserSettingsManager.UnitSystem == UnitSystem.IMPERIAL ? Localization.Messages.ModificationSpeedUnitMPH : Localization.Messages.ModificationSpeedUnit;
+                                    var unitStr = baseActivity.UserSettingsManager.UnitSystem == UnitSystem.Imperial ? Localization.Messages.ModificationSpeedUnitMPH : Localization.Messages.ModificationSpeedUnit;
                                     var distanceInUnitSystem = UnitConversionUtils.RoundDistance(Convert.ToDecimal(distance), baseActivity.UserSettingsManager.UnitSystem);
                                     txtWarningDistance.Text = $"{distanceInUnitSystem} {unitStr}";
                                 }

@@ -128,8 +128,8 @@ namespace SpeedcamApp.UI
 
                 // The end place is always looked up, even when EndPlaceID is empty, unlike the
                 // start place below.
-                var loc_Path = this.mapFragment.Activity.ContentResolver.Call(PlaceDataProvider.ContentUri, "getPlaceData", this.routeInfo.EndPlaceID, null);
-                var endLocation = PlaceData.CreateFromJson(loc_Path.GetString("PlaceData"));
+                var loc_Path = this.mapFragment.Activity.ContentResolver.Call(PlaceDataProvider.ContentUri, PlaceDataProvider.GetPlaceMethod, this.routeInfo.EndPlaceID, null);
+                var endLocation = PlaceData.CreateFromJson(loc_Path.GetString(PlaceDataProvider.GetPlaceKey));
                 markerOptions.SetTitle(endLocation.Name);
                 int endRes;
                 switch (endLocation.Type)
@@ -176,8 +176,8 @@ namespace SpeedcamApp.UI
                 var res = Resource.Drawable.marker_start;
                 if (!string.IsNullOrEmpty(routeInfo.StartPlaceID))
                 {
-                    var loc_Path1 = this.mapFragment.Activity.ContentResolver.Call(PlaceDataProvider.ContentUri, "getPlaceData", this.routeInfo.StartPlaceID, null);
-                    var startLocation = PlaceData.CreateFromJson(loc_Path1.GetString("PlaceData"));
+                    var loc_Path1 = this.mapFragment.Activity.ContentResolver.Call(PlaceDataProvider.ContentUri, PlaceDataProvider.GetPlaceMethod, this.routeInfo.StartPlaceID, null);
+                    var startLocation = PlaceData.CreateFromJson(loc_Path1.GetString(PlaceDataProvider.GetPlaceKey));
                     if (startLocation != null)
                     {
                         // Place icons are centred on the position; the default start pin keeps its

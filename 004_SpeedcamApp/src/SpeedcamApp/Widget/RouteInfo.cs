@@ -83,13 +83,13 @@ namespace SpeedcamApp.Widget
 			// Days are shown only past 23 total hours; Hours then holds just the remainder within
 			// the day.
 			if (tTime.TotalHours > 23)
-				travelTime += tTime.Days + Resources.Dd;
+				travelTime += tTime.Days + RouteInfoTexts.Dd;
 
 			if (tTime.Hours != 0) 
-				travelTime += tTime.Hours + Resources.Hh;
+				travelTime += tTime.Hours + RouteInfoTexts.Hh;
 
 			if (tTime.Minutes != 0) 
-				travelTime += tTime.Minutes + Resources.Mm;
+				travelTime += tTime.Minutes + RouteInfoTexts.Mm;
 
 			return travelTime;
 		}
@@ -99,7 +99,7 @@ namespace SpeedcamApp.Widget
 			if (delaySeconds == 0)
 				return res == null ? string.Empty : (string) res.GetText (Resource.String.pref_travel_route_1);
 
-			var delayTime = Resources.Wait;
+			var delayTime = RouteInfoTexts.Wait;
 			var tTime = TimeSpan.FromSeconds (delaySeconds);
 			// Only delays under a minute are bumped up, so 30 seconds reads as one minute while
 			// longer delays are truncated to whole minutes.
@@ -107,13 +107,13 @@ namespace SpeedcamApp.Widget
 				tTime = tTime + TimeSpan.FromMinutes (1);
 
 			if (tTime.TotalHours > 23)
-				delayTime += tTime.Days + Resources.Dd;
+				delayTime += tTime.Days + RouteInfoTexts.Dd;
 
 			if (tTime.Hours != 0) 
-				delayTime += tTime.Hours + Resources.Hh;
+				delayTime += tTime.Hours + RouteInfoTexts.Hh;
 
 			if (tTime.Minutes != 0) 
-				delayTime += tTime.Minutes + Resources.Mm;
+				delayTime += tTime.Minutes + RouteInfoTexts.Mm;
 
 			return delayTime;
 		}
@@ -125,7 +125,7 @@ namespace SpeedcamApp.Widget
 			
 			// Unlike the other labels, this line needs a non-null res for any nonzero count.
 			return res.GetText (Resource.String.pref_travel_route_3)
-				.Replace (Resources.Plus, warnCount.ToString ());
+				.Replace (RouteInfoTexts.Plus, warnCount.ToString ());
 		}
 	}
 }

@@ -56,9 +56,9 @@ namespace SpeedcamApp.Widget
             _speedcamManager = new SpeedcamManager(
                 loggingService: new AndroidLoggingService(this),
                 networkService: new AndroidNetworkService(this),
-                deviceInfoService: new Core.DI.DeviceInfoService(this),
+                deviceInfoService: new SpeedcamApp.AndroidComponents.GoogleAnalyticsDeviceInfoPublisherAndroid(this),
                 userSettingsManager: new UserSettingsManager(this),
-                sqliteHelper: new AndroidSpeedcamsSQLiteHelper()
+                speedcamDatabaseHelper: new AndroidSpeedcamsSQLiteHelper()
             );
 
             var builder = new GoogleApiClientBuilder(Application.Context);
@@ -370,7 +370,7 @@ namespace SpeedcamApp.Widget
         {
             try
             {
-                var googDirection = new GoogleDirection(new Core.DI.DeviceInfoService(this));
+                var googDirection = new GoogleDirection(new SpeedcamApp.AndroidComponents.GoogleAnalyticsDeviceInfoPublisherAndroid(this));
                 var response = await googDirection.GetGmeDirection(startLat, startLon, endLat, endLon);
 
                 return response;

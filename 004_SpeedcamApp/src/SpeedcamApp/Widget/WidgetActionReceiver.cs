@@ -8,7 +8,6 @@ using Android.Content.Res;
 using Android.App;
 using Android.Support.V4.App;
 using Android.Support.V4.Content;
-using SpeedcamApp.Classes;
 using A;
 
 namespace SpeedcamApp.Widget

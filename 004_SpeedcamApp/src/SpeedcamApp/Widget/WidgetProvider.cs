@@ -332,7 +332,7 @@ namespace SpeedcamApp.Widget
                 {
                     var contentProvider = context.ContentResolver;
                     var res = contentProvider.Call(PlaceDataProvider.ContentUri, 
-                                PlaceDataProvider.InitMethod, 
+                                PlaceDataProvider.UpdatePlacesDataMethod, 
                                 null, null);
                 
                     var manager = AppWidgetManager.GetInstance(context);                
@@ -366,14 +366,14 @@ namespace SpeedcamApp.Widget
                     {
                         var path = intent.GetStringExtra(CallMethodPlaceIdKey);
                         extras = new Bundle();
-                        extras.PutString(CallMethodPlaceIdKey, path);
+                        extras.PutString(PlaceDataProvider.ExtraPlaceIdKey, path);
                     }
 
                     _dataProviderHandler.Post(() =>
                     {
                         var contentProvider = context.ContentResolver;
                         var res = contentProvider.Call(PlaceDataProvider.ContentUri, 
-                            PlaceDataProvider.GetRoutesMethod, 
+                            PlaceDataProvider.UpdateRouteInfoMethod, 
                             placeId, extras);				
                     });
                 }

@@ -11,14 +11,14 @@ using Utils;
 using Color = Android.Graphics.Color;
 using Math = System.Math;
 
-namespace SpeedcamApp.Android.OtherMaps
+namespace SpeedcamApp.OtherMaps
 {
 	/// <summary>
 	/// Debug overlay for the current speed-camera warning zone. It draws the centre and side dots,
 	/// the near, medium and far rings with their edge lines, a heading line and the outer edge
 	/// lines. Circles are moved in place on each redraw; polylines are rebuilt.
 	/// </summary>
-	class WarningAreaOverlay : MapOverlay
+	class WarningAreaOverlay : SpeedcamApp.Fragments.MapBaseController
 	{
 		private Circle centerDot;
 		private Circle leftSkirtDot;
@@ -46,7 +46,7 @@ namespace SpeedcamApp.Android.OtherMaps
 		/// Removes every drawn shape from the map and releases it. Nulling each field makes the
 		/// next draw create the shape again.
 		/// </summary>
-		public override void Clear()
+		public override void UnregisterMap()
 		{
 			if (centerDot != null)
 			{
@@ -155,11 +155,11 @@ namespace SpeedcamApp.Android.OtherMaps
 			}
 		}
 
-		public override void OnLocationChanged(global::Model.GpsLocation location)
+		public override void UpdateCurrentGpsLocation(global::Model.GpsLocation location)
 		{
 			// The location callback can arrive before the map is ready or after the view is gone,
 			// so nothing is drawn then.
-			if (Fragment == null || Fragment.View == null || Map == null)
+			if (_map_fragment == null || _map_fragment.View == null || _map == null)
 			{
 				return;
 			}
@@ -167,7 +167,7 @@ namespace SpeedcamApp.Android.OtherMaps
 			{
 				// Drawing is posted to the fragment view's thread because Google Maps objects may
 				// only be changed on the UI thread, and this callback may run elsewhere.
-				Fragment.View.Post(DrawWarningArea);
+				_map_fragment.View.Post(DrawWarningArea);
 			}
 		}
 
@@ -189,7 +189,7 @@ namespace SpeedcamApp.Android.OtherMaps
 				}
 				else
 				{
-					leftSkirtDot = AddCircle(leftSkirt, 2.0, Color.Red, 3f, 0f);
+					leftSkirtDot = DrawCircle(leftSkirt, 2.0, Color.Red, 3f, 0f);
 				}
 				if (rightSkirtDot != null)
 				{
@@ -197,7 +197,7 @@ namespace SpeedcamApp.Android.OtherMaps
 				}
 				else
 				{
-					rightSkirtDot = AddCircle(rightSkirt, 2.0, Color.Red, 3f, 0f);
+					rightSkirtDot = DrawCircle(rightSkirt, 2.0, Color.Red, 3f, 0f);
 				}
 				if (centerDot != null)
 				{
@@ -205,7 +205,7 @@ namespace SpeedcamApp.Android.OtherMaps
 				}
 				else
 				{
-					centerDot = AddCircle(center, 2.0, Color.Red, 3f, 0f);
+					centerDot = DrawCircle(center, 2.0, Color.Red, 3f, 0f);
 				}
 				if (coreCircle != null)
 				{
@@ -213,7 +213,7 @@ namespace SpeedcamApp.Android.OtherMaps
 				}
 				else
 				{
-					coreCircle = AddCircle(center, warningArea.CoreRadius, Color.Red, 1f, 0f);
+					coreCircle = DrawCircle(center, warningArea.CoreRadius, Color.Red, 1f, 0f);
 				}
 				// Metre lengths are turned into degree offsets on a flat approximation around the
 				// centre. At 111,000 m per degree of latitude, a 100 m edge is about 0.0009°.
@@ -241,7 +241,7 @@ namespace SpeedcamApp.Android.OtherMaps
 					nearLeftSkirtLine.Remove();
 					nearLeftSkirtLine.Dispose();
 				}
-				nearLeftSkirtLine = AddPolyline(nearLeftPoints, Color.Red, 2f, 0f);
+				nearLeftSkirtLine = DrawLine(nearLeftPoints, Color.Red, 2f, 0f);
 				// The temporary point wrappers are released once the line has been added.
 				for (int i = 0; i < nearLeftPoints.Length; i++)
 				{
@@ -258,7 +258,7 @@ namespace SpeedcamApp.Android.OtherMaps
 					nearRightSkirtLine.Remove();
 					nearRightSkirtLine.Dispose();
 				}
-				nearRightSkirtLine = AddPolyline(nearRightPoints, Color.Red, 2f, 0f);
+				nearRightSkirtLine = DrawLine(nearRightPoints, Color.Red, 2f, 0f);
 				for (int i = 0; i < nearRightPoints.Length; i++)
 				{
 					nearRightPoints[i].Dispose();
@@ -272,7 +272,7 @@ namespace SpeedcamApp.Android.OtherMaps
 				}
 				else
 				{
-					nearCircle = AddCircle(center, warningArea.NearComet.Longitude, Color.Red, 1f, 0f);
+					nearCircle = DrawCircle(center, warningArea.NearComet.Longitude, Color.Red, 1f, 0f);
 				}
 				// The same left and right computation repeats for each comet. Only the lengths,
 				// angles and colour differ: red for near, orange-red for medium, orange for far.
@@ -289,7 +289,7 @@ namespace SpeedcamApp.Android.OtherMaps
 					mediumLeftSkirtLine.Remove();
 					mediumLeftSkirtLine.Dispose();
 				}
-				mediumLeftSkirtLine = AddPolyline(mediumLeftPoints, Color.OrangeRed, 2f, 0f);
+				mediumLeftSkirtLine = DrawLine(mediumLeftPoints, Color.OrangeRed, 2f, 0f);
 				for (int i = 0; i < mediumLeftPoints.Length; i++)
 				{
 					mediumLeftPoints[i].Dispose();
@@ -305,7 +305,7 @@ namespace SpeedcamApp.Android.OtherMaps
 					mediumRightSkirtLine.Remove();
 					mediumRightSkirtLine.Dispose();
 				}
-				mediumRightSkirtLine = AddPolyline(mediumRightPoints, Color.OrangeRed, 2f, 0f);
+				mediumRightSkirtLine = DrawLine(mediumRightPoints, Color.OrangeRed, 2f, 0f);
 				for (int i = 0; i < mediumRightPoints.Length; i++)
 				{
 					mediumRightPoints[i].Dispose();
@@ -317,7 +317,7 @@ namespace SpeedcamApp.Android.OtherMaps
 				}
 				else
 				{
-					mediumCircle = AddCircle(center, warningArea.MediumComet.Longitude, Color.OrangeRed, 1f, 0f);
+					mediumCircle = DrawCircle(center, warningArea.MediumComet.Longitude, Color.OrangeRed, 1f, 0f);
 				}
 				latSpan = (double)(warningArea.FarComet.SkirtLongitude / metersPerDegreeLat);
 				lonSpan = (double)(warningArea.FarComet.SkirtLongitude / metersPerDegreeLon);
@@ -332,7 +332,7 @@ namespace SpeedcamApp.Android.OtherMaps
 					farLeftSkirtLine.Remove();
 					farLeftSkirtLine.Dispose();
 				}
-				farLeftSkirtLine = AddPolyline(farLeftPoints, Color.Orange, 2f, 0f);
+				farLeftSkirtLine = DrawLine(farLeftPoints, Color.Orange, 2f, 0f);
 				for (int i = 0; i < farLeftPoints.Length; i++)
 				{
 					farLeftPoints[i].Dispose();
@@ -348,7 +348,7 @@ namespace SpeedcamApp.Android.OtherMaps
 					farRightSkirtLine.Remove();
 					farRightSkirtLine.Dispose();
 				}
-				farRightSkirtLine = AddPolyline(farRightPoints, Color.Orange, 2f, 0f);
+				farRightSkirtLine = DrawLine(farRightPoints, Color.Orange, 2f, 0f);
 				for (int i = 0; i < farRightPoints.Length; i++)
 				{
 					farRightPoints[i].Dispose();
@@ -360,7 +360,7 @@ namespace SpeedcamApp.Android.OtherMaps
 				}
 				else
 				{
-					farCircle = AddCircle(center, warningArea.FarComet.Longitude, Color.Orange, 1f, 0f);
+					farCircle = DrawCircle(center, warningArea.FarComet.Longitude, Color.Orange, 1f, 0f);
 				}
 				// The heading line runs from the centre for the full far-ring radius.
 				latSpan = (double)(warningArea.FarComet.Longitude / metersPerDegreeLat);
@@ -375,7 +375,7 @@ namespace SpeedcamApp.Android.OtherMaps
 					bearingLine.Remove();
 					bearingLine.Dispose();
 				}
-				bearingLine = AddPolyline(bearingPoints, Color.Orange, 1f, 0f);
+				bearingLine = DrawLine(bearingPoints, Color.Orange, 1f, 0f);
 				for (int i = 0; i < bearingPoints.Length; i++)
 				{
 					bearingPoints[i].Dispose();
@@ -396,7 +396,7 @@ namespace SpeedcamApp.Android.OtherMaps
 					skirtBaseLine.Remove();
 					skirtBaseLine.Dispose();
 				}
-				skirtBaseLine = AddPolyline(basePoints, Color.Green, 1f, 0f);
+				skirtBaseLine = DrawLine(basePoints, Color.Green, 1f, 0f);
 				angle = bearing - (double)warningArea.OutComet.SkirtAngle;
 				LatLng[] outLeftPoints = new LatLng[]
 				{
@@ -408,7 +408,7 @@ namespace SpeedcamApp.Android.OtherMaps
 					outLeftSkirtLine.Remove();
 					outLeftSkirtLine.Dispose();
 				}
-				outLeftSkirtLine = AddPolyline(outLeftPoints, Color.Green, 2f, 0f);
+				outLeftSkirtLine = DrawLine(outLeftPoints, Color.Green, 2f, 0f);
 				for (int i = 0; i < outLeftPoints.Length; i++)
 				{
 					outLeftPoints[i].Dispose();
@@ -424,7 +424,7 @@ namespace SpeedcamApp.Android.OtherMaps
 					outRightSkirtLine.Remove();
 					outRightSkirtLine.Dispose();
 				}
-				outRightSkirtLine = AddPolyline(outRightPoints, Color.Green, 2f, 0f);
+				outRightSkirtLine = DrawLine(outRightPoints, Color.Green, 2f, 0f);
 				for (int i = 0; i < outRightPoints.Length; i++)
 				{
 					outRightPoints[i].Dispose();

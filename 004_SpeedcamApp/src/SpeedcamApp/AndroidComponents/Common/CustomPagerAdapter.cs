@@ -61,7 +61,7 @@ namespace SpeedcamApp.AndroidComponents.Common
 				}
 				if (fragments[p] != null)
 				{
-					fragments[p].OnPageSelected();
+					fragments[p].OnShown();
 				}
 			}
 		}
@@ -74,11 +74,11 @@ namespace SpeedcamApp.AndroidComponents.Common
 			{
 				if (shouldLoad)
 				{
-					fragments[p].PreparePage();
+					fragments[p].OnShown();
 				}
 				else
 				{
-					fragments[p].CleanupPage();
+					fragments[p].OnHidden();
 				}
 			}
 		}

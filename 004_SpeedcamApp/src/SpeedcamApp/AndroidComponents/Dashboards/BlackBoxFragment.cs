@@ -255,13 +255,13 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
         private void FreemiumTop_Click(object sender, EventArgs e)
         {
             (Activity as MainActivity)?.ShowPremiumFragment(TeaserScreenEnum.Blackbox);
-            (Activity as MainActivity)?.EventTrackingService.LockedFeatureClicked(Model.AppScreen.Blackbox, Model.EventTracking.PremiumFeature.Dashcam);
+            (Activity as MainActivity)?.EventTrackingService.LockedFeatureClicked(Model.AppScreen.DashboardBlackbox, Model.EventTracking.PremiumFeature.Dashcam);
         }
 
         private void FreemiumBottom_Click(object sender, EventArgs e)
         {
             (Activity as MainActivity)?.ShowPremiumFragment(TeaserScreenEnum.Blackbox);
-            (Activity as MainActivity)?.EventTrackingService.LockedFeatureClicked(Model.AppScreen.Blackbox, Model.EventTracking.PremiumFeature.Dashcam);
+            (Activity as MainActivity)?.EventTrackingService.LockedFeatureClicked(Model.AppScreen.DashboardBlackbox, Model.EventTracking.PremiumFeature.Dashcam);
         }
 
         private void TakeSnapshotImageViewOnClick(object sender, EventArgs eventArgs)

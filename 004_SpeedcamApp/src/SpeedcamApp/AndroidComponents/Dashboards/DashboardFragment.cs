@@ -81,6 +81,13 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
         {
         }
 
+        /// <summary>
+        /// The follow-GPS button was pressed; a dashboard with a map resets its touch state here.
+        /// </summary>
+        internal virtual void FollowGpsBtnClicked()
+        {
+        }
+
         public void ShowReportDialog()
         {
             var mainActivity = this.Activity as MainActivity;

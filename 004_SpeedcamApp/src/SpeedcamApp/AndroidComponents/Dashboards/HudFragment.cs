@@ -186,7 +186,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
                 else
                 {
                     // Without a ready service, a limit of 0 hides both speed limit signs.
-                    DisplaySpeedLimit(0f, SpeedLimitSignType.NONE);
+                    DisplaySpeedLimit(0f, SpeedLimitSignType.Unknown);
                 }
                 DisplayPremiumFragmentIcon(false);
                 // With warnings disabled, the alert area is cleared even if a speedcam is alerted.
@@ -204,7 +204,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
                     DisplayDangerZoneAlert(MainService.Instance.AlertedZone);
                 }
                 if (MainService.Ready && MainService.Instance.LastStatusMessage != null
-                    && MainService.Instance.LastStatusMessage.Type != StatusMessageType.GPS_INEXISTENT
+                    && MainService.Instance.LastStatusMessage.Type != StatusMessageType.GPSDisabled
                     && !string.IsNullOrEmpty(MainService.Instance.LastStatusMessage.Icon))
                 {
                     UpdateInfoIcon(MainService.Instance.MainActivityUiState.Icon);
@@ -277,7 +277,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
                 using (var speedText = View.FindViewById<TextView>(Resource.Id.HUD_Speed_Metric))
                 using (var speedTextImp = View.FindViewById<TextView>(Resource.Id.HUD_Speed_Imperial))
                 {
-                    if (((BaseActivity)Activity).UserSettingsManager.UnitSystem == UnitSystem.METRIC)
+                    if (((BaseActivity)Activity).UserSettingsManager.UnitSystem == UnitSystem.Metric)
                     {
                         speedText.Text = UnitConversionUtils.MsToKmH(speed, true).ToString();
                         // The unit resource string takes a line break as its format argument.
@@ -306,7 +306,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
             {
                 View.Post(() =>
                 {
-                    var unit = ((BaseActivity)Activity).UserSettingsManager.UnitSystem == UnitSystem.IMPERIAL ? "mi" : "km";
+                    var unit = ((BaseActivity)Activity).UserSettingsManager.UnitSystem == UnitSystem.Imperial ? "mi" : "km";
                     var roundDistance = UnitConversionUtils.RoundDistance(Convert.ToDecimal(distance), ((BaseActivity)Activity).UserSettingsManager.UnitSystem);
                     using (var alertDistance = View.FindViewById<TextView>(Resource.Id.HUD_WarningSignDistanceValue))
                     {
@@ -348,7 +348,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
                     else
                     {
                         double speedLimitValue;
-                        if (((BaseActivity)Activity).UserSettingsManager.UnitSystem == UnitSystem.METRIC)
+                        if (((BaseActivity)Activity).UserSettingsManager.UnitSystem == UnitSystem.Metric)
                         {
                             speedLimitValue = UnitConversionUtils.MsToKmH(speedLimit, true);
                             // Rounds to the nearest multiple of 5 so small conversion noise does
@@ -367,7 +367,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
                         switch (signType)
                         {
                             case SpeedLimitSignType.MPH_NO_DISTANCE_UNDER_SIGN:
-                            case SpeedLimitSignType.MPH:
+                            case SpeedLimitSignType.US:
                                 bigCicleIM.Visibility = ViewStates.Visible;
                                 bigCircle.Visibility = ViewStates.Invisible;
                                 using (var speedlimitSign = View.FindViewById<ImageView>(Resource.Id.HUD_SpeedlimitImperialSign))
@@ -387,7 +387,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
                                 }
                                 break;
 
-                            case SpeedLimitSignType.NONE:
+                            case SpeedLimitSignType.Unknown:
                                 {
                                     bigCicleIM.Visibility = ViewStates.Invisible;
                                     bigCircle.Visibility = ViewStates.Visible;
@@ -462,19 +462,19 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
                         // back to the generic distance icon.
                         switch (speedcamDistance.Speedcam.Type)
                         {
-                            case SpeedcamTypeEnum.FIXED:
-                            case SpeedcamTypeEnum.MOBILE:
+                            case SpeedcamTypeEnum.SpeedCamera:
+                            case SpeedcamTypeEnum.ARROW_MOBIL:
                             case SpeedcamTypeEnum.TEMPORARY_FIXED:
                                 signDistance.SetImageResource(Resource.Drawable.HudWar_SignFixed);
                                 break;
                             case SpeedcamTypeEnum.RED_LIGHT_POLICE:
-                            case SpeedcamTypeEnum.TRAFFIC_LIGHT_CAMERA:
+                            case SpeedcamTypeEnum.RedLightCamera:
                                 signDistance.SetImageResource(Resource.Drawable.HudWar_SignRLC);
                                 break;
                             case SpeedcamTypeEnum.TRAFFIC_LIGHT_CAMERA_GEOPHOTO_BOTH:
                                 signDistance.SetImageResource(Resource.Drawable.HudWar_SignHitBoth);
                                 break;
-                            case SpeedcamTypeEnum.SECTION_MEASURING_POINT_PASS:
+                            case SpeedcamTypeEnum.ZoneSpeedCamera:
                                 signDistance.SetImageResource(Resource.Drawable.HudWar_SignSection);
                                 break;
                             case SpeedcamTypeEnum.AVERAGE_SPEED_CHECK_REAR_SIDE:
@@ -483,7 +483,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
                             case SpeedcamTypeEnum.IN_CAR_CAMERA:
                                 signDistance.SetImageResource(Resource.Drawable.HudWar_SignInc);
                                 break;
-                            case SpeedcamTypeEnum.DANGEROUS_LOCATION:
+                            case SpeedcamTypeEnum.DangerousPlace:
                                 signDistance.SetImageResource(Resource.Drawable.HudWar_SignDanger);
                                 break;
                             default:
@@ -541,7 +541,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
                         distanceText.Text = string.Empty;
                         switch (dangerZone.Type)
                         {
-                            case DangerZoneType.CFCM:
+                            case DangerZoneType.ZoneSpeedCamera:
                                 signDistance.SetImageResource(Resource.Drawable.HudWar_SignFixed);
                                 break;
                             case DangerZoneType.SECTION_MEASUREMENT:
@@ -570,7 +570,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
             }
             // Any status message other than NORMAL or GPS_INEXISTENT that carries an icon takes
             // over the info slot. Otherwise the current speedcam or zone alert is shown again.
-            if (e.Type != StatusMessageType.GPS_INEXISTENT && e.Type != StatusMessageType.NORMAL)
+            if (e.Type != StatusMessageType.GPSDisabled && e.Type != StatusMessageType.None)
             {
                 if (!string.IsNullOrEmpty(e.Icon))
                 {
@@ -653,10 +653,10 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
                 switch (screen)
                 {
 					case TeaserScreenEnum.HUD:
-                        activity.EventTrackingService.LockedFeatureClicked(AppScreen.HUD, PremiumFeature.HUD);
+                        activity.EventTrackingService.LockedFeatureClicked(AppScreen.DashboardHUD, PremiumFeature.HUD);
 						break;
                     case TeaserScreenEnum.Speedlimits:
-                        activity.EventTrackingService.LockedFeatureClicked(AppScreen.HUD, PremiumFeature.SPEEDLIMITS);
+                        activity.EventTrackingService.LockedFeatureClicked(AppScreen.DashboardHUD, PremiumFeature.Speedlimits);
                         break;
                 }
             }
@@ -668,7 +668,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
                 return;
             // Only a unit system change needs a redraw here. The speed limit and the speed text
             // are reformatted in the new units.
-            if (key != Settings.UnitSystemKey)
+            if (key != Settings.Keys.UserSettings.UnitSystem)
                 return;
             if (MainService.Ready)
             {

@@ -67,10 +67,10 @@ namespace SpeedcamApp.AndroidComponents.Dashboards {
         private bool _followGpsMoveTimerInitiated;
         private int mapTouchConsecutiveCount;
 
-        readonly List<GooglePlayServices.GooglePlayMapDecorator> _mapDecorators = new List<GooglePlayServices.GooglePlayMapDecorator>();
+        readonly List<SpeedcamApp.Fragments.MapBaseController> _mapDecorators = new List<SpeedcamApp.Fragments.MapBaseController>();
 
         MapTouchableFragment _mapFragment;
-        GeoSquareObserver _blackBoxObserver;
+        A.MapMarkerController _blackBoxObserver;
         CancellationTokenSource _mapMarkerCancellation;
         CancellationTokenSource _mapCameraCancellation;
 
@@ -89,7 +89,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards {
 
         public override void OnCreate(Bundle savedInstanceState) {
             base.OnCreate(savedInstanceState);
-            _blackBoxObserver = new GeoSquareObserver();
+            _blackBoxObserver = new A.MapMarkerController();
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) {
@@ -99,7 +99,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards {
             }
             var speedometerFragment = new SpeedometerFragment();
             var transaction = this.FragmentManager.BeginTransaction();
-            transaction.Add(Resource.Id.speedometer, speedometerFragment, Strings.FragmentMapTag);
+            transaction.Add(Resource.Id.speedometer, speedometerFragment, SpeedometerFragmentTag);
             transaction.Commit();
 
             _mainHandler = new Handler(inflater.Context.MainLooper);
@@ -216,8 +216,8 @@ namespace SpeedcamApp.AndroidComponents.Dashboards {
                 _currentMarker = null;
             }
             if (_blackBoxObserver is not null) {
-                _blackBoxObserver.GeoSquareCoordinates -= BlackBoxSquareReceived;
-                _blackBoxObserver.UnTrigger();
+                _blackBoxObserver.ClusterClicked -= BlackBoxSquareReceived;
+                _blackBoxObserver.Release();
             }
 
             if (_mapCameraCancellation is not null)
@@ -277,11 +277,11 @@ namespace SpeedcamApp.AndroidComponents.Dashboards {
             MoveToCurrentLocation();
             if (this.FragmentManager is null) return;
 
-            var fragment = FragmentManager.FindFragmentByTag(Strings.FragmentMapTag);
+            var fragment = FragmentManager.FindFragmentByTag(SpeedometerFragmentTag);
             if (fragment is null) {
                 if ((int)Android.OS.Build.VERSION.SdkInt >= 17) {
                     // fall back to the child fragment manager
-                    fragment = ChildFragmentManager.FindFragmentByTag(Strings.FragmentMapTag);
+                    fragment = ChildFragmentManager.FindFragmentByTag(SpeedometerFragmentTag);
                 }
             }
             if (fragment is not null) {
@@ -292,11 +292,11 @@ namespace SpeedcamApp.AndroidComponents.Dashboards {
             _isTouched = false;
             _touchReleased = false;
             
-            var fragment = FragmentManager.FindFragmentByTag(Strings.FragmentMapTag);
+            var fragment = FragmentManager.FindFragmentByTag(SpeedometerFragmentTag);
             if (fragment is null) {
                 if ((int)Android.OS.Build.VERSION.SdkInt >= 17) {
                     // fall back to the child fragment manager
-                    fragment = ChildFragmentManager.FindFragmentByTag(Strings.FragmentMapTag);
+                    fragment = ChildFragmentManager.FindFragmentByTag(SpeedometerFragmentTag);
                 }
             }
             if (fragment is not null) {
@@ -680,7 +680,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards {
                     return;
                 }
 
-                _mapDecorators.Add(new GooglePlayServices.GooglePlayMapRoadsDecorator(_mapFragment));
+                _mapDecorators.Add(new A.IZ(_mapFragment));
                 _mapDecorators.Add(new GooglePlayServices.GooglePlayMapReportsDecorator(_mapFragment));
                 _mapDecorators.Add(new GooglePlayServices.GooglePlayMapPoisDecorator(_mapFragment));
 
@@ -690,7 +690,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards {
                     _currentMarker.Alpha = 0.3f;
             } else {
                 foreach (var dec in _mapDecorators) {
-                    dec.DisableDecorations();
+                    dec.UnregisterMap();
                     dec.Dispose();
                 }
                 _mapDecorators.Clear();
@@ -745,8 +745,8 @@ namespace SpeedcamApp.AndroidComponents.Dashboards {
                 _maxZoom = _map.MinZoomLevel;
 
             if (_blackBoxObserver is not null) {
-                _blackBoxObserver.Trigger(_mapFragment, _map);
-                _blackBoxObserver.GeoSquareCoordinates += BlackBoxSquareReceived;
+                _blackBoxObserver.Initialize(_mapFragment, _map);
+                _blackBoxObserver.ClusterClicked += BlackBoxSquareReceived;
             }
             var baseActivity = Activity as BaseActivity;
             var lastLocation = MainService.Instance.GeoLocationService.GetLastKnownLocation();
@@ -978,7 +978,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards {
                             LongitudeTo = GeoUtils.ToCyradexCoordinate(_mapBounds.Northeast.Longitude)
                         };
 
-                        _blackBoxObserver.LookupGeoBoundaries(gBounds);
+                        _blackBoxObserver.ChangeVisibleArea(gBounds);
                         _lastBoundsCheckTime = null;
                     }
                 }
@@ -1054,7 +1054,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards {
                 _speed = gpsLocation.Speed;
 
             foreach (var decorator in _mapDecorators) {
-                decorator.OnLocationChanged(gpsLocation);
+                decorator.UpdateCurrentGpsLocation(gpsLocation);
             }
         }
     }

@@ -23,14 +23,14 @@ namespace SpeedcamApp.AndroidComponents.Radar
     private const int HIGH_PRIO_COUNT = 10;
     private const int BITMAP_COUNT = 2;
     static List<SpeedcamDistance> TEST_DATA = new List<SpeedcamDistance> {
-      new SpeedcamDistance { Distance = 0, BearingDiff = 0, Speedcam = new Model.SpeedcamApp { SpeedcamId = 1, Type = SpeedcamTypeEnum.Instance }},
-      new SpeedcamDistance { Distance = 850, BearingDiff = 20, Speedcam = new Model.SpeedcamApp { SpeedcamId = 2, Type = SpeedcamTypeEnum.Instance }},
-      new SpeedcamDistance { Distance = 1500, BearingDiff = -20, Speedcam = new Model.SpeedcamApp { SpeedcamId = 3, Type = SpeedcamTypeEnum.Instance }},
-      new SpeedcamDistance { Distance = 30000, BearingDiff = 0, Speedcam = new Model.SpeedcamApp { SpeedcamId = 0, Type = SpeedcamTypeEnum.Instance }},
-      new SpeedcamDistance { Distance = 28000, BearingDiff = 15, Speedcam = new Model.SpeedcamApp { SpeedcamId = 4, Type = SpeedcamTypeEnum.Instance }},
-      new SpeedcamDistance { Distance = 0, BearingDiff = -90, Speedcam = new Model.SpeedcamApp { SpeedcamId = 5, Type = SpeedcamTypeEnum.Instance }},
-      new SpeedcamDistance { Distance = 350, BearingDiff = -45, Speedcam = new Model.SpeedcamApp { SpeedcamId = 6, Type = SpeedcamTypeEnum.Instance }},
-      new SpeedcamDistance { Distance = 50, BearingDiff = 90, Speedcam = new Model.SpeedcamApp { SpeedcamId = 7, Type = SpeedcamTypeEnum.Instance }},
+      new SpeedcamDistance { Distance = 0, BearingDiff = 0, Speedcam = new Model.SpeedcamApp { SpeedcamId = 1, Type = SpeedcamTypeEnum.SpeedCamera }},
+      new SpeedcamDistance { Distance = 850, BearingDiff = 20, Speedcam = new Model.SpeedcamApp { SpeedcamId = 2, Type = SpeedcamTypeEnum.SpeedCamera }},
+      new SpeedcamDistance { Distance = 1500, BearingDiff = -20, Speedcam = new Model.SpeedcamApp { SpeedcamId = 3, Type = SpeedcamTypeEnum.SpeedCamera }},
+      new SpeedcamDistance { Distance = 30000, BearingDiff = 0, Speedcam = new Model.SpeedcamApp { SpeedcamId = 0, Type = SpeedcamTypeEnum.SpeedCamera }},
+      new SpeedcamDistance { Distance = 28000, BearingDiff = 15, Speedcam = new Model.SpeedcamApp { SpeedcamId = 4, Type = SpeedcamTypeEnum.SpeedCamera }},
+      new SpeedcamDistance { Distance = 0, BearingDiff = -90, Speedcam = new Model.SpeedcamApp { SpeedcamId = 5, Type = SpeedcamTypeEnum.SpeedCamera }},
+      new SpeedcamDistance { Distance = 350, BearingDiff = -45, Speedcam = new Model.SpeedcamApp { SpeedcamId = 6, Type = SpeedcamTypeEnum.SpeedCamera }},
+      new SpeedcamDistance { Distance = 50, BearingDiff = 90, Speedcam = new Model.SpeedcamApp { SpeedcamId = 7, Type = SpeedcamTypeEnum.SpeedCamera }},
       new SpeedcamDistance { Distance = 5000, BearingDiff = 45, Speedcam = new Model.SpeedcamApp { SpeedcamId = 8, Type = SpeedcamTypeEnum.Construction }},
       new SpeedcamDistance { Distance = 15000, BearingDiff = -30, Speedcam = new Model.SpeedcamApp { SpeedcamId = 9, Type = SpeedcamTypeEnum.Construction }},
     };
@@ -221,7 +221,7 @@ namespace SpeedcamApp.AndroidComponents.Radar
               var existingSpeedcam = speedcamsToRemove.Find(I => I.ItemId == speedcam.Speedcam.SpeedcamId);
               if (existingSpeedcam != null)
               {
-                existingSpeedcam.Update(speedcam.Distance, speedcam.BearingDiff);
+                existingSpeedcam.SetTarget(speedcam.Distance, speedcam.BearingDiff);
               }
               else
               {
@@ -261,7 +261,7 @@ namespace SpeedcamApp.AndroidComponents.Radar
               var existingDangerZone = dangerZoneesToRemove.Find(I => I.ItemId == dangerZone.Id);
               if (existingDangerZone != null)
               {
-                existingDangerZone.Update(dangerZone.Distance, dangerZone.BearingDiff);
+                existingDangerZone.SetTarget(dangerZone.Distance, dangerZone.BearingDiff);
               }
               else
               {
@@ -295,7 +295,7 @@ namespace SpeedcamApp.AndroidComponents.Radar
       }
       catch (Exception e)
       {
-        Log.Debug(ResourceStrings.Get(9754), e.ToString());
+        Log.Debug(A.XF.K(9754), e.ToString());
         _isUpdating = false;
       }
     }
@@ -316,7 +316,7 @@ namespace SpeedcamApp.AndroidComponents.Radar
             {
               // Advances each item's animation toward its target on every tick, under the same
               // lock the updater uses.
-              item.DecreasePercent();
+              item.Animate();
             }
           }
           CheckToStartDrawCanvas();
@@ -361,12 +361,12 @@ namespace SpeedcamApp.AndroidComponents.Radar
             var a = Math.Log10(item.CurrentDistance / 1000 + 1) / 1.5 * _radarLineLength + _radarCenterOffsetY * (1 - 0.3 * Math.Abs(Math.Sin(Math.PI / 180 * item.CurrentBearingDiff)));
             var x = Math.Sin(Math.PI / 180 * item.CurrentBearingDiff) * a;
             var y = Math.Cos(Math.PI / 180 * item.CurrentBearingDiff) * a;
-            item.UpdateLayout((int)(_radarCenterX + x), (int)(_radarCenterY - y));
+            item.CalculateDrawArea((int)(_radarCenterX + x), (int)(_radarCenterY - y));
           }
 
           var canPaintDescription = false;
           // Labels are re-laid out at most every 2 s so they don't flicker; in between, items keep
-          // their previous ShowDescription.
+          // their previous HasFlashed.
           if ((DateTime.Now - _lastCanvasPaint).TotalMilliseconds > 2000)
           {
             canPaintDescription = true;
@@ -384,7 +384,7 @@ namespace SpeedcamApp.AndroidComponents.Radar
             }
             // Items whose center is closer to either edge than half their width are hidden
             // entirely.
-            if (item.RadarPositionX < item.GetWidth() / 2 || item.RadarPositionX > _imageStepX - item.GetWidth() / 2)
+            if (item.RadarPositionX < item.RecalculateDrawArea() / 2 || item.RadarPositionX > _imageStepX - item.RecalculateDrawArea() / 2)
             {
               continue;
             }
@@ -397,7 +397,7 @@ namespace SpeedcamApp.AndroidComponents.Radar
             if (canPaintDescription == false)
               continue;
 
-            item.ShowDescription = false;
+            item.HasFlashed = false;
             // Only the first 10 visible items in ranking order can get a label.
             if (radarItemsPainted >= HIGH_PRIO_COUNT)
               continue;
@@ -411,7 +411,7 @@ namespace SpeedcamApp.AndroidComponents.Radar
                 continue;
               }
             }
-            item.ShowDescription = true;
+            item.HasFlashed = true;
             bottomRadarItems.Add(item.DrawRect);
             radarItemsPainted++;
           }

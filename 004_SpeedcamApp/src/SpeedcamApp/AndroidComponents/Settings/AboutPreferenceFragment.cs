@@ -10,6 +10,7 @@ using A;
 using SpeedcamApp.AndroidComponents;
 using SpeedcamApp.AndroidComponents.Settings;
 using SpeedcamApp.AndroidComponents.Teaser;
+using SpeedcamApp.Activities;
 using SpeedcamApp.Fragments;
 using SpeedcamApp.Widget;
 using Java.Lang;
@@ -31,7 +32,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
 
             var userSettingsManager = ((BaseActivity)Activity).UserSettingsManager;
 
-            var appInfo = new AppInfo(Activity);
+            var appInfo = new GoogleAnalyticsDeviceInfoPublisherAndroid(Activity);
             using (Preference versionPref = FindPreference(new Java.Lang.String(XF.K(20750))))
                 versionPref.Summary = appInfo.AppVersion;
 
@@ -65,7 +66,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
             {
                 var transaction = FragmentManager.BeginTransaction();
                 // Added to the back stack so Back returns from the licence to this page.
-                transaction.Replace(Resource.Id.mainFrame, new LicenseAgreementFragment(), XF.K(20877));
+                transaction.Replace(Resource.Id.mainFrame, new SpeedcamApp.UI.Settings.CopyrightsSettingsFragment(), XF.K(20877));
                 transaction.AddToBackStack(XF.K(20934));
                 transaction.Commit();
             }

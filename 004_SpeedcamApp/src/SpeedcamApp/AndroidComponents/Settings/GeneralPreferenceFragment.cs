@@ -113,7 +113,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
             if (mainActivity != null)
             {
                 if (mainActivity.EventTrackingService != null)
-                    mainActivity.EventTrackingService.LockedFeatureClicked(AppScreen.Settings, PremiumFeature.Tts);
+                    mainActivity.EventTrackingService.LockedFeatureClicked(AppScreen.Settings, PremiumFeature.TTS);
             }
         }
 
@@ -147,7 +147,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
 						.Create();
 					// The screen is tracked before the dialog shows; the cancel button resets it
 					// to Settings.
-					MainService.Instance.EventTrackingService.SetScreen(AppScreen.TextToSpeechSettings);
+					MainService.Instance.EventTrackingService.SetScreen(AppScreen.PremiumFeatureDialog);
                     dialog.Show();
                 }
             }

@@ -13,6 +13,16 @@ namespace SpeedcamApp.AndroidComponents.Settings {
 	public class OverlayPreferenceFragment : BasePreferenceFragment, ISharedPreferencesOnSharedPreferenceChangeListener {
 		public const string FragmentTag = "OVERLAY_SETTINGS_FRAGMENT";
 
+		// Keys of this screen's entries. The setting keys are those UserSettingsManager stores the
+		// overlay values under; the speed-limit entry is the switch of OverlayShowSpeedlimits.
+		private const string KeyOverlay = "pref_overlay";
+		private const string KeyAccessibilityPermission = "pref_overlay_accessibility_permission";
+		private const string KeyOverlaySize = "usersettings_overlay_size";
+		private const string KeyOverlayEnabledGoogleMaps = "usersettings_overlay_enabledForGoogleMaps";
+		private const string KeyOverlayEnabledOtherApps = "usersettings_overlay_enabledForOtherApps";
+		private const string KeyOverlayShowSpeedlimits = "usersettings_overlay_speedlimitsEnabled";
+		private const string KeyDisplayOverlaySpeedLimits = KeyOverlayShowSpeedlimits;
+
 		public override void OnCreate(Bundle savedInstanceState) {
 			base.OnCreate(savedInstanceState);
 
@@ -51,14 +61,14 @@ namespace SpeedcamApp.AndroidComponents.Settings {
 						.SetCancelable(true)
 						.SetPositiveButton(Resources.GetString(Resource.String.lbl_showPremium), (object sender, DialogClickEventArgs e) =>
 						{
-							MainService.Instance.EventTrackingService.LockedFeatureClicked(AppScreen.OverlaySettings, PremiumFeature.DisplaySpeedLimitAlert);
+							MainService.Instance.EventTrackingService.LockedFeatureClicked(AppScreen.SettingsOverlay, PremiumFeature.Overlay);
 							ShowPremiumFragment(TeaserScreenEnum.Overlay);
 						})
-						.SetNegativeButton(Resources.GetString(Resource.String.lbl_cancel), (sender, e) => { MainService.Instance.EventTrackingService.SetScreen(AppScreen.OverlaySettings); })
+						.SetNegativeButton(Resources.GetString(Resource.String.lbl_cancel), (sender, e) => { MainService.Instance.EventTrackingService.SetScreen(AppScreen.SettingsOverlay); })
 						.Create();
 					// The screen is tracked as the dialog before it shows. Both buttons set
 					// tracking away from it again.
-					MainService.Instance.EventTrackingService.SetScreen(AppScreen.PremiumOnlyDialog);
+					MainService.Instance.EventTrackingService.SetScreen(AppScreen.PremiumFeatureDialog);
 					dialog.Show();
 				}
 			}

@@ -158,24 +158,24 @@ namespace SpeedcamApp.AndroidComponents.Settings
             switch (Tag)
             {
                 case HomeFragmentTag:
-                    type = PlaceType.HOME;
+                    type = PlaceType.Home;
                     break;
                 case WorkFragmentTag:
-                    type = PlaceType.WORK;
+                    type = PlaceType.Work;
                     break;
                 default:
-                    type = PlaceType.FAVOURITE;
+                    type = PlaceType.Favorite;
                     break;
 
             }
 
             Bundle arg = new Bundle();
-            arg.PutString(PlaceDataProvider.PLACE_ID, prediction.Id);
-            arg.PutString(PlaceDataProvider.PLACE_TEXT, prediction.Description);
-            arg.PutInt(PlaceDataProvider.PLACE_TYPE, (int)type);
+            arg.PutString(PlaceDataProvider.ExtraPlaceIdKey, prediction.Id);
+            arg.PutString(PlaceDataProvider.ExtraPlaceDescKey, prediction.Description);
+            arg.PutInt(PlaceDataProvider.ExtraPlaceTypeKey, (int)type);
             // Stores the place through the content provider before the widgets refresh, so they
             // read the new value.
-            Bundle ret = Activity.ContentResolver.Call(PlaceDataProvider.ContentUri, PlaceDataProvider.METHOD_SET_PLACE, prediction.Id, arg);
+            Bundle ret = Activity.ContentResolver.Call(PlaceDataProvider.ContentUri, PlaceDataProvider.AddPlaceMethod, prediction.Id, arg);
             PlaceWidgetUpdater.UpdateAll(Application.Context);
             PlaceWidgetUpdater.UpdatePlace(Application.Context, prediction.Id, null);
             // Leaves the screen once the place is saved.

@@ -17,7 +17,7 @@ namespace SpeedcamApp.AndroidComponents.Settings {
 		
 
 		public ResolutionPickerDialog(Context context, UnitSystem unitType, int currentValue) : base(context, unitType) {
-			if (unitType == UnitSystem.Kilometers) {
+			if (unitType == UnitSystem.Metric) {
 				min = MinKm;
 				max = MaxKm;
 			} else {
@@ -49,7 +49,7 @@ namespace SpeedcamApp.AndroidComponents.Settings {
 							return;
 						}
 						var picker = view.FindViewById<NumberPicker>(Resource.Id.picker);
-						((BaseActivity)Activity).UserSettingsManager.SpeedAlertValue = (this.unitType == UnitSystem.Kilometers ? MinKm : MinMi) + picker.Value * 5;
+						((BaseActivity)Activity).UserSettingsManager.SpeedAlertValue = (this.unitType == UnitSystem.Metric ? MinKm : MinMi) + picker.Value * 5;
 					});
 
 			return builder.Create();

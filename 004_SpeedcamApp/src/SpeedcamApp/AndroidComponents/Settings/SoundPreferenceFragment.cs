@@ -77,7 +77,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
                     // the SetScreen call made before the dialog is shown.
                     alertbuilder.SetNegativeButton(Resources.GetString(Resource.String.close), (sender, eia) => { MainService.Instance.EventTrackingService.SetScreen(AppScreen.SOUND_SETTINGS); });
                     AlertDialog alert = alertbuilder.Create();
-                    MainService.Instance.EventTrackingService.SetScreen(AppScreen.TTS_PREMIUM_RECALL);
+                    MainService.Instance.EventTrackingService.SetScreen(AppScreen.PremiumFeatureDialog);
                     alert.Show();
                 }
             }

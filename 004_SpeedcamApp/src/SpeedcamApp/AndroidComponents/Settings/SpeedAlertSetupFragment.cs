@@ -63,12 +63,12 @@ namespace SpeedcamApp.AndroidComponents.Settings
 
             // Each call either fills in its entry or removes it from the screen, so only the entry
             // that matches the current mode stays visible.
-            this.SetSpeedAlertPicker(userSettingsManager.SpeedAlertState == SpeedAlertState.Fix);
+            this.SetSpeedAlertPicker(userSettingsManager.SpeedAlertState == SpeedAlertState.Fixed);
 
             // Both limit modes share one slider entry: SpeedLimit33 edits an absolute amount and
             // SpeedLimit25 edits a percentage.
-            this.SetSpeedLimitSlider(premiumActive && (userSettingsManager.SpeedAlertState == SpeedAlertState.SpeedLimit25
-                                         || userSettingsManager.SpeedAlertState == SpeedAlertState.SpeedLimit33));
+            this.SetSpeedLimitSlider(premiumActive && (userSettingsManager.SpeedAlertState == SpeedAlertState.RealPercentualDiff
+                                         || userSettingsManager.SpeedAlertState == SpeedAlertState.RealFixedDiff));
         }
 
         /// <summary>
@@ -116,11 +116,11 @@ namespace SpeedcamApp.AndroidComponents.Settings
                 var speed = userSettingsManager.SpeedAlertValue;
                 if (speed == 0)
                 {
-                    speed = userSettingsManager.UnitSystem == UnitSystem.Kmh ? 40 : 25;
+                    speed = userSettingsManager.UnitSystem == UnitSystem.Metric ? 40 : 25;
                 }
 
                 pref.Summary = speed + "";
-                if (userSettingsManager.UnitSystem == UnitSystem.Kmh)
+                if (userSettingsManager.UnitSystem == UnitSystem.Metric)
                 {
                     pref.Summary += " " + Resources.GetString(Resource.String.label_kmh);
                 }
@@ -153,11 +153,11 @@ namespace SpeedcamApp.AndroidComponents.Settings
                     
                 // SpeedLimit33 shows an amount with a unit, for example "10 km/h". Any other limit
                 // mode shows a percentage, for example "15 %".
-                if (userSettingsManager.SpeedAlertState == SpeedAlertState.SpeedLimit33)
+                if (userSettingsManager.SpeedAlertState == SpeedAlertState.RealFixedDiff)
                 {
                     var speedLimit = userSettingsManager.SpeedLimitValue;
                     pref.Summary = speedLimit + "";
-                    if (userSettingsManager.UnitSystem == UnitSystem.Kmh)
+                    if (userSettingsManager.UnitSystem == UnitSystem.Metric)
                     {
                         pref.Summary += " " + Resources.GetString(Resource.String.label_kmh);
                     }
@@ -185,7 +185,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
             }
             else if(preference.Key == Keys.UserSettings.SpeedAlertValue)
             {
-                SetPickerSpeed picker = new SetPickerSpeed(Activity, userSettingsManager.UnitSystem, userSettingsManager.SpeedAlertValue);
+                SpeedlimitPickerDialog picker = new SpeedlimitPickerDialog(Activity, userSettingsManager.UnitSystem, userSettingsManager.SpeedAlertValue);
 
                 picker.Show(FragmentManager, Keys.UserSettings.SpeedAlertValue);
             }
@@ -221,8 +221,8 @@ namespace SpeedcamApp.AndroidComponents.Settings
                     // non-premium limit choice is undone by writing the cached state back.
                     if (!this.premiumActive)
                     {
-                        if (userSettingsManager.SpeedAlertState == SpeedAlertState.SpeedLimit25
-                        || userSettingsManager.SpeedAlertState == SpeedAlertState.SpeedLimit33)
+                        if (userSettingsManager.SpeedAlertState == SpeedAlertState.RealPercentualDiff
+                        || userSettingsManager.SpeedAlertState == SpeedAlertState.RealFixedDiff)
                         {
                             userSettingsManager.SpeedAlertState = this.cachedSpeedAlertState;
                             backToOldValue = true;
@@ -255,7 +255,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
 
                         // The teaser screen is tracked before the dialog appears. The two buttons
                         // then track either the setup screen or a locked-feature click.
-                        MainService.Instance.EventTrackingService.SetScreen(AppScreen.Teaser_Speeedlimits);
+                        MainService.Instance.EventTrackingService.SetScreen(AppScreen.PremiumFeatureDialog);
 
                         helpDialog.Create().Show();
                     }
@@ -263,7 +263,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
 
                 if (key == Keys.UserSettings.SpeedAlertValue)
                 {
-                    SetSpeedAlertPicker(userSettingsManager.SpeedAlertState == SpeedAlertState.Fix);
+                    SetSpeedAlertPicker(userSettingsManager.SpeedAlertState == SpeedAlertState.Fixed);
                     MainService.Instance.EventTrackingService.ManualSpeedalertChanged(userSettingsManager.SpeedAlertValue.ToString());
                 }
 
@@ -271,7 +271,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
                 {
                     // Unlike CreateSettings, this does not check premium. That holds because
                     // non-premium users are always rolled back out of the limit modes.
-                    SetSpeedLimitSlider((userSettingsManager.SpeedAlertState == SpeedAlertState.SpeedLimit25 || userSettingsManager.SpeedAlertState == SpeedAlertState.SpeedLimit33));
+                    SetSpeedLimitSlider((userSettingsManager.SpeedAlertState == SpeedAlertState.RealPercentualDiff || userSettingsManager.SpeedAlertState == SpeedAlertState.RealFixedDiff));
                 }
             }
             finally

@@ -302,7 +302,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
                     var activity = this.Activity as BaseActivity;
                     if (activity != null)
                     {
-                        var folderDialog = new SetFolderDialog(activity.UserSettingsManager,
+                        var folderDialog = new UsingDirDialog(activity.UserSettingsManager,
                                                                (MainService.Ready ? MainService.Instance.FileStorage : null));
                         folderDialog.Show(this.FragmentManager, "folder_dialog");
                     }
@@ -402,7 +402,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
                 transaction.Replace(Resource.Id.fragment_container, new WarningPreferenceFragment(), "WarningPreferenceFragment");
                 transaction.AddToBackStack("SETTINGS_FRAGMENT");
                 var res = transaction.Commit();
-                MainService.Instance.EventTrackingService.SetScreen(AppScreen.SettingsWarning);
+                MainService.Instance.EventTrackingService.SetScreen(AppScreen.SettingsAlerts);
             }
             else if (preference.Key == "pref_appearance_enter_dialog")
             {
@@ -444,7 +444,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
                 var res = transaction.Commit();
             }
             Activity.SetTitle(Resource.String.settings);
-            MainService.Instance.EventTrackingService.SetScreen(AppScreen.SettingsMain);
+            MainService.Instance.EventTrackingService.SetScreen(AppScreen.Settings);
         }
 
         public override void OnPause()

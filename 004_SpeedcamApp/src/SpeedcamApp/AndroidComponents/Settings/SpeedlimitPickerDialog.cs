@@ -17,7 +17,7 @@ namespace SpeedcamApp.AndroidComponents.Settings {
 		private static readonly IList<int> MiList = new List<int> { -5, -2, 0, 2, 5, 8, 10, 15, 20 };
 
 		public SpeedlimitPickerDialog(Context context, UnitSystem unitType, int currentValue) : base(context, unitType) {
-			if (unitType == UnitSystem.Kilometers) {
+			if (unitType == UnitSystem.Metric) {
 				min = MinKm;
 				max = MaxKm;
 				value = (Math.Min(Math.Max(currentValue, min), max) - min) / steps;
@@ -50,7 +50,7 @@ namespace SpeedcamApp.AndroidComponents.Settings {
 							return;
 						}
 						 var picker = view.FindViewById<NumberPicker>(Resource.Id.picker);
-					   if (this.unitType == UnitSystem.Kilometers) {
+					   if (this.unitType == UnitSystem.Metric) {
 							 ((BaseActivity)Activity).UserSettingsManager.SpeedLimitValue = MinKm + picker.Value * 5;
 					   } else {
 							 ((BaseActivity)Activity).UserSettingsManager.SpeedLimitValue = MiList[picker.Value];
@@ -61,7 +61,7 @@ namespace SpeedcamApp.AndroidComponents.Settings {
 		}
 
 		internal override List<string> CreateValueTexts() {
-			if (unitType == UnitSystem.Kilometers) {
+			if (unitType == UnitSystem.Metric) {
 				return base.CreateValueTexts();
 			}
 			// The format shows a sign on non-zero values: 5 as "+5", -2 as "-2", 0 as "0".
@@ -73,7 +73,7 @@ namespace SpeedcamApp.AndroidComponents.Settings {
 		/// division truncates toward zero, so -7 becomes -5 and 13 becomes 10.
 		/// </summary>
 		internal static int GetSaveSpeedLimitOffset(int value, UnitSystem unitType) {
-			if (unitType == UnitSystem.Kilometers) {
+			if (unitType == UnitSystem.Metric) {
 				return Math.Min(Math.Max(value, MinKm), MaxKm) / 5 * 5;
 			}
 			// Values already in the list are kept as they are, even those that are not multiples

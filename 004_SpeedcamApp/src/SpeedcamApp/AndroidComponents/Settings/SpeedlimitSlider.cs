@@ -53,9 +53,9 @@ namespace SpeedcamApp.AndroidComponents.Settings
             LayoutInflater inflater = (LayoutInflater)this.mContext.GetSystemService(Android.Content.Context.LayoutInflaterService);
             View v = inflater.Inflate(Resource.Layout.PreferenceSlider, null);
                         
-            if (this.userSettingsManager.SpeedAlertState == SpeedAlertState.SpeedLimit33)
+            if (this.userSettingsManager.SpeedAlertState == SpeedAlertState.RealFixedDiff)
             {
-                if (this.userSettingsManager.UnitSystem == UnitSystem.Kmh)
+                if (this.userSettingsManager.UnitSystem == UnitSystem.Metric)
                 {
                     // The range depends on mode and unit: -10 to 30 km/h, -5 to 20 mph, or -10 to
                     // 20 % for the percentage mode.
@@ -94,7 +94,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
                 })
                 .SetPositiveButton(Resource.String.general_okay, (ss, ee) =>
                 {
-                    if(this.userSettingsManager.SpeedAlertState == SpeedAlertState.SpeedLimit33)
+                    if(this.userSettingsManager.SpeedAlertState == SpeedAlertState.RealFixedDiff)
                     {
                         // Only the OK button saves the value, and it saves to the field that
                         // matches the current mode. Cancel discards whatever the slider changed.

@@ -25,8 +25,8 @@ namespace SpeedcamApp.AndroidComponents.Settings
         public const string FragmentTag = "VOICE_SETUP_FRAGMENT";
 
         private readonly List<TextToSpeech.EngineInfo> _availableEngines = new List<TextToSpeech.EngineInfo>();
-        private string _defaultEngine = AndroidServices.C.TtsEngineGoogle;
-        private ListViewAdapter _listViewAdapter;
+        private string _defaultEngine = VoiceManager.GoogleTtsEngine;
+        private SpeedcamApp.Adapter.PhrasesAdapter _listViewAdapter;
         private TaskCompletionSource<OperationResult> _initTcs;
         private TaskCompletionSource<Intent> _activityTcs;
         private int _activityRequestCode;
@@ -53,7 +53,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             var view = inflater.Inflate(Resource.Layout.fraVoiceSetup, container, false);
-            _listViewAdapter = new ListViewAdapter(Activity.LayoutInflater);
+            _listViewAdapter = new SpeedcamApp.Adapter.PhrasesAdapter(Activity.LayoutInflater);
             using (var listView = view.FindViewById<ListView>(Resource.Id.ttsSetupView))
             {
                 listView.Adapter = _listViewAdapter;
@@ -76,7 +76,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
                     {
                         // Switching voices off empties the list and hides the empty-list message,
                         // so no "missing data" text appears while voices are disabled.
-                        _listViewAdapter.SetItems(null);
+                        _listViewAdapter.AddItems(null);
                         using (var emptyView = view.FindViewById(Resource.Id.ttsSetupMissingMsg))
                         {
                             emptyView.Visibility = ViewStates.Gone;
@@ -104,7 +104,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
 
         private void OnListItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            var selectedVoice = _listViewAdapter.GetItem(e.Position) as VoiceDataWrapper;
+            var selectedVoice = _listViewAdapter.GetItem(e.Position) as A.VoiceInfo;
             if (selectedVoice == null) return;
             // Tapping the row that is already selected does nothing, so the sample is not replayed
             // and the settings are not rewritten.
@@ -112,7 +112,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
 
             if (selectedVoice.Installed)
             {
-                _listViewAdapter.SetSelected(selectedVoice);
+                _listViewAdapter.SetActive(selectedVoice);
                 var userSettingsManager = ((BaseActivity) Activity).UserSettingsManager;
                 // Engine, voice code and display name are saved together; the selection check
                 // compares engine and voice code with the saved values, so they must stay in step.
@@ -168,8 +168,8 @@ namespace SpeedcamApp.AndroidComponents.Settings
             // user chose another system default; its voices are listed first and shadow the same
             // codes from other engines.
             _defaultEngine =
-                availableEngineList.Any(info => info.Name == AndroidServices.C.TtsEngineGoogle)
-                    ? AndroidServices.C.TtsEngineGoogle
+                availableEngineList.Any(info => info.Name == VoiceManager.GoogleTtsEngine)
+                    ? VoiceManager.GoogleTtsEngine
                     : tts.DefaultEngine;
             try
             {
@@ -179,7 +179,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
             {
             }
 
-            var installedVoices = new List<VoiceDataWrapper>();
+            var installedVoices = new List<A.VoiceInfo>();
             using (var enumerator = availableEngineList.GetEnumerator())
             {
                 while (enumerator.MoveNext())
@@ -214,7 +214,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
                         {
                             availVoices.RemoveAll(string.IsNullOrEmpty);
                             installedVoices.AddRange(
-                                availVoices.Select(voiceCode => new VoiceDataWrapper(engine.Name, voiceCode, true)
+                                availVoices.Select(voiceCode => new A.VoiceInfo(engine.Name, voiceCode, true)
                                         {EngineName = engine.Label})
                                     .ToList());
                         }
@@ -229,7 +229,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
                             installedVoices.AddRange(
                                 unavailVoices.Select(
                                     voiceCode =>
-                                        new VoiceDataWrapper(engine.Name, voiceCode, false)
+                                        new A.VoiceInfo(engine.Name, voiceCode, false)
                                         {EngineName = engine.Label}).ToList());
                         }
                     }
@@ -257,21 +257,21 @@ namespace SpeedcamApp.AndroidComponents.Settings
             // would be no flag, name or sample to show.
             installedVoices.RemoveAll(data =>
                 !allVoices.Any(strings =>
-                    strings[0].Equals(data.LanguageCode(), StringComparison.OrdinalIgnoreCase)));
-            var unsortedList = new List<VoiceDataWrapper>();
+                    strings[0].Equals(data.GetLanguage(), StringComparison.OrdinalIgnoreCase)));
+            var unsortedList = new List<A.VoiceInfo>();
 
 
             foreach (var wrapper in installedVoices)
             {
                 var locale = VoiceManager.LocaleFromString(wrapper.VoiceCode);
                 var matchingLang = allVoices
-                    .Where(strings => strings[0].Equals(wrapper.LanguageCode(), StringComparison.OrdinalIgnoreCase))
+                    .Where(strings => strings[0].Equals(wrapper.GetLanguage(), StringComparison.OrdinalIgnoreCase))
                     .ToList();
                 if (!matchingLang.Any()) continue;
 
                 var matchingCountry =
                     matchingLang.Where(strings =>
-                        strings[1].Equals(wrapper.CountryCode(), StringComparison.OrdinalIgnoreCase)).ToList();
+                        strings[1].Equals(wrapper.GetCountry(), StringComparison.OrdinalIgnoreCase)).ToList();
                 // Both language and country must match a resource row; a voice code with no
                 // country match is skipped even when its language is known.
                 if (!matchingCountry.Any()) continue;
@@ -302,17 +302,17 @@ namespace SpeedcamApp.AndroidComponents.Settings
             googleVoices.Sort((x, y) => x.LangName.CompareTo(y.LangName));
             otherVoices.Sort((x, y) => x.LangName.CompareTo(y.LangName));
 
-            var finalList = new List<VoiceDataWrapper>();
+            var finalList = new List<A.VoiceInfo>();
             finalList.AddRange(googleVoices);
             finalList.AddRange(otherVoices);
-            _listViewAdapter.SetItems(finalList);
+            _listViewAdapter.AddItems(finalList);
 
             var userSettingsManager = ((BaseActivity) Activity).UserSettingsManager;
             var installedandActiveData = finalList.Where(Predicate).ToList();
             // The row matching the saved engine and voice code becomes selected; when nothing
             // matches, the selection is cleared.
             var selected = installedandActiveData.Any() ? installedandActiveData.First() : null;
-            _listViewAdapter.SetSelected(selected);
+            _listViewAdapter.SetActive(selected);
 
             // A sample is only played after the user switched voices on, not on the first load
             // when the fragment opens.
@@ -341,7 +341,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
                 }
             });
 
-            bool Predicate(VoiceDataWrapper data)
+            bool Predicate(A.VoiceInfo data)
             {
                 if (data.Installed && data.Engine.Equals(userSettingsManager.TtsEngine) &&
                     data.VoiceCode.Equals(userSettingsManager.TtsLanguage)) return true;
@@ -349,18 +349,18 @@ namespace SpeedcamApp.AndroidComponents.Settings
                 return false;
             }
 
-            bool CheckShadow(VoiceDataWrapper data)
+            bool CheckShadow(A.VoiceInfo data)
             {
                 return googleVoices.Any(data2 =>
                     data2.VoiceCode.Equals(data.VoiceCode, StringComparison.OrdinalIgnoreCase));
             }
 
-            bool IsGoogleEngine(VoiceDataWrapper data)
+            bool IsGoogleEngine(A.VoiceInfo data)
             {
                 return _defaultEngine.Equals(data.Engine, StringComparison.OrdinalIgnoreCase);
             }
 
-            bool IsOtherEngine(VoiceDataWrapper data)
+            bool IsOtherEngine(A.VoiceInfo data)
             {
                 return !_defaultEngine.Equals(data.Engine, StringComparison.OrdinalIgnoreCase);
             }

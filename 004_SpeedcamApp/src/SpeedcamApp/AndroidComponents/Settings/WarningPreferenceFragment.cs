@@ -97,7 +97,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
                                 if (((MainActivity)Activity).EventTrackingService != null)
                                 {
                                     // Log to Analytics
-                                    ((MainActivity)Activity).EventTrackingService.LockedFeatureClicked(AppScreen.WarningOptions, PremiumFeature.TextToSpeech);
+                                    ((MainActivity)Activity).EventTrackingService.LockedFeatureClicked(AppScreen.SettingsAlerts, PremiumFeature.TTS);
                                 }
                             }
                         })
@@ -105,12 +105,12 @@ namespace SpeedcamApp.AndroidComponents.Settings
                         {
                             // Cancelling restores the tracked screen, since showing the dialog
                             // switched it to the premium-needed screen.
-                            MainService.Instance.EventTrackingService.SetScreen(AppScreen.WarningOptions);
+                            MainService.Instance.EventTrackingService.SetScreen(AppScreen.SettingsAlerts);
                         })
                         .Create();
                     // The screen is set before Show so the dialog is tracked from the moment it
                     // appears.
-                    MainService.Instance.EventTrackingService.SetScreen(AppScreen.PremiumNeededDialog);
+                    MainService.Instance.EventTrackingService.SetScreen(AppScreen.PremiumFeatureDialog);
                     alert.Show();
                 }
             }
@@ -282,7 +282,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
                 switch (settings.SpeedAlertState)
                 {
                     // Value in
-                    case SpeedAlertState.ValueIn:
+                    case SpeedAlertState.Fixed:
                         {
                             // A speed value of zero or less leaves both the number and the unit
                             // out of the summary.
@@ -291,7 +291,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
                         break;
 
                     // Value limit
-                    case SpeedAlertState.ValueLimit:
+                    case SpeedAlertState.RealFixedDiff:
                         {
                             summary = GetText(Resource.String.Settings_Warning_Acoustic_Type_ValueLimit);
                             // A zero limit offset shows only the mode name; positive offsets get
@@ -305,7 +305,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
                         break;
 
                     // Percent limit
-                    case SpeedAlertState.PercentLimit:
+                    case SpeedAlertState.RealPercentualDiff:
                         {
                             // Percent mode reuses the value-limit title; only the unit part
                             // differs.
@@ -318,7 +318,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
                         break;
 
                     // Off
-                    case SpeedAlertState.Off:
+                    case SpeedAlertState.Disabled:
                         {
                             summary = GetText(Resource.String.Settings_Warning_Acoustic_Type_Off);
                         }

@@ -18,12 +18,11 @@ using Fragment = Android.App.Fragment;
 using AndroidServices;
 using Android.Preferences;
 using Android.Views.InputMethods;
-using AndroidServices.Settings;
 
 namespace SpeedcamApp.AndroidComponents.Settings
 {
     /// <summary>
-    /// Container screen for widget and alert settings. It hosts WidgetSettingsFragment and warns
+    /// Container screen for widget and alert settings. It hosts SettingsFragment and warns
     /// when there is no internet access.
     /// </summary>
     public class WidgetMainPreferenceFragment : BaseFragment
@@ -41,7 +40,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
 
             // The child is added with the parent's FragmentManager rather than a child manager, so
             // OnStop must remove it by hand.
-            this.FragmentManager.BeginTransaction().Add(Resource.Id.widgetcontainer, new WidgetSettingsFragment(), WidgetSettingsFragment.FragmentTag).Commit();
+            this.FragmentManager.BeginTransaction().Add(Resource.Id.widgetcontainer, new SettingsFragment(), SettingsFragment.TAG).Commit();
             
             return view;
         }
@@ -102,7 +101,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
             {
                 try
                 {
-                    var fragment = this.FragmentManager.FindFragmentByTag(WidgetSettingsFragment.FragmentTag);
+                    var fragment = this.FragmentManager.FindFragmentByTag(SettingsFragment.TAG);
                     if (fragment != null)
                     {
                         if (fragment.IsAdded)

@@ -10,7 +10,6 @@ using AndroidServices;
 using Android.Util;
 using Java.Lang;
 using EventHub;
-using CommonServices.Locations;
 using Model;
 
 namespace SpeedcamApp.AndroidComponents.Teaser

@@ -21,8 +21,8 @@ namespace SpeedcamApp.Fragments.Adapters
 	/// </summary>
 	internal abstract class VideoListTabFragment : BaseFragment
 	{
-		internal VideoListAdapter AdapterData;
-		internal BulkVideoActionHelper ActionHelper;
+		internal A.JB AdapterData;
+		internal A.MultiChoiceActionListener ActionHelper;
 		protected LayoutInflater Inflater;
 
 		protected abstract void Update();
@@ -37,15 +37,15 @@ namespace SpeedcamApp.Fragments.Adapters
 				return;
 
 			// The position is cast to int, so the adapter indexer works with int positions.
-			var item = (VideoListAdapter.ItemModel)AdapterData[(int)e.Position];
-			if (AdapterData.InEditMode)
+			var item = (A.JB.VideoItem)AdapterData[(int)e.Position];
+			if (AdapterData.SelectionModeActive)
 			{
-				item.Selected = !item.Selected;
+				item.IsSelected = !item.IsSelected;
 				AdapterData.NotifyDataSetChanged();
 				return;
 			}
 
-			if (item.Damaged)
+			if (!item.FileInfoAvailable)
 			{
 				AlertDialog.Builder builder = new AlertDialog.Builder(Activity)
 					.SetIcon(Resource.Drawable.ic_dialog_warning)
@@ -56,13 +56,13 @@ namespace SpeedcamApp.Fragments.Adapters
 					{
 						// The item captured by the dialog is deleted even if the list was rebuilt
 						// while the dialog was open.
-						this.AdapterData.Delete(item.File);
+						this.AdapterData.OnDeleteItemActionFinished(item.Index);
 					});
 				builder.Create().Show();
 				return;
 			}
 
-			var fileName = AndroidVideoRecorder.GetVideoFileName(item.FileName);
+			var fileName = AndroidVideoRecorder.GetVideoFileName(item.FilePathWithoutExtension);
 			if (new FileInfo(fileName).Exists)
 			{
 				Bundle args = new Bundle();
@@ -77,14 +77,14 @@ namespace SpeedcamApp.Fragments.Adapters
 				transaction.AddToBackStack(null);
 				transaction.Commit();
 
-				MainService.Instance.EventTrackingService.SetScreen(AppScreen.SavedVideoPreview);
+				MainService.Instance.EventTrackingService.SetScreen(AppScreen.RecordingDetail);
 				return;
 			}
 
 			// The file is gone from disk, so its entry is marked and removed through the normal
 			// selection-removal path.
-			item.Selected = true;
-			AdapterData.RemoveSelected();
+			item.IsSelected = true;
+			AdapterData.RemoveEmptyVideos();
 		}
 
 		public override void OnCreate(Bundle savedInstanceState)
@@ -111,11 +111,11 @@ namespace SpeedcamApp.Fragments.Adapters
 			// enough.
 			if (AdapterData != null)
 			{
-				AdapterData.InEditMode = false;
-				ActionHelper.ClearSelection();
+				AdapterData.SelectionModeActive = false;
+				ActionHelper.FinishActionMode();
 				// Paired with BeginUpdate in OnResume, so the adapter stops updating while the tab
 				// is not visible.
-				AdapterData.CancelUpdate();
+				AdapterData.UnregisterEvents();
 			}
 
 			base.OnPause();
@@ -132,7 +132,7 @@ namespace SpeedcamApp.Fragments.Adapters
 			// Update runs before BeginUpdate so the new adapter exists before updating starts.
 			Update();
 			if (AdapterData != null)
-				AdapterData.BeginUpdate();
+				AdapterData.RegisterEvents();
 		}
 	}
 	internal class VideoListLoopFragment : VideoListTabFragment
@@ -159,8 +159,8 @@ namespace SpeedcamApp.Fragments.Adapters
                 {
                     if (SpeedcamApp.AndroidComponents.MainService.Instance.BlackboxVideoRecorder != null)
                     {
-						AdapterData = new VideoListAdapter(Inflater, this, SpeedcamApp.AndroidComponents.MainService.Instance.BlackboxVideoRecorder.LoopPath);
-						ActionHelper = new BulkVideoActionHelper(AdapterData, BulkVideoActionHelper.BulkVideoActions.LoopVideo | BulkVideoActionHelper.BulkVideoActions.Delete);
+						AdapterData = new A.JB(Inflater, this, SpeedcamApp.AndroidComponents.MainService.Instance.BlackboxVideoRecorder.LoopPath);
+						ActionHelper = new A.MultiChoiceActionListener(AdapterData, A.MultiChoiceActionListener.MenuActions.Action4 | A.MultiChoiceActionListener.MenuActions.Action1);
                         videoList.Adapter = AdapterData;
                         videoList.ChoiceMode = ChoiceMode.MultipleModal;
                         videoList.SetMultiChoiceModeListener(ActionHelper);
@@ -230,8 +230,8 @@ namespace SpeedcamApp.Fragments.Adapters
 				{
 					if (SpeedcamApp.AndroidComponents.MainService.Instance.BlackboxVideoRecorder != null)
 					{
-						AdapterData = new VideoListAdapter(Inflater, this, SpeedcamApp.AndroidComponents.MainService.Instance.BlackboxVideoRecorder.SavePath);
-                        ActionHelper = new BulkVideoActionHelper(AdapterData, BulkVideoActionHelper.BulkVideoActions.LoopVideo | BulkVideoActionHelper.BulkVideoActions.Upload);
+						AdapterData = new A.JB(Inflater, this, SpeedcamApp.AndroidComponents.MainService.Instance.BlackboxVideoRecorder.SavePath);
+                        ActionHelper = new A.MultiChoiceActionListener(AdapterData, A.MultiChoiceActionListener.MenuActions.Action4 | A.MultiChoiceActionListener.MenuActions.Action3);
 						videoList.Adapter = AdapterData;
 						videoList.ChoiceMode = ChoiceMode.MultipleModal;
 						videoList.SetMultiChoiceModeListener(ActionHelper);
@@ -283,8 +283,8 @@ namespace SpeedcamApp.Fragments.Adapters
 					// from it.
 					if (SpeedcamApp.AndroidComponents.MainService.Instance.BlackboxVideoRecorder != null)
                     {
-						AdapterData = new VideoListAdapter(Inflater, this, SpeedcamApp.AndroidComponents.MainService.Instance.BlackboxVideoRecorder.CloudPath);
-                        ActionHelper = new BulkVideoActionHelper(AdapterData, BulkVideoActionHelper.BulkVideoActions.SaveVideo | BulkVideoActionHelper.BulkVideoActions.DeleteFromCloud);
+						AdapterData = new A.JB(Inflater, this, SpeedcamApp.AndroidComponents.MainService.Instance.BlackboxVideoRecorder.CloudPath);
+                        ActionHelper = new A.MultiChoiceActionListener(AdapterData, A.MultiChoiceActionListener.MenuActions.Action2 | A.MultiChoiceActionListener.MenuActions.Action5);
 						videoList.Adapter = AdapterData;
                         videoList.ChoiceMode = ChoiceMode.MultipleModal;
                         videoList.SetMultiChoiceModeListener(ActionHelper);

@@ -1,0 +1,12 @@
+namespace A
+{
+    /// <summary>
+    /// A broadcast action arrived.
+    /// </summary>
+    public delegate void UB();
+
+    /// <summary>
+    /// One of a pair of broadcast actions arrived: true for the first, false for the second.
+    /// </summary>
+    public delegate void CB(bool state);
+}
