@@ -1,5 +1,7 @@
 // Stand-in for Mono.Android: Android.Appwidget (AppWidgetManager, AppWidgetProvider). The stand-in home
-// screen shows no widgets: the manager keeps what it is given per widget id, and no id is placed.
+// screen places a widget when its provider first updates it: it keeps the views per widget id,
+// binds the RemoteViewsService of a collection and asks its factory for the rows, and asks again
+// when the data is said to have changed. It draws nothing.
 using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
@@ -10,16 +12,17 @@ namespace Android.Appwidget
 {
 	public class AppWidgetManager : Java.Lang.Object
 	{
-		internal const string ActionAppwidgetUpdate = "android.appwidget.action.APPWIDGET_UPDATE";
-		internal const string ActionAppwidgetEnabled = "android.appwidget.action.APPWIDGET_ENABLED";
-		internal const string ActionAppwidgetDisabled = "android.appwidget.action.APPWIDGET_DISABLED";
-		internal const string ExtraAppwidgetIds = "appWidgetIds";
+		public const string ActionAppwidgetUpdate = "android.appwidget.action.APPWIDGET_UPDATE";
+		public const string ActionAppwidgetEnabled = "android.appwidget.action.APPWIDGET_ENABLED";
+		public const string ActionAppwidgetDisabled = "android.appwidget.action.APPWIDGET_DISABLED";
+		public const string ExtraAppwidgetIds = "appWidgetIds";
 
 		private static readonly AppWidgetManager instance = new AppWidgetManager();
 
 		private readonly Dictionary<int, RemoteViews> views = new Dictionary<int, RemoteViews>();
 		private readonly Dictionary<int, Bundle> options = new Dictionary<int, Bundle>();
 		private readonly Dictionary<string, RemoteViews> providerViews = new Dictionary<string, RemoteViews>();
+		private readonly Dictionary<int, RemoteViewsService.IRemoteViewsFactory> factories = new Dictionary<int, RemoteViewsService.IRemoteViewsFactory>();
 
 		private AppWidgetManager()
 		{
@@ -30,15 +33,35 @@ namespace Android.Appwidget
 			return instance;
 		}
 
-		/// <summary>No widget of the provider is placed on the stand-in home screen.</summary>
+		/// <summary>The ids of the widgets placed so far.</summary>
 		public int[] GetAppWidgetIds(ComponentName provider)
 		{
-			return new int[0];
+			lock (views) return views.Keys.ToArray();
 		}
 
 		public void UpdateAppWidget(int appWidgetId, RemoteViews views)
 		{
 			lock (this.views) this.views[appWidgetId] = views;
+			var adapter = views.Actions.FirstOrDefault(a => a.method == "setRemoteAdapter");
+			if (adapter.value is Intent intent)
+			{
+				RemoteViewsService.IRemoteViewsFactory factory;
+				lock (factories)
+				{
+					if (!factories.TryGetValue(appWidgetId, out factory))
+						factories[appWidgetId] = factory = Android.App.Host.BindRemoteViews(intent);
+				}
+				Rows[appWidgetId] = Load(factory);
+			}
+		}
+
+		/// <summary>The rows each placed widget's collection shows.</summary>
+		public static readonly Dictionary<int, List<RemoteViews>> Rows = new Dictionary<int, List<RemoteViews>>();
+
+		private static List<RemoteViews> Load(RemoteViewsService.IRemoteViewsFactory factory)
+		{
+			factory.OnDataSetChanged();
+			return Enumerable.Range(0, factory.Count).Select(factory.GetViewAt).ToList();
 		}
 
 		public void UpdateAppWidget(ComponentName provider, RemoteViews views)
@@ -63,13 +86,22 @@ namespace Android.Appwidget
 			}
 		}
 
-		/// <summary>The widgets' collections would ask their factories again; none is shown on the stand-in.</summary>
+		/// <summary>The widget's collection asks its factory for the rows again.</summary>
 		public void NotifyAppWidgetViewDataChanged(int appWidgetId, int viewId)
 		{
+			RemoteViewsService.IRemoteViewsFactory factory;
+			lock (factories)
+			{
+				if (!factories.TryGetValue(appWidgetId, out factory))
+					return;
+			}
+			Rows[appWidgetId] = Load(factory);
 		}
 
 		public void NotifyAppWidgetViewDataChanged(int[] appWidgetIds, int viewId)
 		{
+			foreach (var id in appWidgetIds)
+				NotifyAppWidgetViewDataChanged(id, viewId);
 		}
 	}
 

@@ -266,6 +266,7 @@ namespace Android.Content
 
 		public Intent PutExtra(string name, string value) { Bundle.PutString(name, value); return this; }
 		public Intent PutExtra(string name, string[] value) { Bundle.Put(name, value); return this; }
+		public Intent PutExtra(string name, int[] value) { Bundle.Put(name, value); return this; }
 		public Intent PutExtra(string name, int value) { Bundle.PutInt(name, value); return this; }
 		public Intent PutExtra(string name, IParcelable value) { Bundle.Put(name, value); return this; }
 		public Intent PutExtras(Bundle extras) { Bundle.PutAll(extras); return this; }

@@ -786,6 +786,9 @@ namespace Android.Widget
 		internal string Package { get; }
 		internal int LayoutId { get; }
 
+		/// <summary>What was set on the views, in order: the view id, the setter and its value.</summary>
+		public IReadOnlyList<(int viewId, string method, object value)> Actions => actions;
+
 		public void SetTextViewText(int viewId, string text) { actions.Add((viewId, "setText", text)); }
 		public void SetTextColor(int viewId, Color color) { actions.Add((viewId, "setTextColor", color)); }
 		public void SetViewVisibility(int viewId, [GeneratedEnum] ViewStates visibility) { actions.Add((viewId, "setVisibility", visibility)); }

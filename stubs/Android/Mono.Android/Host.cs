@@ -237,6 +237,20 @@ namespace Android.App
 			return provider;
 		}
 
+		/// <summary>
+		/// Binds the RemoteViewsService the intent names, as the home screen does for a widget's
+		/// collection, and creates its factory (OnCreate).
+		/// </summary>
+		internal static Android.Widget.RemoteViewsService.IRemoteViewsFactory BindRemoteViews(Intent intent)
+		{
+			var service = Create<Android.Widget.RemoteViewsService>(intent.ComponentType);
+			service.BaseContext = Application.Context;
+			service.OnCreate();
+			var factory = service.OnGetViewFactory(intent);
+			factory.OnCreate();
+			return factory;
+		}
+
 		private static T Create<T>(Type type) where T : class
 		{
 			return (T)Activator.CreateInstance(type, true);

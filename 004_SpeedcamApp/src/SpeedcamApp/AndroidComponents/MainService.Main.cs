@@ -107,11 +107,13 @@ namespace SpeedcamApp.AndroidComponents
             NetworkService = new AndroidNetworkService(this);
             NetworkService.RegisterBroadcastReceiver();
             GeoLocationService = new AndroidGeoLocationService(this, FileStorage);
+            GeoLocationService.OnGpsLocationChanged += HandleGpsLocationChanged;
             GeocoderService = new AndroidGeocoderService(this);
 
+            // The services take each fix in the order they are made: the trip log first.
+            TriplogService = new TriplogService(LoggingService, GeoLocationService, new AndroidTriplogSQLiteHelper());
             SpeedcamManager = new SpeedcamManager(LoggingService, NetworkService, deviceInfo, userSettings, new AndroidSpeedcamsSQLiteHelper());
             SpeedcamWarningManager = new SpeedcamWarningManager(SpeedcamManager, configuration, LoggingService, GeoLocationService, GeocoderService, NetworkService, deviceInfo, userSettings);
-            TriplogService = new TriplogService(LoggingService, GeoLocationService, new AndroidTriplogSQLiteHelper());
             InfoService = new InfoService(NetworkService, GeoLocationService, configuration, SpeedcamWarningManager, TriplogService, deviceInfo, userSettings);
 
             EventTrackingService = new EventTrackingService(new List<IEventTrackingAgent>
@@ -147,16 +149,16 @@ namespace SpeedcamApp.AndroidComponents
             base.OnDestroy();
         }
 
+        private void HandleGpsLocationChanged(GpsLocation location)
+        {
+            LastLocation = location;
+            if (!activityVisible && overlayManager.SpeedOverlayActive)
+                overlayManager.UpdateSpeed(location.Speed);
+            OnGpsLocationChanged?.Invoke(location);
+        }
+
         private void WireServiceEvents()
         {
-            GeoLocationService.OnGpsLocationChanged += location =>
-            {
-                LastLocation = location;
-                if (!activityVisible && overlayManager.SpeedOverlayActive)
-                    overlayManager.UpdateSpeed(location.Speed);
-                OnGpsLocationChanged?.Invoke(location);
-            };
-
             InfoService.OnStatusMessageChange += args =>
             {
                 LastStatusMessage = args;

@@ -72,6 +72,8 @@ namespace SpeedcamApp.Widget
             // Only the GPS provider's last known fix is used later. Without a recent fix,
             // ComputeRoute reports that there is no position.
             _locationManager = (LocationManager)Application.Context.GetSystemService(Application.LocationService);
+            // Tells those who started this service to compute a route (DailyAlertsGcmService) that it is ready.
+            SendBroadcast(new Intent(SpeedcamApp.AndroidComponents.MainService.TheAppServicesStartedAction));
         }
         #endregion
 
