@@ -839,7 +839,8 @@ namespace Android.Content.Res
 
 	/// <summary>
 	/// The device's resources: its configuration and its 1080×1920 display of density 1. The
-	/// stand-in ships no app resources, so a lookup by id throws NotFoundException and
+	/// stand-in ships no app resources: a string is answered with its name in the app's Resource
+	/// class (its text is not shipped), any other lookup by id throws NotFoundException, and
 	/// GetIdentifier finds nothing (0).
 	/// </summary>
 	public class Resources : Java.Lang.Object
@@ -858,14 +859,27 @@ namespace Android.Content.Res
 			Configuration = config;
 		}
 
-		public string GetString(int id) { throw NotFound(id); }
-		public string GetText(int id) { throw NotFound(id); }
+		public string GetString(int id) { return Name("String", id); }
+		public string GetText(int id) { return Name("String", id); }
 		public string[] GetStringArray(int id) { throw NotFound(id); }
 		public Android.Graphics.Color GetColor(int id) { throw NotFound(id); }
 		public Android.Graphics.Drawables.Drawable GetDrawable(int id) { throw NotFound(id); }
 		public TypedArray ObtainTypedArray(int id) { throw NotFound(id); }
-		public string GetResourceName(int resid) { throw NotFound(resid); }
-		public string GetResourceEntryName(int resid) { throw NotFound(resid); }
+		public string GetResourceName(int resid) { return Name(null, resid); }
+		public string GetResourceEntryName(int resid) { return Name(null, resid); }
+
+		/// <summary>The name of the id in the app's Resource class (in its nested class kind, or any).</summary>
+		private static string Name(string kind, int id)
+		{
+			var resource = Android.App.Application.Context?.GetType().Assembly.GetTypes().FirstOrDefault(t => t.Name == "Resource" && t.IsClass && !t.IsNested);
+			var field = resource?.GetNestedTypes()
+				.Where(t => kind == null || t.Name == kind)
+				.SelectMany(t => t.GetFields(global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.Static))
+				.FirstOrDefault(f => f.FieldType == typeof(int) && (int)f.GetValue(null) == id);
+			if (field == null)
+				throw NotFound(id);
+			return field.Name;
+		}
 
 		public int GetIdentifier(string name, string defType, string defPackage)
 		{

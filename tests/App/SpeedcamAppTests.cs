@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.App;
+using Android.Appwidget;
+using Android.Content;
+using Android.Locations;
+using CommonServices;
+using CommonServices.EventTracking;
+using Contracts;
+using Model;
+using Model.EventTracking;
+using SpeedcamApp.Activities;
+using SpeedcamApp.AndroidComponents;
+using SpeedcamApp.Widget;
+using Tests.AndroidServices;
+using Xunit;
+
+namespace Tests.App
+{
+    /// <summary>
+    /// The app's own parts through the stand-in host, with the app's [Application] as context.
+    /// </summary>
+    [Collection("Android host")]
+    public class SpeedcamAppTests : IDisposable
+    {
+        private readonly Context previous;
+        private readonly Application application;
+
+        public SpeedcamAppTests(AndroidHost host)
+        {
+            previous = Application.Context;
+            application = new SpeedcamApplication(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer);
+            Application.Context = application;
+        }
+
+        public void Dispose()
+        {
+            if (MainService.Ready)
+                MainService.Instance.Deactivate();
+            Application.Context = previous;
+        }
+
+        private MainService StartMainService()
+        {
+            application.StartService(new Intent(application, typeof(MainService)));
+            Assert.True(MainService.Ready);
+            return MainService.Instance;
+        }
+
+        [Fact]
+        public void MainServiceMakesTheServicesAndHandsEachFixToScreensAndTripLog()
+        {
+            var service = StartMainService();
+            var fixes = new List<GpsLocation>();
+            service.OnGpsLocationChanged += fixes.Add;
+            var locations = (LocationManager)application.GetSystemService(Context.LocationService);
+            var start = DateTimeOffset.UtcNow.AddMinutes(-1).ToUnixTimeMilliseconds();
+            for (int i = 0; i < 4; i++)
+            {
+                try
+                {
+                    locations.PushLocation(new Location(LocationManager.GpsProvider) { Latitude = 50.0 + i * 0.0002, Longitude = 14.4, Speed = 20f, Accuracy = 5f, Time = start + i * 1000 });
+                }
+                catch (TypeInitializationException)
+                {
+                    // The first fix's GPS status reaches the speedcam warnings, which stop at GeoUtils (a hidden string).
+                }
+            }
+
+            Assert.NotNull(service.GeoLocationService);
+            Assert.NotNull(service.BlackboxCloudService);
+            Assert.Equal(50.0006, service.LastLocation.Lat, 6);
+            Assert.Equal(service.LastLocation, fixes.Last());
+            var trip = service.TriplogService.GetTriplog(service.TriplogService.CurrentLogID);
+            Assert.True(trip.Distance > 40);
+
+            service.Deactivate();
+            Assert.False(MainService.Ready);
+        }
+
+        [Fact]
+        public void SpeedLimitsStayLockedWithoutPremium()
+        {
+            var service = StartMainService();
+
+            // Billing answers unpaid and nothing made premium active: no speed limits are looked up.
+            // (Turning premium on makes the speed-limit service, which stops at a hidden string.)
+            Assert.Null(service.SpeedlimitService);
+            Assert.Equal(SpeedLimitSignType.Unknown, service.InfoService.GetSignType());
+            service.SetPremiumActive(false);
+            Assert.Null(service.SpeedlimitService);
+        }
+
+        [Fact]
+        public void TripListGroupsCurrentTodayYesterdayAndOlder()
+        {
+            var now = DateTime.Now;
+            var trips = new List<TripLog>
+            {
+                new TripLog { Id = 1, EndTime = now.AddDays(-5) },
+                new TripLog { Id = 2, EndTime = now.Date.AddHours(-2) },
+                new TripLog { Id = 3, EndTime = now },
+                new TripLog { Id = 4, EndTime = now },
+                new TripLog { Id = 5, EndTime = now.Date.AddDays(-1).AddHours(1) }
+            };
+            var activity = (BaseActivity)Activator.CreateInstance(typeof(MainActivity));
+
+            var adapter = new MainService.TripLogAdapter(activity, trips, 4, UnitSystem.Metric, null);
+
+            Assert.Equal(new object[] { "Currently_recording", 4L, "Today (1)", 3L, "Yesterday (2)", 2L, 5L, "Older (1)", 1L },
+                adapter.TripLogs.Select(x => x is TripLog t ? (object)(long)t.Id : x));
+            Assert.False(adapter.IsEnabled(0));
+            Assert.Equal(-1, adapter.GetItemId(2));
+        }
+
+        [Fact]
+        public void TripExportLineFollowsTheUnitsOfItsHeader()
+        {
+            var trip = new TripLog
+            {
+                Id = 7, Distance = 16093.44, MaxSpeed = 25f, AvgSpeed = 12.5f, Location = "Home, \"A\"",
+                StartTime = new DateTime(2026, 3, 1, 7, 0, 0), EndTime = new DateTime(2026, 3, 1, 7, 30, 0),
+                EndLocation = new GpsLocation { Lat = 50.1, Lon = 14.4 }
+            };
+
+            Assert.Contains("Distance (km)", TriplogService.GetExportFileHeader(UnitSystem.Metric));
+            Assert.Equal("7,2026-03-01 07:00:00,2026-03-01 07:30:00,\"Home, \"\"A\"\"\",\"50.100000 14.400000\",16.09,90.0,45.0",
+                TriplogService.GetTripLogExportLine(trip, UnitSystem.Metric));
+            Assert.EndsWith(",10.00,55.9,28.0", TriplogService.GetTripLogExportLine(trip, UnitSystem.Imperial));
+        }
+
+        [Fact]
+        public void PlacesAreKeptInSettingsWithOneHomeAndOneWork()
+        {
+            var places = new PlaceDataManager(application);
+            places.AddPlace("home-1", "Old home", PlaceType.Home);
+            places.AddPlace("work-1", "Office", PlaceType.Work);
+            places.AddPlace("home-2", "New home", PlaceType.Home);
+            places.AddPlace("fav-1", "Shop", PlaceType.Favorite);
+            places.AddPlace("", "No id", PlaceType.Favorite);
+            places.SavePlaces();
+
+            var read = new PlaceDataManager(application).GetPlaces();
+
+            Assert.Equal(new[] { "home-2", "work-1", "fav-1" }, read.Select(p => p.PlaceId));
+            Assert.Equal("New home", read[0].Name);
+            Assert.Equal(PlaceType.Favorite, read[2].Type);
+        }
+
+        [Fact]
+        public void WidgetUpdateReachesTheProviderWhichSetsUpItsViews()
+        {
+            var update = new Intent(AppWidgetManager.ActionAppwidgetUpdate);
+            update.PutExtra(AppWidgetManager.ExtraAppwidgetIds, new[] { 41 });
+
+            application.SendBroadcast(update);
+
+            Assert.Contains(41, AppWidgetManager.GetInstance(application).GetAppWidgetIds(null));
+            Assert.Empty(AppWidgetManager.Rows[41]);
+        }
+
+        [Fact]
+        public void TrackingEventReachesEveryAgentEvenPastAFailingOne()
+        {
+            var first = DispatchProxyAgent.Create();
+            var failing = DispatchProxyAgent.Create(fail: true);
+            var last = DispatchProxyAgent.Create();
+            var log = new Tests.Common.FakeLog();
+            var tracking = new EventTrackingService(new List<IEventTrackingAgent> { first, failing, last }, log);
+
+            tracking.SetScreen(AppScreen.TriplogList);
+            tracking.MenuItemClicked(MainMenuItem.Help);
+
+            foreach (var agent in new[] { first, last })
+                Assert.Equal(new[] { "SetScreen(TriplogList)", "MenuItemClicked(Help)" }, ((DispatchProxyAgent)(object)agent).Calls);
+            Assert.Equal(2, log.Errors.Count);
+        }
+    }
+
+    /// <summary>An event-tracking agent that records the calls it gets, or fails on each.</summary>
+    public class DispatchProxyAgent : System.Reflection.DispatchProxy
+    {
+        public readonly List<string> Calls = new List<string>();
+        private bool fail;
+
+        public static IEventTrackingAgent Create(bool fail = false)
+        {
+            var agent = Create<IEventTrackingAgent, DispatchProxyAgent>();
+            ((DispatchProxyAgent)(object)agent).fail = fail;
+            return agent;
+        }
+
+        protected override object Invoke(System.Reflection.MethodInfo method, object[] args)
+        {
+            if (fail)
+                throw new InvalidOperationException("agent down");
+            Calls.Add(method.Name + "(" + string.Join(",", args) + ")");
+            return null;
+        }
+    }
+}
