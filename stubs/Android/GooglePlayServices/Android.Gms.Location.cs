@@ -192,12 +192,12 @@ namespace Android.Gms.Location.Places
 		}
 	}
 
-	/// <summary>Autocomplete predictions; Get gives a prediction as a plain Java object, as the binding does.</summary>
-	public class AutocompletePredictionBuffer : Java.Lang.Object
+	/// <summary>Results of a Places query; Get gives an item as a plain Java object, as the binding does.</summary>
+	public abstract class AbstractDataBuffer : Java.Lang.Object
 	{
 		private readonly List<Java.Lang.Object> items;
 
-		internal AutocompletePredictionBuffer(Statuses status, List<Java.Lang.Object> items)
+		internal AbstractDataBuffer(Statuses status, List<Java.Lang.Object> items)
 		{
 			Status = status;
 			this.items = items;
@@ -221,32 +221,17 @@ namespace Android.Gms.Location.Places
 		}
 	}
 
-	/// <summary>Places; Get gives a place as a plain Java object, as the binding does.</summary>
-	public class PlaceBuffer : Java.Lang.Object
+	public class AutocompletePredictionBuffer : AbstractDataBuffer
 	{
-		private readonly List<Java.Lang.Object> items;
-
-		internal PlaceBuffer(Statuses status, List<Java.Lang.Object> items)
+		internal AutocompletePredictionBuffer(Statuses status, List<Java.Lang.Object> items) : base(status, items)
 		{
-			Status = status;
-			this.items = items;
 		}
+	}
 
-		public Statuses Status { get; }
-
-		public int Count
+	public class PlaceBuffer : AbstractDataBuffer
+	{
+		internal PlaceBuffer(Statuses status, List<Java.Lang.Object> items) : base(status, items)
 		{
-			get { return items.Count; }
-		}
-
-		public Java.Lang.Object Get(int position)
-		{
-			return items[position];
-		}
-
-		public void Release()
-		{
-			items.Clear();
 		}
 	}
 
