@@ -67,7 +67,7 @@ namespace SpeedcamApp.Fragments
                 MainActivity.OnDashboardSelected += OnDashboardSelected;
                 MainActivity.InAppPurchaseManager.ProductPurchased += OnProductPurchased;
             }
-            // Premium state is computed before the replay below, because the INFO branch of
+            // Premium state is computed before the replay below, because the None branch of
             // OnStatusMessageChanged depends on it.
             SetPremiumStatus();
             // Replays the last known message so the bar is correct right after resuming without
@@ -127,7 +127,7 @@ namespace SpeedcamApp.Fragments
         }
 
         /// <summary>
-        /// A null argument is treated as a plain INFO message, so the bar still reflects
+        /// A null argument is treated as a plain None message, so the bar still reflects
         /// premium-expiry state when no service message exists yet.
         /// </summary>
         private void OnStatusMessageChanged(StatusMessageChangeEventArgs o)
@@ -145,10 +145,10 @@ namespace SpeedcamApp.Fragments
                     if (!inRadarMode)
                     {
 
-                        // INFO shows nothing unless premium has expired, in which case a red
-                        // expiry notice takes the bar. STATUS and WARNING are orange, ERROR is
-                        // red. EXLICIT shows MessageLangKey as literal text instead of looking it
-                        // up as a language key.
+                        // None shows nothing unless premium has expired, in which case a red
+                        // expiry notice takes the bar. WarningDisabled and MockLocation are
+                        // orange, GPSInaccurate is red. EXLICIT shows MessageLangKey as literal
+                        // text instead of looking it up as a language key.
                         switch (o.Type)
                         {
                             case StatusMessageType.None:

@@ -568,7 +568,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
                 DisplayPremiumFragmentIcon(true);
                 return;
             }
-            // Any status message other than NORMAL or GPS_INEXISTENT that carries an icon takes
+            // Any status message other than None or GPSDisabled that carries an icon takes
             // over the info slot. Otherwise the current speedcam or zone alert is shown again.
             if (e.Type != StatusMessageType.GPSDisabled && e.Type != StatusMessageType.None)
             {

@@ -65,8 +65,8 @@ namespace SpeedcamApp.AndroidComponents.Settings
             // that matches the current mode stays visible.
             this.SetSpeedAlertPicker(userSettingsManager.SpeedAlertState == SpeedAlertState.Fixed);
 
-            // Both limit modes share one slider entry: SpeedLimit33 edits an absolute amount and
-            // SpeedLimit25 edits a percentage.
+            // Both limit modes share one slider entry: RealFixedDiff edits an absolute amount and
+            // RealPercentualDiff edits a percentage.
             this.SetSpeedLimitSlider(premiumActive && (userSettingsManager.SpeedAlertState == SpeedAlertState.RealPercentualDiff
                                          || userSettingsManager.SpeedAlertState == SpeedAlertState.RealFixedDiff));
         }
@@ -151,7 +151,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
 
                 var userSettingsManager = ((BaseActivity)Activity).UserSettingsManager;
                     
-                // SpeedLimit33 shows an amount with a unit, for example "10 km/h". Any other limit
+                // RealFixedDiff shows an amount with a unit, for example "10 km/h". Any other limit
                 // mode shows a percentage, for example "15 %".
                 if (userSettingsManager.SpeedAlertState == SpeedAlertState.RealFixedDiff)
                 {
