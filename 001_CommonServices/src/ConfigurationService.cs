@@ -4,8 +4,8 @@ using Model;
 namespace CommonServices
 {
 	/// <summary>
-	/// The tuning values of the services, kept as the server's SpeedcamConfigResult. Until the
-	/// server sends one, the app's defaults apply.
+	/// The tuning values of the services: the app's defaults, kept in the shape of the server's
+	/// SpeedcamConfigResult.
 	/// </summary>
 	public class ConfigurationService : IConfigurationService
 	{

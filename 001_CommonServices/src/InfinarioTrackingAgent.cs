@@ -454,7 +454,7 @@ namespace CommonServices
 		}
 
         /// <summary>
-        /// The 1-year, 2-year and 5-year subscriptions all map to PremiumTime1Year, and any unknown
+        /// The 1-year, 2-year and 5-year subscriptions all map to Year, and any unknown
         /// ID, including null, maps to PremiumCity.
         /// </summary>
         private PremiumProductType ConvertStringToPremiumProductType(string productId)

@@ -58,7 +58,7 @@ namespace CommonServices
                 #endregion
 
                 #region CheckResponse
-                // Any result other than SUCCESS is logged and turned into null rather than partial
+                // Any result other than Ok is logged and turned into null rather than partial
                 // data.
                 if (response.result != ResultCode.Ok)
                 {

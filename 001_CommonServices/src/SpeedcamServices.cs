@@ -30,8 +30,8 @@ namespace CommonServices
 		{
 			get
 			{
-				// Size classes by camera count: 1 is Is, 2-9 Any, 10-19 Ten, 20 or more Twenty. An
-				// empty collection falls through to Twenty.
+				// Size classes by camera count: 1 is Cam, 2-9 ClusterSmall, 10-19 ClusterMedium, 20 or
+				// more ClusterLarge. An empty collection falls through to ClusterLarge.
 				if (this.Speedcams.Count == 1)
 				{
 					return MapPinClusterType.Cam;

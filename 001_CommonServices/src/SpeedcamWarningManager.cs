@@ -683,10 +683,6 @@ namespace CommonServices {
 				}
 			}
 
-			if (currentLocation.HasBearing) {
-				report.Angle = Convert.ToInt16(currentLocation.Bearing);
-			}
-
 			// Only these types are also stored as personal cameras, before the online call, so
 			// they warn even when sending fails.
 			if (type == SpeedcamTypeEnum.SpeedCamera || type == SpeedcamTypeEnum.RedLightCamera || type == SpeedcamTypeEnum.CopsPlace) {

@@ -5,6 +5,7 @@ using System.Linq;
 using Contracts;
 using Model;
 using SQLite;
+using Utils;
 
 namespace CommonServices
 {
@@ -94,7 +95,7 @@ namespace CommonServices
 				}
 				if (lastLocation != null)
 				{
-					log.Distance += DistanceBetween(lastLocation, location);
+					log.Distance += GeoUtils.DistanceBetweenPlaces(lastLocation.Lon, lastLocation.Lat, location.Lon, location.Lat);
 				}
 				log.EndLat = location.Lat;
 				log.EndLon = location.Lon;
@@ -214,7 +215,7 @@ namespace CommonServices
 		{
 			bool imperial = unitSystem == UnitSystem.Imperial;
 			double distance = tripLog.Distance / (imperial ? 1609.344 : 1000.0);
-			double speedFactor = imperial ? 2.2369363 : 3.6;
+			Func<float, double> speed = x => imperial ? UnitConversionUtils.MsToMpH(x, false) : UnitConversionUtils.MsToKmH(x, false);
 			return string.Join(",", new[]
 			{
 				tripLog.Id.ToString(CultureInfo.InvariantCulture),
@@ -223,30 +224,19 @@ namespace CommonServices
 				Quote(string.IsNullOrEmpty(tripLog.Location) ? Position(tripLog.StartLocation) : tripLog.Location),
 				Quote(string.IsNullOrEmpty(tripLog.Destination) ? Position(tripLog.EndLocation) : tripLog.Destination),
 				distance.ToString("0.00", CultureInfo.InvariantCulture),
-				(tripLog.MaxSpeed * speedFactor).ToString("0.0", CultureInfo.InvariantCulture),
-				(tripLog.AvgSpeed * speedFactor).ToString("0.0", CultureInfo.InvariantCulture)
+				speed(tripLog.MaxSpeed).ToString("0.0", CultureInfo.InvariantCulture),
+				speed(tripLog.AvgSpeed).ToString("0.0", CultureInfo.InvariantCulture)
 			});
 		}
 
 		private static string Position(GpsLocation location)
 		{
-			return string.Format(CultureInfo.InvariantCulture, "{0:0.000000} {1:0.000000}", location.Lat, location.Lon);
+			return GeoUtils.FormatLatitude(location.Lat) + " " + GeoUtils.FormatLongitude(location.Lon);
 		}
 
 		private static string Quote(string text)
 		{
 			return "\"" + text.Replace("\"", "\"\"") + "\"";
-		}
-
-		/// <summary>
-		/// Great-circle distance in metres.
-		/// </summary>
-		private static double DistanceBetween(GpsLocation from, GpsLocation to)
-		{
-			double lat1 = from.Lat * Math.PI / 180, lat2 = to.Lat * Math.PI / 180;
-			double dLat = lat2 - lat1, dLon = (to.Lon - from.Lon) * Math.PI / 180;
-			double a = Math.Pow(Math.Sin(dLat / 2), 2) + Math.Cos(lat1) * Math.Cos(lat2) * Math.Pow(Math.Sin(dLon / 2), 2);
-			return 2 * 6371000 * Math.Asin(Math.Sqrt(a));
 		}
 
 		private static TripLog ToTripLog(TRIPLOG x)

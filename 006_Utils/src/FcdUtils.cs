@@ -118,7 +118,7 @@ namespace Utils
 		}
 
 		/// <summary>
-		/// The wire codes are not in enum order: Wifi is 0, Offline is 1, Cellular is 2, and any
+		/// The wire codes are not in enum order: Wifi is 0, Offline is 1, MobileNetwork is 2, and any
 		/// other value is 3.
 		/// </summary>
 		public static byte ConvertNetworkType(NetworkTypeEnum networkType)

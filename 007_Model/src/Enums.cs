@@ -61,7 +61,7 @@ namespace Model
         Accident = 104,
         /// <summary>Speed camera on a traffic-monitoring mast.</summary>
         SpeedcamOnTraffic = 105,
-        /// <summary>Red-light camera that also measures speed (a caller pairs it with RedLight).</summary>
+        /// <summary>Red-light camera that also measures speed (a caller pairs it with RedLightCamera).</summary>
         RedLightSpeedcam = 106,
         /// <summary>Speed camera of unknown kind.</summary>
         UnknownSpeedcam = 107,
@@ -91,7 +91,7 @@ namespace Model
         MovingPoliceMan = 119,
         /// <summary>Traffic-signal camera.</summary>
         TrafficSignal = 120,
-        /// <summary>Light and speed camera (a caller pairs it with TrafficLightSpeed).</summary>
+        /// <summary>Light and speed camera (a caller pairs it with SpeedRedLightCamera).</summary>
         LightSpeed = 121,
         /// <summary>Temporary fixed camera.</summary>
         TEMPORARY_FIXED = 122,

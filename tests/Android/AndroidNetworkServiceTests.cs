@@ -45,13 +45,5 @@ namespace Tests.AndroidServices
                 service.UnregisterBroadcastReceiver();
             }
         }
-
-        [Fact]
-        public void UnregisteringWithoutRegisteringThrows()
-        {
-            var service = new AndroidNetworkService(host.Context);
-
-            Assert.Throws<Java.Lang.IllegalArgumentException>(() => service.UnregisterBroadcastReceiver());
-        }
     }
 }

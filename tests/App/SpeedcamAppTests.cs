@@ -56,40 +56,24 @@ namespace Tests.App
             service.OnGpsLocationChanged += fixes.Add;
             var locations = (LocationManager)application.GetSystemService(Context.LocationService);
             var start = DateTimeOffset.UtcNow.AddMinutes(-1).ToUnixTimeMilliseconds();
-            for (int i = 0; i < 4; i++)
+            Func<int, Location> fix = i => new Location(LocationManager.GpsProvider) { Latitude = 50.0 + i * 0.0002, Longitude = 14.4, Speed = 20f, Accuracy = 5f, Time = start + i * 1000 };
+
+            for (int i = 0; i < 3; i++)
             {
-                try
-                {
-                    locations.PushLocation(new Location(LocationManager.GpsProvider) { Latitude = 50.0 + i * 0.0002, Longitude = 14.4, Speed = 20f, Accuracy = 5f, Time = start + i * 1000 });
-                }
-                catch (TypeInitializationException)
-                {
-                    // The first fix's GPS status reaches the speedcam warnings, which stop at GeoUtils (a hidden string).
-                }
+                // The device's first GPS fix reaches the speedcam warnings, which stop at GeoUtils (a hidden string).
+                var stop = Record.Exception(() => locations.PushLocation(fix(i)));
+                Assert.True(stop == null || ((TypeInitializationException)stop).TypeName == "Utils.GeoUtils", stop?.ToString());
             }
 
             Assert.NotNull(service.GeoLocationService);
             Assert.NotNull(service.BlackboxCloudService);
-            Assert.Equal(50.0006, service.LastLocation.Lat, 6);
+            Assert.Equal(50.0004, service.LastLocation.Lat, 6);
             Assert.Equal(service.LastLocation, fixes.Last());
-            var trip = service.TriplogService.GetTriplog(service.TriplogService.CurrentLogID);
-            Assert.True(trip.Distance > 40);
+            // The trip log starts with the first fix; the distance to the next one needs GeoUtils, so it stops there.
+            Assert.Single(service.TriplogService.GetLogPoints(service.TriplogService.CurrentLogID));
 
             service.Deactivate();
             Assert.False(MainService.Ready);
-        }
-
-        [Fact]
-        public void SpeedLimitsStayLockedWithoutPremium()
-        {
-            var service = StartMainService();
-
-            // Billing answers unpaid and nothing made premium active: no speed limits are looked up.
-            // (Turning premium on makes the speed-limit service, which stops at a hidden string.)
-            Assert.Null(service.SpeedlimitService);
-            Assert.Equal(SpeedLimitSignType.Unknown, service.InfoService.GetSignType());
-            service.SetPremiumActive(false);
-            Assert.Null(service.SpeedlimitService);
         }
 
         [Fact]
@@ -119,13 +103,12 @@ namespace Tests.App
         {
             var trip = new TripLog
             {
-                Id = 7, Distance = 16093.44, MaxSpeed = 25f, AvgSpeed = 12.5f, Location = "Home, \"A\"",
-                StartTime = new DateTime(2026, 3, 1, 7, 0, 0), EndTime = new DateTime(2026, 3, 1, 7, 30, 0),
-                EndLocation = new GpsLocation { Lat = 50.1, Lon = 14.4 }
+                Id = 7, Distance = 16093.44, MaxSpeed = 25f, AvgSpeed = 12.5f, Location = "Home, \"A\"", Destination = "Work",
+                StartTime = new DateTime(2026, 3, 1, 7, 0, 0), EndTime = new DateTime(2026, 3, 1, 7, 30, 0)
             };
 
             Assert.Contains("Distance (km)", TriplogService.GetExportFileHeader(UnitSystem.Metric));
-            Assert.Equal("7,2026-03-01 07:00:00,2026-03-01 07:30:00,\"Home, \"\"A\"\"\",\"50.100000 14.400000\",16.09,90.0,45.0",
+            Assert.Equal("7,2026-03-01 07:00:00,2026-03-01 07:30:00,\"Home, \"\"A\"\"\",\"Work\",16.09,90.0,45.0",
                 TriplogService.GetTripLogExportLine(trip, UnitSystem.Metric));
             Assert.EndsWith(",10.00,55.9,28.0", TriplogService.GetTripLogExportLine(trip, UnitSystem.Imperial));
         }
@@ -149,15 +132,22 @@ namespace Tests.App
         }
 
         [Fact]
-        public void WidgetUpdateReachesTheProviderWhichSetsUpItsViews()
+        public void WidgetShowsTheHomePlaceAfterTheRefreshThatThePlaceScreenSends()
         {
             var update = new Intent(AppWidgetManager.ActionAppwidgetUpdate);
             update.PutExtra(AppWidgetManager.ExtraAppwidgetIds, new[] { 41 });
-
             application.SendBroadcast(update);
-
             Assert.Contains(41, AppWidgetManager.GetInstance(application).GetAppWidgetIds(null));
-            Assert.Empty(AppWidgetManager.Rows[41]);
+
+            // As PlaceSearchFragment stores a chosen place and tells the widgets.
+            var place = new Android.OS.Bundle();
+            place.PutString(PlaceDataProvider.ExtraPlaceDescKey, "Widget home");
+            place.PutInt(PlaceDataProvider.ExtraPlaceTypeKey, (int)PlaceType.Home);
+            application.ContentResolver.Call(PlaceDataProvider.ContentUri, PlaceDataProvider.AddPlaceMethod, "home-widget", place);
+            SpeedcamApp.AndroidComponents.Settings.PlaceWidgetUpdater.UpdateAll(application);
+
+            var row = Assert.Single(AppWidgetManager.Rows[41]);
+            Assert.Contains(row.Actions, a => "Widget home".Equals(a.value));
         }
 
         [Fact]

@@ -10,12 +10,6 @@ namespace A {
         [Newtonsoft.Json.JsonPropertyAttribute("address_components")]
         public Component[] AddressComponents { get; set; }
         
-        /// <summary>
-        ///    <para> Whole address on one line</para>
-        /// </summary>
-        [Newtonsoft.Json.JsonPropertyAttribute("formatted_address")]
-        public string FormattedAddress { get; set; }
-        
         internal class Component {
             [Newtonsoft.Json.JsonPropertyAttribute("long_name")]
             public string LongName { get; set; }

@@ -1,4 +1,3 @@
-using System;
 using Model;
 using Model.EventTracking;
 using PremiumProductType = Model.EventTracking.PremiumProductType;
@@ -10,18 +9,13 @@ namespace Contracts
 	/// </summary>
 	public interface IEventTrackingAgent
 	{
-		void StartSession(object context);
 		void EndSession(object context);
-		void KeepSessionAlive();
 		void SetScreen(AppScreen screenName);
-		void LogStartupTime(long miliseconds);
 		void LockedFeatureClicked(AppScreen screen, PremiumFeature type);
-		void TutorialFinished(bool emailProvided);
 		void SpeedcamWarningShow(SpeedcamTypeEnum speedcamType, SpeedcamOrigin speedcamOrigin);
 		void SpeedcamWarningUserAction(SpeedcamWarningUserAction action);
 		void Report(SpeedcamTypeEnum reportType);
 		void ExitFromApp();
-		void ExitFromTaskManager();
 		void SoundSettingsChanged(bool soundsEnabled);
 		void ManualSpeedalertChanged(string speedalertValue);
 		void UnitsystemChanged(UnitSystem newUnitSystem);
@@ -36,7 +30,6 @@ namespace Contracts
 		void BlackboxSnapshotNotSupported();
 		void BlackboxCameraError();
 		void MapInitialized(string zoom, string mode);
-		void SpeedlimitUnavailable(string reason);
 		void TriplogExported(int triplogsCount);
 		void MenuOpened();
 		void MenuItemClicked(MainMenuItem action);
@@ -44,15 +37,10 @@ namespace Contracts
 		void PremiumProductPurchased(string productId, double priceAmount, string priceCurrency);
 		void PremiumProductPurchaseCancelledByUser(string productId);
 		void PremiumProductPurchaseFailed(string productId);
-		void OverlayUnderlayingAppChanged(string topActivity);
-		void Exception(Exception ex, string message);
 		void TrialExtend(bool emailProvided);
 		void TrialGoPremium();
-		void DailyAlertSet(string alertName);
-		void DailyAlertRemoved(string alertName);
 		void DailyAlertNotificationShown();
 		void DailyAlertNotificationOpened();
-		void OfflineSpeedcamsDatabaseUpdated();
 		void HelpQuestionClicked(string questionId);
 	}
 }

@@ -37,19 +37,9 @@ namespace CommonServices.EventTracking
 			}
 		}
 
-		public void StartSession(object context)
-		{
-			Send(agent => agent.StartSession(context));
-		}
-
 		public void EndSession(object context)
 		{
 			Send(agent => agent.EndSession(context));
-		}
-
-		public void KeepSessionAlive()
-		{
-			Send(agent => agent.KeepSessionAlive());
 		}
 
 		public void SetScreen(AppScreen screenName)
@@ -57,19 +47,9 @@ namespace CommonServices.EventTracking
 			Send(agent => agent.SetScreen(screenName));
 		}
 
-		public void LogStartupTime(long miliseconds)
-		{
-			Send(agent => agent.LogStartupTime(miliseconds));
-		}
-
 		public void LockedFeatureClicked(AppScreen screen, PremiumFeature type)
 		{
 			Send(agent => agent.LockedFeatureClicked(screen, type));
-		}
-
-		public void TutorialFinished(bool emailProvided)
-		{
-			Send(agent => agent.TutorialFinished(emailProvided));
 		}
 
 		public void SpeedcamWarningShow(SpeedcamTypeEnum speedcamType, SpeedcamOrigin speedcamOrigin)
@@ -90,11 +70,6 @@ namespace CommonServices.EventTracking
 		public void ExitFromApp()
 		{
 			Send(agent => agent.ExitFromApp());
-		}
-
-		public void ExitFromTaskManager()
-		{
-			Send(agent => agent.ExitFromTaskManager());
 		}
 
 		public void SoundSettingsChanged(bool soundsEnabled)
@@ -167,11 +142,6 @@ namespace CommonServices.EventTracking
 			Send(agent => agent.MapInitialized(zoom, mode));
 		}
 
-		public void SpeedlimitUnavailable(string reason)
-		{
-			Send(agent => agent.SpeedlimitUnavailable(reason));
-		}
-
 		public void TriplogExported(int triplogsCount)
 		{
 			Send(agent => agent.TriplogExported(triplogsCount));
@@ -207,16 +177,6 @@ namespace CommonServices.EventTracking
 			Send(agent => agent.PremiumProductPurchaseFailed(productId));
 		}
 
-		public void OverlayUnderlayingAppChanged(string topActivity)
-		{
-			Send(agent => agent.OverlayUnderlayingAppChanged(topActivity));
-		}
-
-		public void Exception(Exception ex, string message)
-		{
-			Send(agent => agent.Exception(ex, message));
-		}
-
 		public void TrialExtend(bool emailProvided)
 		{
 			Send(agent => agent.TrialExtend(emailProvided));
@@ -227,16 +187,6 @@ namespace CommonServices.EventTracking
 			Send(agent => agent.TrialGoPremium());
 		}
 
-		public void DailyAlertSet(string alertName)
-		{
-			Send(agent => agent.DailyAlertSet(alertName));
-		}
-
-		public void DailyAlertRemoved(string alertName)
-		{
-			Send(agent => agent.DailyAlertRemoved(alertName));
-		}
-
 		public void DailyAlertNotificationShown()
 		{
 			Send(agent => agent.DailyAlertNotificationShown());
@@ -245,11 +195,6 @@ namespace CommonServices.EventTracking
 		public void DailyAlertNotificationOpened()
 		{
 			Send(agent => agent.DailyAlertNotificationOpened());
-		}
-
-		public void OfflineSpeedcamsDatabaseUpdated()
-		{
-			Send(agent => agent.OfflineSpeedcamsDatabaseUpdated());
 		}
 
 		public void HelpQuestionClicked(string questionId)

@@ -102,7 +102,7 @@ namespace SpeedcamApp.Activities
         /// <summary>
         /// Blocks like OnTrial until the premium state is known.
         /// </summary>
-        internal bool IsPremium
+        internal bool IsPremiumUser
         {
             get { return _inAppPurchaseManager.IsPremiumAsync().Result; }
         }

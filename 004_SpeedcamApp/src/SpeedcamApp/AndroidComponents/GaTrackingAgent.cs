@@ -10,9 +10,11 @@ using CommonServices;
 using Model;
 using Model.EventTracking;
 using Java.Lang;
+using System.Reflection.Emit;
 using Utils;
 using System.Collections;
 using Exception = System.Exception;
+using EventBuilder = Android.Gms.Analytics.HitBuilders.EventBuilder;
 
 namespace SpeedcamApp.AndroidComponents
 {

@@ -110,7 +110,6 @@ namespace SpeedcamApp.AndroidComponents
             GeoLocationService.OnGpsLocationChanged += HandleGpsLocationChanged;
             GeocoderService = new AndroidGeocoderService(this);
 
-            // The services take each fix in the order they are made: the trip log first.
             TriplogService = new TriplogService(LoggingService, GeoLocationService, new AndroidTriplogSQLiteHelper());
             SpeedcamManager = new SpeedcamManager(LoggingService, NetworkService, deviceInfo, userSettings, new AndroidSpeedcamsSQLiteHelper());
             SpeedcamWarningManager = new SpeedcamWarningManager(SpeedcamManager, configuration, LoggingService, GeoLocationService, GeocoderService, NetworkService, deviceInfo, userSettings);
@@ -125,13 +124,14 @@ namespace SpeedcamApp.AndroidComponents
 
             soundManager = new SoundManager(this, userSettings);
             VoiceManager = new VoiceManager(this, soundManager) { Enabled = userSettings.TtsEnabled };
+            if (userSettings.TtsEnabled)
+                VoiceManager.SetupTts(userSettings.TtsEngine, userSettings.TtsLanguage);
             CrashDetector = new AndroidCrashDetector(this);
             BlackboxVideoRecorder = new AndroidVideoRecorder(this, FileStorage, GeoLocationService, userSettings, CrashDetector, InfoService);
             BlackboxCloudService = new BlackboxCloudService(BlackboxVideoRecorder, userSettings, deviceInfo, LoggingService);
-            overlayManager = new SpeedcamOverlayManager(this, userSettings);
+            overlayManager = new SpeedcamOverlayManager(this, userSettings) { UnitSystem = userSettings.UnitSystem };
 
             WireServiceEvents();
-            GeoLocationService.EnableLocationUpdates();
 
             Ready = true;
             SendBroadcast(new Intent(TheAppServicesStartedAction));
@@ -188,7 +188,7 @@ namespace SpeedcamApp.AndroidComponents
                     PlaySound(Resource.Raw.camwarning);
                     Speak(GetWarningTextId(speedcam.Speedcam.Type));
                 }
-                if (!activityVisible && userSettings.OverlayShowWarnings)
+                if (!activityVisible && userSettings.OverlayEnabledForOtherApps && userSettings.OverlayShowWarnings)
                     overlayManager.ShowSpeedcamWarning(speedcam, location);
                 OnSpeedcamAlerted?.Invoke(speedcam, location);
             };
@@ -224,7 +224,7 @@ namespace SpeedcamApp.AndroidComponents
         {
             SpeedlimitService.OnSpeedlimitChange += (speedLimit, signType) =>
             {
-                if (!activityVisible && userSettings.OverlayShowSpeedlimits)
+                if (!activityVisible && userSettings.OverlayEnabledForOtherApps && userSettings.OverlayShowSpeedlimits)
                     overlayManager.ShowSpeedlimit(speedLimit, signType);
                 OnSpeedLimitChange?.Invoke(speedLimit, signType);
             };
@@ -293,7 +293,7 @@ namespace SpeedcamApp.AndroidComponents
         }
 
         /// <summary>
-        /// Speed limits run only while premium is active.
+        /// Speed limits run only while premium is active; without it the overlay shows the locked sign.
         /// </summary>
         public void SetPremiumActive(bool isActive)
         {
@@ -307,6 +307,7 @@ namespace SpeedcamApp.AndroidComponents
                 SpeedlimitService.StopService();
                 SpeedlimitService = null;
             }
+            overlayManager.SpeedlimitLock = !isActive;
             SpeedcamWarningManager.SetSpeedLimitService(SpeedlimitService);
             InfoService.SetSpeedLimitService(SpeedlimitService);
         }
@@ -329,10 +330,12 @@ namespace SpeedcamApp.AndroidComponents
                 using (var client = new SpeedometerApiHttpClient(deviceInfo.DeviceUserAgent, false))
                 {
                     bool sent = true;
+                    // DailyAlertsGcmService answers WorkToHomeId with home to work and HomeToWorkId
+                    // with work to home, so each id is registered for that direction.
                     if (userSettings.HomeToWorkAlertEnabed)
-                        sent &= await client.UpdateRouteAlertProfile(GetRouteAlertQuery(DailyAlertsGcmService.HomeToWorkId, home, work, userSettings.HomeToWorkAlertTime));
+                        sent &= await client.UpdateRouteAlertProfile(GetRouteAlertQuery(DailyAlertsGcmService.WorkToHomeId, home, work, userSettings.HomeToWorkAlertTime));
                     if (userSettings.WorkToHomeAlertEnabed)
-                        sent &= await client.UpdateRouteAlertProfile(GetRouteAlertQuery(DailyAlertsGcmService.WorkToHomeId, work, home, userSettings.WorkToHomeAlertTime));
+                        sent &= await client.UpdateRouteAlertProfile(GetRouteAlertQuery(DailyAlertsGcmService.HomeToWorkId, work, home, userSettings.WorkToHomeAlertTime));
                     userSettings.RouteAlertsDataSent = sent;
                 }
             }
@@ -373,12 +376,13 @@ namespace SpeedcamApp.AndroidComponents
         public void ActivityPaused()
         {
             activityVisible = false;
+            overlayManager.UnitSystem = userSettings.UnitSystem;
             if (userSettings.OverlayEnabledForOtherApps && userSettings.OverlayShowSpeed)
                 overlayManager.ShowSpeedOverlay();
         }
 
         /// <summary>
-        /// Stops the services: GPS, network watch, overlay, voice and the service itself.
+        /// Stops the services: GPS, network watch, overlay, voice, sound and the service itself.
         /// </summary>
         public void Deactivate()
         {
@@ -390,6 +394,7 @@ namespace SpeedcamApp.AndroidComponents
             SpeedlimitService?.StopService();
             overlayManager.StopAllOverlays();
             VoiceManager.Shutdown();
+            soundManager.Deactivate();
             StopSelf();
         }
     }

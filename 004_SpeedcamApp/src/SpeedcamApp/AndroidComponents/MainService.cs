@@ -102,7 +102,7 @@ namespace SpeedcamApp.AndroidComponents
                 holder.TextViewDistance.Text = UnitConversionUtils.FormatDistance(entry.Distance, settings.UnitSystem).ToString();
 
 
-                // SectionControlStart gets the danger glyph. Any type not listed here falls
+                // ZoneSpeedCamera gets the danger glyph. Any type not listed here falls
                 // through to the police glyph.
                 switch (entry.Speedcam.Type)
                 {

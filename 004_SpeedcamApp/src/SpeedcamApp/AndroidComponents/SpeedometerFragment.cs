@@ -229,7 +229,7 @@ namespace SpeedcamApp.AndroidComponents
 
         protected void InitLayout()
         {
-            var isPremium = ((MainActivity)Activity).IsPremium;
+            var isPremium = ((MainActivity)Activity).IsPremiumUser;
 
             if (isPremium)
             {
@@ -274,7 +274,7 @@ namespace SpeedcamApp.AndroidComponents
 
                             // Premium status is checked again because the user may have upgraded
                             // while the lookup ran.
-                            if (View != null && Activity != null && !((MainActivity)Activity).IsPremium)
+                            if (View != null && Activity != null && !((MainActivity)Activity).IsPremiumUser)
                                 View.Post(() => ShowHideUnlock(hidden));
 
                         }
@@ -389,7 +389,7 @@ namespace SpeedcamApp.AndroidComponents
 		#region private methods
         /// <summary>
         /// A speed of zero or below hides both signs. Otherwise City and CountryRoad show the blue
-        /// sign and NotInit shows the red one. Any other sign type leaves visibility unchanged.
+        /// sign and Unknown shows the red one. Any other sign type leaves visibility unchanged.
         /// </summary>
         private void ShowSpeedLimit(float speed, SpeedLimitSignType signType)
         {
@@ -510,7 +510,7 @@ namespace SpeedcamApp.AndroidComponents
 			// users.
 			if (MainService.Ready)
             {
-                if (((MainActivity)Activity).IsPremium)
+                if (((MainActivity)Activity).IsPremiumUser)
                 {
                     ShowSpeedLimit(MainService.Instance.InfoService.GetRealSpeedLimit(), MainService.Instance.InfoService.GetSignType());
                 }

@@ -4,19 +4,14 @@ using Android.Views;
 namespace SpeedcamApp
 {
     /// <summary>
-    /// Base of a warning entry drawn in a list: it keeps the inflater and list it belongs to, the
-    /// id of the warned item, and its distance and bearing difference, both the target values and
-    /// the values currently shown. Subclasses supply the icon, for the entry and for the overview.
+    /// Base of a warning entry drawn in a list: it keeps the id of the warned item, and its
+    /// distance and bearing difference, both the target values and the values currently shown.
+    /// Subclasses supply the icon, for the entry and for the overview.
     /// </summary>
     internal abstract class GeneralViewCombi
     {
-        protected readonly LayoutInflater Inflater;
-        protected readonly ViewGroup List;
-
         protected GeneralViewCombi(LayoutInflater inflater, ViewGroup list)
         {
-            Inflater = inflater;
-            List = list;
         }
 
         /// <summary>

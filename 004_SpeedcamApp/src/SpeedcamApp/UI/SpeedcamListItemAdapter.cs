@@ -4,19 +4,14 @@ using Android.Views;
 namespace SpeedcamApp
 {
     /// <summary>
-    /// Base of a camera entry drawn in a list: it keeps the inflater and parent view, the camera
-    /// id, and its distance and bearing difference, both the target values and the values
-    /// currently shown. Subclasses supply the icon, opaque or transparent.
+    /// Base of a camera entry drawn in a list: it keeps the camera id, and its distance and bearing
+    /// difference, both the target values and the values currently shown. Subclasses supply the
+    /// icon, opaque or transparent.
     /// </summary>
     internal abstract class SpeedcamListItemAdapter
     {
-        protected readonly LayoutInflater Inflater;
-        protected readonly ViewGroup Parent;
-
         protected SpeedcamListItemAdapter(LayoutInflater inflater, ViewGroup parent)
         {
-            Inflater = inflater;
-            Parent = parent;
         }
 
         /// <summary>

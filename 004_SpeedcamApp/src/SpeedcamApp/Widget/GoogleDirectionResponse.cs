@@ -110,9 +110,6 @@ namespace SpeedcamApp.Widget
         {
             [JsonProperty("value")]
             public long Value { get; set; }
-
-            [JsonProperty("text")]
-            public string Text { get; set; }
         }
     }
 }

@@ -189,7 +189,8 @@ namespace SpeedcamApp.Widget
         "android.appwidget.action.APPWIDGET_ENABLED",
         "android.appwidget.action.APPWIDGET_DISABLED",
         "android.appwidget.action.APPWIDGET_DELETED",
-        "com.cyradex.speedcamapp.widget.UPDATE_ACTION"
+        "com.cyradex.speedcamapp.widget.UPDATE_ACTION",
+        "com.cyradex.speedcamapp.widget.APPWIDGET_REFRESH"
     })]
     class SpeedcamappWidgetProvider : AppWidgetProvider
     {

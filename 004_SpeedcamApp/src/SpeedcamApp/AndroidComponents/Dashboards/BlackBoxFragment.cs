@@ -192,7 +192,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
         {
             // Free users get the prompt overlay and a record button that opens the premium screen;
             // only premium users get recording and clip saving.
-            if (((MainActivity) Activity).IsPremium)
+            if (((MainActivity) Activity).IsPremiumUser)
             {
                 using (var view = View.FindViewById(Resource.Id.viewJiggle))
                 {

@@ -338,8 +338,9 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
                 using (var bigCicleIM = View.FindViewById(Resource.Id.HUD_Speedlimit_Imperial))
                 {
                     // A limit of 0 or below means unknown, and both signs are hidden. In the
-                    // switch, only MPH sign types use the imperial sign, NONE uses the metric
-                    // circle, and any other sign type leaves the visibility as it was.
+                    // switch, only MPH_NO_DISTANCE_UNDER_SIGN and US use the imperial sign,
+                    // Unknown uses the metric circle, and any other sign type leaves the
+                    // visibility as it was.
                     if (speedLimit <= 0)
                     {
                         bigCircle.Visibility = ViewStates.Invisible;

@@ -28,7 +28,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
             if (mainActivity != null)
             {
                 // premiumActive stays false when the host is not a MainActivity.
-                premiumActive = mainActivity.IsPremium;
+                premiumActive = mainActivity.IsPremiumUser;
             }
 
             // Needed so OnOptionsItemSelected receives the Home/Up item.
@@ -45,7 +45,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
             {
                 // Read again on resume so a premium purchase made while the fragment was hidden
                 // shows up here.
-                premiumActive = mainActivity.IsPremium;
+                premiumActive = mainActivity.IsPremiumUser;
             }
         }
 

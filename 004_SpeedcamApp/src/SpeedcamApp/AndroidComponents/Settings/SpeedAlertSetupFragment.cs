@@ -185,7 +185,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
             }
             else if(preference.Key == Keys.UserSettings.SpeedAlertValue)
             {
-                SpeedlimitPickerDialog picker = new SpeedlimitPickerDialog(Activity, userSettingsManager.UnitSystem, userSettingsManager.SpeedAlertValue);
+                ResolutionPickerDialog picker = new ResolutionPickerDialog(Activity, userSettingsManager.UnitSystem, userSettingsManager.SpeedAlertValue);
 
                 picker.Show(FragmentManager, Keys.UserSettings.SpeedAlertValue);
             }

@@ -113,7 +113,7 @@ namespace SpeedcamApp.Fragments.Adapters
 			{
 				AdapterData.SelectionModeActive = false;
 				ActionHelper.FinishActionMode();
-				// Paired with BeginUpdate in OnResume, so the adapter stops updating while the tab
+				// Paired with RegisterEvents in OnResume, so the adapter stops updating while the tab
 				// is not visible.
 				AdapterData.UnregisterEvents();
 			}
@@ -129,7 +129,7 @@ namespace SpeedcamApp.Fragments.Adapters
 		public override void OnResume()
 		{
 			base.OnResume();
-			// Update runs before BeginUpdate so the new adapter exists before updating starts.
+			// Update runs before RegisterEvents so the new adapter exists before updating starts.
 			Update();
 			if (AdapterData != null)
 				AdapterData.RegisterEvents();
