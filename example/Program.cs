@@ -1,12 +1,15 @@
-// Plays the host's part: Android starts the app, delivers GPS fixes and broadcasts. Run with no
-// argument to start the app and drive, or with `boot`, `widget` or `push TEXT`.
+// Plays the host's part: Android starts the app, delivers GPS fixes, activity readings and
+// broadcasts. Run with no argument to start the app and drive, or with `boot`, `autostart`,
+// `widget` or `push TEXT`.
 using System;
 using System.Linq;
 using System.Reflection;
 using Android.App;
 using Android.Appwidget;
 using Android.Content;
+using Android.Gms.Location;
 using Android.Locations;
+using Android.Preferences;
 using SpeedcamApp.AndroidComponents;
 
 class Program
@@ -32,6 +35,9 @@ class Program
                 Step("BOOT_COMPLETED", () => application.SendBroadcast(new Intent(Intent.ActionBootCompleted)));
                 Console.WriteLine("  services running: " + string.Join(", ", RunningServices()));
                 break;
+            case "autostart":
+                Autostart(application);
+                break;
             case "widget":
                 // The user puts the widget on the home screen: the first one enables the provider.
                 Step("APPWIDGET_ENABLED", () => application.SendBroadcast(new Intent(AppWidgetManager.ActionAppwidgetEnabled)));
@@ -49,7 +55,7 @@ class Program
                 Step("GCM message", () => application.SendBroadcast(message));
                 break;
             default:
-                Console.WriteLine("usage: dotnet run --project example [boot | widget | push TEXT]");
+                Console.WriteLine("usage: dotnet run --project example [boot | autostart | widget | push TEXT]");
                 return 2;
         }
         return 0;
@@ -108,16 +114,59 @@ class Program
             Console.WriteLine(string.Format("  trip log {0}: {1:0} m, max {2:0.0} m/s, {3} points", log.Id, log.Distance, log.MaxSpeed, service.TriplogService.GetLogPoints(log.Id).Count()));
     }
 
-    static void Step(string what, Action action)
+    /// <summary>
+    /// The user turns autostart on, the phone boots, and the user walks to the car and drives off:
+    /// the host detects walking, then a vehicle.
+    /// </summary>
+    static void Autostart(Application application)
+    {
+        // The switch on the settings screen, which can't open here: the key UserSettingsManager.AutoStart reads.
+        PreferenceManager.GetDefaultSharedPreferences(application).Edit().PutBoolean("usersettings_autoStart", true).Commit();
+        Console.WriteLine("settings: autostart on");
+        Step("BOOT_COMPLETED", () => application.SendBroadcast(new Intent(Intent.ActionBootCompleted)));
+        Console.WriteLine("  services running: " + string.Join(", ", RunningServices()));
+        Console.WriteLine("  AutostartService started: " + AutostartService.IsReady() + ", armed: " + Armed());
+        for (int i = 1; i <= 3; i++)
+            Step("activity reading " + i + ": on foot 90%, still 10%", () => ActivityRecognition.PushActivities((DetectedActivity.OnFoot, 90), (DetectedActivity.Still, 10)));
+        Console.WriteLine("  armed: " + Armed() + ", app opened: " + MainService.Ready);
+        for (int i = 1; i <= 3 && !MainService.Ready; i++)
+        {
+            var stop = Step("activity reading " + (i + 3) + ": in vehicle 90%, still 10%", () => ActivityRecognition.PushActivities((DetectedActivity.InVehicle, 90), (DetectedActivity.Still, 10)));
+            if (stop != null)
+                Console.WriteLine("  car detected; opened: " + Opened(stop));
+        }
+        Console.WriteLine("  MainService ready: " + MainService.Ready);
+    }
+
+    /// <summary>The start and create calls of the app's components that a stop came through, outermost first.</summary>
+    static string Opened(Exception stop)
+    {
+        var calls = stop.StackTrace.Split('\n').Select(l => l.Trim())
+            .Where(l => l.StartsWith("at SpeedcamApp.") && (l.Contains(".TryStartApp(") || l.Contains(".OnCreate(")))
+            .Select(l => l.Substring(3, l.IndexOf('(') - 3).Split('.'))
+            .Select(parts => parts[parts.Length - 2] + "." + parts[parts.Length - 1]);
+        return string.Join(" -> ", calls.Reverse());
+    }
+
+    /// <summary>Whether the running AutostartService is armed to open the app.</summary>
+    static bool Armed()
+    {
+        var service = Services()[typeof(AutostartService)];
+        return service != null && (bool)typeof(AutostartService).GetField("_autostartActivated", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(service);
+    }
+
+    static Exception Step(string what, Action action)
     {
         Console.WriteLine(what);
         try
         {
             action();
+            return null;
         }
         catch (Exception ex)
         {
             Console.WriteLine("  stopped: " + Describe(ex));
+            return ex;
         }
     }
 
@@ -140,11 +189,15 @@ class Program
         return frame == null ? text : text + Environment.NewLine + "    " + frame;
     }
 
-    static string[] RunningServices()
+    static System.Collections.IDictionary Services()
     {
         var host = typeof(Application).Assembly.GetType("Android.App.Host");
         var field = host.GetField("runningServices", BindingFlags.NonPublic | BindingFlags.Static);
-        var services = (System.Collections.IDictionary)field.GetValue(null);
-        return services.Keys.Cast<Type>().Select(t => t.Name).ToArray();
+        return (System.Collections.IDictionary)field.GetValue(null);
+    }
+
+    static string[] RunningServices()
+    {
+        return Services().Keys.Cast<Type>().Select(t => t.Name).ToArray();
     }
 }

@@ -4,7 +4,9 @@ using System.Linq;
 using Android.App;
 using Android.Appwidget;
 using Android.Content;
+using Android.Gms.Location;
 using Android.Locations;
+using Android.Preferences;
 using CommonServices;
 using CommonServices.EventTracking;
 using Contracts;
@@ -38,6 +40,10 @@ namespace Tests.App
         {
             if (MainService.Ready)
                 MainService.Instance.Deactivate();
+            // What a boot started, and the autostart switch a test turned on.
+            application.StopService(new Intent(application, typeof(AutostartService)));
+            application.StopService(new Intent(application, typeof(AndroidFloatingCarDataService)));
+            PreferenceManager.GetDefaultSharedPreferences(application).Edit().PutBoolean("usersettings_autoStart", false).Commit();
             Application.Context = previous;
         }
 
@@ -146,6 +152,40 @@ namespace Tests.App
             Assert.Equal(new[] { "home-2", "work-1", "fav-1" }, read.Select(p => p.PlaceId));
             Assert.Equal("New home", read[0].Name);
             Assert.Equal(PlaceType.Favorite, read[2].Type);
+        }
+
+        /// <summary>The user turned autostart on, and the phone boots.</summary>
+        private void BootWithAutostart()
+        {
+            PreferenceManager.GetDefaultSharedPreferences(application).Edit().PutBoolean("usersettings_autoStart", true).Commit();
+            application.SendBroadcast(new Intent(Intent.ActionBootCompleted));
+            Assert.True(AutostartService.IsReady());
+        }
+
+        [Fact]
+        public void AfterBootThreeConfidentInVehicleReadingsOpenTheAppThroughSplash()
+        {
+            BootWithAutostart();
+            ActivityRecognition.PushActivities((DetectedActivity.InVehicle, 80), (DetectedActivity.Still, 20));
+            ActivityRecognition.PushActivities((DetectedActivity.InVehicle, 80), (DetectedActivity.Still, 20));
+            Assert.False(MainService.Ready);
+
+            // SplashActivity starts MainService, then opens MainActivity, which stops at the hidden font name.
+            var stop = Assert.Throws<TypeInitializationException>(() => ActivityRecognition.PushActivities((DetectedActivity.InVehicle, 80), (DetectedActivity.Still, 20)));
+
+            Assert.Contains("SplashActivity.OnCreate", stop.StackTrace);
+            Assert.True(MainService.Ready);
+        }
+
+        [Fact]
+        public void InVehicleReadingsAtTheConfidenceThresholdOpenNothing()
+        {
+            BootWithAutostart();
+
+            for (int i = 0; i < 10; i++)
+                ActivityRecognition.PushActivities((DetectedActivity.InVehicle, 75), (DetectedActivity.Still, 25));
+
+            Assert.False(MainService.Ready);
         }
 
         [Fact]

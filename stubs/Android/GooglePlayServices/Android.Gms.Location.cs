@@ -1,8 +1,10 @@
 // Stand-in for Google Play services Location and Places (Xamarin.GooglePlayServices.Location, .Places):
 // Android.Gms.Location and Android.Gms.Location.Places. The location settings check answers from the
-// stand-in device's GPS provider; activity recognition keeps its requests and detects nothing; the
-// stand-in has no Places backend, so a Places query answers a network error with no results.
+// stand-in device's GPS provider; activity recognition hands the activities the host detects to the
+// pending intents that asked for updates; the stand-in has no Places backend, so a Places query
+// answers a network error with no results.
 using System.Collections.Generic;
+using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.Gms.Common.Apis;
@@ -127,7 +129,7 @@ namespace Android.Gms.Location
 	/// <summary>A recognition result, carried by the intent of the pending intent that asked for updates.</summary>
 	public class ActivityRecognitionResult : Java.Lang.Object, IParcelable
 	{
-		private const string Extra = "com.google.android.location.internal.EXTRA_ACTIVITY_RESULT";
+		internal const string Extra = "com.google.android.location.internal.EXTRA_ACTIVITY_RESULT";
 
 		internal ActivityRecognitionResult(IList<DetectedActivity> probableActivities)
 		{
@@ -159,10 +161,28 @@ namespace Android.Gms.Location
 
 		public static IActivityRecognitionApi ActivityRecognitionApi { get; } = new Recognition();
 
-		/// <summary>Keeps the pending intents that asked for updates; the stand-in device detects no activity.</summary>
+		/// <summary>
+		/// The host's hook: the activities the device detects, each with its confidence (0 to 100).
+		/// Each pending intent that asked for updates is sent a result, most probable activity first.
+		/// </summary>
+		public static void PushActivities(params (int activityType, int confidence)[] activities)
+		{
+			var detected = activities.Select(a => new DetectedActivity(a.activityType, a.confidence)).OrderByDescending(a => a.Confidence).ToList();
+			((Recognition)ActivityRecognitionApi).Deliver(new ActivityRecognitionResult(detected));
+		}
+
+		/// <summary>Keeps the pending intents that asked for updates and sends each result with them.</summary>
 		private sealed class Recognition : Java.Lang.Object, IActivityRecognitionApi
 		{
 			private readonly List<PendingIntent> requests = new List<PendingIntent>();
+
+			internal void Deliver(ActivityRecognitionResult result)
+			{
+				List<PendingIntent> targets;
+				lock (requests) targets = new List<PendingIntent>(requests);
+				foreach (var request in targets)
+					request.Send(intent => intent.PutExtra(ActivityRecognitionResult.Extra, result));
+			}
 
 			public IPendingResult RequestActivityUpdates(IGoogleApiClient client, long detectionIntervalMillis, PendingIntent callbackIntent)
 			{
