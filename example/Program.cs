@@ -1,6 +1,6 @@
 // Plays the host's part: Android starts the app, delivers GPS fixes, activity readings and
 // broadcasts. Run with no argument to start the app and drive, or with `boot`, `autostart`,
-// `widget` or `push TEXT`.
+// `widget`, `push TEXT` or `update FILE`.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -10,6 +10,8 @@ using Android.Content;
 using Android.Gms.Location;
 using Android.Locations;
 using Android.Preferences;
+using AndroidServices;
+using CommonServices;
 using SpeedcamApp.AndroidComponents;
 
 class Program
@@ -54,8 +56,10 @@ class Program
                 message.PutExtra("message", string.Join(" ", args.Skip(1)));
                 Step("GCM message", () => application.SendBroadcast(message));
                 break;
+            case "update" when args.Length > 1:
+                return Update(application, args[1]);
             default:
-                Console.WriteLine("usage: dotnet run --project example [boot | autostart | widget | push TEXT]");
+                Console.WriteLine("usage: dotnet run --project example [boot | autostart | widget | push TEXT | update FILE]");
                 return 2;
         }
         return 0;
@@ -136,6 +140,49 @@ class Program
                 Console.WriteLine("  car detected; opened: " + Opened(stop));
         }
         Console.WriteLine("  MainService ready: " + MainService.Ready);
+    }
+
+    /// <summary>
+    /// A stand-in of the database server serves FILE, the updater's address points at it, and the
+    /// app starts as a tap on its icon does: on Wi-Fi, MainService's SpeedcamManager updates the
+    /// offline database itself. The update has ended when the new ETag is stored.
+    /// </summary>
+    static int Update(Application application, string file)
+    {
+        if (!System.IO.File.Exists(file))
+        {
+            Console.WriteLine("no such file: " + file);
+            return 1;
+        }
+        using (var server = new Stubs.SpeedcamDbServer(file))
+        {
+            OfflineSpeedcamsUpdater.offlineCamerasAddress = server.Address;
+            Console.WriteLine("database server: " + file + " at " + server.Address);
+            var settings = new UserSettingsManager(new ContextWrapper(application));
+            var before = settings.OfflineSpeedcamsVersionETag;
+            Launch(application);
+            var waited = System.Diagnostics.Stopwatch.StartNew();
+            while (settings.OfflineSpeedcamsVersionETag == before && waited.Elapsed.TotalSeconds < 10)
+                System.Threading.Thread.Sleep(50);
+            if (settings.OfflineSpeedcamsVersionETag == before)
+            {
+                Console.WriteLine("update: no new database within 10 s");
+                return 1;
+            }
+            Console.WriteLine("update ended: ETag stored " + settings.OfflineSpeedcamsVersionETag);
+            try
+            {
+                // The app's own connection to the database it installed.
+                var count = new AndroidSpeedcamsSQLiteHelper().GetConnection().ExecuteScalar<int>("SELECT COUNT(*) FROM SPEEDCAM");
+                Console.WriteLine("  offline database: " + count + " speedcams");
+            }
+            catch (SQLite.SQLiteException ex)
+            {
+                Console.WriteLine("  offline database: " + file + " is not a speedcams database: " + ex.Message);
+                return 1;
+            }
+        }
+        return 0;
     }
 
     /// <summary>The start and create calls of the app's components that a stop came through, outermost first.</summary>

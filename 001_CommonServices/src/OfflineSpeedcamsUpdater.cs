@@ -13,6 +13,7 @@ namespace CommonServices
     /// </summary>
     public class OfflineSpeedcamsUpdater
     {
+        public static string offlineCamerasAddress = "https://api.roadwatch.example/offlinecams/cameras.db";
         public event OfflineSpeedcamsDatabaseUpdated OnOfflineSpeedcamsDatabaseUpdated;
 
         private ILoggingService LoggingService;
@@ -61,7 +62,7 @@ namespace CommonServices
                 // The stored ETag is sent quoted; the server answers 304 when unchanged, which is
                 // not a success status and so skips the update.
                 this.httpClient.DefaultRequestHeaders.Add("If-None-Match", "\"" + this.userSettingsManager.OfflineSpeedcamsVersionETag + "\"");
-                HttpResponseMessage httpResponse = await this.httpClient.GetAsync("https://api.roadwatch.example/offlinecams/cameras.db");
+                HttpResponseMessage httpResponse = await this.httpClient.GetAsync(offlineCamerasAddress);
                 #region Update Database and ETag
                 if (httpResponse.IsSuccessStatusCode)
                 {

@@ -1,12 +1,12 @@
 using System;
 using System.IO;
-using System.Net.Http;
+using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using CommonServices;
 using Model;
-using Tests.Support;
+using SQLite;
+using Stubs;
 using Xunit;
 
 namespace Tests.Common
@@ -54,82 +54,97 @@ namespace Tests.Common
         }
     }
 
-    public class OfflineSpeedcamsUpdaterTests
+    /// <summary>
+    /// The updater's address and its once-a-day check are static, shared with the app's tests,
+    /// whose MainService starts an update on Wi-Fi: these tests run in the same collection.
+    /// </summary>
+    [Collection("Android host")]
+    public class OfflineSpeedcamsUpdaterTests : IDisposable
     {
-        /// <summary>Sends what is asked of the updater's hard-coded address to the local server instead.</summary>
-        private class ToServer : DelegatingHandler
-        {
-            private readonly string baseAddress;
-            public Uri Asked;
-            public ToServer(string baseAddress) : base(new HttpClientHandler()) { this.baseAddress = baseAddress; }
-            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken token)
-            {
-                Asked = request.RequestUri;
-                request.RequestUri = new Uri(new Uri(baseAddress), request.RequestUri.PathAndQuery);
-                return base.SendAsync(request, token);
-            }
-        }
-
         private static readonly FieldInfo LastCheck = typeof(OfflineSpeedcamsUpdater).GetField("lastUpdateCheck", BindingFlags.NonPublic | BindingFlags.Static);
 
-        /// <summary>
-        /// The download address is written into the code and its client is private: no setting points it
-        /// elsewhere, so the client is given a handler that sends to the server.
-        /// </summary>
-        private static OfflineSpeedcamsUpdater Updater(FakeServer server, FakeSettings settings, SQLiteOfflineSpeedcamsProvider provider, out ToServer handler)
+        private readonly string address = OfflineSpeedcamsUpdater.offlineCamerasAddress;
+        private readonly string served = Path.GetTempFileName();
+        private readonly SpeedcamDbServer server;
+        private readonly FakeSettings settings = new FakeSettings { OfflineSpeedcamsVersionETag = "0x8D2DAC9316D9118" };
+
+        public OfflineSpeedcamsUpdaterTests()
         {
-            var updater = new OfflineSpeedcamsUpdater(new FakeLog(), settings, provider);
-            handler = new ToServer(server.BaseAddress);
-            typeof(OfflineSpeedcamsUpdater).GetField("httpClient", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(updater, new HttpClient(handler));
+            server = new SpeedcamDbServer(served);
+            OfflineSpeedcamsUpdater.offlineCamerasAddress = server.Address;
             LastCheck.SetValue(null, DateTime.MinValue);
-            return updater;
         }
 
-        [Fact]
-        public async Task UpdateSendsETagAndNotModifiedKeepsDatabase()
+        public void Dispose()
         {
-            using var server = new FakeServer(r => (304, ""));
-            using var db = new TempSQLiteHelper("INSERT INTO SPEEDCAM VALUES (1, 5000000, 1400000, 2, 90, 1, 50, 1)");
-            var before = File.ReadAllBytes(db.Path);
-            var settings = new FakeSettings { OfflineSpeedcamsVersionETag = "0x8D2DAC9316D9118" };
-            var provider = new SQLiteOfflineSpeedcamsProvider(new FakeLog(), db);
-            var updater = Updater(server, settings, provider, out var handler);
-            bool updated = false;
-            updater.OnOfflineSpeedcamsDatabaseUpdated += () => updated = true;
-
-            await updater.UpdateIfNeeded();
-            await updater.UpdateIfNeeded();   // at most once a day
-
-            Assert.Equal("https://api.roadwatch.example/offlinecams/cameras.db", handler.Asked.ToString());
-            var request = Assert.Single(server.Requests);
-            Assert.Equal("GET", request.Method);
-            Assert.Equal("\"0x8D2DAC9316D9118\"", request.Headers["If-None-Match"]);
-            Assert.False(updated);
-            Assert.Equal("0x8D2DAC9316D9118", settings.OfflineSpeedcamsVersionETag);
-            Assert.Equal(before, File.ReadAllBytes(db.Path));
-            Assert.Single(await provider.GetSpeedcams(4900000, 5100000, 1300000, 1500000));
+            server.Dispose();
+            OfflineSpeedcamsUpdater.offlineCamerasAddress = address;
+            File.Delete(served);
         }
 
-        [Fact]
-        public async Task NewDatabaseReplacesFileAndItsETagIsSentNextDay()
+        private static void NextDay()
         {
-            using var server = new FakeServer(r => (200, "new database"));
-            server.ResponseHeaders["ETag"] = "\"v2\"";
-            using var db = new TempSQLiteHelper();
-            var settings = new FakeSettings { OfflineSpeedcamsVersionETag = "v1" };
-            var updater = Updater(server, settings, new SQLiteOfflineSpeedcamsProvider(new FakeLog(), db), out _);
-            bool updated = false;
-            updater.OnOfflineSpeedcamsDatabaseUpdated += () => updated = true;
-
-            await updater.UpdateIfNeeded();
-            Assert.True(updated);
-            Assert.Equal("new database", File.ReadAllText(db.Path));
-            Assert.Equal("v2", settings.OfflineSpeedcamsVersionETag);
-
             LastCheck.SetValue(null, DateTime.UtcNow.AddDays(-1.1));
+        }
+
+        [Fact]
+        public async Task OnWifiSpeedcamManagerInstallsTheServedDatabaseAndStoresItsETag()
+        {
+            using (var database = new TempSQLiteHelper())
+            {
+                using (var db = new SQLiteConnection(database.Path))
+                {
+                    db.Execute("INSERT INTO SPEEDCAM VALUES (?, ?, ?, ?, ?, ?, ?, ?)", 1, 5000000, 1400000, 1, null, false, 50, false);
+                    db.Execute("INSERT INTO SPEEDCAM VALUES (?, ?, ?, ?, ?, ?, ?, ?)", 2, 5001000, 1401000, 2, 90, true, 80, true);
+                }
+                File.Copy(database.Path, served, true);
+            }
+            using var device = new TempSQLiteHelper();
+
+            var manager = new SpeedcamManager(new FakeLog(), new FakeNetwork { Wifi = true }, new FakeDevice(), settings, device);
+            for (int i = 0; i < 200 && settings.OfflineSpeedcamsVersionETag == "0x8D2DAC9316D9118"; i++)
+                await Task.Delay(50);
+
+            Assert.NotEqual("0x8D2DAC9316D9118", settings.OfflineSpeedcamsVersionETag);
+            var cams = await manager.GetOfflineSpeedcams(new GeoSquare { LatitudeFrom = 4900000, LatitudeTo = 5100000, LongitudeFrom = 1300000, LongitudeTo = 1500000 });
+            Assert.Equal(new[] { 1, 2 }, cams.Select(c => c.SpeedcamId).OrderBy(id => id));
+        }
+
+        [Fact]
+        public async Task TheServerIsAskedOnceADay()
+        {
+            using var device = new TempSQLiteHelper();
+            var updater = new OfflineSpeedcamsUpdater(new FakeLog(), settings, new SQLiteOfflineSpeedcamsProvider(new FakeLog(), device));
+            File.WriteAllText(served, "database 1");
             await updater.UpdateIfNeeded();
-            Assert.Equal(2, server.Requests.Count);
-            Assert.Contains("\"v2\"", server.Requests[1].Headers["If-None-Match"]);
+            File.WriteAllText(served, "database 2");
+
+            await updater.UpdateIfNeeded();
+            Assert.Equal("database 1", File.ReadAllText(device.Path));
+
+            NextDay();
+            await updater.UpdateIfNeeded();
+            Assert.Equal("database 2", File.ReadAllText(device.Path));
+        }
+
+        [Fact]
+        public async Task StoredETagBringsNotModifiedAndKeepsTheDatabase()
+        {
+            using var device = new TempSQLiteHelper();
+            var updater = new OfflineSpeedcamsUpdater(new FakeLog(), settings, new SQLiteOfflineSpeedcamsProvider(new FakeLog(), device));
+            int updates = 0;
+            updater.OnOfflineSpeedcamsDatabaseUpdated += () => updates++;
+            File.WriteAllText(served, "database 1");
+            await updater.UpdateIfNeeded();
+            var etag = settings.OfflineSpeedcamsVersionETag;
+            File.WriteAllText(device.Path, "kept");
+
+            NextDay();
+            await updater.UpdateIfNeeded();
+
+            Assert.Equal(1, updates);
+            Assert.Equal(etag, settings.OfflineSpeedcamsVersionETag);
+            Assert.Equal("kept", File.ReadAllText(device.Path));
         }
     }
 }
