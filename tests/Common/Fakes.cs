@@ -64,13 +64,14 @@ namespace Tests.Common
         public readonly string Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".db");
         private readonly List<SQLiteConnection> opened = new List<SQLiteConnection>();
 
-        public TempSQLiteHelper(params string[] inserts)
+        /// <summary>The schema, then the statements (without values) that change it.</summary>
+        public TempSQLiteHelper(params string[] statements)
         {
             using (var db = new SQLiteConnection(Path))
             {
                 db.Execute("CREATE TABLE SPEEDCAM (Id INTEGER PRIMARY KEY, Latitude INTEGER NOT NULL, Longitude INTEGER NOT NULL, Type INTEGER NOT NULL, Angle INTEGER, BothWays INTEGER NOT NULL, SpeedLimit INTEGER NOT NULL, Osm INTEGER NOT NULL)");
                 db.Execute("CREATE TABLE DANGER_ZONE (Id INTEGER PRIMARY KEY, Type INTEGER NOT NULL, SpeedLimit INTEGER NOT NULL, LatitudeMin INTEGER NOT NULL, LongitudeMin INTEGER NOT NULL, LatitudeMax INTEGER NOT NULL, LongitudeMax INTEGER NOT NULL)");
-                foreach (var sql in inserts) db.Execute(sql);
+                foreach (var sql in statements) db.Execute(sql);
             }
         }
 

@@ -16,12 +16,16 @@ namespace Tests.Common
         [Fact]
         public async Task CamerasAndZonesInsideTheBoxAreRead()
         {
-            using var db = new TempSQLiteHelper(
-                "INSERT INTO SPEEDCAM VALUES (1, 5000000, 1400000, 2, 90, 1, 50, 1)",
-                "INSERT INTO SPEEDCAM VALUES (2, 5000000, 1600000, 1, NULL, 0, 80, 0)",   // east of the box
-                "INSERT INTO SPEEDCAM VALUES (3, 4800000, 1400000, 1, NULL, 0, 80, 0)",   // south of the box
-                "INSERT INTO DANGER_ZONE VALUES (4, 2, 30, 4990000, 1390000, 5010000, 1410000)",
-                "INSERT INTO DANGER_ZONE VALUES (5, 2, 30, 4890000, 1390000, 5210000, 1410000)"); // max corner north of the box
+            using var db = new TempSQLiteHelper();
+            using (var sql = new SQLiteConnection(db.Path))
+            {
+                const string speedcam = "INSERT INTO SPEEDCAM VALUES (?, ?, ?, ?, ?, ?, ?, ?)", dangerZone = "INSERT INTO DANGER_ZONE VALUES (?, ?, ?, ?, ?, ?, ?)";
+                sql.Execute(speedcam, 1, 5000000, 1400000, 2, 90, 1, 50, 1);
+                sql.Execute(speedcam, 2, 5000000, 1600000, 1, null, 0, 80, 0);   // east of the box
+                sql.Execute(speedcam, 3, 4800000, 1400000, 1, null, 0, 80, 0);   // south of the box
+                sql.Execute(dangerZone, 4, 2, 30, 4990000, 1390000, 5010000, 1410000);
+                sql.Execute(dangerZone, 5, 2, 30, 4890000, 1390000, 5210000, 1410000); // max corner north of the box
+            }
             var provider = new SQLiteOfflineSpeedcamsProvider(new FakeLog(), db);
 
             var cam = Assert.Single(await provider.GetSpeedcams(4900000, 5100000, 1300000, 1500000));
