@@ -31,10 +31,7 @@ namespace Gcm.Client
 
 		protected GcmServiceBase(params string[] senderIds)
 		{
-			SenderIds = senderIds;
 		}
-
-		internal string[] SenderIds { get; }
 
 		protected abstract void OnMessage(Context context, Intent intent);
 		protected abstract void OnError(Context context, string errorId);

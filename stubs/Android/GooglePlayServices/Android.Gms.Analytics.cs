@@ -1,6 +1,6 @@
 // Stand-in for Google Play services Analytics and the advertising id (Xamarin.GooglePlayServices.Analytics,
-// .Ads): Android.Gms.Analytics, Android.Gms.Analytics.Ecommerce and Android.Gms.Ads.Identifier. The
-// tracker records the hits it is sent (in the Measurement Protocol's parameters) and sends nothing.
+// .Ads): Android.Gms.Analytics, Android.Gms.Analytics.Ecommerce and Android.Gms.Ads.Identifier. A hit
+// builder hands back the values it was given under the names of its setters; the tracker sends nothing.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -30,53 +30,31 @@ namespace Android.Gms.Analytics
 		}
 	}
 
-	/// <summary>Keeps its fields and records each hit with them; nothing leaves the device.</summary>
+	/// <summary>Nothing leaves the device.</summary>
 	public class Tracker : Java.Lang.Object
 	{
-		private readonly Dictionary<string, string> fields = new Dictionary<string, string>();
-		private readonly List<IDictionary<string, string>> hits = new List<IDictionary<string, string>>();
-
 		internal Tracker(string trackingId)
 		{
-			fields["&tid"] = trackingId;
 		}
 
-		internal bool AutoActivityTracking, ExceptionReporting, AdvertisingIdCollection;
-
-		internal IList<IDictionary<string, string>> Hits
-		{
-			get { lock (hits) return hits.ToArray(); }
-		}
-
-		public void EnableAutoActivityTracking(bool enabled) { AutoActivityTracking = enabled; }
-		public void EnableExceptionReporting(bool enable) { ExceptionReporting = enable; }
-		public void EnableAdvertisingIdCollection(bool enabled) { AdvertisingIdCollection = enabled; }
+		public void EnableAutoActivityTracking(bool enabled) { }
+		public void EnableExceptionReporting(bool enable) { }
+		public void EnableAdvertisingIdCollection(bool enabled) { }
 
 		public void Set(string key, string value)
 		{
-			lock (fields) fields[key] = value;
 		}
 
 		public void SetScreenName(string screenName)
 		{
-			Set("&cd", screenName);
 		}
 
 		public void Send(IDictionary<string, string> @params)
 		{
-			var hit = new Dictionary<string, string>();
-			lock (fields)
-			{
-				foreach (var field in fields)
-					hit[field.Key] = field.Value;
-			}
-			foreach (var param in @params)
-				hit[param.Key] = param.Value;
-			lock (hits) hits.Add(hit);
 		}
 	}
 
-	/// <summary>The hit builders; each Build gives the hit's Measurement Protocol parameters.</summary>
+	/// <summary>The hit builders; each Build gives the values it was given, named after their setters.</summary>
 	public class HitBuilders : Java.Lang.Object
 	{
 		private HitBuilders()
@@ -88,11 +66,6 @@ namespace Android.Gms.Analytics
 			private protected readonly Dictionary<string, string> Params = new Dictionary<string, string>();
 			private readonly List<Product> products = new List<Product>();
 			private ProductAction productAction;
-
-			private protected HitBuilder(string hitType)
-			{
-				Params["&t"] = hitType;
-			}
 
 			private protected void AddProductTo(Product product)
 			{
@@ -109,7 +82,7 @@ namespace Android.Gms.Analytics
 				var hit = new Dictionary<string, string>(Params);
 				for (int i = 0; i < products.Count; i++)
 					foreach (var field in products[i].Fields)
-						hit["&pr" + (i + 1) + field.Key] = field.Value;
+						hit["Product" + (i + 1) + field.Key] = field.Value;
 				if (productAction != null)
 					foreach (var field in productAction.Fields)
 						hit[field.Key] = field.Value;
@@ -119,7 +92,7 @@ namespace Android.Gms.Analytics
 
 		public class EventBuilder : HitBuilder
 		{
-			public EventBuilder() : base("event")
+			public EventBuilder()
 			{
 			}
 
@@ -129,40 +102,32 @@ namespace Android.Gms.Analytics
 				SetAction(action);
 			}
 
-			public EventBuilder SetCategory(string category) { Params["&ec"] = category; return this; }
-			public EventBuilder SetAction(string action) { Params["&ea"] = action; return this; }
-			public EventBuilder SetLabel(string label) { Params["&el"] = label; return this; }
-			public EventBuilder SetNonInteraction(bool nonInteraction) { Params["&ni"] = nonInteraction ? "1" : "0"; return this; }
+			public EventBuilder SetCategory(string category) { Params["Category"] = category; return this; }
+			public EventBuilder SetAction(string action) { Params["Action"] = action; return this; }
+			public EventBuilder SetLabel(string label) { Params["Label"] = label; return this; }
+			public EventBuilder SetNonInteraction(bool nonInteraction) { Params["NonInteraction"] = nonInteraction.ToString(); return this; }
 			public EventBuilder AddProduct(Product product) { AddProductTo(product); return this; }
 			public EventBuilder SetProductAction(ProductAction action) { SetProductActionTo(action); return this; }
 		}
 
 		public class ScreenViewBuilder : HitBuilder
 		{
-			public ScreenViewBuilder() : base("screenview")
-			{
-			}
-
-			public ScreenViewBuilder SetNewSession() { Params["&sc"] = "start"; return this; }
+			public ScreenViewBuilder SetNewSession() { Params["NewSession"] = bool.TrueString; return this; }
 		}
 
 		public class TimingBuilder : HitBuilder
 		{
-			public TimingBuilder(string category, string variable, long value) : base("timing")
+			public TimingBuilder(string category, string variable, long value)
 			{
-				Params["&utc"] = category;
-				Params["&utv"] = variable;
-				Params["&utt"] = value.ToString(CultureInfo.InvariantCulture);
+				Params["Category"] = category;
+				Params["Variable"] = variable;
+				Params["Value"] = value.ToString(CultureInfo.InvariantCulture);
 			}
 		}
 
 		public class ExceptionBuilder : HitBuilder
 		{
-			public ExceptionBuilder() : base("exception")
-			{
-			}
-
-			public ExceptionBuilder SetDescription(string description) { Params["&exd"] = description; return this; }
+			public ExceptionBuilder SetDescription(string description) { Params["Description"] = description; return this; }
 		}
 	}
 }
@@ -173,10 +138,10 @@ namespace Android.Gms.Analytics.Ecommerce
 	{
 		internal readonly Dictionary<string, string> Fields = new Dictionary<string, string>();
 
-		public Product SetName(string value) { Fields["nm"] = value; return this; }
-		public Product SetId(string value) { Fields["id"] = value; return this; }
-		public Product SetQuantity(int value) { Fields["qt"] = value.ToString(CultureInfo.InvariantCulture); return this; }
-		public Product SetPrice(double value) { Fields["pr"] = value.ToString(CultureInfo.InvariantCulture); return this; }
+		public Product SetName(string value) { Fields["Name"] = value; return this; }
+		public Product SetId(string value) { Fields["Id"] = value; return this; }
+		public Product SetQuantity(int value) { Fields["Quantity"] = value.ToString(CultureInfo.InvariantCulture); return this; }
+		public Product SetPrice(double value) { Fields["Price"] = value.ToString(CultureInfo.InvariantCulture); return this; }
 	}
 
 	public class ProductAction : Java.Lang.Object
@@ -187,10 +152,10 @@ namespace Android.Gms.Analytics.Ecommerce
 
 		public ProductAction(string action)
 		{
-			Fields["&pa"] = action;
+			Fields["ProductAction"] = action;
 		}
 
-		public ProductAction SetTransactionId(string value) { Fields["&ti"] = value; return this; }
+		public ProductAction SetTransactionId(string value) { Fields["TransactionId"] = value; return this; }
 	}
 }
 

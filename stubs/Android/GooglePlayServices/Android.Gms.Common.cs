@@ -14,13 +14,6 @@ namespace Android.Gms.Common
 	public sealed class ConnectionResult : Java.Lang.Object
 	{
 		public const int Success = 0;
-
-		internal ConnectionResult(int errorCode)
-		{
-			ErrorCode = errorCode;
-		}
-
-		internal int ErrorCode { get; }
 	}
 
 	public class GoogleApiAvailability : Java.Lang.Object
@@ -60,10 +53,7 @@ namespace Android.Gms.Common.Apis
 	{
 		internal Api(string name)
 		{
-			Name = name;
 		}
-
-		internal string Name { get; }
 	}
 
 	/// <summary>Common status codes of Play services.</summary>
@@ -79,11 +69,9 @@ namespace Android.Gms.Common.Apis
 		internal Statuses(int statusCode, string message)
 		{
 			StatusCode = statusCode;
-			StatusMessage = message;
 		}
 
 		public int StatusCode { get; }
-		internal string StatusMessage { get; }
 
 		public bool IsSuccess
 		{
@@ -158,7 +146,6 @@ namespace Android.Gms.Common.Apis
 	{
 		private readonly List<Api> apis = new List<Api>();
 		private readonly List<IGoogleApiClientConnectionCallbacks> callbacks = new List<IGoogleApiClientConnectionCallbacks>();
-		private readonly List<IGoogleApiClientOnConnectionFailedListener> failedListeners = new List<IGoogleApiClientOnConnectionFailedListener>();
 
 		public GoogleApiClientBuilder(Context context)
 		{
@@ -166,14 +153,14 @@ namespace Android.Gms.Common.Apis
 
 		public GoogleApiClientBuilder AddApi(Api api) { apis.Add(api); return this; }
 		public GoogleApiClientBuilder AddConnectionCallbacks(IGoogleApiClientConnectionCallbacks listener) { callbacks.Add(listener); return this; }
-		public GoogleApiClientBuilder AddOnConnectionFailedListener(IGoogleApiClientOnConnectionFailedListener listener) { failedListeners.Add(listener); return this; }
+		public GoogleApiClientBuilder AddOnConnectionFailedListener(IGoogleApiClientOnConnectionFailedListener listener) { return this; }
 
-		/// <summary>Throws IllegalArgumentException without an API, as Play services does.</summary>
+		/// <summary>Throws IllegalArgumentException without an API.</summary>
 		public IGoogleApiClient Build()
 		{
 			if (apis.Count == 0)
-				throw new Java.Lang.IllegalArgumentException("must call addApi() to add at least one API");
-			return new Client(apis, callbacks);
+				throw new Java.Lang.IllegalArgumentException("A client needs at least one API (AddApi)");
+			return new Client(callbacks);
 		}
 
 		/// <summary>Connects at once and tells its connection callbacks (OnConnected).</summary>
@@ -181,13 +168,11 @@ namespace Android.Gms.Common.Apis
 		{
 			private readonly List<IGoogleApiClientConnectionCallbacks> callbacks;
 
-			internal Client(List<Api> apis, List<IGoogleApiClientConnectionCallbacks> callbacks)
+			internal Client(List<IGoogleApiClientConnectionCallbacks> callbacks)
 			{
-				Apis = apis.ToArray();
 				this.callbacks = new List<IGoogleApiClientConnectionCallbacks>(callbacks);
 			}
 
-			internal Api[] Apis { get; }
 			public bool IsConnected { get; private set; }
 
 			public bool IsConnecting

@@ -1,6 +1,6 @@
 // Stand-in for Google Play services Maps (Xamarin.GooglePlayServices.Maps): Android.Gms.Maps and
-// Android.Gms.Maps.Model. The map renders nothing: it keeps its camera and settings, and the markers,
-// circles, polylines and polygons added to it (until removed). The map view fills the stand-in's
+// Android.Gms.Maps.Model. The map renders nothing: it keeps its camera and settings, and hands back
+// the markers, circles, polylines and polygons added to it. The map view fills the stand-in's
 // 1080×1920 display; camera moves are applied at once (an animation finishes at once) and raise
 // CameraChange. GetMapAsync hands over the map at once.
 using System;
@@ -107,19 +107,15 @@ namespace Android.Gms.Maps
 	}
 
 	/// <summary>
-	/// The map: it keeps its camera (at 0,0, zoom 2 at first), its settings and what is added to it.
-	/// Nothing is drawn and nobody touches it, so MapClick and MarkerClick are not raised.
+	/// The map: it keeps its camera (at 0,0, zoom 2 at first) and its settings. Nothing is drawn and
+	/// nobody touches it, so MapClick and MarkerClick are not raised.
 	/// </summary>
 	public sealed class GoogleMap : Java.Lang.Object
 	{
 		internal const int ViewWidth = 1080, ViewHeight = 1920;
 		private const int TileSize = 256;
 
-		private readonly List<Java.Lang.Object> shapes = new List<Java.Lang.Object>();
 		private int nextId;
-		private IOnMarkerClickListener markerClickListener;
-		private IInfoWindowAdapter infoWindowAdapter;
-		private bool indoorEnabled = true;
 
 		internal GoogleMap()
 		{
@@ -143,18 +139,15 @@ namespace Android.Gms.Maps
 
 		public bool SetIndoorEnabled(bool enabled)
 		{
-			indoorEnabled = enabled;
 			return true;
 		}
 
 		public void SetOnMarkerClickListener(IOnMarkerClickListener listener)
 		{
-			markerClickListener = listener;
 		}
 
 		public void SetInfoWindowAdapter(IInfoWindowAdapter adapter)
 		{
-			infoWindowAdapter = adapter;
 		}
 
 		public void MoveCamera(CameraUpdate update)
@@ -187,33 +180,22 @@ namespace Android.Gms.Maps
 
 		public Marker AddMarker(MarkerOptions options)
 		{
-			return Add(new Marker(this, "m" + nextId++, options));
+			return new Marker("m" + nextId++, options);
 		}
 
 		public Circle AddCircle(CircleOptions options)
 		{
-			return Add(new Circle(this, options));
+			return new Circle();
 		}
 
 		public Polyline AddPolyline(PolylineOptions options)
 		{
-			return Add(new Polyline(this, options));
+			return new Polyline(options);
 		}
 
 		public Polygon AddPolygon(PolygonOptions options)
 		{
-			return Add(new Polygon(this, options));
-		}
-
-		private T Add<T>(T shape) where T : Java.Lang.Object
-		{
-			lock (shapes) shapes.Add(shape);
-			return shape;
-		}
-
-		internal void Remove(Java.Lang.Object shape)
-		{
-			lock (shapes) shapes.Remove(shape);
+			return new Polygon();
 		}
 
 		/// <summary>The zoom at which the bounds fill the width and height (in pixels), in Web Mercator.</summary>
@@ -280,22 +262,10 @@ namespace Android.Gms.Maps
 
 		public class MapClickEventArgs : EventArgs
 		{
-			public MapClickEventArgs(LatLng point)
-			{
-				Point = point;
-			}
-
-			public LatLng Point { get; }
 		}
 
 		public class MarkerClickEventArgs : EventArgs
 		{
-			public MarkerClickEventArgs(bool handled, Marker marker)
-			{
-				Handled = handled;
-				Marker = marker;
-			}
-
 			public bool Handled { get; set; }
 			public Marker Marker { get; }
 		}
@@ -314,21 +284,6 @@ namespace Android.Gms.Maps.Model
 
 		public double Latitude { get; set; }
 		public double Longitude { get; set; }
-
-		public override bool Equals(object obj)
-		{
-			return obj is LatLng other && other.Latitude == Latitude && other.Longitude == Longitude;
-		}
-
-		public override int GetHashCode()
-		{
-			return Latitude.GetHashCode() ^ Longitude.GetHashCode();
-		}
-
-		public override string ToString()
-		{
-			return "lat/lng: (" + Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture) + "," + Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture) + ")";
-		}
 	}
 
 	public class LatLngBounds : Java.Lang.Object
@@ -336,7 +291,7 @@ namespace Android.Gms.Maps.Model
 		public LatLngBounds(LatLng southwest, LatLng northeast)
 		{
 			if (northeast.Latitude < southwest.Latitude)
-				throw new Java.Lang.IllegalArgumentException("southern latitude exceeds northern latitude (" + southwest.Latitude + " > " + northeast.Latitude + ")");
+				throw new Java.Lang.IllegalArgumentException("The south-west corner lies north of the north-east corner");
 			Southwest = southwest;
 			Northeast = northeast;
 		}
@@ -372,7 +327,7 @@ namespace Android.Gms.Maps.Model
 			public LatLngBounds Build()
 			{
 				if (double.IsInfinity(south))
-					throw new Java.Lang.IllegalStateException("no included points");
+					throw new Java.Lang.IllegalStateException("The builder was given no point");
 				return new LatLngBounds(new LatLng(south, west), new LatLng(north, east));
 			}
 		}
@@ -437,29 +392,24 @@ namespace Android.Gms.Maps.Model
 		}
 	}
 
-	/// <summary>A marker icon: a bitmap, or a drawable resource that is read when the map draws it.</summary>
+	/// <summary>A marker icon; nothing is drawn.</summary>
 	public sealed class BitmapDescriptor : Java.Lang.Object
 	{
-		internal BitmapDescriptor(Bitmap bitmap, int resourceId)
+		internal BitmapDescriptor()
 		{
-			Bitmap = bitmap;
-			ResourceId = resourceId;
 		}
-
-		internal Bitmap Bitmap { get; }
-		internal int ResourceId { get; }
 	}
 
 	public static class BitmapDescriptorFactory
 	{
 		public static BitmapDescriptor FromBitmap(Bitmap image)
 		{
-			return new BitmapDescriptor(image, 0);
+			return new BitmapDescriptor();
 		}
 
 		public static BitmapDescriptor FromResource(int resourceId)
 		{
-			return new BitmapDescriptor(null, resourceId);
+			return new BitmapDescriptor();
 		}
 	}
 
@@ -467,84 +417,62 @@ namespace Android.Gms.Maps.Model
 	{
 		internal LatLng Position;
 		internal string Title, Snippet;
-		internal BitmapDescriptor Icon;
-		internal float AnchorU = 0.5f, AnchorV = 1f, Alpha = 1, Rotation;
-		internal bool IsFlat, IsDraggable;
+		internal float Rotation;
 
 		public MarkerOptions SetPosition(LatLng latlng) { Position = latlng; return this; }
 		public MarkerOptions SetTitle(string title) { Title = title; return this; }
 		public MarkerOptions SetSnippet(string snippet) { Snippet = snippet; return this; }
-		public MarkerOptions SetIcon(BitmapDescriptor icon) { Icon = icon; return this; }
-		public MarkerOptions SetAlpha(float alpha) { Alpha = alpha; return this; }
+		public MarkerOptions SetIcon(BitmapDescriptor icon) { return this; }
+		public MarkerOptions SetAlpha(float alpha) { return this; }
 		public MarkerOptions SetRotation(float rotation) { Rotation = rotation; return this; }
-		public MarkerOptions Anchor(float u, float v) { AnchorU = u; AnchorV = v; return this; }
-		public MarkerOptions Flat(bool flat) { IsFlat = flat; return this; }
-		public MarkerOptions Draggable(bool draggable) { IsDraggable = draggable; return this; }
+		public MarkerOptions Anchor(float u, float v) { return this; }
+		public MarkerOptions Flat(bool flat) { return this; }
+		public MarkerOptions Draggable(bool draggable) { return this; }
 	}
 
-	/// <summary>A marker on the map; Remove takes it off.</summary>
+	/// <summary>A marker on the map, with the position, title, snippet and rotation of its options.</summary>
 	public sealed class Marker : Java.Lang.Object
 	{
-		private readonly Maps.GoogleMap map;
-
-		internal Marker(Maps.GoogleMap map, string id, MarkerOptions options)
+		internal Marker(string id, MarkerOptions options)
 		{
 			if (options.Position == null)
 				throw new Java.Lang.IllegalArgumentException("no position");
-			this.map = map;
 			Id = id;
 			Position = options.Position;
 			Title = options.Title;
 			Snippet = options.Snippet;
-			Alpha = options.Alpha;
 			Rotation = options.Rotation;
-			Icon = options.Icon;
 		}
-
-		internal BitmapDescriptor Icon { get; }
-		internal bool InfoWindowShown { get; private set; }
 
 		public string Id { get; }
 		public LatLng Position { get; set; }
 		public string Title { get; set; }
 		public string Snippet { get; set; }
-		public float Alpha { get; set; }
+		public float Alpha { get; set; } = 1;
 		public float Rotation { get; set; }
 
 		public void ShowInfoWindow()
 		{
-			InfoWindowShown = true;
 		}
 
 		public void Remove()
 		{
-			map.Remove(this);
 		}
 	}
 
 	public sealed class CircleOptions : Java.Lang.Object
 	{
-		internal LatLng Center;
-		internal double Radius;
-		internal int StrokeColor = Color.Black;
-		internal float StrokeWidth = 10, ZIndex;
-
-		public CircleOptions InvokeCenter(LatLng center) { Center = center; return this; }
-		public CircleOptions InvokeRadius(double radius) { Radius = radius; return this; }
-		public CircleOptions InvokeStrokeColor(int color) { StrokeColor = color; return this; }
-		public CircleOptions InvokeStrokeWidth(float width) { StrokeWidth = width; return this; }
-		public CircleOptions InvokeZIndex(float zIndex) { ZIndex = zIndex; return this; }
+		public CircleOptions InvokeCenter(LatLng center) { return this; }
+		public CircleOptions InvokeRadius(double radius) { return this; }
+		public CircleOptions InvokeStrokeColor(int color) { return this; }
+		public CircleOptions InvokeStrokeWidth(float width) { return this; }
+		public CircleOptions InvokeZIndex(float zIndex) { return this; }
 	}
 
 	public sealed class Circle : Java.Lang.Object
 	{
-		private readonly Maps.GoogleMap map;
-
-		internal Circle(Maps.GoogleMap map, CircleOptions options)
+		internal Circle()
 		{
-			this.map = map;
-			Center = options.Center;
-			Radius = options.Radius;
 		}
 
 		public LatLng Center { get; set; }
@@ -552,16 +480,12 @@ namespace Android.Gms.Maps.Model
 
 		public void Remove()
 		{
-			map.Remove(this);
 		}
 	}
 
 	public sealed class PolylineOptions : Java.Lang.Object
 	{
 		private readonly List<LatLng> points = new List<LatLng>();
-		internal int Color = Android.Graphics.Color.Black;
-		internal float Width = 10, ZIndex;
-		internal bool IsGeodesic;
 
 		public IList<LatLng> Points
 		{
@@ -569,19 +493,17 @@ namespace Android.Gms.Maps.Model
 		}
 
 		public PolylineOptions Add(params LatLng[] points) { this.points.AddRange(points); return this; }
-		public PolylineOptions InvokeColor(int color) { Color = color; return this; }
-		public PolylineOptions InvokeWidth(float width) { Width = width; return this; }
-		public PolylineOptions InvokeZIndex(float zIndex) { ZIndex = zIndex; return this; }
-		public PolylineOptions Geodesic(bool geodesic) { IsGeodesic = geodesic; return this; }
+		public PolylineOptions InvokeColor(int color) { return this; }
+		public PolylineOptions InvokeWidth(float width) { return this; }
+		public PolylineOptions InvokeZIndex(float zIndex) { return this; }
+		public PolylineOptions Geodesic(bool geodesic) { return this; }
 	}
 
+	/// <summary>A line on the map, with the points of its options.</summary>
 	public sealed class Polyline : Java.Lang.Object
 	{
-		private readonly Maps.GoogleMap map;
-
-		internal Polyline(Maps.GoogleMap map, PolylineOptions options)
+		internal Polyline(PolylineOptions options)
 		{
-			this.map = map;
 			Points = options.Points.ToList();
 		}
 
@@ -589,38 +511,26 @@ namespace Android.Gms.Maps.Model
 
 		public void Remove()
 		{
-			map.Remove(this);
 		}
 	}
 
 	public sealed class PolygonOptions : Java.Lang.Object
 	{
-		internal readonly List<LatLng> Points = new List<LatLng>();
-		internal int FillColor, StrokeColor = Color.Black;
-		internal float StrokeWidth = 10, ZIndex;
-
-		public PolygonOptions Add(params LatLng[] points) { Points.AddRange(points); return this; }
-		public PolygonOptions InvokeFillColor(int color) { FillColor = color; return this; }
-		public PolygonOptions InvokeStrokeColor(int color) { StrokeColor = color; return this; }
-		public PolygonOptions InvokeStrokeWidth(float width) { StrokeWidth = width; return this; }
-		public PolygonOptions InvokeZIndex(float zIndex) { ZIndex = zIndex; return this; }
+		public PolygonOptions Add(params LatLng[] points) { return this; }
+		public PolygonOptions InvokeFillColor(int color) { return this; }
+		public PolygonOptions InvokeStrokeColor(int color) { return this; }
+		public PolygonOptions InvokeStrokeWidth(float width) { return this; }
+		public PolygonOptions InvokeZIndex(float zIndex) { return this; }
 	}
 
 	public sealed class Polygon : Java.Lang.Object
 	{
-		private readonly Maps.GoogleMap map;
-
-		internal Polygon(Maps.GoogleMap map, PolygonOptions options)
+		internal Polygon()
 		{
-			this.map = map;
-			Points = options.Points.ToList();
 		}
-
-		internal IList<LatLng> Points { get; }
 
 		public void Remove()
 		{
-			map.Remove(this);
 		}
 	}
 }

@@ -1,8 +1,8 @@
 // Stand-in for the Xamarin.InAppBilling component. The stand-in store answers unpaid: the connection
 // succeeds, the store lists no products and holds no purchases, and a purchase request does not
 // succeed: the store's purchase screen closes without payment (the activity gets the result Canceled
-// for the purchase request, and HandleActivityResult raises OnUserCanceled). Only a test may put a
-// purchase in the store (InAppBillingHandler.TestHookAddPurchase); ConsumePurchase takes one out.
+// for the purchase request, and HandleActivityResult raises OnUserCanceled). Nothing puts a purchase
+// in the store.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -93,9 +93,6 @@ namespace Xamarin.InAppBilling
 		/// <summary>The request code of the component's purchase screen.</summary>
 		private const int PurchaseRequestCode = 1001;
 
-		private static readonly object sync = new object();
-		private static readonly List<(string itemType, Purchase purchase)> purchases = new List<(string, Purchase)>();
-
 		private readonly Activity activity;
 
 		internal InAppBillingHandler(Activity activity)
@@ -111,21 +108,6 @@ namespace Xamarin.InAppBilling
 		public event BuyProductErrorDelegate BuyProductError;
 		public event OnProductPurchaseErrorDelegate OnProductPurchasedError;
 
-		/// <summary>
-		/// Test hook, not part of the component: puts a purchase of that item type ("inapp" or
-		/// "subs") in the stand-in store, as if the user had paid. Nothing else adds one.
-		/// </summary>
-		public static void TestHookAddPurchase(string itemType, Purchase purchase)
-		{
-			lock (sync) purchases.Add((itemType, purchase));
-		}
-
-		/// <summary>Test hook, not part of the component: empties the stand-in store.</summary>
-		public static void TestHookClearPurchases()
-		{
-			lock (sync) purchases.Clear();
-		}
-
 		/// <summary>The store has no products to list.</summary>
 		public Task<IList<Product>> QueryInventoryAsync(IList<string> skuList, string itemType)
 		{
@@ -138,16 +120,16 @@ namespace Xamarin.InAppBilling
 			activity.DeliverResult(PurchaseRequestCode, Result.Canceled, null);
 		}
 
-		/// <summary>The purchases of that item type in the store (none unless a test added them).</summary>
+		/// <summary>The store holds no purchases.</summary>
 		public IList<Purchase> GetPurchases(string itemType)
 		{
-			lock (sync) return purchases.Where(p => p.itemType == itemType).Select(p => p.purchase).ToList();
+			return new List<Purchase>();
 		}
 
-		/// <summary>Takes the purchase out of the store; false when it is not there.</summary>
+		/// <summary>The store holds no purchase to take out: false.</summary>
 		public bool ConsumePurchase(Purchase purchase)
 		{
-			lock (sync) return purchases.RemoveAll(p => p.purchase == purchase) > 0;
+			return false;
 		}
 
 		/// <summary>The purchase screen's result: it was closed without payment, so OnUserCanceled is raised.</summary>

@@ -2,8 +2,8 @@
 // FragmentManager, FragmentTransaction, Dialog, AlertDialog, TimePickerDialog). A committed
 // transaction runs at once: an added fragment goes through OnCreate, OnCreateView, OnViewCreated,
 // OnStart and OnResume, and its view joins the container view when the activity has one; a
-// removed fragment goes through OnPause, OnStop and OnDestroy. Dialogs keep what is set on them
-// and show nothing.
+// removed fragment goes through OnPause, OnStop and OnDestroy. Dialogs keep their content view and
+// buttons and show nothing.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,11 +22,6 @@ namespace Android.App
 
 		public Activity Activity { get; internal set; }
 
-		public Context Context
-		{
-			get { return Activity; }
-		}
-
 		public virtual View View { get; internal set; }
 		public Bundle Arguments { get; set; }
 		public FragmentManager FragmentManager { get; internal set; }
@@ -34,8 +29,6 @@ namespace Android.App
 		public int Id { get; internal set; }
 		public bool IsAdded { get; internal set; }
 		public bool IsRemoving { get; internal set; }
-		internal bool IsHidden { get; set; }
-		internal bool HasOptionsMenu { get; private set; }
 		public bool RetainInstance { get; set; }
 
 		public FragmentManager ChildFragmentManager
@@ -60,7 +53,6 @@ namespace Android.App
 
 		public void SetHasOptionsMenu(bool hasMenu)
 		{
-			HasOptionsMenu = hasMenu;
 		}
 
 		public void StartActivity(Intent intent)
@@ -160,22 +152,17 @@ namespace Android.App
 
 	public enum DialogFragmentStyle
 	{
-		Normal = 0,
-		NoTitle = 1,
-		NoFrame = 2,
-		NoInput = 3
+		NoTitle = 1
 	}
 
 	/// <summary>Show adds it to the fragment manager: its dialog comes from OnCreateDialog and is shown.</summary>
 	public class DialogFragment : Fragment
 	{
 		public Dialog Dialog { get; private set; }
-		public DialogFragmentStyle Style { get; private set; }
 		public int Theme { get; private set; }
 
 		public void SetStyle([GeneratedEnum] DialogFragmentStyle style, int theme)
 		{
-			Style = style;
 			Theme = theme;
 		}
 
@@ -222,7 +209,6 @@ namespace Android.App
 
 	public enum PopBackStackFlags
 	{
-		None = 0,
 		Inclusive = 1
 	}
 
@@ -346,7 +332,6 @@ namespace Android.App
 		private readonly FragmentManager manager;
 		private readonly List<(Op op, Fragment fragment, int containerId, string tag)> ops = new List<(Op, Fragment, int, string)>();
 		private readonly List<(Op op, Fragment fragment, int containerId, string tag)> done = new List<(Op, Fragment, int, string)>();
-		private bool committed;
 
 		internal FragmentTransaction(FragmentManager manager)
 		{
@@ -412,9 +397,6 @@ namespace Android.App
 		/// <summary>Runs the operations now; the back stack id, or -1 when not added to the back stack.</summary>
 		public int Commit()
 		{
-			if (committed)
-				throw new Java.Lang.IllegalStateException("commit already called");
-			committed = true;
 			return manager.Run(this);
 		}
 
@@ -462,7 +444,6 @@ namespace Android.App
 
 		private static void SetHidden(Fragment fragment, bool hidden)
 		{
-			fragment.IsHidden = hidden;
 			if (fragment.View != null)
 				fragment.View.Visibility = hidden ? ViewStates.Gone : ViewStates.Visible;
 		}
@@ -471,8 +452,6 @@ namespace Android.App
 	/// <summary>Keeps its content view and whether it shows; nothing is drawn.</summary>
 	public class Dialog : Java.Lang.Object
 	{
-		private View content;
-
 		public Dialog(Context context) : this(context, 0)
 		{
 		}
@@ -486,16 +465,13 @@ namespace Android.App
 		public Context Context { get; }
 		public Window Window { get; }
 		internal bool IsShowing { get; private set; }
-		public string Title { get; private set; }
 
 		public void SetTitle(string title)
 		{
-			Title = title;
 		}
 
 		public void SetContentView(View view)
 		{
-			content = view;
 			Window.SetContentView(view);
 		}
 
@@ -518,14 +494,9 @@ namespace Android.App
 		{
 			IsShowing = false;
 		}
-
-		public void Cancel()
-		{
-			Dismiss();
-		}
 	}
 
-	/// <summary>Keeps its title, message, view and buttons; a button is clicked through its Button view.</summary>
+	/// <summary>Keeps its view and buttons; a button is clicked through its Button view.</summary>
 	public class AlertDialog : Dialog
 	{
 		public const int ThemeHoloDark = 2;
@@ -540,12 +511,8 @@ namespace Android.App
 		{
 		}
 
-		public string Message { get; private set; }
-		internal bool Cancelable { get; set; } = true;
-
 		public void SetMessage(string message)
 		{
-			Message = message;
 		}
 
 		public void SetButton(int whichButton, string text, EventHandler<DialogClickEventArgs> handler)
@@ -554,19 +521,19 @@ namespace Android.App
 			var button = new Button(Context) { Text = text };
 			button.Click += (sender, e) =>
 			{
-				handler?.Invoke(this, new DialogClickEventArgs(whichButton));
+				handler?.Invoke(this, new DialogClickEventArgs());
 				Dismiss();
 			};
 			buttons[type] = button;
 		}
 
-		/// <summary>Null until the dialog shows, as on Android.</summary>
 		/// <summary>The positive button.</summary>
 		public void SetButton(string text, EventHandler<DialogClickEventArgs> handler)
 		{
 			SetButton((int)DialogButtonType.Positive, text, handler);
 		}
 
+		/// <summary>Null until the dialog shows.</summary>
 		public Button GetButton(int whichButton)
 		{
 			return IsShowing && buttons.TryGetValue((DialogButtonType)whichButton, out var button) ? button : null;
@@ -577,9 +544,7 @@ namespace Android.App
 			private readonly Context context;
 			private readonly int theme;
 			private readonly List<(DialogButtonType type, string text, EventHandler<DialogClickEventArgs> handler)> buttons = new List<(DialogButtonType, string, EventHandler<DialogClickEventArgs>)>();
-			private string title, message;
 			private View view;
-			private bool cancelable = true;
 
 			public Builder(Context context) : this(context, 0)
 			{
@@ -591,13 +556,13 @@ namespace Android.App
 				this.theme = theme;
 			}
 
-			public Builder SetTitle(string title) { this.title = title; return this; }
-			public Builder SetTitle(int titleId) { return SetTitle(context.Resources.GetString(titleId)); }
-			public Builder SetMessage(string message) { this.message = message; return this; }
-			public Builder SetMessage(int messageId) { return SetMessage(context.Resources.GetString(messageId)); }
+			public Builder SetTitle(string title) { return this; }
+			public Builder SetTitle(int titleId) { return this; }
+			public Builder SetMessage(string message) { return this; }
+			public Builder SetMessage(int messageId) { return this; }
 			public Builder SetIcon(int iconId) { return this; }
 			public Builder SetView(View view) { this.view = view; return this; }
-			public Builder SetCancelable(bool cancelable) { this.cancelable = cancelable; return this; }
+			public Builder SetCancelable(bool cancelable) { return this; }
 
 			public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { return Button(DialogButtonType.Positive, text, handler); }
 			public Builder SetPositiveButton(int textId, EventHandler<DialogClickEventArgs> handler) { return Button(DialogButtonType.Positive, context.Resources.GetString(textId), handler); }
@@ -614,9 +579,7 @@ namespace Android.App
 
 			public AlertDialog Create()
 			{
-				var dialog = new AlertDialog(context, theme) { Cancelable = cancelable };
-				dialog.SetTitle(title);
-				dialog.SetMessage(message);
+				var dialog = new AlertDialog(context, theme);
 				if (view != null)
 					dialog.SetContentView(view);
 				foreach (var button in buttons)

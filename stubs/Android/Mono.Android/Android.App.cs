@@ -42,7 +42,6 @@ namespace Android.App
 		private FragmentManager fragmentManager;
 		private ActionBar actionBar;
 		private Window window;
-		private string title;
 
 		public Activity() : base(null)
 		{
@@ -76,20 +75,16 @@ namespace Android.App
 			get { return (IWindowManager)GetSystemService(WindowService); }
 		}
 
-		public string Title
-		{
-			get { return title; }
-			set { title = value; }
-		}
+		public string Title { get; set; }
 
 		public ScreenOrientation RequestedOrientation { get; set; } = ScreenOrientation.Unspecified;
 
 		internal bool IsFinishing { get; private set; }
 
-		/// <summary>The title is a string resource, which the stand-in does not have.</summary>
+		/// <summary>The title is the string id's name in the app's Resource class.</summary>
 		public void SetTitle(int titleId)
 		{
-			title = Resources.GetString(titleId);
+			Title = Resources.GetString(titleId);
 		}
 
 		public void SetContentView(int layoutResID)
@@ -220,11 +215,6 @@ namespace Android.App
 		{
 		}
 
-		public Application Application
-		{
-			get { return Application.Context as Application; }
-		}
-
 		public virtual void OnCreate()
 		{
 		}
@@ -254,40 +244,30 @@ namespace Android.App
 	[Flags]
 	public enum StartCommandFlags
 	{
-		Redelivery = 1,
-		Retry = 2
 	}
 
 	public enum StartCommandResult
 	{
-		StickyCompatibility = 0,
 		Sticky = 1,
-		NotSticky = 2,
-		RedeliverIntent = 3
+		NotSticky = 2
 	}
 
 	public enum Result
 	{
-		Canceled = 0,
-		FirstUser = 1,
-		Ok = -1
+		Canceled = 0
 	}
 
 	public enum ActionBarNavigationMode
 	{
-		Standard = 0,
-		List = 1,
 		Tabs = 2
 	}
 
 	[Flags]
 	public enum ActionBarDisplayOptions
 	{
-		UseLogo = 1,
 		ShowHome = 2,
 		HomeAsUp = 4,
-		ShowTitle = 8,
-		ShowCustom = 16
+		ShowTitle = 8
 	}
 
 	/// <summary>Keeps its state and its tabs; selecting a tab raises its TabSelected event.</summary>
@@ -300,8 +280,6 @@ namespace Android.App
 		{
 		}
 
-		internal bool IsShowing { get; private set; } = true;
-
 		/// <summary>Android's default action bar height at a density of 1.</summary>
 		public int Height
 		{
@@ -313,12 +291,10 @@ namespace Android.App
 
 		public void Show()
 		{
-			IsShowing = true;
 		}
 
 		public void Hide()
 		{
-			IsShowing = false;
 		}
 
 		public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp)
@@ -328,7 +304,7 @@ namespace Android.App
 
 		public Tab NewTab()
 		{
-			return new Tab(this);
+			return new Tab();
 		}
 
 		/// <summary>The first tab added is selected, as on Android.</summary>
@@ -356,28 +332,22 @@ namespace Android.App
 			if (tab == selected)
 				return;
 			selected = tab;
-			tab?.Selected?.Invoke(tab, new TabEventArgs(null));
+			tab?.Selected?.Invoke(tab, new TabEventArgs());
 		}
 
 		public class Tab : Java.Lang.Object
 		{
-			private readonly ActionBar bar;
-
-			internal Tab(ActionBar bar)
+			internal Tab()
 			{
-				this.bar = bar;
 				Position = -1;
 			}
 
 			public event EventHandler<TabEventArgs> TabSelected;
 
 			public int Position { get; internal set; }
-			public string Text { get; private set; }
 
-			/// <summary>The text is a string resource, which the stand-in does not have.</summary>
 			public Tab SetText(int resId)
 			{
-				Text = Application.Context.Resources.GetString(resId);
 				return this;
 			}
 
@@ -389,12 +359,6 @@ namespace Android.App
 
 		public class TabEventArgs : EventArgs
 		{
-			public TabEventArgs(FragmentTransaction fragmentTransaction)
-			{
-				FragmentTransaction = fragmentTransaction;
-			}
-
-			public FragmentTransaction FragmentTransaction { get; }
 		}
 	}
 
@@ -402,9 +366,7 @@ namespace Android.App
 	public enum PendingIntentFlags
 	{
 		UpdateCurrent = 0x08000000,
-		CancelCurrent = 0x10000000,
-		NoCreate = 0x20000000,
-		OneShot = 0x40000000
+		CancelCurrent = 0x10000000
 	}
 
 	/// <summary>An intent kept for later: it starts its activity or service, or sends its broadcast, when sent.</summary>
@@ -465,66 +427,42 @@ namespace Android.App
 
 	public enum AlarmType
 	{
-		RtcWakeup = 0,
-		Rtc = 1,
-		ElapsedRealtimeWakeup = 2,
-		ElapsedRealtime = 3
+		Rtc = 1
 	}
 
-	/// <summary>Keeps the alarms it is given; time does not pass on the stand-in device, so none goes off.</summary>
+	/// <summary>Time does not pass on the stand-in device, so no alarm goes off.</summary>
 	public class AlarmManager : Java.Lang.Object
 	{
-		private readonly List<(AlarmType type, long triggerAt, long interval, PendingIntent operation)> alarms = new List<(AlarmType, long, long, PendingIntent)>();
-
 		internal AlarmManager()
 		{
 		}
 
 		public void SetRepeating([GeneratedEnum] AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation)
 		{
-			lock (alarms)
-			{
-				alarms.RemoveAll(a => a.operation.SameAs(operation));
-				alarms.Add((type, triggerAtMillis, intervalMillis, operation));
-			}
 		}
 
 		public void Cancel(PendingIntent operation)
 		{
-			lock (alarms) alarms.RemoveAll(a => a.operation.SameAs(operation));
 		}
 	}
 
 	[Flags]
 	public enum NotificationDefaults
 	{
-		Sound = 1,
-		Vibrate = 2,
-		Lights = 4,
 		All = -1
 	}
 
-	/// <summary>What the builder was given; nothing is shown.</summary>
+	/// <summary>Nothing is shown.</summary>
 	public class Notification : Java.Lang.Object
 	{
-		internal string ContentTitle, ContentText;
-		internal int SmallIcon;
-		internal bool AutoCancel, Ongoing;
-		internal NotificationDefaults Defaults;
-		internal Style NotificationStyle;
-		internal PendingIntent ContentIntent;
-
 		public abstract class Style : Java.Lang.Object
 		{
 		}
 
 		public class BigTextStyle : Style
 		{
-			internal string Text;
-
 			public BigTextStyle BigText(string cs)
 			{
-				Text = cs;
 				return this;
 			}
 		}
@@ -537,14 +475,14 @@ namespace Android.App
 			{
 			}
 
-			public Builder SetDefaults([GeneratedEnum] NotificationDefaults defaults) { notification.Defaults = defaults; return this; }
-			public Builder SetOngoing(bool ongoing) { notification.Ongoing = ongoing; return this; }
-			public Builder SetContentTitle(string title) { notification.ContentTitle = title; return this; }
-			public Builder SetContentText(string text) { notification.ContentText = text; return this; }
-			public Builder SetStyle(Style style) { notification.NotificationStyle = style; return this; }
-			public Builder SetSmallIcon(int icon) { notification.SmallIcon = icon; return this; }
-			public Builder SetAutoCancel(bool autoCancel) { notification.AutoCancel = autoCancel; return this; }
-			public Builder SetContentIntent(PendingIntent intent) { notification.ContentIntent = intent; return this; }
+			public Builder SetDefaults([GeneratedEnum] NotificationDefaults defaults) { return this; }
+			public Builder SetOngoing(bool ongoing) { return this; }
+			public Builder SetContentTitle(string title) { return this; }
+			public Builder SetContentText(string text) { return this; }
+			public Builder SetStyle(Style style) { return this; }
+			public Builder SetSmallIcon(int icon) { return this; }
+			public Builder SetAutoCancel(bool autoCancel) { return this; }
+			public Builder SetContentIntent(PendingIntent intent) { return this; }
 
 			public Notification Build()
 			{
@@ -558,18 +496,15 @@ namespace Android.App
 		}
 	}
 
-	/// <summary>Keeps the notifications it is given, by id; nothing is shown.</summary>
+	/// <summary>Nothing is shown.</summary>
 	public class NotificationManager : Java.Lang.Object
 	{
-		private readonly Dictionary<int, Notification> notifications = new Dictionary<int, Notification>();
-
 		internal NotificationManager()
 		{
 		}
 
 		public void Notify(int id, Notification notification)
 		{
-			lock (notifications) notifications[id] = notification;
 		}
 	}
 
@@ -579,14 +514,12 @@ namespace Android.App
 		public bool Debuggable { get; set; }
 		public string Icon { get; set; }
 		public string Label { get; set; }
-		public string Theme { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ActivityAttribute : Attribute
 	{
 		public ConfigChanges ConfigurationChanges { get; set; }
-		public string Icon { get; set; }
 		public string Label { get; set; }
 		public LaunchMode LaunchMode { get; set; }
 		public bool MainLauncher { get; set; }
@@ -633,6 +566,5 @@ namespace Android.App
 
 		public string Name { get; }
 		public string Resource { get; set; }
-		public string Value { get; set; }
 	}
 }

@@ -21,7 +21,6 @@ namespace Android.Appwidget
 
 		private readonly Dictionary<int, RemoteViews> views = new Dictionary<int, RemoteViews>();
 		private readonly Dictionary<int, Bundle> options = new Dictionary<int, Bundle>();
-		private readonly Dictionary<string, RemoteViews> providerViews = new Dictionary<string, RemoteViews>();
 		private readonly Dictionary<int, RemoteViewsService.IRemoteViewsFactory> factories = new Dictionary<int, RemoteViewsService.IRemoteViewsFactory>();
 
 		private AppWidgetManager()
@@ -66,7 +65,6 @@ namespace Android.Appwidget
 
 		public void UpdateAppWidget(ComponentName provider, RemoteViews views)
 		{
-			lock (providerViews) providerViews[provider.ClassName] = views;
 		}
 
 		/// <summary>A copy of the widget's options (empty when none were set).</summary>

@@ -109,7 +109,7 @@ namespace Android.Content
 			return Host.GetSystemService(name);
 		}
 
-		/// <summary>No values resources are shipped, so every string id is unknown.</summary>
+		/// <summary>The string id's name in the app's Resource class.</summary>
 		public string GetString(int resId)
 		{
 			return Resources.GetString(resId);
@@ -176,7 +176,6 @@ namespace Android.Content
 
 	public enum IntentUriType
 	{
-		None = 0,
 		Scheme = 1
 	}
 
@@ -185,7 +184,7 @@ namespace Android.Content
 		Private = 0
 	}
 
-	/// <summary>An action or an explicit component, with data, type, flags and extras (a Bundle).</summary>
+	/// <summary>An action or an explicit component, with data and extras (a Bundle).</summary>
 	public class Intent : Java.Lang.Object, IParcelable
 	{
 		public const string ActionBatteryChanged = "android.intent.action.BATTERY_CHANGED";
@@ -234,7 +233,7 @@ namespace Android.Content
 
 		internal Intent Copy()
 		{
-			var copy = new Intent(Action, Data) { ComponentType = ComponentType, Type = Type, Package = Package, Flags = Flags };
+			var copy = new Intent(Action, Data) { ComponentType = ComponentType };
 			if (extras != null)
 				copy.extras = new Bundle(extras);
 			return copy;
@@ -242,9 +241,6 @@ namespace Android.Content
 
 		public string Action { get; set; }
 		public Android.Net.Uri Data { get; private set; }
-		public string Type { get; private set; }
-		public string Package { get; private set; }
-		public ActivityFlags Flags { get; private set; }
 
 		/// <summary>A copy of the extras, or null when there are none.</summary>
 		public Bundle Extras
@@ -254,10 +250,10 @@ namespace Android.Content
 
 		public Intent SetAction(string action) { Action = action; return this; }
 		public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
-		public Intent SetType(string type) { Type = type; return this; }
-		public Intent SetPackage(string packageName) { Package = packageName; return this; }
-		public Intent SetFlags([GeneratedEnum] ActivityFlags flags) { Flags = flags; return this; }
-		public Intent AddFlags([GeneratedEnum] ActivityFlags flags) { Flags |= flags; return this; }
+		public Intent SetType(string type) { return this; }
+		public Intent SetPackage(string packageName) { return this; }
+		public Intent SetFlags([GeneratedEnum] ActivityFlags flags) { return this; }
+		public Intent AddFlags([GeneratedEnum] ActivityFlags flags) { return this; }
 
 		private Bundle Bundle
 		{
@@ -315,36 +311,16 @@ namespace Android.Content
 		public ComponentName ResolveActivity(Android.Content.PM.PackageManager pm)
 		{
 			var type = Host.ActivityFor(this);
-			return type == null ? null : new ComponentName(Application.Context?.PackageName, type.FullName);
+			return type == null ? null : new ComponentName(Application.Context, type.FullName);
 		}
 
-		/// <summary>The intent as a URI, in Android's "intent:" form, with its action, component, flags and string and int extras.</summary>
+		/// <summary>The intent's action, component and extras as one text, so that intents that differ in them differ in it.</summary>
 		public string ToUri([GeneratedEnum] IntentUriType flags)
 		{
-			var uri = new System.Text.StringBuilder();
-			uri.Append(Data?.ToString()).Append("#Intent;");
-			if (flags == IntentUriType.Scheme && Data == null)
-				uri.Insert(0, "intent:");
-			if (Action != null) uri.Append("action=").Append(Escape(Action)).Append(';');
-			if (Type != null) uri.Append("type=").Append(Escape(Type)).Append(';');
-			if (Package != null) uri.Append("package=").Append(Escape(Package)).Append(';');
-			if (Flags != 0) uri.Append("launchFlags=0x").Append(((int)Flags).ToString("x")).Append(';');
-			if (ComponentType != null) uri.Append("component=").Append(Escape(ComponentType.FullName)).Append(';');
+			var parts = new List<string> { Action, ComponentType?.FullName };
 			if (extras != null)
-			{
-				foreach (var key in extras.KeySet())
-				{
-					var value = extras.GetValue(key);
-					if (value is string text) uri.Append("S.").Append(Escape(key)).Append('=').Append(Escape(text)).Append(';');
-					else if (value is int number) uri.Append("i.").Append(Escape(key)).Append('=').Append(number).Append(';');
-				}
-			}
-			return uri.Append("end").ToString();
-		}
-
-		private static string Escape(string s)
-		{
-			return System.Uri.EscapeDataString(s);
+				parts.AddRange(extras.KeySet().Select(key => key + "=" + extras.GetValue(key)));
+			return string.Join(";", parts);
 		}
 	}
 
@@ -352,10 +328,6 @@ namespace Android.Content
 	{
 		private readonly List<string> actions = new List<string>();
 		private readonly List<string> schemes = new List<string>();
-
-		public IntentFilter()
-		{
-		}
 
 		public IntentFilter(string action)
 		{
@@ -405,12 +377,6 @@ namespace Android.Content
 
 	public class DialogClickEventArgs : EventArgs
 	{
-		public DialogClickEventArgs(int which)
-		{
-			Which = which;
-		}
-
-		public int Which { get; }
 	}
 
 	public class ActivityNotFoundException : Java.Lang.Exception
@@ -420,18 +386,9 @@ namespace Android.Content
 
 	public sealed class ComponentName : Java.Lang.Object
 	{
-		public ComponentName(string pkg, string cls)
-		{
-			PackageName = pkg;
-			ClassName = cls;
-		}
-
-		public ComponentName(Context pkg, string cls) : this(pkg.PackageName, cls)
+		public ComponentName(Context pkg, string cls)
 		{
 		}
-
-		public string PackageName { get; }
-		public string ClassName { get; }
 	}
 
 	/// <summary>
@@ -487,7 +444,7 @@ namespace Android.Content
 		{
 			var provider = Host.ContentProvider(uri.Authority);
 			if (provider == null)
-				throw new Java.Lang.IllegalArgumentException("Unknown URI " + uri);
+				throw new Java.Lang.IllegalArgumentException("No content provider has the authority of " + uri);
 			return provider;
 		}
 	}
@@ -566,8 +523,6 @@ namespace Android.Content
 		bool Contains(string key);
 		ISharedPreferencesEditor Edit();
 		bool GetBoolean(string key, bool defValue);
-		int GetInt(string key, int defValue);
-		long GetLong(string key, long defValue);
 		string GetString(string key, string defValue);
 		ICollection<string> GetStringSet(string key, ICollection<string> defValues);
 		void RegisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener);
@@ -577,8 +532,6 @@ namespace Android.Content
 	public interface ISharedPreferencesEditor : IJavaObject
 	{
 		ISharedPreferencesEditor PutBoolean(string key, bool value);
-		ISharedPreferencesEditor PutInt(string key, int value);
-		ISharedPreferencesEditor PutLong(string key, long value);
 		ISharedPreferencesEditor PutString(string key, string value);
 		ISharedPreferencesEditor Remove(string key);
 		ISharedPreferencesEditor PutStringSet(string key, ICollection<string> values);
@@ -610,16 +563,6 @@ namespace Android.Content
 		public bool GetBoolean(string key, bool defValue)
 		{
 			return (bool)Get(key, defValue);
-		}
-
-		public int GetInt(string key, int defValue)
-		{
-			return (int)Get(key, defValue);
-		}
-
-		public long GetLong(string key, long defValue)
-		{
-			return (long)Get(key, defValue);
 		}
 
 		public string GetString(string key, string defValue)
@@ -693,18 +636,6 @@ namespace Android.Content
 				return this;
 			}
 
-			public ISharedPreferencesEditor PutInt(string key, int value)
-			{
-				edits[key] = value;
-				return this;
-			}
-
-			public ISharedPreferencesEditor PutLong(string key, long value)
-			{
-				edits[key] = value;
-				return this;
-			}
-
 			public ISharedPreferencesEditor PutString(string key, string value)
 			{
 				edits[key] = value;
@@ -741,7 +672,6 @@ namespace Android.Content.PM
 {
 	public enum Permission
 	{
-		Denied = -1,
 		Granted = 0
 	}
 
@@ -770,10 +700,7 @@ namespace Android.Content.PM
 
 	public enum LaunchMode
 	{
-		Multiple = 0,
-		SingleTop = 1,
-		SingleTask = 2,
-		SingleInstance = 3
+		SingleTask = 2
 	}
 
 	public class ApplicationInfo : Java.Lang.Object
@@ -783,7 +710,6 @@ namespace Android.Content.PM
 
 	public class PackageInfo : Java.Lang.Object
 	{
-		public string PackageName { get; set; }
 		public string VersionName { get; set; }
 	}
 
@@ -793,7 +719,7 @@ namespace Android.Content.PM
 		public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
 		{
 			var assembly = (Application.Context ?? (object)this).GetType().Assembly;
-			return new PackageInfo { PackageName = packageName, VersionName = assembly.GetName().Version.ToString() };
+			return new PackageInfo { VersionName = assembly.GetName().Version.ToString() };
 		}
 
 		public ApplicationInfo GetApplicationInfo(string packageName, PackageInfoFlags flags)
@@ -815,7 +741,6 @@ namespace Android.Content.Res
 {
 	public enum Orientation
 	{
-		Undefined = 0,
 		Portrait = 1,
 		Landscape = 2
 	}

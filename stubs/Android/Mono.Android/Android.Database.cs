@@ -23,7 +23,6 @@ namespace Android.Database
 		private readonly string[] columns;
 		private readonly List<object[]> rows = new List<object[]>();
 		private int position = -1;
-		private bool closed;
 
 		public MatrixCursor(string[] columnNames)
 		{
@@ -35,11 +34,8 @@ namespace Android.Database
 			get { return rows.Count; }
 		}
 
-		/// <summary>Throws IllegalArgumentException when the row has not one value per column.</summary>
 		public void AddRow(Java.Lang.Object[] columnValues)
 		{
-			if (columnValues.Length != columns.Length)
-				throw new Java.Lang.IllegalArgumentException("columnNames.length = " + columns.Length + ", columnValues.length = " + columnValues.Length);
 			var row = new object[columnValues.Length];
 			for (int i = 0; i < row.Length; i++)
 				row[i] = Java.Lang.Object.Unbox(columnValues[i]);
@@ -48,7 +44,6 @@ namespace Android.Database
 
 		public void Close()
 		{
-			closed = true;
 		}
 
 		public int GetColumnIndex(string columnName)
@@ -75,17 +70,8 @@ namespace Android.Database
 
 		private object Cell(int columnIndex)
 		{
-			if (closed)
-				throw new Java.Lang.IllegalStateException("Cursor is closed");
-			if (position < 0 || position >= rows.Count)
-				throw new CursorIndexOutOfBoundsException("Index " + position + " requested, with a size of " + rows.Count);
 			return rows[position][columnIndex];
 		}
-	}
-
-	public class CursorIndexOutOfBoundsException : Java.Lang.IndexOutOfBoundsException
-	{
-		public CursorIndexOutOfBoundsException(string message) : base(message) { }
 	}
 
 	/// <summary>ContentResolver.NotifyChange calls OnChange.</summary>

@@ -65,17 +65,8 @@ namespace Android.Graphics
 
 	public sealed class RectF : Java.Lang.Object
 	{
-		public float Left;
-		public float Top;
-		public float Right;
-		public float Bottom;
-
 		public RectF(float left, float top, float right, float bottom)
 		{
-			Left = left;
-			Top = top;
-			Right = right;
-			Bottom = bottom;
 		}
 
 		public RectF(Rect r) : this(r.Left, r.Top, r.Right, r.Bottom)
@@ -102,11 +93,6 @@ namespace Android.Graphics
 			argb = (a & 255) << 24 | (r & 255) << 16 | (g & 255) << 8 | (b & 255);
 		}
 
-		public byte A { get { return (byte)(argb >> 24); } }
-		public byte R { get { return (byte)(argb >> 16); } }
-		public byte G { get { return (byte)(argb >> 8); } }
-		public byte B { get { return (byte)argb; } }
-
 		public static Color Black { get { return new Color(unchecked((int)0xFF000000)); } }
 		public static Color Blue { get { return new Color(unchecked((int)0xFF0000FF)); } }
 		public static Color Gray { get { return new Color(unchecked((int)0xFF808080)); } }
@@ -118,23 +104,18 @@ namespace Android.Graphics
 		public static Color Transparent { get { return new Color(0); } }
 		public static Color White { get { return new Color(unchecked((int)0xFFFFFFFF)); } }
 
-		/// <summary>"#RRGGBB" or "#AARRGGBB"; throws IllegalArgumentException for anything else, as Android does for an unknown colour.</summary>
+		/// <summary>"#RRGGBB" or "#AARRGGBB"; anything else throws IllegalArgumentException.</summary>
 		public static Color ParseColor(string colorString)
 		{
 			if (colorString != null && colorString.StartsWith("#") && (colorString.Length == 7 || colorString.Length == 9)
 				&& uint.TryParse(colorString.Substring(1), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var value))
 				return new Color(unchecked((int)(colorString.Length == 7 ? value | 0xFF000000 : value)));
-			throw new Java.Lang.IllegalArgumentException("Unknown color");
+			throw new Java.Lang.IllegalArgumentException("Not a colour in #RRGGBB or #AARRGGBB: " + colorString);
 		}
 
 		public static implicit operator int(Color color)
 		{
 			return color.argb;
-		}
-
-		public override string ToString()
-		{
-			return "#" + argb.ToString("X8");
 		}
 	}
 
@@ -147,9 +128,7 @@ namespace Android.Graphics
 	public enum TypefaceStyle
 	{
 		Normal = 0,
-		Bold = 1,
-		Italic = 2,
-		BoldItalic = 3
+		Bold = 1
 	}
 
 	public enum SaveFlags
@@ -157,7 +136,7 @@ namespace Android.Graphics
 		Matrix = 1
 	}
 
-	/// <summary>Keeps its settings. Glyphs are not measured here: text has no width and no bounds.</summary>
+	/// <summary>Glyphs are not measured here: text has no width and no bounds.</summary>
 	public class Paint : Java.Lang.Object
 	{
 		public int Alpha { get; set; } = 255;
@@ -166,17 +145,13 @@ namespace Android.Graphics
 		public bool FilterBitmap { get; set; }
 		public float TextSize { get; set; } = 12;
 		public Align TextAlign { get; set; } = Align.Left;
-		internal Style PaintStyle = Style.Fill;
-		internal Xfermode Xfermode;
 
 		public void SetStyle(Style style)
 		{
-			PaintStyle = style;
 		}
 
 		public Xfermode SetXfermode(Xfermode xfermode)
 		{
-			Xfermode = xfermode;
 			return xfermode;
 		}
 
@@ -261,26 +236,18 @@ namespace Android.Graphics
 
 		public static Typeface CreateFromAsset(AssetManager mgr, string path)
 		{
-			throw new Java.Lang.RuntimeException("Font asset not found " + path);
+			throw new Java.Lang.RuntimeException("The app ships no font " + path);
 		}
 	}
 
-	/// <summary>Keeps its transformations.</summary>
 	public class Matrix : Java.Lang.Object
 	{
-		private float scaleX = 1, scaleY = 1, translateX, translateY;
-
 		public void SetScale(float sx, float sy)
 		{
-			scaleX = sx;
-			scaleY = sy;
-			translateX = translateY = 0;
 		}
 
 		public bool PostTranslate(float dx, float dy)
 		{
-			translateX += dx;
-			translateY += dy;
 			return true;
 		}
 	}
@@ -307,7 +274,7 @@ namespace Android.Graphics
 		public static Bitmap CreateBitmap(int width, int height, Config config)
 		{
 			if (width <= 0 || height <= 0)
-				throw new Java.Lang.IllegalArgumentException("width and height must be > 0");
+				throw new Java.Lang.IllegalArgumentException("A bitmap needs a width and a height above 0");
 			return new Bitmap(width, height, config);
 		}
 
@@ -368,7 +335,6 @@ namespace Android.Graphics
 	public class Canvas : Java.Lang.Object
 	{
 		private readonly Bitmap bitmap;
-		private int saveCount = 1;
 
 		public Canvas(Bitmap bitmap)
 		{
@@ -385,16 +351,14 @@ namespace Android.Graphics
 			get { return bitmap.Height; }
 		}
 
+		/// <summary>The canvas keeps no drawing state to save: the count is always 1.</summary>
 		public int Save(SaveFlags saveFlags)
 		{
-			return saveCount++;
+			return 1;
 		}
 
 		public void Restore()
 		{
-			if (saveCount <= 1)
-				throw new Java.Lang.IllegalStateException("Underflow in restore");
-			saveCount--;
 		}
 
 		public void Scale(float sx, float sy, float px, float py) { }
@@ -415,14 +379,10 @@ namespace Android.Graphics.Drawables
 	{
 	}
 
-	/// <summary>Keeps a drawable per state set.</summary>
 	public class StateListDrawable : Drawable
 	{
-		private readonly System.Collections.Generic.List<(int[] stateSet, Drawable drawable)> states = new System.Collections.Generic.List<(int[], Drawable)>();
-
 		public void AddState(int[] stateSet, Drawable drawable)
 		{
-			states.Add((stateSet, drawable));
 		}
 	}
 }

@@ -1,5 +1,5 @@
-// Stand-in for Mono.Android: Android.Hardware (Camera and the sensors). They record what they are
-// asked and capture nothing.
+// Stand-in for Mono.Android: Android.Hardware (Camera and the sensors). They capture and measure
+// nothing.
 using System.Collections.Generic;
 using Android.Runtime;
 using Android.Views;
@@ -35,15 +35,9 @@ namespace Android.Hardware
 		public static Camera Open(int cameraId)
 		{
 			if (cameraId < 0 || cameraId >= NumberOfCameras)
-				throw new Java.Lang.RuntimeException("Fail to connect to camera service");
+				throw new Java.Lang.RuntimeException("The device has no camera " + cameraId);
 			return new Camera();
 		}
-
-		internal int DisplayOrientation;
-		internal ISurfaceHolder PreviewDisplay;
-		internal bool Previewing;
-		internal bool Locked = true;
-		internal bool Released;
 
 		public Parameters GetParameters()
 		{
@@ -56,38 +50,30 @@ namespace Android.Hardware
 
 		public void SetDisplayOrientation(int degrees)
 		{
-			DisplayOrientation = degrees;
 		}
 
 		public void SetPreviewDisplay(ISurfaceHolder holder)
 		{
-			PreviewDisplay = holder;
 		}
 
 		public void StartPreview()
 		{
-			Previewing = true;
 		}
 
 		public void StopPreview()
 		{
-			Previewing = false;
 		}
 
 		public void Unlock()
 		{
-			Locked = false;
 		}
 
 		public void Reconnect()
 		{
-			Locked = true;
 		}
 
 		public void Release()
 		{
-			Released = true;
-			Previewing = false;
 		}
 
 		public bool EnableShutterSound(bool enabled)
@@ -95,10 +81,9 @@ namespace Android.Hardware
 			return true;
 		}
 
-		/// <summary>Calls back at once, with an empty picture; the preview stops, as on Android.</summary>
+		/// <summary>Calls back at once, with an empty picture.</summary>
 		public void TakePicture(IShutterCallback shutter, IPictureCallback raw, IPictureCallback postview, IPictureCallback jpeg)
 		{
-			Previewing = false;
 			shutter?.OnShutter();
 			raw?.OnPictureTaken(null, this);
 			postview?.OnPictureTaken(null, this);
@@ -123,7 +108,7 @@ namespace Android.Hardware
 			public int Height { get; set; }
 		}
 
-		/// <summary>Keeps what is set; supports three focus modes, 15–30 fps and three sizes.</summary>
+		/// <summary>Supports three focus modes, 15–30 fps and three sizes.</summary>
 		public class Parameters : Java.Lang.Object
 		{
 			public const string FocusModeAuto = "auto";
@@ -131,10 +116,6 @@ namespace Android.Hardware
 			public const string FocusModeInfinity = "infinity";
 
 			public string FocusMode { get; set; } = FocusModeAuto;
-			internal bool RecordingHint;
-			internal int Rotation;
-			public Size PreviewSize { get; private set; }
-			public Size PictureSize { get; private set; }
 
 			public IList<string> SupportedFocusModes { get; } = new List<string> { FocusModeAuto, FocusModeFixed, FocusModeInfinity };
 			public IList<int[]> SupportedPreviewFpsRange { get; } = new List<int[]> { new[] { 15000, 30000 } };
@@ -143,22 +124,18 @@ namespace Android.Hardware
 
 			public void SetRecordingHint(bool hint)
 			{
-				RecordingHint = hint;
 			}
 
 			public void SetRotation(int rotation)
 			{
-				Rotation = rotation;
 			}
 
 			public void SetPreviewSize(int width, int height)
 			{
-				PreviewSize = new Size(null, width, height);
 			}
 
 			public void SetPictureSize(int width, int height)
 			{
-				PictureSize = new Size(null, width, height);
 			}
 		}
 
@@ -186,10 +163,6 @@ namespace Android.Hardware
 
 	public enum SensorStatus
 	{
-		Unreliable = 0,
-		AccuracyLow = 1,
-		AccuracyMedium = 2,
-		AccuracyHigh = 3
 	}
 
 	public sealed class Sensor : Java.Lang.Object
@@ -204,12 +177,6 @@ namespace Android.Hardware
 
 	public class SensorEvent : Java.Lang.Object
 	{
-		internal SensorEvent(Sensor sensor, float[] values)
-		{
-			Sensor = sensor;
-			Values = values;
-		}
-
 		public Sensor Sensor { get; }
 		public IList<float> Values { get; }
 	}
@@ -220,11 +187,9 @@ namespace Android.Hardware
 		void OnSensorChanged(SensorEvent e);
 	}
 
-	/// <summary>An accelerometer and a linear-acceleration sensor, which keep their listeners and measure nothing.</summary>
+	/// <summary>An accelerometer and a linear-acceleration sensor, which measure nothing.</summary>
 	public class SensorManager : Java.Lang.Object
 	{
-		private readonly List<ISensorEventListener> listeners = new List<ISensorEventListener>();
-
 		internal SensorManager()
 		{
 		}
@@ -236,13 +201,11 @@ namespace Android.Hardware
 
 		public bool RegisterListener(ISensorEventListener listener, Sensor sensor, SensorDelay rateUs)
 		{
-			lock (listeners) listeners.Add(listener);
 			return true;
 		}
 
 		public void UnregisterListener(ISensorEventListener listener)
 		{
-			lock (listeners) listeners.RemoveAll(l => l == listener);
 		}
 	}
 }

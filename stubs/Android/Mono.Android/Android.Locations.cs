@@ -87,8 +87,6 @@ namespace Android.Locations
 
 	public enum GpsEvent
 	{
-		Started = 1,
-		Stopped = 2,
 		FirstFix = 3,
 		SatelliteStatus = 4
 	}
@@ -197,7 +195,7 @@ namespace Android.Locations
 			lock (sync)
 			{
 				if (!providers.TryGetValue(provider, out enabled))
-					throw new Java.Lang.IllegalArgumentException("provider doesn't exist: " + provider);
+					throw new Java.Lang.IllegalArgumentException("The device has no location provider " + provider);
 				listeners.Add((provider, listener));
 			}
 			if (!enabled)
@@ -215,7 +213,7 @@ namespace Android.Locations
 			lock (sync)
 			{
 				if (!providers.ContainsKey(provider))
-					throw new Java.Lang.IllegalArgumentException("provider doesn't exist: " + provider);
+					throw new Java.Lang.IllegalArgumentException("The device has no location provider " + provider);
 				intentRequests.RemoveAll(r => r.intent.SameAs(intent));
 				intentRequests.Add((provider, intent));
 			}
@@ -271,7 +269,7 @@ namespace Android.Locations
 			lock (sync)
 			{
 				if (!testProviders.Contains(provider))
-					throw new Java.Lang.IllegalArgumentException("Provider \"" + provider + "\" unknown");
+					throw new Java.Lang.IllegalArgumentException("No test provider was added as " + provider);
 			}
 		}
 
@@ -325,7 +323,7 @@ namespace Android.Locations
 
 		public Task<IList<Address>> GetFromLocationAsync(double latitude, double longitude, int maxResults)
 		{
-			return Task.FromException<IList<Address>>(new Java.IO.IOException("Service not Available"));
+			return Task.FromException<IList<Address>>(new Java.IO.IOException("The device has no geocoding backend"));
 		}
 	}
 }

@@ -1,4 +1,5 @@
-// Stand-in for Mono.Android: Android.Net (ConnectivityManager, NetworkInfo, Uri) and Android.Net.Wifi.
+// Stand-in for Mono.Android: Android.Net (ConnectivityManager, NetworkInfo, Uri), Android.Net.Wifi and
+// Android.Telephony (TelephonyManager).
 using Android.App;
 using Android.Content;
 
@@ -110,16 +111,6 @@ namespace Android.Net
 			return text;
 		}
 
-		public override bool Equals(object obj)
-		{
-			return obj is Uri other && other.text == text;
-		}
-
-		public override int GetHashCode()
-		{
-			return text.GetHashCode();
-		}
-
 		private sealed class StringUri : Uri
 		{
 			internal StringUri(string text) : base(text)
@@ -133,11 +124,8 @@ namespace Android.Net.Wifi
 {
 	public enum WifiState
 	{
-		Disabling = 0,
 		Disabled = 1,
-		Enabling = 2,
-		Enabled = 3,
-		Unknown = 4
+		Enabled = 3
 	}
 
 	public class WifiInfo : Java.Lang.Object

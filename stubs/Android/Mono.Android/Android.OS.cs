@@ -48,7 +48,6 @@ namespace Android.OS
 		JellyBeanMr1 = 17,
 		JellyBeanMr2 = 18,
 		KitkatWatch = 20,
-		Lollipop = 21,
 		M = 23
 	}
 
@@ -122,10 +121,7 @@ namespace Android.OS
 
 		public HandlerThread(string name)
 		{
-			Name = name;
 		}
-
-		public string Name { get; }
 
 		/// <summary>Null until the thread has started, as on Android.</summary>
 		public Looper Looper
@@ -220,10 +216,8 @@ namespace Android.OS
 
 	public enum BatteryStatus
 	{
-		Unknown = 1,
 		Charging = 2,
 		Discharging = 3,
-		NotCharging = 4,
 		Full = 5
 	}
 

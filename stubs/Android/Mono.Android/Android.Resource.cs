@@ -4,7 +4,7 @@ using System;
 
 namespace Android
 {
-	/// <summary>The framework's resource ids, with Android's values.</summary>
+	/// <summary>The framework's resource ids: plain distinct numbers, as no framework resource is shipped.</summary>
 	public sealed class Resource
 	{
 		private Resource()
@@ -13,8 +13,8 @@ namespace Android
 
 		public sealed class Attribute
 		{
-			public const int ActionBarSize = 16843499;
-			public const int StatePressed = 16842919;
+			public const int ActionBarSize = 1;
+			public const int StatePressed = 2;
 
 			private Attribute()
 			{
@@ -23,7 +23,7 @@ namespace Android
 
 		public sealed class Drawable
 		{
-			public const int EditboxDropdownDarkFrame = 17301529;
+			public const int EditboxDropdownDarkFrame = 3;
 
 			private Drawable()
 			{
@@ -32,9 +32,9 @@ namespace Android
 
 		public sealed class Id
 		{
-			public const int Home = 16908332;
-			public const int Icon = 16908294;
-			public const int Text1 = 16908308;
+			public const int Home = 4;
+			public const int Icon = 5;
+			public const int Text1 = 6;
 
 			private Id()
 			{
@@ -43,8 +43,8 @@ namespace Android
 
 		public sealed class Layout
 		{
-			public const int ActivityListItem = 17367040;
-			public const int SimpleListItem1 = 17367043;
+			public const int ActivityListItem = 7;
+			public const int SimpleListItem1 = 8;
 
 			private Layout()
 			{
@@ -53,7 +53,7 @@ namespace Android
 
 		public sealed class Style
 		{
-			public const int ThemeTranslucentNoTitleBarFullscreen = 16973841;
+			public const int ThemeTranslucentNoTitleBarFullscreen = 9;
 
 			private Style()
 			{

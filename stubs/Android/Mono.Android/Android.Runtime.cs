@@ -37,19 +37,11 @@ namespace Android.Runtime
 	public enum JniHandleOwnership
 	{
 		DoNotTransfer = 0,
-		TransferLocalRef = 1,
-		TransferGlobalRef = 2
+		TransferLocalRef = 1
 	}
 
 	public class RaiseThrowableEventArgs : EventArgs
 	{
-		public RaiseThrowableEventArgs(Exception exception)
-		{
-			Exception = exception;
-		}
-
-		public Exception Exception { get; }
-		public bool Handled { get; set; }
 	}
 
 	/// <summary>No Java runtime raises exceptions on the stand-in; the event only keeps its handlers.</summary>
@@ -58,20 +50,10 @@ namespace Android.Runtime
 		public static event EventHandler<RaiseThrowableEventArgs> UnhandledExceptionRaiser;
 	}
 
-	/// <summary>An argument of a JNI call: an int or a long.</summary>
+	/// <summary>An argument of a JNI call; the code passes only default ones (0).</summary>
 	public struct JValue
 	{
 		internal readonly long Value;
-
-		public JValue(int value)
-		{
-			Value = value;
-		}
-
-		public JValue(long value)
-		{
-			Value = value;
-		}
 	}
 
 	/// <summary>

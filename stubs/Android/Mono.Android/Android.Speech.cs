@@ -1,6 +1,6 @@
 // Stand-in for Mono.Android: Android.Speech.Tts (TextToSpeech). The stand-in device has one engine,
 // Google's, which speaks every language (with its country, when the locale has one) and renders
-// nothing: Speak records the text, and an utterance with an id completes at once.
+// nothing: an utterance with an id completes at once.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,7 +18,6 @@ namespace Android.Speech.Tts
 
 	public enum QueueMode
 	{
-		Flush = 0,
 		Add = 1
 	}
 
@@ -35,9 +34,7 @@ namespace Android.Speech.Tts
 	{
 		private const string DeviceEngine = "com.google.android.tts";
 
-		private readonly List<(string text, QueueMode mode, IDictionary<string, string> parameters)> spoken = new List<(string, QueueMode, IDictionary<string, string>)>();
 		private IOnUtteranceCompletedListener utteranceListener;
-		private Java.Util.Locale language;
 		private bool shutdown;
 
 		public TextToSpeech(Context context, IOnInitListener listener) : this(context, listener, null)
@@ -73,10 +70,7 @@ namespace Android.Speech.Tts
 
 		public LanguageAvailableResult SetLanguage(Java.Util.Locale loc)
 		{
-			var result = IsLanguageAvailable(loc);
-			if (result >= LanguageAvailableResult.Available)
-				language = loc;
-			return result;
+			return IsLanguageAvailable(loc);
 		}
 
 		public OperationResult SetOnUtteranceCompletedListener(IOnUtteranceCompletedListener listener)
@@ -85,12 +79,11 @@ namespace Android.Speech.Tts
 			return OperationResult.Success;
 		}
 
-		/// <summary>Records the text; with an utterance id, the utterance completes at once.</summary>
+		/// <summary>With an utterance id, the utterance completes at once.</summary>
 		public OperationResult Speak(string text, [GeneratedEnum] QueueMode queueMode, IDictionary<string, string> @params)
 		{
 			if (shutdown)
 				return OperationResult.Error;
-			lock (spoken) spoken.Add((text, queueMode, @params));
 			if (@params != null && @params.TryGetValue(Engine.KeyParamUtteranceId, out var id))
 				utteranceListener?.OnUtteranceCompleted(id);
 			return OperationResult.Success;

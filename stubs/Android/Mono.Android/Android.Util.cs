@@ -40,7 +40,7 @@ namespace Android.Util
 		}
 	}
 
-	public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2 }
+	public enum ComplexUnitType { Px = 0, Dip = 1 }
 
 	public interface IAttributeSet : IJavaObject
 	{
@@ -57,7 +57,7 @@ namespace Android.Util
 	{
 		public int Data { get; set; }
 
-		/// <summary>Pixels for a dimension: dip and sp scale by the density (no font scaling on the stand-in).</summary>
+		/// <summary>Pixels for a dimension: every unit but px scales by the density (no font scaling on the stand-in).</summary>
 		public static float ApplyDimension([GeneratedEnum] ComplexUnitType unit, float value, DisplayMetrics metrics)
 		{
 			return unit == ComplexUnitType.Px ? value : value * metrics.Density;

@@ -1,7 +1,8 @@
 // Stand-in for Mono.Android: Android.Views (View, ViewGroup, LayoutInflater, Window, the window manager and
-// its layout parameters, Display, MotionEvent, surfaces, menus and action modes). Views keep what is set
-// on them and draw nothing; there is no layout pass, so a view's size is the exact size of its layout
-// parameters (else 0). FindViewById finds the views added to a group.
+// its layout parameters, Display, MotionEvent, surfaces, menus and action modes), Android.Views.Animations
+// and Android.Views.InputMethods. Views keep what is set on them and draw nothing; there is no layout pass,
+// so a view's size is the exact size of its layout parameters (else 0). FindViewById finds the views added
+// to a group.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,8 +18,8 @@ namespace Android.Views
 	public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3 }
 	public enum SurfaceOrientation { Rotation0 = 0, Rotation90 = 1, Rotation180 = 2, Rotation270 = 3 }
 	public enum WindowManagerTypes { Phone = 2002 }
-	public enum LayoutDirection { Ltr = 0, Rtl = 1, Inherit = 2, Locale = 3 }
-	public enum DescendantFocusability { BeforeDescendants = 0x20000, AfterDescendants = 0x40000, BlockDescendants = 0x60000 }
+	public enum LayoutDirection { Ltr = 0, Rtl = 1 }
+	public enum DescendantFocusability { BeforeDescendants = 0x20000, BlockDescendants = 0x60000 }
 
 	[Flags]
 	public enum SoftInput { StateVisible = 4 }
@@ -47,12 +48,7 @@ namespace Android.Views
 	public class View : Java.Lang.Object
 	{
 		private readonly Dictionary<int, Java.Lang.Object> tags = new Dictionary<int, Java.Lang.Object>();
-		private readonly List<IOnLayoutChangeListener> layoutListeners = new List<IOnLayoutChangeListener>();
 		private Handler handler;
-		private int backgroundResource;
-		private int minimumHeight;
-		private bool willNotDraw;
-		private Animations.Animation animation;
 
 		public View(Context context)
 		{
@@ -91,12 +87,9 @@ namespace Android.Views
 		public float RotationY { get; set; }
 		public float TranslationX { get; set; }
 		public float TranslationY { get; set; }
-		public Java.Lang.Object Tag { get; set; }
 		public LayoutDirection LayoutDirection { get; set; }
 		public Graphics.Drawables.Drawable Background { get; set; }
-		internal int PaddingLeft { get; private set; }
 		public int PaddingTop { get; private set; }
-		internal int PaddingRight { get; private set; }
 		public int PaddingBottom { get; private set; }
 
 		/// <summary>The exact width of the layout parameters; there is no layout pass.</summary>
@@ -111,22 +104,7 @@ namespace Android.Views
 			get { return LayoutParameters != null && LayoutParameters.Height > 0 ? LayoutParameters.Height : 0; }
 		}
 
-		public int Left { get { return 0; } }
-		public int Top { get { return 0; } }
-		public int Right { get { return Width; } }
 		public int Bottom { get { return Height; } }
-
-		/// <summary>The top of the hierarchy the view is in.</summary>
-		public View RootView
-		{
-			get
-			{
-				var view = this;
-				while (view.Parent is View parent)
-					view = parent;
-				return view;
-			}
-		}
 
 		/// <summary>Visible, and so are its parents.</summary>
 		public bool IsShown
@@ -150,30 +128,24 @@ namespace Android.Views
 
 		public virtual void SetBackgroundResource(int resid)
 		{
-			backgroundResource = resid;
 		}
 
 		public virtual void SetBackgroundColor(Color color)
 		{
-			Background = null;
 		}
 
 		public virtual void SetPadding(int left, int top, int right, int bottom)
 		{
-			PaddingLeft = left;
 			PaddingTop = top;
-			PaddingRight = right;
 			PaddingBottom = bottom;
 		}
 
 		public void SetMinimumHeight(int minHeight)
 		{
-			minimumHeight = minHeight;
 		}
 
 		public void SetWillNotDraw(bool willNotDraw)
 		{
-			this.willNotDraw = willNotDraw;
 		}
 
 		public void SetTag(int key, Java.Lang.Object tag)
@@ -194,7 +166,6 @@ namespace Android.Views
 
 		public void AddOnLayoutChangeListener(IOnLayoutChangeListener listener)
 		{
-			layoutListeners.Add(listener);
 		}
 
 		public void Invalidate()
@@ -214,12 +185,10 @@ namespace Android.Views
 
 		public void StartAnimation(Animations.Animation animation)
 		{
-			this.animation = animation;
 		}
 
 		public void ClearAnimation()
 		{
-			animation = null;
 		}
 
 		/// <summary>Runs the action at once.</summary>
@@ -297,38 +266,15 @@ namespace Android.Views
 
 		public class FocusChangeEventArgs : EventArgs
 		{
-			public FocusChangeEventArgs(bool handled, bool hasFocus)
-			{
-				Handled = handled;
-				HasFocus = hasFocus;
-			}
-
-			public bool Handled { get; set; }
 			public bool HasFocus { get; }
 		}
 
 		public class LayoutChangeEventArgs : EventArgs
 		{
-			public LayoutChangeEventArgs(int left, int top, int right, int bottom, int oldLeft, int oldTop, int oldRight, int oldBottom)
-			{
-				Left = left;
-				Top = top;
-				Right = right;
-				Bottom = bottom;
-				OldLeft = oldLeft;
-				OldTop = oldTop;
-				OldRight = oldRight;
-				OldBottom = oldBottom;
-			}
-
 			public int Left { get; }
 			public int Top { get; }
 			public int Right { get; }
 			public int Bottom { get; }
-			internal int OldLeft { get; }
-			internal int OldTop { get; }
-			internal int OldRight { get; }
-			internal int OldBottom { get; }
 		}
 	}
 
@@ -354,11 +300,8 @@ namespace Android.Views
 			return index >= 0 && index < children.Count ? children[index] : null;
 		}
 
-		/// <summary>Throws IllegalStateException when the child already has a parent, as Android does.</summary>
 		public virtual void AddView(View child)
 		{
-			if (child.Parent != null)
-				throw new Java.Lang.IllegalStateException("The specified child already has a parent. You must call removeView() on the child's parent first.");
 			child.Parent = this;
 			children.Add(child);
 		}
@@ -424,16 +367,12 @@ namespace Android.Views
 			{
 			}
 
-			internal int LeftMargin { get; set; }
 			public int TopMargin { get; set; }
-			internal int RightMargin { get; set; }
 			public int BottomMargin { get; set; }
 
 			public void SetMargins(int left, int top, int right, int bottom)
 			{
-				LeftMargin = left;
 				TopMargin = top;
-				RightMargin = right;
 				BottomMargin = bottom;
 			}
 		}
@@ -448,17 +387,13 @@ namespace Android.Views
 		}
 
 		public View DecorView { get; }
-		internal WindowManagerFlags Flags { get; private set; }
-		internal SoftInput SoftInputMode { get; private set; }
 
 		public void SetFlags([GeneratedEnum] WindowManagerFlags flags, [GeneratedEnum] WindowManagerFlags mask)
 		{
-			Flags = (Flags & ~mask) | (flags & mask);
 		}
 
 		public void SetSoftInputMode([GeneratedEnum] SoftInput mode)
 		{
-			SoftInputMode = mode;
 		}
 
 		internal void SetContentView(View view)
@@ -616,7 +551,7 @@ namespace Android.Views
 		void SurfaceDestroyed(ISurfaceHolder holder);
 	}
 
-	/// <summary>Its surface is never created: nothing is shown on the stand-in, so the holder only keeps its callbacks.</summary>
+	/// <summary>Its surface is never created: nothing is shown on the stand-in, so no callback is called.</summary>
 	public class SurfaceView : View
 	{
 		public SurfaceView(Context context) : base(context)
@@ -627,21 +562,13 @@ namespace Android.Views
 
 		private sealed class SurfaceHolder : Java.Lang.Object, ISurfaceHolder
 		{
-			private readonly List<ISurfaceHolderCallback> callbacks = new List<ISurfaceHolderCallback>();
-
 			public Surface Surface { get; } = new Surface();
-
-			public void AddCallback(ISurfaceHolderCallback callback)
-			{
-				callbacks.Add(callback);
-			}
 		}
 	}
 
 	public interface IMenuItem : IJavaObject
 	{
 		int ItemId { get; }
-		bool IsVisible { get; }
 		IMenuItem SetVisible(bool visible);
 	}
 
@@ -696,24 +623,20 @@ namespace Android.Views
 			bool OnPrepareActionMode(ActionMode mode, IMenu menu);
 		}
 
-		/// <summary>A menu that keeps its items.</summary>
+		/// <summary>A menu with no items: no menu resource is shipped to inflate them from.</summary>
 		private sealed class MenuItems : Java.Lang.Object, IMenu
 		{
-			private readonly List<IMenuItem> items = new List<IMenuItem>();
-
 			public void Clear()
 			{
-				items.Clear();
 			}
 
 			public IMenuItem FindItem(int id)
 			{
-				return items.FirstOrDefault(i => i.ItemId == id);
+				return null;
 			}
 
 			public void RemoveItem(int id)
 			{
-				items.RemoveAll(i => i.ItemId == id);
 			}
 		}
 	}
@@ -739,10 +662,10 @@ namespace Android.Views.Animations
 namespace Android.Views.InputMethods
 {
 	[Flags]
-	public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
+	public enum HideSoftInputFlags { None = 0 }
 
 	[Flags]
-	public enum ShowFlags { Implicit = 1, Forced = 2 }
+	public enum ShowFlags { Forced = 2 }
 
 	/// <summary>The soft keyboard: it is shown or hidden, and nothing is typed.</summary>
 	public class InputMethodManager : Java.Lang.Object

@@ -51,7 +51,6 @@ namespace Android.Webkit
 		}
 
 		public WebSettings Settings { get; } = new WebSettings();
-		public string Url { get; private set; }
 
 		public void ClearCache(bool includeDiskFiles)
 		{
@@ -64,8 +63,7 @@ namespace Android.Webkit
 
 		public void LoadUrl(string url)
 		{
-			Url = url;
-			client.OnReceivedError(this, ClientError.Unknown, "net::ERR_FAILED", url);
+			client.OnReceivedError(this, ClientError.Unknown, "The device has no web engine", url);
 			client.OnPageFinished(this, url);
 		}
 	}

@@ -1,8 +1,8 @@
 // Stand-in for Mono.Android: Android.Widget (text views, buttons, images, layouts, lists and their adapters,
 // pickers, bars, Toast, video, remote views) and Android.Text (TextPaint, InputTypes, TextChangedEventArgs,
-// DateUtils). They keep what is set on them and draw nothing. Setting a value raises the change event that
-// Android raises for it (TextChanged, CheckedChange, ProgressChanged). There are no string resources, so a
-// resource id given for a text throws Resources.NotFoundException.
+// DateUtils). They keep what is read back from them and draw nothing. Setting a value raises the change
+// event that Android raises for it (TextChanged, CheckedChange, ProgressChanged). A string id given for a
+// text is answered with its name in the app's Resource class.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,10 +17,10 @@ using Android.Views;
 
 namespace Android.Widget
 {
-	public enum ToastLength { Short = 0, Long = 1 }
+	public enum ToastLength { Short = 0 }
 	public enum Orientation { Horizontal = 0, Vertical = 1 }
-	public enum ChoiceMode { None = 0, Single = 1, Multiple = 2, MultipleModal = 3 }
-	public enum StretchMode { NoStretch = 0, StretchSpacing = 1, StretchColumnWidth = 2, StretchSpacingUniform = 3 }
+	public enum ChoiceMode { MultipleModal = 3 }
+	public enum StretchMode { StretchColumnWidth = 2 }
 
 	public enum LayoutRules
 	{
@@ -45,10 +45,6 @@ namespace Android.Widget
 		{
 		}
 
-		public TextView(Context context, IAttributeSet attrs) : base(context, attrs)
-		{
-		}
-
 		public event EventHandler<TextChangedEventArgs> TextChanged;
 
 		/// <summary>A change raises TextChanged.</summary>
@@ -65,9 +61,7 @@ namespace Android.Widget
 		}
 
 		public TextPaint Paint { get; } = new TextPaint();
-		internal Color CurrentTextColor { get; private set; } = Color.Black;
 		public Typeface Typeface { get; set; }
-		internal TypefaceStyle TypefaceStyle { get; private set; }
 		public GravityFlags Gravity { get; set; } = GravityFlags.Top | GravityFlags.Start;
 		public InputTypes InputType { get; set; }
 
@@ -93,7 +87,6 @@ namespace Android.Widget
 
 		public void SetTextColor(Color color)
 		{
-			CurrentTextColor = color;
 		}
 
 		/// <summary>The stand-in display has a density of 1, so every unit is a pixel.</summary>
@@ -105,7 +98,6 @@ namespace Android.Widget
 		public void SetTypeface(Typeface tf, [GeneratedEnum] TypefaceStyle style)
 		{
 			Typeface = tf;
-			TypefaceStyle = style;
 		}
 	}
 
@@ -118,8 +110,6 @@ namespace Android.Widget
 
 	public class AutoCompleteTextView : EditText
 	{
-		private int dropDownBackgroundResource;
-
 		public AutoCompleteTextView(Context context) : base(context)
 		{
 		}
@@ -130,7 +120,6 @@ namespace Android.Widget
 
 		public void SetDropDownBackgroundResource(int id)
 		{
-			dropDownBackgroundResource = id;
 		}
 	}
 
@@ -191,29 +180,20 @@ namespace Android.Widget
 
 	public class ImageView : View
 	{
-		private int imageResource;
-		private Bitmap imageBitmap;
-		private ScaleType scaleType = ScaleType.FitCenter;
-
 		public ImageView(Context context) : base(context)
 		{
 		}
 
 		public void SetImageResource(int resId)
 		{
-			imageResource = resId;
-			imageBitmap = null;
 		}
 
 		public void SetImageBitmap(Bitmap bm)
 		{
-			imageBitmap = bm;
-			imageResource = 0;
 		}
 
 		public void SetScaleType(ScaleType scaleType)
 		{
-			this.scaleType = scaleType;
 		}
 
 		public sealed class ScaleType : Java.Lang.Object
@@ -222,7 +202,6 @@ namespace Android.Widget
 			{
 			}
 
-			internal static readonly ScaleType FitCenter = new ScaleType();
 			public static readonly ScaleType FitEnd = new ScaleType();
 			public static readonly ScaleType FitStart = new ScaleType();
 		}
@@ -314,8 +293,6 @@ namespace Android.Widget
 
 	public class LinearLayout : ViewGroup
 	{
-		private GravityFlags gravity;
-
 		public LinearLayout(Context context) : base(context) { }
 		public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public LinearLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
@@ -324,7 +301,6 @@ namespace Android.Widget
 
 		public void SetGravity(GravityFlags gravity)
 		{
-			this.gravity = gravity;
 		}
 
 		public new class LayoutParams : MarginLayoutParams
@@ -343,26 +319,18 @@ namespace Android.Widget
 		{
 		}
 
-		/// <summary>Keeps its rules: a rule's anchor id, or -1 (true) for a rule without anchor; 0 removes it.</summary>
 		public new class LayoutParams : MarginLayoutParams
 		{
-			private readonly Dictionary<LayoutRules, int> rules = new Dictionary<LayoutRules, int>();
-
 			public LayoutParams(int w, int h) : base(w, h)
 			{
 			}
 
 			public void AddRule([GeneratedEnum] LayoutRules verb)
 			{
-				rules[verb] = -1;
 			}
 
 			public void AddRule([GeneratedEnum] LayoutRules verb, int subject)
 			{
-				if (subject == 0)
-					rules.Remove(verb);
-				else
-					rules[verb] = subject;
 			}
 		}
 	}
@@ -454,16 +422,12 @@ namespace Android.Widget
 			return true;
 		}
 
-		internal event EventHandler Changed;
-
 		public void NotifyDataSetChanged()
 		{
-			Changed?.Invoke(this, EventArgs.Empty);
 		}
 
 		public void NotifyDataSetInvalidated()
 		{
-			Changed?.Invoke(this, EventArgs.Empty);
 		}
 	}
 
@@ -556,8 +520,6 @@ namespace Android.Widget
 
 	public class FilterResults : Java.Lang.Object
 	{
-		public int Count { get; set; }
-		public Java.Lang.Object Values { get; set; }
 	}
 
 	public abstract class Filter : Java.Lang.Object
@@ -576,16 +538,6 @@ namespace Android.Widget
 
 		public class ItemClickEventArgs : EventArgs
 		{
-			public ItemClickEventArgs(AdapterView parent, View view, int position, long id)
-			{
-				Parent = parent;
-				View = view;
-				Position = position;
-				Id = id;
-			}
-
-			public AdapterView Parent { get; }
-			public View View { get; }
 			public int Position { get; }
 			public long Id { get; }
 		}
@@ -593,8 +545,6 @@ namespace Android.Widget
 
 	public abstract class AbsListView : AdapterView
 	{
-		private IMultiChoiceModeListener multiChoiceModeListener;
-
 		protected AbsListView(Context context) : base(context)
 		{
 		}
@@ -603,7 +553,6 @@ namespace Android.Widget
 
 		public void SetMultiChoiceModeListener(IMultiChoiceModeListener listener)
 		{
-			multiChoiceModeListener = listener;
 		}
 
 		public interface IMultiChoiceModeListener : ActionMode.ICallback
@@ -637,101 +586,72 @@ namespace Android.Widget
 
 		public IListAdapter Adapter { get; set; }
 		public StretchMode StretchMode { get; set; } = StretchMode.StretchColumnWidth;
-		internal int NumColumns { get; private set; } = 1;
 
 		public void SetNumColumns(int numColumns)
 		{
-			NumColumns = numColumns;
 		}
 	}
 
-	/// <summary>Keeps its text and whether it was shown; nothing is displayed.</summary>
+	/// <summary>Nothing is displayed.</summary>
 	public class Toast : Java.Lang.Object
 	{
-		private Toast(string text, ToastLength duration)
+		private Toast()
 		{
-			Text = text;
-			Duration = duration;
 		}
-
-		internal string Text { get; }
-		internal ToastLength Duration { get; }
-		internal bool Shown { get; private set; }
-		internal GravityFlags Gravity { get; private set; }
 
 		public static Toast MakeText(Context context, string text, [GeneratedEnum] ToastLength duration)
 		{
-			return new Toast(text, duration);
+			return new Toast();
 		}
 
-		/// <summary>The text is a string resource, which the stand-in does not have.</summary>
 		public static Toast MakeText(Context context, int resId, [GeneratedEnum] ToastLength duration)
 		{
-			return new Toast(context.Resources.GetText(resId), duration);
+			return new Toast();
 		}
 
 		public void SetGravity([GeneratedEnum] GravityFlags gravity, int xOffset, int yOffset)
 		{
-			Gravity = gravity;
 		}
 
 		public void Show()
 		{
-			Shown = true;
 		}
 
 		public void Cancel()
 		{
-			Shown = false;
 		}
 	}
 
-	/// <summary>Keeps its anchor and player; nothing is shown.</summary>
+	/// <summary>Nothing is shown.</summary>
 	public class MediaController : FrameLayout
 	{
-		private View anchor;
-		private IMediaPlayerControl player;
-
 		public MediaController(Context context) : base(context)
 		{
 		}
 
-		internal bool IsShowing { get; private set; }
-
 		public void SetAnchorView(View view)
 		{
-			anchor = view;
 		}
 
 		public void SetMediaPlayer(IMediaPlayerControl player)
 		{
-			this.player = player;
 		}
 
 		public void Show()
 		{
-			IsShowing = true;
 		}
 
 		public interface IMediaPlayerControl : IJavaObject
 		{
-			int CurrentPosition { get; }
-			int Duration { get; }
-			bool IsPlaying { get; }
-			void Start();
-			void SeekTo(int pos);
 		}
 	}
 
 	/// <summary>
-	/// Keeps its video path and playback state. The stand-in has no video decoder, so a video never
-	/// gets prepared: it has no duration and Prepared and Completion are not raised.
+	/// The stand-in has no video decoder, so a video never gets prepared: it has no duration, stays at
+	/// position 0, does not play, and Prepared and Completion are not raised.
 	/// </summary>
 	public class VideoView : SurfaceView, MediaController.IMediaPlayerControl
 	{
-		private MediaController controller;
-		private bool mediaOverlay;
-
 		public VideoView(Context context) : base(context)
 		{
 		}
@@ -739,36 +659,27 @@ namespace Android.Widget
 		public event EventHandler Prepared;
 		public event EventHandler Completion;
 
-		internal string VideoPath { get; private set; }
-		public int CurrentPosition { get; private set; }
+		public int CurrentPosition { get { return 0; } }
 		public int Duration { get { return 0; } }
-		public bool IsPlaying { get; private set; }
 
 		public void SetVideoPath(string path)
 		{
-			VideoPath = path;
-			CurrentPosition = 0;
 		}
 
 		public void SetMediaController(MediaController controller)
 		{
-			this.controller = controller;
-			controller?.SetMediaPlayer(this);
 		}
 
 		public void SetZOrderMediaOverlay(bool isMediaOverlay)
 		{
-			mediaOverlay = isMediaOverlay;
 		}
 
 		public void Start()
 		{
-			IsPlaying = VideoPath != null;
 		}
 
 		public void SeekTo(int msec)
 		{
-			CurrentPosition = Math.Max(0, Math.Min(Duration, msec));
 		}
 	}
 
@@ -779,12 +690,7 @@ namespace Android.Widget
 
 		public RemoteViews(string packageName, int layoutId)
 		{
-			Package = packageName;
-			LayoutId = layoutId;
 		}
-
-		internal string Package { get; }
-		internal int LayoutId { get; }
 
 		/// <summary>What was set on the views, in order: the view id, the setter and its value.</summary>
 		public IReadOnlyList<(int viewId, string method, object value)> Actions => actions;

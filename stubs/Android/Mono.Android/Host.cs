@@ -106,7 +106,7 @@ namespace Android.App
 			lock (sync)
 			{
 				if (receivers.RemoveAll(r => r.receiver == receiver) == 0)
-					throw new Java.Lang.IllegalArgumentException("Receiver not registered: " + receiver);
+					throw new Java.Lang.IllegalArgumentException("The receiver is not registered: " + receiver);
 			}
 		}
 
@@ -153,7 +153,7 @@ namespace Android.App
 		{
 			var type = ActivityFor(intent);
 			if (type == null)
-				throw new ActivityNotFoundException("No Activity found to handle " + intent.Action);
+				throw new ActivityNotFoundException("No activity of the app answers " + intent.Action);
 			var activity = Create<Activity>(type);
 			activity.BaseContext = Application.Context ?? sender;
 			activity.Intent = intent;
@@ -194,7 +194,7 @@ namespace Android.App
 			if (created)
 				service.OnCreate();
 			service.OnStartCommand(intent, 0, startId);
-			return new ComponentName(sender.PackageName, type.FullName);
+			return new ComponentName(sender, type.FullName);
 		}
 
 		/// <summary>Destroys the running service (OnDestroy); false when it was not running.</summary>
@@ -280,16 +280,13 @@ namespace Android.App
 			}
 		}
 
-		/// <summary>The window service: it keeps the views added to it, on a portrait 1080×1920 display.</summary>
+		/// <summary>The window service, on a portrait 1080×1920 display: a view added to it takes its layout parameters.</summary>
 		private sealed class WindowManager : Java.Lang.Object, IWindowManager
 		{
-			private readonly List<View> views = new List<View>();
-
 			public Display DefaultDisplay { get; } = new Display(1080, 1920, SurfaceOrientation.Rotation0);
 
 			public void AddView(View view, ViewGroup.LayoutParams @params)
 			{
-				lock (views) views.Add(view);
 				view.LayoutParameters = @params;
 			}
 
@@ -300,7 +297,6 @@ namespace Android.App
 
 			public void RemoveView(View view)
 			{
-				lock (views) views.Remove(view);
 			}
 		}
 	}

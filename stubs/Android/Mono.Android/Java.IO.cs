@@ -29,16 +29,10 @@ namespace Java.IO
 				return new DriveInfo(dir).AvailableFreeSpace;
 			}
 		}
-
-		public override string ToString()
-		{
-			return Path;
-		}
 	}
 
 	public class IOException : Java.Lang.Exception
 	{
-		public IOException() { }
 		public IOException(string message) : base(message) { }
 	}
 }

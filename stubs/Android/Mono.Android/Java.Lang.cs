@@ -18,10 +18,6 @@ namespace Java.Lang
 		{
 		}
 
-		public Object(IntPtr handle, JniHandleOwnership transfer)
-		{
-		}
-
 		public IntPtr Handle
 		{
 			get
@@ -50,8 +46,6 @@ namespace Java.Lang
 		public static implicit operator Object(string value) { return Box(value); }
 		public static implicit operator Object(int value) { return Box(value); }
 		public static implicit operator Object(long value) { return Box(value); }
-		public static implicit operator Object(bool value) { return Box(value); }
-		public static implicit operator Object(double value) { return Box(value); }
 
 		/// <summary>A Java object for the value: itself, a Java string, or a boxed number.</summary>
 		internal static Object Box(object value)
@@ -83,21 +77,6 @@ namespace Java.Lang
 			{
 				Value = value;
 			}
-
-			public override string ToString()
-			{
-				return Convert.ToString(Value, System.Globalization.CultureInfo.InvariantCulture);
-			}
-
-			public override bool Equals(object obj)
-			{
-				return obj is Boxed other && Equals(Value, other.Value);
-			}
-
-			public override int GetHashCode()
-			{
-				return Value.GetHashCode();
-			}
 		}
 	}
 
@@ -107,7 +86,6 @@ namespace Java.Lang
 
 	public class Throwable : System.Exception
 	{
-		public Throwable() { }
 		public Throwable(string message) : base(message) { }
 
 		/// <summary>Writes the exception to the host's standard error.</summary>
@@ -119,7 +97,6 @@ namespace Java.Lang
 
 	public class Exception : Throwable
 	{
-		public Exception() { }
 		public Exception(string message) : base(message) { }
 	}
 
@@ -141,11 +118,6 @@ namespace Java.Lang
 	public class UnsupportedOperationException : RuntimeException
 	{
 		public UnsupportedOperationException(string message) : base(message) { }
-	}
-
-	public class IndexOutOfBoundsException : RuntimeException
-	{
-		public IndexOutOfBoundsException(string message) : base(message) { }
 	}
 
 	public class NullPointerException : RuntimeException
@@ -175,16 +147,6 @@ namespace Java.Lang
 		public override string ToString()
 		{
 			return value;
-		}
-
-		public override bool Equals(object obj)
-		{
-			return obj is String other && value == other.value;
-		}
-
-		public override int GetHashCode()
-		{
-			return value?.GetHashCode() ?? 0;
 		}
 	}
 

@@ -96,16 +96,6 @@ namespace Java.Util
 			var text = Country.Length == 0 ? Language : Language + "_" + Country;
 			return Variant.Length == 0 ? text : text + "_" + Variant;
 		}
-
-		public override bool Equals(object obj)
-		{
-			return obj is Locale other && other.Language == Language && other.Country == Country && other.Variant == Variant;
-		}
-
-		public override int GetHashCode()
-		{
-			return ToString().GetHashCode();
-		}
 	}
 
 	public enum CalendarField
@@ -146,8 +136,7 @@ namespace Java.Util.Concurrent
 {
 	public enum TimeUnit
 	{
-		Milliseconds,
-		Seconds
+		Seconds = 1
 	}
 }
 

@@ -20,7 +20,7 @@ namespace Android.Support.V4.View
 
 		public virtual Java.Lang.Object InstantiateItem(ViewGroup container, int position)
 		{
-			throw new Java.Lang.UnsupportedOperationException("Required method instantiateItem was not overridden");
+			throw new Java.Lang.UnsupportedOperationException("This adapter does not override InstantiateItem");
 		}
 
 		public virtual void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object)
@@ -30,7 +30,7 @@ namespace Android.Support.V4.View
 
 		public virtual void DestroyItem(Android.Views.View container, int position, Java.Lang.Object @object)
 		{
-			throw new Java.Lang.UnsupportedOperationException("Required method destroyItem was not overridden");
+			throw new Java.Lang.UnsupportedOperationException("This adapter does not override DestroyItem");
 		}
 
 		public virtual IParcelable SaveState()
@@ -161,7 +161,6 @@ namespace Android.Support.V4.Widget
 	/// <summary>Its drawers open and close at once when the code asks, and the listener is told.</summary>
 	public class DrawerLayout : ViewGroup
 	{
-		private const int LockModeUnlocked = 0;
 		public const int LockModeLockedClosed = 1;
 		public const int StateIdle = 0;
 
@@ -172,11 +171,8 @@ namespace Android.Support.V4.Widget
 		{
 		}
 
-		internal int DrawerLockMode { get; private set; } = LockModeUnlocked;
-
 		public void SetDrawerLockMode(int lockMode)
 		{
-			DrawerLockMode = lockMode;
 		}
 
 		public void SetDrawerListener(IDrawerListener listener)
@@ -223,7 +219,7 @@ namespace Android.Support.V4.Widget
 
 namespace Android.Support.V13.App
 {
-	/// <summary>Pages are fragments, added to the pager's id with the tag "android:switcher:{id}:{position}" and kept.</summary>
+	/// <summary>Pages are fragments, added to the pager's id with the tag "{pager id}:{position}" and kept.</summary>
 	public abstract class FragmentPagerAdapter : PagerAdapter
 	{
 		private readonly FragmentManager fragmentManager;
@@ -237,7 +233,7 @@ namespace Android.Support.V13.App
 
 		public override Java.Lang.Object InstantiateItem(ViewGroup container, int position)
 		{
-			var tag = "android:switcher:" + container.Id + ":" + position;
+			var tag = container.Id + ":" + position;
 			var fragment = fragmentManager.FindFragmentByTag(tag);
 			if (fragment == null)
 			{
