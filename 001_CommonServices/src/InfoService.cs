@@ -245,6 +245,7 @@ namespace CommonServices {
         /// </summary>
         private void CheckSpeedAlert() {
             bool fromSpeedLimit = false;
+            GpsLocation location = this.currentLocation;
             float speedLimit = 0f;
             float tolerance = 0f;
             bool speedLimitAlert;
@@ -257,7 +258,9 @@ namespace CommonServices {
                 if (((this.speedLimitService.Enabled != speedLimitAlert) 
                             && ((speedLimitAlert == false) 
                             && this.speedAlertActive))) {
-                    this.OnSpeedAlertChange(false, false);
+                    if ((this.OnSpeedAlertChange != null)) {
+                        this.OnSpeedAlertChange(false, false);
+                    }
                     this.speedAlertActive = false;
                 }
                 if (speedLimitAlert) {
@@ -300,7 +303,7 @@ namespace CommonServices {
                 // A limit of 0 means it is unknown, and never raises an alert.
                 if (((this.settingsManager.SpeedAlertState != SpeedAlertState.Disabled) 
                             && (speedLimit > 0f)) 
-                            && (this.currentLocation.Speed > alertSpeed)) {
+                            && (location != null) && (location.Speed > alertSpeed)) {
                     // The alert, the rating flag and the sound fire only on the change from
                     // inactive to active, not on every tick.
                     if ((this.speedAlertActive == false)) {
@@ -315,11 +318,11 @@ namespace CommonServices {
                     this.speedAlertActive = false;
                 }
             }
-            if (this.alertSoundPlayed) {
+            if (this.alertSoundPlayed && (location != null)) {
                 // The sound stays "played" until speed falls more than 1.38889 m/s (5 km/h) below
                 // the alert speed. This stops the sound from repeating while speed hovers around
                 // the threshold.
-                this.alertSoundPlayed = (this.currentLocation.Speed > (alertSpeed - 1.38889));
+                this.alertSoundPlayed = (location.Speed > (alertSpeed - 1.38889));
             }
         }
         
