@@ -24,7 +24,7 @@ namespace CommonServices
             {
                 new Country()
                 {
-                    CountryCode = "ES",
+                    CountryCode = "FR",
                     BoundingBox = new GeoSquare
                     {
                         LatitudeFrom = 4126129,
