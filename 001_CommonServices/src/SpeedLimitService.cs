@@ -831,10 +831,10 @@ namespace CommonServices
 			{
 				lastLinkedRoads.Add(roadSelect.Road);
 				// At most 5 recent roads are kept; the newest is appended at the end, so when
-				// trimming is needed the newest entries beyond the fifth are dropped.
+				// trimming is needed the oldest entries at the front are dropped.
 				if (lastLinkedRoads.Count > 5)
 				{
-					lastLinkedRoads.RemoveRange(5, lastLinkedRoads.Count - 5);
+					lastLinkedRoads.RemoveRange(0, lastLinkedRoads.Count - 5);
 				}
 			}
 		}
@@ -996,9 +996,9 @@ namespace CommonServices
 			if (bearingDiffDiff > 5.0f)
 				return road1.BearingDiff.CompareTo(road2.BearingDiff);
 
-			if (road1.Priority)
+			if (road1.Priority && !road2.Priority)
 				return -1;
-			if (road2.Priority)
+			if (road2.Priority && !road1.Priority)
 				return 1;
 			return 0;
 		}
