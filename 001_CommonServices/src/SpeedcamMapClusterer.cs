@@ -75,8 +75,9 @@ namespace CommonServices
             {
                 // The grid is replaced before the manager is asked for cameras. Clustering of the
                 // result then uses the same snapped square and cell size.
-                this.subGrid = GetRelevantGrid(square);
-                if (this.subGrid == null) return;
+                var newSubGrid = GetRelevantGrid(square);
+                if (newSubGrid == null) return;
+                this.subGrid = newSubGrid;
 
                 // The snapped square is passed on, not the raw one. Small pans then tend to
                 // produce identical requests.
@@ -115,6 +116,7 @@ namespace CommonServices
                 // This must run after the mode check. ShouldClusterPins counts the cameras as they
                 // were before this change.
                 this.speedcamPinCollection.UpdateCams(camsToShowList, camsToHideList);
+                if (this.subGrid == null) return;
 
                 // The grid is rebuilt from every known camera, not only the changed ones. One cell
                 // holds at most one cluster pin.
