@@ -10,7 +10,7 @@ namespace CommonServices
 {
 	public class SpeedcamsApiHttpClient : IDisposable
 	{
-		public static string apiBaseAddress = "http://api.obsano.com/";
+		public static string apiBaseAddress = "https://api.obsano.com/";
 		HttpClient client;
 		JsonSerializerSettings jsonSettings = new JsonSerializerSettings{DateTimeZoneHandling = DateTimeZoneHandling.Utc};
 
