@@ -433,11 +433,12 @@ namespace CommonServices
 			{
 				return;
 			}
-			downloadCancellation = new CancellationTokenSource();
+			CancellationTokenSource cts = new CancellationTokenSource();
+			downloadCancellation = cts;
 			Task task = Task.Run(new Func<Task>(this.DownloadMissingSquaresAsync));
-			// Clears the shared source once the download task ends, so StopBackgroundDownload then
-			// has nothing to cancel.
-			task.ContinueWith(_ => downloadCancellation = null);
+			// Clears the shared source once the download task ends, unless a newer one has replaced
+			// it, so StopBackgroundDownload then has nothing to cancel.
+			task.ContinueWith(_ => Interlocked.CompareExchange(ref downloadCancellation, null, cts));
 		}
 
 		public void StopBackgroundDownload()
