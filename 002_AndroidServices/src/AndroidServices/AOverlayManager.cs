@@ -800,14 +800,16 @@ public abstract class AOverlayManager
 
 
 	/// <summary>
-	/// Posts again, so this runs after the current UI action finishes. It requires the warning
-	/// layout to exist by then.
+	/// Posts again, so this runs after the current UI action finishes. It does nothing if the
+	/// warning layout was removed or hidden by then.
 	/// </summary>
 	private void UpdateSpeedcamWarningInfo(SpeedcamDistance speedcam)
 	{
 
 		uiHandler.Post( () =>
 			{
+				if (speedcamWarningOverlayLayout == null || !warningOverlayActive)
+					return;
 
 				speedcamWarningOverlayLayout.Visibility = ViewStates.Visible;
 
