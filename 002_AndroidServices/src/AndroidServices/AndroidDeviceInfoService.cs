@@ -157,7 +157,14 @@ namespace AndroidServices
                 TelephonyManager telephonyMgr = (TelephonyManager)context.GetSystemService("phone");
                 // Both a missing telephony service and a null device ID become empty, so the
                 // result is cached and never null.
-                _telephonyDeviceId = telephonyMgr == null ? string.Empty : telephonyMgr.DeviceId ?? string.Empty;
+                try
+                {
+                    _telephonyDeviceId = telephonyMgr == null ? string.Empty : telephonyMgr.DeviceId ?? string.Empty;
+                }
+                catch (Java.Lang.SecurityException)
+                {
+                    _telephonyDeviceId = string.Empty;
+                }
                 return _telephonyDeviceId;
             }
         }
@@ -210,6 +217,11 @@ namespace AndroidServices
                         // after the probe.
                         wifiMng.SetWifiEnabled(false);
                     }
+                }
+                // The platform reports a fixed placeholder address when the real one is hidden.
+                if (_wifiMacAddress == "020000000000")
+                {
+                    _wifiMacAddress = string.Empty;
                 }
                 return _wifiMacAddress;
             }

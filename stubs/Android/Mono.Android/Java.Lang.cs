@@ -105,6 +105,11 @@ namespace Java.Lang
 		public RuntimeException(string message) : base(message) { }
 	}
 
+	public class SecurityException : RuntimeException
+	{
+		public SecurityException(string message) : base(message) { }
+	}
+
 	public class IllegalStateException : RuntimeException
 	{
 		public IllegalStateException(string message) : base(message) { }
