@@ -51,8 +51,8 @@ namespace AndroidServices
 			var mockLocationsEnabledString = Settings.Secure.GetString(context.ContentResolver, Settings.Secure.MockLocation);
 
 			// Mock replay needs both the mock-location setting set to "1" and the mock permission
-			// granted. GetString can return null, which would make Equals throw.
-			if (mockLocationsEnabledString.Equals("1")) {
+			// granted. GetString can return null, so it is compared with == rather than Equals.
+			if (mockLocationsEnabledString == "1") {
 				var permissionEnabled = context.CheckCallingOrSelfPermission ("android.permission.ACCESS_MOCK_LOCATION");
 				if (permissionEnabled == Android.Content.PM.Permission.Granted) {
 					isMockReader = true;
