@@ -408,6 +408,7 @@ namespace AndroidServices
 				catch (Exception)
 				{
 					CameraError = true;
+					try { cameraInstance?.Release(); } catch { }
 					cameraInstance = null;
 					OnBlackboxStatusChange?.Invoke(BlackboxMessage.CameraError);
 					return null;
@@ -530,15 +531,15 @@ namespace AndroidServices
 
 			newSegmentStart = true;
 			await snapshotSemaphore.WaitAsync().ConfigureAwait(false);
-			// The ringer is muted around stop and start, presumably to silence the system
-			// recording sounds. The 1 s delay before restoring lets the start sound pass.
-			await DisableSound();
 			try
 			{
+				// The ringer is muted around stop and start, presumably to silence the system
+				// recording sounds. The 1 s delay before restoring lets the start sound pass.
+				try { await DisableSound(); } catch { }
 				try
 				{
 					await StopRecord();
-					if (paused)
+					if (paused || !IsRecording)
 					{
 						ReleaseLoopTimer();
 						await ReleaseVideoRecorder();
@@ -819,9 +820,8 @@ namespace AndroidServices
 
 		public async Task StopRecording(bool disableAutostart = true)
 		{
-			// Returns when the segment recorder is not actually running, even though IsRecording
-			// may be true.
-			if (!IsRecording || (IsRecording && !recording))
+			// Returns when recording is not active.
+			if (!IsRecording)
 				return;
 
 			// Manual stops block drive-detection autostart; OnError passes the default too, so an
@@ -1356,8 +1356,7 @@ namespace AndroidServices
 
 			await recorderSemaphore.WaitAsync().ConfigureAwait(false);
 
-			// Blocks on .Result; ConfigureAwait(false) above means this runs on a pool thread.
-			var cam = GetCameraInstance().Result;
+			var cam = await GetCameraInstance();
 			if (cam == null)
 			{
 				isTakingPhoto = false;
