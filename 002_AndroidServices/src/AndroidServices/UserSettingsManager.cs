@@ -4,6 +4,7 @@ using Contracts;
 using Model;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace AndroidServices
 {
@@ -46,6 +47,14 @@ namespace AndroidServices
 			ISharedPreferencesEditor editor = sharedPref.Edit();
 			editor.PutStringSet(key, value);
 			editor.Apply();
+		}
+
+		private static float ParseStoredFloat(string text)
+		{
+			float result;
+			if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
+				return result;
+			return float.Parse(text);
 		}
 
 		public bool TrialExtendExpirationShowed
@@ -151,13 +160,13 @@ namespace AndroidServices
 		{
 			get 
 			{ 
-				// Parsed with the current culture, so a value saved under one culture may not
-				// parse under another with a different decimal separator.
-				return float.Parse(sharedPref.GetString("usersettings_OverlaySpeedLayoutX", "0")); 
+				// Written and parsed with the invariant culture, so a value saved under one culture
+				// still parses under another with a different decimal separator.
+				return ParseStoredFloat(sharedPref.GetString("usersettings_OverlaySpeedLayoutX", "0")); 
 			}
 			set 
 			{ 
-				SaveItem ("usersettings_OverlaySpeedLayoutX", value.ToString ());
+				SaveItem ("usersettings_OverlaySpeedLayoutX", value.ToString (CultureInfo.InvariantCulture));
 			}
 		}
 
@@ -167,11 +176,11 @@ namespace AndroidServices
 			{ 
 				// A default of -1 for Y, unlike 0 for X, marks a position that has not been saved
 				// yet.
-				return float.Parse(sharedPref.GetString("usersettings_OverlaySpeedLayoutY", "-1")); 
+				return ParseStoredFloat(sharedPref.GetString("usersettings_OverlaySpeedLayoutY", "-1")); 
 			}
 			set 
 			{ 
-				SaveItem ("usersettings_OverlaySpeedLayoutY", value.ToString ());
+				SaveItem ("usersettings_OverlaySpeedLayoutY", value.ToString (CultureInfo.InvariantCulture));
 			}
 		}
 
@@ -179,11 +188,11 @@ namespace AndroidServices
 		{
 			get 
 			{ 
-				return float.Parse(sharedPref.GetString("usersettings_OverlaySpeedLimitLayoutX", "0")); 
+				return ParseStoredFloat(sharedPref.GetString("usersettings_OverlaySpeedLimitLayoutX", "0")); 
 			}
 			set 
 			{ 
-				SaveItem ("usersettings_OverlaySpeedLimitLayoutX", value.ToString ());
+				SaveItem ("usersettings_OverlaySpeedLimitLayoutX", value.ToString (CultureInfo.InvariantCulture));
 			}
 		}
 
@@ -191,11 +200,11 @@ namespace AndroidServices
 		{
 			get 
 			{ 
-				return float.Parse(sharedPref.GetString("usersettings_OverlaySpeedLimitLayoutY", "-1")); 
+				return ParseStoredFloat(sharedPref.GetString("usersettings_OverlaySpeedLimitLayoutY", "-1")); 
 			}
 			set 
 			{ 
-				SaveItem ("usersettings_OverlaySpeedLimitLayoutY", value.ToString ());
+				SaveItem ("usersettings_OverlaySpeedLimitLayoutY", value.ToString (CultureInfo.InvariantCulture));
 			}
 		}
 
@@ -203,11 +212,11 @@ namespace AndroidServices
 		{
 			get 
 			{ 
-				return float.Parse(sharedPref.GetString("usersettings_OverlayReportLayoutX", "0")); 
+				return ParseStoredFloat(sharedPref.GetString("usersettings_OverlayReportLayoutX", "0")); 
 			}
 			set 
 			{ 
-				SaveItem ("usersettings_OverlayReportLayoutX", value.ToString ());
+				SaveItem ("usersettings_OverlayReportLayoutX", value.ToString (CultureInfo.InvariantCulture));
 			}
 		}
 
@@ -215,11 +224,11 @@ namespace AndroidServices
 		{
 			get 
 			{ 
-				return float.Parse(sharedPref.GetString("usersettings_OverlayReportLayoutY", "-1")); 
+				return ParseStoredFloat(sharedPref.GetString("usersettings_OverlayReportLayoutY", "-1")); 
 			}
 			set 
 			{ 
-				SaveItem ("usersettings_OverlayReportLayoutY", value.ToString ());
+				SaveItem ("usersettings_OverlayReportLayoutY", value.ToString (CultureInfo.InvariantCulture));
 			}
 		}
 
@@ -376,15 +385,19 @@ namespace AndroidServices
         {
             get 
             { 
-				// A missing key gives DateTime.MinValue; once set, the text written with ToString
-				// is parsed back with the current culture.
+				// A missing key gives DateTime.MinValue; once set, the text is written in round-trip
+				// form and parsed back without regard to the current culture.
 				if (!sharedPref.Contains("AppRating_CheckLaunchTime"))
 					return default(DateTime);
-				return DateTime.Parse(sharedPref.GetString("AppRating_CheckLaunchTime", ""));
+				string stored = sharedPref.GetString("AppRating_CheckLaunchTime", "");
+				DateTime launchTime;
+				if (DateTime.TryParseExact(stored, "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out launchTime))
+					return launchTime;
+				return DateTime.Parse(stored);
             }
             set
             {
-                SaveItem("AppRating_CheckLaunchTime", value.ToString());	
+                SaveItem("AppRating_CheckLaunchTime", value.ToString("o", CultureInfo.InvariantCulture));
             }
         }
 
@@ -428,12 +441,16 @@ namespace AndroidServices
 		{
 			get 
 			{ 
-				// Parsed with the current culture, as with the overlay positions.
-				return double.Parse(sharedPref.GetString("AppRating_Distance", "0"));
+				// Written and parsed with the invariant culture, as the overlay positions are.
+				string stored = sharedPref.GetString("AppRating_Distance", "0");
+				double distance;
+				if (double.TryParse(stored, NumberStyles.Float, CultureInfo.InvariantCulture, out distance))
+					return distance;
+				return double.Parse(stored);
 			}
 			set
 			{
-				SaveItem("AppRating_Distance", value.ToString());	
+				SaveItem("AppRating_Distance", value.ToString(CultureInfo.InvariantCulture));	
 			}
 		}
 
