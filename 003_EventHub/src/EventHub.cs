@@ -262,6 +262,7 @@ namespace EventHub
             }
             catch (Exception ex)
             {
+                this.CloseAsync().Wait();
                 connectTask.SetResult(null);
             }
 
