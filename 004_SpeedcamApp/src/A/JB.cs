@@ -188,6 +188,15 @@ namespace A
 				holder.VideoSelected = view.FindViewById<CheckBox>(Resource.Id.itemViewVideoCheckBoxSelected);
 				holder.VideoProcessing = view.FindViewById<ProgressBar>(Resource.Id.itemViewVideoProgressBarVideoProcessing);
 				view.SetTag(Resource.Id.itemViewVideoTextViewVideoName, holder);
+				if (holder.VideoSelected != null)
+				{
+					CheckBox checkBox = holder.VideoSelected;
+					checkBox.CheckedChange += delegate(object sender, CheckBox.CheckedChangeEventArgs e)
+					{
+						var item = checkBox.GetTag(Resource.Id.itemViewVideoTextViewVideoName) as VideoItem;
+						item.IsSelected = checkBox.Checked;
+					};
+				}
 			}
 			// Per-item data is filled lazily the first time a row is shown. The image and data
 			// loads run on background tasks, so the row first shows whatever VideoImage holds at
@@ -252,14 +261,7 @@ namespace A
 				// Recycled views reuse the same checkbox, so the current item is stored in its tag
 				// and the handler reads the tag rather than capturing position.
 				holder.VideoSelected.SetTag(Resource.Id.itemViewVideoTextViewVideoName, _items[position]);
-				// A new handler is added every time GetView runs for a view, so recycled
-				// checkboxes collect several handlers. Each one reads the same tag, so they all
-				// write the same value.
-				holder.VideoSelected.CheckedChange += delegate(object sender, CheckBox.CheckedChangeEventArgs e) 
-				{
-					var item = holder.VideoSelected.GetTag(Resource.Id.itemViewVideoTextViewVideoName) as VideoItem;
-					item.IsSelected = holder.VideoSelected.Checked;
-				};
+				// The handler is added once, when the view is inflated, and reads the tag above.
 				// Checked is set after the tag is updated, so the CheckedChange raised here writes
 				// the item's own state back to it.
 				holder.VideoSelected.Checked = _items[position].IsSelected;
