@@ -36,8 +36,8 @@ namespace A
 		private readonly IDictionary<string, GeoSquare> _clusterSquares = new Dictionary<string, GeoSquare>();
 
 		/// <summary>
-		/// Static and keyed by resource id only, so the first scale used for a resource is the one
-		/// every later caller gets, on every instance. Bitmaps here are never freed.
+		/// Static and keyed by resource id only. Holds the decoded, unscaled resource, shared by
+		/// every instance. Bitmaps here are never freed.
 		/// </summary>
 		private static Dictionary<int, Bitmap> BitmapCache = new Dictionary<int, Bitmap>();
 		/// <summary>
@@ -236,8 +236,7 @@ namespace A
 		/// <summary>
 		/// Scale starts at 0.7 and grows by 0.01 per camera in a cluster. Warning clusters add 0.1
 		/// and overview clusters add 0.2. For example, a warning cluster of 5 cameras gets 0.7 +
-		/// 0.1 + 0.05 = 0.85. Because the bitmap cache ignores scale, only the first size made for
-		/// each icon is kept.
+		/// 0.1 + 0.05 = 0.85.
 		/// </summary>
 		private MarkerOptions CreateMarkerOptions(MapPin pin)
 		{
@@ -370,12 +369,11 @@ namespace A
 		{
 			if (!MapMarkerController.BitmapCache.ContainsKey(resourceId))
 			{
-				Bitmap bitmap = BitmapFactory.DecodeResource(this._mapFragment.Resources, resourceId);
-				// Scaled size is truncated to whole pixels.
-				Bitmap value = Bitmap.CreateScaledBitmap(bitmap, (int)((float)bitmap.Width * scale), (int)((float)bitmap.Height * scale), true);
-				MapMarkerController.BitmapCache.Add(resourceId, value);
+				MapMarkerController.BitmapCache.Add(resourceId, BitmapFactory.DecodeResource(this._mapFragment.Resources, resourceId));
 			}
-			return MapMarkerController.BitmapCache[resourceId];
+			Bitmap bitmap = MapMarkerController.BitmapCache[resourceId];
+			// Scaled size is truncated to whole pixels.
+			return Bitmap.CreateScaledBitmap(bitmap, (int)((float)bitmap.Width * scale), (int)((float)bitmap.Height * scale), true);
 		}
 		private BitmapDescriptor CreateIcon(int resourceId, float scale)
 		{
