@@ -106,7 +106,7 @@ namespace A
             Bitmap itemBmp = (Bitmap) (isMirrored ? _speedcamPair.Second : _speedcamPair.First);
             
             using (Matrix iconMatrix = new Matrix(), distInfoMatrix = new Matrix())
-            using (Paint alphaPaint = new Paint() { Alpha = (int)(byte)((HasFlashed ? 255 : 127) * _alphaValue)})
+            using (Paint alphaPaint = new Paint() { Alpha = (int)(byte)((HasFlashed ? 255 : 127) * System.Math.Max(0f, _alphaValue))})
             {
                 float currentScaleFactor = 1f;
 
