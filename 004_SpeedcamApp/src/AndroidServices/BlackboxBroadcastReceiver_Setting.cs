@@ -38,9 +38,11 @@ namespace AndroidServices
 				return;
 
 			var actionCallAcceptedIntentFilter = new IntentFilter(Intent.ActionPackageAdded);
+			actionCallAcceptedIntentFilter.AddDataScheme("package");
 			var actionCallAcceptedIntent = context.RegisterReceiver(this, actionCallAcceptedIntentFilter);
 
 			var actionCallEndedIntentFilter = new IntentFilter(Intent.ActionPackageRemoved);
+			actionCallEndedIntentFilter.AddDataScheme("package");
 			// Both filters register the same receiver object, so one unregister call removes both.
 			var actionCallEndedIntent = context.RegisterReceiver(this, actionCallEndedIntentFilter);
 
