@@ -176,6 +176,10 @@ namespace SpeedcamApp.OtherMaps
 			// The area is read when the posted action runs, not when the location arrived, so it
 			// reflects the latest zone.
 			SpeedcamWarningManager.WarningArea warningArea = MainService.Instance.SpeedcamWarningManager.warnArea;
+			if (warningArea == null)
+			{
+				return;
+			}
 			// Zone coordinates come in the Cyradex format and are converted to degrees first. The
 			// using blocks release these three wrappers when drawing ends.
 			using (LatLng center = new LatLng((double)GeoUtils.FromCyradexCoordinate(warningArea.Location.Latitude), (double)GeoUtils.FromCyradexCoordinate(warningArea.Location.Longitude)))
