@@ -134,9 +134,12 @@ namespace SpeedcamApp.AndroidComponents
                     // The cloud URL is saved into the local metadata before the copy to the cloud
                     // folder, so the copied metadata contains it.
                     var metadata = mBlackboxVideoRecorder.GetMetadata(videoFilePath);
-                    metadata.CloudUrl = fileUrl;
-                    mBlackboxVideoRecorder.SaveMetadata(videoFilePath, metadata);
-                    mBlackboxVideoRecorder.CopyMetadataToCloudFolder(videoFilePath);
+                    if (metadata != null)
+                    {
+                        metadata.CloudUrl = fileUrl;
+                        mBlackboxVideoRecorder.SaveMetadata(videoFilePath, metadata);
+                        mBlackboxVideoRecorder.CopyMetadataToCloudFolder(videoFilePath);
+                    }
                     OnBlackboxVideoProcessingStateChanged?.Invoke(videoFilePath, new VideoOperationProgress()
                     {
                         State = VideoOperationState.UploadDone
@@ -271,15 +274,13 @@ namespace SpeedcamApp.AndroidComponents
             {
                 var metadata = mBlackboxVideoRecorder.GetMetadata(videoFilePath);
                 // Without a saved cloud URL there is nothing to delete remotely, so this fails
-                // without any request. The early return skips the mIsDeleting reset and the call
-                // for the next queued file.
+                // without any request. The next queued file is still processed afterwards.
                 if (metadata == null || string.IsNullOrEmpty(metadata.CloudUrl))
                 {
                     OnBlackboxVideoProcessingStateChanged?.Invoke(videoFilePath, new VideoOperationProgress()
                     {
                         State = VideoOperationState.DeleteFailed
                     });
-                    return;
                 }
                 else
                 {
