@@ -40,7 +40,13 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
 
             // The speedometer is added through the fragment's own FragmentManager rather than the
             // child manager, so lookups by this tag try that manager first.
-            FragmentManager.BeginTransaction().Add(Resource.Id.speedometerFrame, new SpeedometerFragment(), speedometerTag).Commit();
+            var speedometerTransaction = FragmentManager.BeginTransaction();
+            var oldSpeedometer = FragmentManager.FindFragmentByTag(speedometerTag);
+            if (oldSpeedometer != null)
+            {
+                speedometerTransaction.Remove(oldSpeedometer);
+            }
+            speedometerTransaction.Add(Resource.Id.speedometerFrame, new SpeedometerFragment(), speedometerTag).Commit();
 
             {
                 var surface = view.FindViewById<SurfaceView>(Resource.Id.previewSurfaceView);
@@ -185,7 +191,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
         }
 
         /// <summary>
-        /// Each call adds the click handlers again; it runs from OnResume and from
+        /// Each call re-registers the click handlers once; it runs from OnResume and from
         /// OnResumeDasboard.
         /// </summary>
         private void SetViews()
@@ -206,12 +212,14 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
                         using (var imageRectBack = View.FindViewById<ImageView>(Resource.Id.imageRectBack))
                         {
                             imageRectBack.Visibility = MainService.Instance.BlackboxVideoRecorder.IsRecording ? ViewStates.Visible : ViewStates.Invisible;
+                            imageRectBack.Click -= ImageRectBack_Click;
                             imageRectBack.Click += ImageRectBack_Click;
                         }
 
                         using (var imageView = View.FindViewById<ImageView>(Resource.Id.videoRecordingImageView))
                         {
                             imageView.SetImageResource(MainService.Instance.BlackboxVideoRecorder.IsRecording ? Resource.Drawable.buttonOnA : Resource.Drawable.buttonOffC);
+                            imageView.Click -= VideoRecordingImageViewOnClick;
                             imageView.Click += VideoRecordingImageViewOnClick;
                         }
                     }
@@ -222,13 +230,16 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
                 using (var viewTop = View.FindViewById(Resource.Id.viewJiggle))
                 using (var viewBottom = View.FindViewById(Resource.Id.videoRecordingImageView))
                 {
+                    viewTop.Click -= FreemiumTop_Click;
                     viewTop.Click += FreemiumTop_Click;
+                    viewBottom.Click -= FreemiumBottom_Click;
                     viewBottom.Click += FreemiumBottom_Click;
                 }
             }
 
             using (var takeSnapshotImageView = View.FindViewById<ImageView>(Resource.Id.takeSnapshotImageView))
             {
+                takeSnapshotImageView.Click -= TakeSnapshotImageViewOnClick;
                 takeSnapshotImageView.Click += TakeSnapshotImageViewOnClick;
             }
 
@@ -432,7 +443,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
                 ((SpeedometerFragment) speedometerFragment).PauseUpdate();
             }
 
-            base.OnResumeDasboard();
+            base.OnPauseDasboard();
         }
 
         private static BlackBoxFragment instance;
