@@ -63,9 +63,9 @@ namespace SpeedcamApp.AndroidComponents.Dashboards
 
         public override void OnPause()
         {
-            // Marks paused without calling OnPauseDasboard, so the next OnShown resumes the
+            // Pauses the dashboard if it is shown, so the next OnShown resumes the
             // dashboard again.
-            Paused = true;
+            OnHidden();
             base.OnPause();
         }
 
