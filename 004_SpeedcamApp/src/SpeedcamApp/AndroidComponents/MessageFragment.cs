@@ -19,11 +19,24 @@ namespace SpeedcamApp.AndroidComponents
         {
             this.resMessage = resMessage;
             this.resImage = resImage;
+            Bundle args = new Bundle();
+            args.PutInt("resImage", resImage);
+            args.PutInt("resMessage", resMessage);
+            this.Arguments = args;
+        }
+
+        public MessageFragment()
+        {
         }
 
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (this.Arguments != null)
+            {
+                this.resImage = this.Arguments.GetInt("resImage");
+                this.resMessage = this.Arguments.GetInt("resMessage");
+            }
             this.SetStyle(DialogFragmentStyle.NoTitle, Android.Resource.Style.ThemeTranslucentNoTitleBarFullscreen);
         }
 
