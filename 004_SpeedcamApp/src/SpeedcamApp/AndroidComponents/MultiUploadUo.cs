@@ -95,7 +95,8 @@ namespace SpeedcamApp.AndroidComponents
 
             // The closing delimiter is counted using the same bytes written at the end of the
             // body.
-            contentLength += _boundaryBytes.Length;
+            byte[] closingBytes = System.Text.Encoding.ASCII.GetBytes("--" + _boundary + "--\r\n");
+            contentLength += closingBytes.Length;
             request.ContentLength = contentLength;
 
             byte[] buffer = new Byte[chunkSize];
@@ -123,8 +124,8 @@ namespace SpeedcamApp.AndroidComponents
                     {
                         if (cancellationToken.IsCancellationRequested)
                         {
-                            formDataStream.Close();
                             request.Abort();
+                            formDataStream.Close();
 
                             return null;
                         }
@@ -151,7 +152,7 @@ namespace SpeedcamApp.AndroidComponents
                     fileStream.Close();
                 }
 
-                formDataStream.Write(_boundaryBytes, 0, _boundaryBytes.Length);
+                formDataStream.Write(closingBytes, 0, closingBytes.Length);
                 formDataStream.Close();
             }
 
