@@ -23,7 +23,7 @@ namespace SpeedcamApp.AndroidComponents.Receivers
                 this.OnConnectivityAction?.Invoke();
             }
 
-            if (intent.Action == Intent.ActionSendMultiple)
+            if (intent.Action == Intent.ActionSendMultiple || intent.Action == this.GetType().FullName)
             {
                 this.OnDataShare?.Invoke();
             }
