@@ -41,8 +41,9 @@ namespace SpeedcamApp.AndroidComponents.Settings
                 var switchWidget = this.GetSwitchWidget(viewGroup);
                 if (switchWidget != null)
                 {
-                    // OnBindView can run again for a recycled view, which adds the handler once
-                    // more; each bind adds another subscription to the same widget.
+                    // OnBindView can run again for a recycled view, so the handler is removed
+                    // before it is added to keep a single subscription on the widget.
+                    switchWidget.Click -= OnSwitchWidgetClick;
                     switchWidget.Click += OnSwitchWidgetClick;
                 }
             }
