@@ -466,6 +466,8 @@ namespace Android.App
 		public Window Window { get; }
 		internal bool IsShowing { get; private set; }
 
+		public event EventHandler DismissEvent;
+
 		public void SetTitle(string title)
 		{
 		}
@@ -493,6 +495,7 @@ namespace Android.App
 		public void Dismiss()
 		{
 			IsShowing = false;
+			DismissEvent?.Invoke(this, EventArgs.Empty);
 		}
 	}
 

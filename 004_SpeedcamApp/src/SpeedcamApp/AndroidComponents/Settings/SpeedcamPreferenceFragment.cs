@@ -294,6 +294,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
                         disable_dialog = false;
                     });
                     var dialog = builder.Create();
+                    dialog.DismissEvent += (sender, e) => disable_dialog = false;
                     dialog.Show();
                     disable_dialog = true;
                 }
@@ -354,7 +355,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
             using (var chkPrefSendLogFile = ((Preference)FindPreference(new Java.Lang.String("pref_send_log_file"))))
             {
                 var i = new Intent(Intent.ActionSendto);
-                i.SetType("text/plain");
+                i.SetData(global::Android.Net.Uri.Parse("mailto:"));
                 i.PutExtra(Intent.ExtraSubject, Resources.GetString(Resource.String.prefs_report_a_bug_email_subject));
                 i.PutExtra(Intent.ExtraEmail, new[] { "support@speedcam-app.example" });
 
