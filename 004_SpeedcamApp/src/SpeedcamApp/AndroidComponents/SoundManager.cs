@@ -48,7 +48,13 @@ namespace SpeedcamApp.AndroidComponents
 			{
 				if (mMediaPlayer != null)
 				{
-					if (mMediaPlayer.IsPlaying) mMediaPlayer.Stop();
+					if (mMediaPlayer.IsPlaying)
+					{
+						mMediaPlayer.Stop();
+						mMediaPlayer.Release();
+						mMediaPlayer = null;
+						AbandonAudioFocus();
+					}
 				}
 			}
 		}
@@ -282,9 +288,9 @@ namespace SpeedcamApp.AndroidComponents
 
                 if (btResult != null)
                 {
-                    // SetResult throws if the result is already set, for example when the timeout
-                    // has already failed it.
-                    btResult.SetResult(true);
+                    // The result may already be set, for example when the timeout has already
+                    // failed it.
+                    btResult.TrySetResult(true);
                 }
             }
             else if (state == ScoAudioState.Error)
@@ -292,7 +298,7 @@ namespace SpeedcamApp.AndroidComponents
                 if (ccVoiceCommandTimeout != null) ccVoiceCommandTimeout.Cancel();
                 if (btResult != null)
                 {
-                    btResult.SetResult(false);
+                    btResult.TrySetResult(false);
 
                 }
             }
