@@ -220,8 +220,10 @@ namespace SpeedcamApp.AndroidComponents
             using (var speedLimitUnlockParent = View.FindViewById(Resource.Id.speedLimitUnlockParent))
             using (var speedLimit = View.FindViewById(Resource.Id.speedLimitParent))
             {
-                // This adds a handler on every InitLayout for a free user. Clicking either sign
+                // This keeps a single handler for a free user across InitLayout calls. Clicking either sign
                 // opens the premium offer.
+                speedLimit.Click -= SpeedLimitUnlock;
+                speedLimitUnlockParent.Click -= SpeedLimitUnlock;
                 speedLimit.Click += SpeedLimitUnlock;
                 speedLimitUnlockParent.Click += SpeedLimitUnlock;
             }
