@@ -40,7 +40,7 @@ namespace SpeedcamApp.AndroidComponents
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            View view = inflater.Inflate(Resource.Layout.fragment_speedometer_radar, container);
+            View view = inflater.Inflate(Resource.Layout.fragment_speedometer_radar, container, false);
             // The fragment instance, and so its decoded bitmaps, are kept across configuration
             // changes.
             RetainInstance = true;
