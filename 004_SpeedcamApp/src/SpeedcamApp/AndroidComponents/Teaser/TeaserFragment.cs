@@ -22,8 +22,8 @@ namespace SpeedcamApp.AndroidComponents.Teaser
 		TeaserScreenEnum screen;
 
 		/// <summary>
-		/// Parameterless constructor needed when Android recreates the fragment; it then always
-		/// shows the HUD page.
+		/// Parameterless constructor needed when Android recreates the fragment; the screen is
+		/// then restored from the fragment arguments, defaulting to the HUD page.
 		/// </summary>
 		public TeaserFragment()
 		{
@@ -33,6 +33,9 @@ namespace SpeedcamApp.AndroidComponents.Teaser
 		public TeaserFragment(TeaserScreenEnum screen)
 		{			
 			this.screen = screen;
+			Bundle args = new Bundle();
+			args.PutInt("TeaserScreen", (int)screen);
+			Arguments = args;
 		}
 
 		public TeaserScreenEnum TeaserScreen
@@ -53,6 +56,11 @@ namespace SpeedcamApp.AndroidComponents.Teaser
 			int descriptionResId = 0;
 			int titleResId = 0;
 			int imagephoneResId = 0;
+
+			if (Arguments != null && Arguments.ContainsKey("TeaserScreen"))
+			{
+				screen = (TeaserScreenEnum)Arguments.GetInt("TeaserScreen");
+			}
 
 			switch (screen)
 			{
