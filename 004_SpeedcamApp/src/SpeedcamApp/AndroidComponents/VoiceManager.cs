@@ -119,7 +119,7 @@ namespace SpeedcamApp.AndroidComponents
 				List<Java.Util.Locale> locales = Java.Util.Locale.GetAvailableLocales().ToList();
 				foreach (Java.Util.Locale locale in locales)
 				{
-					switch (tts.IsLanguageAvailable(locale))
+					switch (tmptts.IsLanguageAvailable(locale))
 					{
 						case LanguageAvailableResult.Available:
 							available.Add(locale);
