@@ -171,8 +171,9 @@ namespace SpeedcamApp.Fragments.Adapters
 
                         videoList.EmptyView = emptyListViewGroup;
 
-                        // Update runs on every resume, and the click handler is never removed, so
-                        // each resume adds OnItemClick again.
+                        // Update runs on every resume, so the click handler is removed before it
+                        // is added again, keeping OnItemClick attached once.
+                        videoList.ItemClick -= OnItemClick;
                         videoList.ItemClick += OnItemClick;
                     }
                 }
@@ -242,6 +243,7 @@ namespace SpeedcamApp.Fragments.Adapters
 
                         videoList.EmptyView = emptyListViewGroup;
 
+						videoList.ItemClick -= OnItemClick;
 						videoList.ItemClick += OnItemClick;
 					}
 				}
@@ -299,6 +301,7 @@ namespace SpeedcamApp.Fragments.Adapters
 
                         videoList.EmptyView = emptyListViewGroup;
 
+                        videoList.ItemClick -= OnItemClick;
                         videoList.ItemClick += OnItemClick;
                     }
                 }
