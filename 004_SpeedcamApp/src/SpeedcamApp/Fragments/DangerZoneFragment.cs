@@ -28,7 +28,7 @@ namespace SpeedcamApp.Fragments
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            var view = inflater.Inflate(Resource.Layout.fragment_dangerzone, container);
+            var view = inflater.Inflate(Resource.Layout.fragment_dangerzone, container, false);
             return view;
         }
 
