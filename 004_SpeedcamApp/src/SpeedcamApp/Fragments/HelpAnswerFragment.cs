@@ -13,14 +13,25 @@ namespace SpeedcamApp.Fragments
         public const string FragmentTag = "HELP_QUESTIONS_FRAGMENT";
         private readonly string _question;
         private readonly string _answer;
+        private const string QuestionKey = "question";
+        private const string AnswerKey = "answer";
+
+        public HelpAnswerFragment()
+        {
+        }
+
         /// <summary>
-        /// Question and answer are held only in fields, not in arguments, so a fragment rebuilt by
-        /// the system through this constructor will not have them.
+        /// Question and answer are held in fields and in arguments, so a fragment rebuilt by
+        /// the system through the parameterless constructor still has them.
         /// </summary>
         public HelpAnswerFragment(string question, string answer)
         {
             _question = question;
             _answer = answer;
+            var args = new Bundle();
+            args.PutString(QuestionKey, question);
+            args.PutString(AnswerKey, answer);
+            Arguments = args;
         }
 
         public override void OnCreate(Bundle savedInstanceState)
@@ -40,12 +51,12 @@ namespace SpeedcamApp.Fragments
                 // stays.
                 using (var questionTextView = view.FindViewById<TextView>(Resource.Id.tvQuestion))
                 {
-                    questionTextView.Text = _question;
+                    questionTextView.Text = Arguments?.GetString(QuestionKey) ?? _question;
                 }
 
                 using (var answerTextView = view.FindViewById<TextView>(Resource.Id.tvAnswer))
                 {
-                    answerTextView.Text = _answer;
+                    answerTextView.Text = Arguments?.GetString(AnswerKey) ?? _answer;
                 }
             }
 
