@@ -10,6 +10,10 @@ namespace SpeedcamApp.Fragments
 
         WebView promoWebview;
 
+        public HtmlPromoFragment()
+        {
+        }
+
         /// <summary>
         /// The fragment hosts the given web view directly instead of inflating a layout.
         /// </summary>
@@ -20,6 +24,8 @@ namespace SpeedcamApp.Fragments
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
+            if (promoWebview == null)
+                promoWebview = new WebView(inflater.Context);
             // -1 is MATCH_PARENT, so the web view fills its container both ways.
             promoWebview.LayoutParameters = new Android.Views.ViewGroup.LayoutParams(-1, -1);
             return promoWebview;
