@@ -39,6 +39,12 @@ namespace SpeedcamApp.Fragments
         private LinearLayout dismissLayout;
         private bool buttonTouched;
         private Handler handler;
+        private bool reportBlocked;
+        private const string ReportTypeKey = "REPORT_TYPE";
+
+        public ReportDetailFragment() : this(default(ReportButtonType))
+        {
+        }
 
         public ReportDetailFragment(ReportButtonType Type)
         {
@@ -51,11 +57,16 @@ namespace SpeedcamApp.Fragments
                 {1,Resource.Drawable.count1}
             };
             reportType = Type;
+            var args = new Bundle();
+            args.PutInt(ReportTypeKey, (int)Type);
+            Arguments = args;
         }
 
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (Arguments != null && Arguments.ContainsKey(ReportTypeKey))
+                reportType = (ReportButtonType)Arguments.GetInt(ReportTypeKey);
         }
 
         public override void OnConfigurationChanged(Configuration newConfig)
@@ -143,11 +154,22 @@ namespace SpeedcamApp.Fragments
         {
             base.OnResume();
             SetOrientation(Resources.Configuration.Orientation);
-            // The countdown starts only on the first resume. After a pause it is not restarted
-            // here, because OnPause removed the pending tick and countdownNumber has already moved
-            // past START_COUNT.
-            if (countdownNumber == START_COUNT)
-                CountTimer();
+            // The countdown starts on the first resume. After a pause it continues from the number
+            // it had reached, because OnPause removed the pending tick. It does not run while a
+            // warning blocks reporting; the warning's auto-close, which OnPause removes too, is
+            // posted afresh instead.
+            if (!reportBlocked)
+            {
+                if (countdownNumber == START_COUNT)
+                    CountTimer();
+                else
+                    handler.PostDelayed(CountTimer, 1000);
+            }
+            else
+            {
+                handler.RemoveCallbacks(TimeClosed);
+                handler.PostDelayed(TimeClosed, 10000);
+            }
         }
 
         public override void OnPause()
@@ -244,9 +266,9 @@ namespace SpeedcamApp.Fragments
                                 reportButtonLayout.Visibility = ViewStates.Gone;
                                 warningMessageLayout.Visibility = ViewStates.Visible;
                                 warningMessage.SetText(warningMessageId);
-                                // Auto-closes the explanation after 10000 ms. The countdown still
-                                // runs in this state and can trigger DefaultAction and close
-                                // first, at about 5 s.
+                                // Auto-closes the explanation after 10000 ms. The countdown does
+                                // not run in this state.
+                                reportBlocked = true;
                                 handler.PostDelayed(TimeClosed, 10000);
                             }
                             else
