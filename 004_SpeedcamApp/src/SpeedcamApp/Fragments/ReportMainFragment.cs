@@ -51,9 +51,10 @@ namespace SpeedcamApp.Fragments
 
 		void UpdateSizeForOrientation (Android.Content.Res.Orientation itentation)
 		{
-			// Disposes only the managed wrapper; the same view stays referenced by mRoot and stays
-			// on screen.
-			using (var root = View.FindViewById<LinearLayout> (Resource.Id.RootView)) {
+			// The same view and managed wrapper stay referenced by mRoot and stay on screen, so
+			// the wrapper is not disposed here.
+			var root = View.FindViewById<LinearLayout> (Resource.Id.RootView);
+			{
 				ViewGroup.LayoutParams layoutParams = root.LayoutParameters;
 
 				if (itentation == Android.Content.Res.Orientation.Portrait) {
