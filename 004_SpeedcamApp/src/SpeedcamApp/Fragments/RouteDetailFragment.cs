@@ -9,6 +9,7 @@ namespace SpeedcamApp.Fragments
     using Android.Gms.Maps;
     using Android.Gms.Maps.Model;
     using Android.OS;
+    using Android.Runtime;
     using Android.Views;
     using Android.Widget;
     using Android.Views.Animations;
@@ -35,6 +36,7 @@ namespace SpeedcamApp.Fragments
         LatLngBounds visibleWorldBounds;
         readonly string _place_ID;
         RouteBroadcastReceiver routeReceiver;
+        View _buttons_view;
 
         public RouteDetailFragment(RouteInfo info)
         {
@@ -89,8 +91,7 @@ namespace SpeedcamApp.Fragments
         {
             base.OnResume();
 
-            // SetupButtons runs on every resume and adds its Click handlers each time, so a button
-            // gets one more handler per resume.
+            // SetupButtons runs on every resume but adds its Click handlers only once per view.
             SetupButtons();
             MapViewSetup();
             InitZoomAutoUpdate();
@@ -109,6 +110,9 @@ namespace SpeedcamApp.Fragments
 
             // OnPause clears _map, so every resume asks the map fragment for the map again and
             // OnMapReady runs again.
+            if (_route_map_fragment == null && FragmentManager.FindFragmentByTag(RouteDetailFragment.RouteDetailFragmentId) != null)
+                _route_map_fragment = FragmentManager.FindFragmentByTag(RouteDetailFragment.RouteDetailFragmentId).JavaCast<MapFragment>();
+
             if (_route_map_fragment != null && _map == null)
             {
                 _route_map_fragment.GetMapAsync(this);
@@ -204,8 +208,10 @@ namespace SpeedcamApp.Fragments
 
         void SetupButtons()
         {
-            if (this.View == null)
+            if (this.View == null || this.View == _buttons_view)
                 return;
+
+            _buttons_view = this.View;
 
             using (var buttonZoomIn = this.View.FindViewById(Resource.Id.buttonZoomIn))
             {
@@ -316,6 +322,9 @@ namespace SpeedcamApp.Fragments
         /// </summary>
         void RouteChanged(RouteInfo info)
         {
+            if (_route_info == null)
+                return;
+
             if (!_route_info.EndPlaceID.Equals(info.EndPlaceID))
             {
                 if (!_route_info.StartPlaceID.Equals(info.StartPlaceID))
