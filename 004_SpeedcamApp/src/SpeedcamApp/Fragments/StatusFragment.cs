@@ -38,7 +38,7 @@ namespace SpeedcamApp.Fragments
             // it without a null check.
             handler = new Handler(inflater.Context.MainLooper);
 
-            var view = inflater.Inflate(Resource.Layout.fragment_status, container);
+            var view = inflater.Inflate(Resource.Layout.fragment_status, container, false);
             if (Activity.ActionBar != null)
             {
                 view.SetMinimumHeight(Activity.ActionBar.Height);
