@@ -178,6 +178,11 @@ namespace Android.Gms.Maps
 		{
 		}
 
+		/// <summary>The map keeps nothing that is drawn on it, so there is nothing to remove.</summary>
+		public void Clear()
+		{
+		}
+
 		public Marker AddMarker(MarkerOptions options)
 		{
 			return new Marker("m" + nextId++, options);

@@ -146,8 +146,10 @@ namespace SpeedcamApp.Fragments {
 					_pathOptions.Clear();
 				}
 				if (_paths != null) {
-					foreach (var p in _paths)
+					foreach (var p in _paths) {
+						p.Remove();
 						p.Dispose();
+					}
 					_paths.Clear();
 				}
 				if (_southOutOfBounds != null)
@@ -176,7 +178,8 @@ namespace SpeedcamApp.Fragments {
 		void LoadTriplog() {
 			if (MainService.Ready)
 				_log = MainService.Instance.TriplogService.GetTriplog((int)_logId);
-			Activity.RunOnUiThread(OnLoadTriplog);
+			if (_log != null)
+				Activity.RunOnUiThread(OnLoadTriplog);
 		}
 		void LoadMap() {
 			var frame = View.FindViewById(GeneratedR.Id.detailsFrame);
@@ -184,6 +187,8 @@ namespace SpeedcamApp.Fragments {
 				return;
 			// First init the bounds.
 			bool posted = frame.Post(OnLayoutMap);
+			if (_log == null)
+				return;
 			// Seeded with the start and end locations, so Build() has points even before any route
 			// point arrives. _log must be loaded by this point.
 			_boundsBuilder = new LatLngBounds.Builder();
@@ -193,8 +198,12 @@ namespace SpeedcamApp.Fragments {
 				tempBuilder = _boundsBuilder.Include(ptEnd);
 			}
 			// if the map is showing, fetch it:)
-			if (_map != null && _googleMap == null)
+			if (_map != null && _googleMap == null) {
 				_map.GetMapAsync(this);
+			} else if (_googleMap != null) {
+				_googleMap.Clear();
+				CalcPinHeight();
+			}
 		}
 		void OnMapClick(object sender, GoogleMap.MapClickEventArgs e) {
 			ChangeMapSize(true);
