@@ -45,8 +45,8 @@ namespace SpeedcamApp.Fragments
                 _videoPath = args.GetString("VIDEOPATH");
             }
 
-            // Created once per fragment instance. OnPause cancels it, which ends the metadata loop
-            // started when the video is prepared.
+            // Created with the fragment instance. OnPause cancels it, which ends the metadata loop
+            // started when the video is prepared; a cancelled one is replaced on the next prepare.
             _cancellationTokenSource = new CancellationTokenSource();
 
             _mediaController = new MediaController(Activity);
@@ -107,6 +107,12 @@ namespace SpeedcamApp.Fragments
                     // This overload passes the token as the state argument, and ProcessMetadata
                     // casts it back. LongRunning is used because the loop blocks its thread for as
                     // long as the preview lasts.
+                    if (_cancellationTokenSource.IsCancellationRequested)
+                    {
+                        _cancellationTokenSource.Dispose();
+                        _cancellationTokenSource = new CancellationTokenSource();
+                    }
+
                     Task.Factory.StartNew(ProcessMetadata, _cancellationTokenSource.Token, TaskCreationOptions.LongRunning);
                 };
 
