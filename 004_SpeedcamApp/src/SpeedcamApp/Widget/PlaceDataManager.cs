@@ -168,10 +168,10 @@ namespace SpeedcamApp.Widget
             ICollection<string> placesCollection = mSettings.Places;
             if (placesCollection != null) {
                 foreach (string item in placesCollection) {
-                    // Entries that fail to parse are added as null, so callers may meet null
-                    // items.
+                    // Entries that fail to parse are skipped.
                     PlaceData data = PlaceData.CreateFromJson(item);
-                    mPlaceData.Add(data);
+                    if (data != null)
+                        mPlaceData.Add(data);
                 }
             }
         }
