@@ -179,8 +179,8 @@ namespace SpeedcamApp.Widget
                 
                     if (!string.IsNullOrEmpty(startPlaceId))
                     {
-                        // First throws if the start id is not in the list.
-                        startPlace = mPlaceData.First(p => p.PlaceId == startPlaceId);
+                        // startPlace stays null if the start id is not in the list.
+                        startPlace = mPlaceData.FirstOrDefault(p => p.PlaceId == startPlaceId);
                         Android.Util.Log.Debug(AndroidServices.Consts.TAG, startPlaceId + " -> " + placeId);
                     }
                 } finally {
@@ -194,7 +194,7 @@ namespace SpeedcamApp.Widget
                     Context.ContentResolver.NotifyChange(ContentUri, null);
 
                     if (RouteInfoService.Instance != null) {
-                        if (string.IsNullOrEmpty(startPlaceId)) {
+                        if (startPlace == null) {
                             RouteInfoService.Instance.ComputeRoute(place);
                         }else {
                             RouteInfoService.Instance.ComputeRouteInfo(startPlace, place);
