@@ -248,6 +248,11 @@ namespace Android.Gms.Location.Places
 		}
 	}
 
+	public interface IPlace : Android.Runtime.IJavaObject
+	{
+		LatLng LatLng { get; }
+	}
+
 	public class PlaceBuffer : AbstractDataBuffer
 	{
 		internal PlaceBuffer(Statuses status, List<Java.Lang.Object> items) : base(status, items)

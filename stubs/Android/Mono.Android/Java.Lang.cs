@@ -28,12 +28,6 @@ namespace Java.Lang
 			}
 		}
 
-		/// <summary>The object that the handle stands for, as T.</summary>
-		public static T GetObject<T>(IntPtr handle, JniHandleOwnership transfer) where T : class, IJavaObject
-		{
-			return Box(JNIEnv.Deref(handle)) as T;
-		}
-
 		public void Dispose()
 		{
 			Dispose(true);

@@ -241,10 +241,13 @@ namespace SpeedcamApp.Widget
                 return;
             }
 
-            _toast?.Cancel();
-            _toast = Toast.MakeText(Application.Context, msg, ToastLength.Short);
-            _toast.SetGravity(GravityFlags.Center, 0, 0);
-            _toast.Show();
+            new Handler(Looper.MainLooper).Post(() =>
+            {
+                _toast?.Cancel();
+                _toast = Toast.MakeText(Application.Context, msg, ToastLength.Short);
+                _toast.SetGravity(GravityFlags.Center, 0, 0);
+                _toast.Show();
+            });
         }
 
 
@@ -261,7 +264,7 @@ namespace SpeedcamApp.Widget
         {
             // A suspension also ends the wait; the lookup that follows then reports its own
             // status.
-            _googleApiClientConnectTask.SetResult(true);
+            _googleApiClientConnectTask?.TrySetResult(true);
         }
 
         public void OnConnectionFailed(ConnectionResult p0)
@@ -351,10 +354,7 @@ namespace SpeedcamApp.Widget
 
             var obj = buffer.Get(0);
 
-            var jclass = JNIEnv.FindClass("com/google/android/gms/location/places/PlaceBuffer");
-            var methodId = JNIEnv.GetMethodID(jclass, "get", "(I)Lcom/google/android/gms/location/places/Place;");
-            var value = new JValue[1];
-            var place = GetObject<LatLng>(JNIEnv.CallObjectMethod(obj.Handle, methodId, value), JniHandleOwnership.TransferLocalRef);
+            var place = obj.JavaCast<IPlace>().LatLng;
 
             // The buffer holds native data and is released once the coordinates have been read.
             buffer.Release();
@@ -445,9 +445,9 @@ namespace SpeedcamApp.Widget
                 // This blocks on the async lookup; the method runs synchronously inside the
                 // caller's locked section.
                 var cams = this._speedcamManager.GetSpeedcamsMerged(searchingCamsFor).Result;
-                // Tests segments from start up to end-1, pairing each point with the next one. The
+                // Tests segments from start up to end, pairing each point with the next one. The
                 // next chunk begins at end.
-                for (var i = start; i < end - 1; ++i)
+                for (var i = start; i < end && i + 1 < coordinates.Count; ++i)
                 {
                     foreach (var cam in cams.Speedcams)
                     {
