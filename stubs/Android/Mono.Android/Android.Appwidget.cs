@@ -63,8 +63,20 @@ namespace Android.Appwidget
 			return Enumerable.Range(0, factory.Count).Select(factory.GetViewAt).ToList();
 		}
 
-		public void UpdateAppWidget(ComponentName provider, RemoteViews views)
+		/// <summary>Adds the settings to those the widget shows; its adapter and clicks stay.</summary>
+		public void PartiallyUpdateAppWidget(int appWidgetId, RemoteViews views)
 		{
+			lock (this.views)
+			{
+				if (this.views.TryGetValue(appWidgetId, out var shown))
+					shown.Merge(views);
+			}
+		}
+
+		public void PartiallyUpdateAppWidget(int[] appWidgetIds, RemoteViews views)
+		{
+			foreach (var id in appWidgetIds)
+				PartiallyUpdateAppWidget(id, views);
 		}
 
 		/// <summary>A copy of the widget's options (empty when none were set).</summary>

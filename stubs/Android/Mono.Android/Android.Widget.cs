@@ -704,6 +704,8 @@ namespace Android.Widget
 		public void SetPendingIntentTemplate(int viewId, PendingIntent pendingIntentTemplate) { actions.Add((viewId, "setPendingIntentTemplate", pendingIntentTemplate)); }
 		public void SetRemoteAdapter(int viewId, Intent intent) { actions.Add((viewId, "setRemoteAdapter", intent)); }
 		public void SetEmptyView(int viewId, int emptyViewId) { actions.Add((viewId, "setEmptyView", emptyViewId)); }
+
+		internal void Merge(RemoteViews other) { actions.AddRange(other.actions); }
 	}
 
 	/// <summary>The service that gives a widget's collection its remote views (OnGetViewFactory).</summary>

@@ -123,7 +123,7 @@ namespace SpeedcamApp.Widget
                             if (diffTime.TotalDays < 7)
                                 lastUpdated = Android.Text.Format.DateUtils.GetRelativeTimeSpanString((long)new TimeSpan(checkedTime.Ticks).TotalMilliseconds, (long)new TimeSpan(DateTime.Now.Ticks).TotalMilliseconds, 1000);
                             else
-                                lastUpdated = Android.Text.Format.DateUtils.GetRelativeTimeSpanString((long)new TimeSpan(checkedTime.Ticks).TotalMilliseconds, (long)new TimeSpan(DateTime.Now.Ticks).TotalMilliseconds, Android.Text.Format.DateUtils.DayInMillis, Android.Text.Format.FormatStyleFlags.NoYear);
+                                lastUpdated = Android.Text.Format.DateUtils.GetRelativeTimeSpanString(new DateTimeOffset(checkedTime).ToUnixTimeMilliseconds(), DateTimeOffset.Now.ToUnixTimeMilliseconds(), Android.Text.Format.DateUtils.DayInMillis, Android.Text.Format.FormatStyleFlags.NoYear);
                             
                             var lastUpdatedAgoString = _mContext.Resources.GetString(Resource.String.ago);
                             if (!string.IsNullOrEmpty(lastUpdatedAgoString))
@@ -290,7 +290,7 @@ namespace SpeedcamApp.Widget
                 if (appWidgetId != 0)
                 {
                     var manager = AppWidgetManager.GetInstance(context);
-                    manager.UpdateAppWidget(appWidgetId, widget);
+                    manager.PartiallyUpdateAppWidget(appWidgetId, widget);
 
                     var bundle = new Bundle();
                     bundle.PutString("G", PlaceType.Home.ToString());
@@ -301,7 +301,7 @@ namespace SpeedcamApp.Widget
                 else
                 {
                     var appWidget = new ComponentName(context, Java.Lang.Class.FromType(typeof(SpeedcamappWidgetProvider)).Name);
-                    AppWidgetManager.GetInstance(context).UpdateAppWidget(appWidget, widget);
+                    AppWidgetManager.GetInstance(context).PartiallyUpdateAppWidget(AppWidgetManager.GetInstance(context).GetAppWidgetIds(appWidget), widget);
                 }
             }
             else if (action.Equals(ActionWork))
@@ -313,7 +313,7 @@ namespace SpeedcamApp.Widget
                 if (appWidgetId != 0)
                 {
                     var manager = AppWidgetManager.GetInstance(context);
-                    manager.UpdateAppWidget(appWidgetId, widget);
+                    manager.PartiallyUpdateAppWidget(appWidgetId, widget);
                 
                     var bundle = new Bundle();
                     bundle.PutString("G", PlaceType.Work.ToString());
@@ -324,7 +324,7 @@ namespace SpeedcamApp.Widget
                 else
                 {
                     var appWidget = new ComponentName(context, Java.Lang.Class.FromType(typeof(SpeedcamappWidgetProvider)).Name);
-                    AppWidgetManager.GetInstance(context).UpdateAppWidget(appWidget, widget);
+                    AppWidgetManager.GetInstance(context).PartiallyUpdateAppWidget(AppWidgetManager.GetInstance(context).GetAppWidgetIds(appWidget), widget);
                 }
             }
             else if (action.Equals(BootCompletedAction))
@@ -404,7 +404,8 @@ namespace SpeedcamApp.Widget
             var cal2 = Java.Util.Calendar.Instance;
             cal2.Add(Java.Util.CalendarField.Millisecond, UpdateRouteInfoInterval);
         
-            var intent = new Intent(AppWidgetRefreshAction);
+            var intent = new Intent(context, typeof(SpeedcamappWidgetProvider));
+            intent.SetAction(AppWidgetRefreshAction);
             var pending = PendingIntent.GetBroadcast(context, 0, intent, PendingIntentFlags.CancelCurrent);
 
             var alarm = context.GetSystemService("alarm").JavaCast<AlarmManager>();
@@ -417,7 +418,8 @@ namespace SpeedcamApp.Widget
         {
             base.OnDisabled(context);
 
-            var intent = new Intent(AppWidgetRefreshAction);
+            var intent = new Intent(context, typeof(SpeedcamappWidgetProvider));
+            intent.SetAction(AppWidgetRefreshAction);
             var pending = PendingIntent.GetBroadcast(context, 0, intent, PendingIntentFlags.CancelCurrent);
                         
             var alarm = context.GetSystemService("alarm").JavaCast<AlarmManager>();
