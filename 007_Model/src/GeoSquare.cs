@@ -111,7 +111,7 @@ namespace Model
             GeoPosition center = new GeoPosition((LatitudeFrom + LatitudeTo)/2, (LongitudeFrom + LongitudeTo)/2);
             int halfWidth = GetWidth()/2;
             int halfHeight = GetHeight()/2;
-            int radius = (int) Math.Sqrt(halfWidth*halfWidth + halfHeight*halfHeight);
+            int radius = (int) Math.Sqrt((long) halfWidth*halfWidth + (long) halfHeight*halfHeight);
             return new GeoSphere(center, radius);
         }
 
@@ -185,7 +185,7 @@ namespace Model
             }
             while (LatitudeFrom < -9000000)
             {
-                ShiftY(18000000);
+                LatitudeFrom = -9000000;
             }
             while (LatitudeFrom > 9000000)
             {
