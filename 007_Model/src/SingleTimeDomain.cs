@@ -535,6 +535,13 @@ namespace Model
                         if (newdate > date)
                             return newdate;
                     }
+                    if (term.Month == 0)
+                    {
+                        // not ahead in this month, take the same day of the next month
+                        DateTime? nextdate = ValidDate(year, month + 1, term.Day);
+                        if (nextdate != null)
+                            return nextdate.Value + timeofday;
+                    }
                 }
                 else if (term.WeekDay != 0)
                 {
@@ -561,8 +568,8 @@ namespace Model
                 else if (term.DaysInWeek != null)
                 {
                     // any of the given weekdays
-                    DateTime time = new DateTime(year, month, 1) + timeofday;
-                    for (int i = 0; i < 7; i++)
+                    DateTime time = (year == date.Year && month == date.Month ? date.Date : new DateTime(year, month, 1)) + timeofday;
+                    for (int i = 0; i < 8; i++)
                     {
                         if (term.DaysInWeek.Any(d => d == time.DayOfWeek))
                             if (time > date)
@@ -577,6 +584,8 @@ namespace Model
                     DateTime time = new DateTime(year, month, daysmatch ? date.Day : 1) + timeofday;
                     if (time > date)
                         return time;
+                    if (daysmatch)
+                        return time.AddDays(1);
                 }
             }
             return date;
