@@ -117,8 +117,8 @@ namespace Model
             }
             else if (EndTime.Month == 0)
             {
-                // Only the end month is zero, so it is set to 1 as well.
-                EndTime.Month = 1;
+                // Only the end month is zero, so it is set to the last month.
+                EndTime.Month = 12;
             }
 
             return true;

@@ -64,6 +64,23 @@ namespace Tests.Core
         }
 
         [Fact]
+        public void EndTermsCloseTheWindowAfterItsStart()
+        {
+            // 22:00 to 6:00 runs overnight.
+            var night = TimeDomains.Parse("[(h22)(h6)]");
+            Assert.True(night.IsTimeInDomain(new DateTime(2026, 12, 16, 23, 30, 0)));
+            Assert.False(night.IsTimeInDomain(new DateTime(2026, 12, 16, 12, 0, 0)));
+            // The 25th to the 5th runs into the next month.
+            Assert.True(TimeDomains.Parse("[(d25)(d5)]").IsTimeInDomain(new DateTime(2026, 12, 28, 12, 0, 0)));
+            // The 20th to the next Tuesday (t3), past the month's first week.
+            Assert.True(TimeDomains.Parse("[(d20)(t3)]").IsTimeInDomain(new DateTime(2026, 12, 21, 12, 0, 0)));
+            // June with no end month runs to the end of the year, not to the next January.
+            var fromJune = TimeDomains.Parse("[(M6d1)(d31)]");
+            Assert.True(fromJune.IsTimeInDomain(new DateTime(2026, 8, 1)));
+            Assert.False(fromJune.IsTimeInDomain(new DateTime(2027, 1, 15)));
+        }
+
+        [Fact]
         public void UnionOfSeveralDomains()
         {
             var domain = TimeDomains.Parse("[(h7){h2}]+[(h16){h2}]+[(M12d24)(M12d27)]");
