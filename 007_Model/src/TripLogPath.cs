@@ -217,9 +217,9 @@ namespace Model
 
                 if (part.Path.Count > 0)
                 {
-                    // The part gets the color of the point that closed it, which is the new color
-                    // at a color change.
-                    part.Color = color;
+                    // The part gets the color of the points gathered in it, which is the previous
+                    // color at a color change.
+                    part.Color = prevColor;
                     triplogPath.Parts.Add(part);
                 }
 

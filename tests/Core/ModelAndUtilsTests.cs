@@ -38,6 +38,17 @@ namespace Tests.Core
         {
             Assert.Throws<FormatException>(() => TripLogPoint.FromString("1700000000,50.1"));
         }
+
+        [Fact]
+        public void EachPathPartHasTheColorOfItsOwnPoints()
+        {
+            var speeds = new[] { 5f, 5f, 100f, 100f };
+            var points = speeds.Select((speed, i) => new TripLogPoint { Time = new DateTime(2026, 5, 1).AddSeconds(i), Location = new GpsLocation { Lat = 50, Lon = 14 + i / 1000.0, Speed = speed } });
+
+            var parts = TripLogPath.FromPoints(points).Parts;
+
+            Assert.Equal(new[] { TripLogPath.SpeedColorScale[1], TripLogPath.SpeedColorScale[5] }, parts.Select(p => p.Color));
+        }
     }
 
     public class TimeDomainTests
