@@ -63,7 +63,7 @@ namespace SpeedcamApp.AndroidComponents.Radar
     public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
     {
       // Inflate the layout for this fragment
-      var v = inflater.Inflate(Resource.Layout.Radar, container);
+      var v = inflater.Inflate(Resource.Layout.Radar, container, false);
       // Retained so radar items and bitmaps survive configuration changes.
       RetainInstance = true;
       using (var image = v.FindViewById<ImageView>(Resource.Id.radar_view))
