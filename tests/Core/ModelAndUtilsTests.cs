@@ -38,6 +38,17 @@ namespace Tests.Core
         {
             Assert.Throws<FormatException>(() => TripLogPoint.FromString("1700000000,50.1"));
         }
+
+        [Fact]
+        public void EachPathPartHasTheColorOfItsOwnPoints()
+        {
+            var speeds = new[] { 5f, 5f, 100f, 100f };
+            var points = speeds.Select((speed, i) => new TripLogPoint { Time = new DateTime(2026, 5, 1).AddSeconds(i), Location = new GpsLocation { Lat = 50, Lon = 14 + i / 1000.0, Speed = speed } });
+
+            var parts = TripLogPath.FromPoints(points).Parts;
+
+            Assert.Equal(new[] { TripLogPath.SpeedColorScale[1], TripLogPath.SpeedColorScale[5] }, parts.Select(p => p.Color));
+        }
     }
 
     public class TimeDomainTests
@@ -61,6 +72,23 @@ namespace Tests.Core
             Assert.True(domain.IsTimeInDomain(new DateTime(2026, 12, 16, 23, 30, 0)));
             Assert.True(domain.IsTimeInDomain(new DateTime(2026, 12, 17, 2, 0, 0)));
             Assert.False(domain.IsTimeInDomain(new DateTime(2026, 12, 17, 12, 0, 0)));
+        }
+
+        [Fact]
+        public void EndTermsCloseTheWindowAfterItsStart()
+        {
+            // 22:00 to 6:00 runs overnight.
+            var night = TimeDomains.Parse("[(h22)(h6)]");
+            Assert.True(night.IsTimeInDomain(new DateTime(2026, 12, 16, 23, 30, 0)));
+            Assert.False(night.IsTimeInDomain(new DateTime(2026, 12, 16, 12, 0, 0)));
+            // The 25th to the 5th runs into the next month.
+            Assert.True(TimeDomains.Parse("[(d25)(d5)]").IsTimeInDomain(new DateTime(2026, 12, 28, 12, 0, 0)));
+            // The 20th to the next Tuesday (t3), past the month's first week.
+            Assert.True(TimeDomains.Parse("[(d20)(t3)]").IsTimeInDomain(new DateTime(2026, 12, 21, 12, 0, 0)));
+            // June with no end month runs to the end of the year, not to the next January.
+            var fromJune = TimeDomains.Parse("[(M6d1)(d31)]");
+            Assert.True(fromJune.IsTimeInDomain(new DateTime(2026, 8, 1)));
+            Assert.False(fromJune.IsTimeInDomain(new DateTime(2027, 1, 15)));
         }
 
         [Fact]

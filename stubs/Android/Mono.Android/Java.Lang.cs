@@ -28,12 +28,6 @@ namespace Java.Lang
 			}
 		}
 
-		/// <summary>The object that the handle stands for, as T.</summary>
-		public static T GetObject<T>(IntPtr handle, JniHandleOwnership transfer) where T : class, IJavaObject
-		{
-			return Box(JNIEnv.Deref(handle)) as T;
-		}
-
 		public void Dispose()
 		{
 			Dispose(true);
@@ -103,6 +97,11 @@ namespace Java.Lang
 	public class RuntimeException : Exception
 	{
 		public RuntimeException(string message) : base(message) { }
+	}
+
+	public class SecurityException : RuntimeException
+	{
+		public SecurityException(string message) : base(message) { }
 	}
 
 	public class IllegalStateException : RuntimeException
