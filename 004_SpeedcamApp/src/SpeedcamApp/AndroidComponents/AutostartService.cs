@@ -42,7 +42,7 @@ namespace SpeedcamApp.AndroidComponents
         private bool _screenOn;
         private Orientation _deviceOrientation;
 
-        private A.HB _screenStateListener;
+        private A.ScreenStateListener _screenStateListener;
         private NetworkChangeListener _networkChangeListener;
         private bool _networkConnected;
 
@@ -186,8 +186,8 @@ namespace SpeedcamApp.AndroidComponents
             _deviceOrientation = this.Resources.Configuration.Orientation;
 
 
-            this._screenStateListener = new A.HB();
-            this._screenStateListener.K += new A.CB(this.OnScreenStateChanged);
+            this._screenStateListener = new A.ScreenStateListener();
+            this._screenStateListener.ScreenStateChanged += new A.ScreenStateChangedHandler(this.OnScreenStateChanged);
 
             this._locationManager = (LocationManager)this.GetSystemService(Android.Content.Context.LocationService);
             // Same component and request code 0 as GetActivityDetectionPendingIntent; with
@@ -247,7 +247,7 @@ namespace SpeedcamApp.AndroidComponents
 
             if (this._screenStateListener != null)
             {
-                this._screenStateListener.Q(this);
+                this._screenStateListener.Register(this);
             }
 
             if (this._locationManager != null)
@@ -303,7 +303,7 @@ namespace SpeedcamApp.AndroidComponents
 
             if (this._screenStateListener != null)
             {
-                this._screenStateListener.N(this);
+                this._screenStateListener.Unregister(this);
             }
 
             LogMessage("stopped service");
@@ -397,7 +397,7 @@ namespace SpeedcamApp.AndroidComponents
 
             if (this._screenStateListener != null)
             {
-                this._screenStateListener.K -= new A.CB(this.OnScreenStateChanged);
+                this._screenStateListener.ScreenStateChanged -= new A.ScreenStateChangedHandler(this.OnScreenStateChanged);
             }
 
             _instance = null;

@@ -239,7 +239,7 @@ namespace SpeedcamApp.AndroidComponents
 #pragma warning restore 618
                     // A fixed notification id means each alert replaces the previous one instead
                     // of stacking.
-                    notificationManager.Notify(GE.LE.K, notification);
+                    notificationManager.Notify(GE.NotificationIds.DailyRouteAlert, notification);
                     
                     if (MainService.Ready)
                     {

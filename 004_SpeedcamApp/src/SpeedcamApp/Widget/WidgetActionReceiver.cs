@@ -14,13 +14,13 @@ namespace SpeedcamApp.Widget
 {
 	internal class WidgetActionReceiver : BroadcastReceiver
 	{
-        public event UB ActionReceived;
+        public event ActionReceivedHandler ActionReceived;
 
 		public override void OnReceive(Context context, Intent intent)
 		{
 			// The handler is raised only for this one action, and only when something has
 			// subscribed.
-			if (intent.Action == GE.SE.N && ActionReceived != null)
+			if (intent.Action == GE.BroadcastActions.WidgetRefresh && ActionReceived != null)
                 ActionReceived();
 		}
 	}

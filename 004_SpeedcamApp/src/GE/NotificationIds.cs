@@ -4,8 +4,8 @@ namespace GE
     /// Notification id of the daily route alert. It is fixed, so each alert replaces the previous
     /// one.
     /// </summary>
-    internal static class LE
+    internal static class NotificationIds
     {
-        internal const int K = 1;
+        internal const int DailyRouteAlert = 1;
     }
 }
