@@ -45,13 +45,13 @@ namespace CommonServices
 			return country == null ? null : country.ShortName;
 		}
 
-		private static string Component(XC result, string type)
+		private static string Component(GeocodingResult result, string type)
 		{
 			var component = result.AddressComponents?.FirstOrDefault(x => x.Types != null && x.Types.Contains(type));
 			return component == null ? null : component.LongName;
 		}
 
-		private async Task<XC> ReverseGeocode(double latitude, double longitude)
+		private async Task<GeocodingResult> ReverseGeocode(double latitude, double longitude)
 		{
 			try
 			{

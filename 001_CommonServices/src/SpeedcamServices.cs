@@ -153,7 +153,7 @@ namespace CommonServices
 		public override int GetHashCode()
 		{
 			// Built from the cell id plus the sorted camera ids, matching what Equals compares.
-			return (this.PinId + "_" + this.Speedcams.I).GetHashCode();
+			return (this.PinId + "_" + this.Speedcams.IdsKey).GetHashCode();
 		}
 	}
 
@@ -203,14 +203,14 @@ namespace CommonServices
 
 		public override int GetHashCode()
 		{
-			return this.I.GetHashCode();
+			return this.IdsKey.GetHashCode();
 		}
 		public IEnumerator<SpeedcamApp> GetEnumerator()
 		{
 			return this.cams.Values.GetEnumerator();
 		}
 
-		internal string I
+		internal string IdsKey
 		{
 			get { return string.Join("_", this.Ids.Select(id => id.ToString()).ToArray()); }
 		}

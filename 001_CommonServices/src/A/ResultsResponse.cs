@@ -7,7 +7,7 @@ namespace A {
         /// <summary>
         /// Deserialized from the "results" field; stays null when the field is absent.
         /// </summary>
-        private XC[] results;
+        private GeocodingResult[] results;
         
         /// <summary>
         /// Deserialized from the "status" field; stays null when the field is absent.
@@ -18,7 +18,7 @@ namespace A {
         ///    <para> Results</para>
         /// </summary>
         [Newtonsoft.Json.JsonPropertyAttribute("results")]
-        public XC[] Results {
+        public GeocodingResult[] Results {
             get {
                 return this.results;
             }

@@ -22,13 +22,13 @@ namespace A
 			Action5 = 0x10
 		}
 
-		private readonly JB adapter;
+		private readonly VideoListAdapter adapter;
 
 		private ActionMode actionMode;
 
 		private readonly MenuActions actions;
 
-		public MultiChoiceActionListener(JB adapter, MenuActions actions)
+		public MultiChoiceActionListener(VideoListAdapter adapter, MenuActions actions)
 			: base()
 		{
 			this.adapter = adapter;
@@ -68,10 +68,10 @@ namespace A
 
 		public void OnItemCheckedStateChanged(ActionMode mode, int position, long id, bool @checked)
 		{
-			JB.VideoItem kB = (JB.VideoItem)adapter[position];
-			if (kB != null)
+			VideoListAdapter.VideoItem item = (VideoListAdapter.VideoItem)adapter[position];
+			if (item != null)
 			{
-				kB.IsSelected = @checked;
+				item.IsSelected = @checked;
 				adapter.NotifyDataSetChanged();
 			}
 		}

@@ -253,12 +253,12 @@ namespace SpeedcamApp.Fragments
             }
         }
 
-        private void OnReportingComplete(ReportingResult R)
+        private void OnReportingComplete(ReportingResult result)
         {
-            ChangeBlackBoxStatus(GetReportingResultMessage(R));
+            ChangeBlackBoxStatus(GetReportingResultMessage(result));
         }
 
-        private void OnSpeedcamRateComplete(bool T)
+        private void OnSpeedcamRateComplete(bool success)
         {
             ChangeBlackBoxStatus(GetText(Resource.String.thank_you));
         }
@@ -267,9 +267,9 @@ namespace SpeedcamApp.Fragments
         /// Maps each reporting result to a resource string. An unmapped value is logged and returns
         /// an empty string, which ChangeBlackBoxStatus then ignores.
         /// </summary>
-        private string GetReportingResultMessage(ReportingResult R)
+        private string GetReportingResultMessage(ReportingResult result)
         {
-            switch (R)
+            switch (result)
             {
                 case ReportingResult.Ok:
                     return Resources.GetString(Resource.String.thank_you);
@@ -334,9 +334,9 @@ namespace SpeedcamApp.Fragments
         /// A new message cancels the pending hide before scheduling its own, so each message stays
         /// visible for a full 5000 ms (5 s) after the latest one. Empty text is ignored.
         /// </summary>
-        private void ChangeBlackBoxStatus(string T)
+        private void ChangeBlackBoxStatus(string message)
         {
-            if (View == null || string.IsNullOrEmpty(T))
+            if (View == null || string.IsNullOrEmpty(message))
                 return;
             Activity.RunOnUiThread(() =>
             {
@@ -344,7 +344,7 @@ namespace SpeedcamApp.Fragments
                 if (!inRadarMode)
                 {
                     handler.RemoveCallbacks(ClearBlackBoxStatus);
-                    blackboxStatus.Text = T;
+                    blackboxStatus.Text = message;
                     blackboxStatus.Visibility = ViewStates.Visible;
                     handler.PostDelayed(ClearBlackBoxStatus, 5000);
                 }

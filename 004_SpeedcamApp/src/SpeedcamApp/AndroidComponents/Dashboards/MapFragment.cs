@@ -680,7 +680,7 @@ namespace SpeedcamApp.AndroidComponents.Dashboards {
                     return;
                 }
 
-                _mapDecorators.Add(new A.IZ(_mapFragment));
+                _mapDecorators.Add(new A.GooglePlayMapRoadsDecorator(_mapFragment));
                 _mapDecorators.Add(new GooglePlayServices.GooglePlayMapReportsDecorator(_mapFragment));
                 _mapDecorators.Add(new GooglePlayServices.GooglePlayMapPoisDecorator(_mapFragment));
 

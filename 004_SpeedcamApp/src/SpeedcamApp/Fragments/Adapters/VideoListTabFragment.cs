@@ -21,7 +21,7 @@ namespace SpeedcamApp.Fragments.Adapters
 	/// </summary>
 	internal abstract class VideoListTabFragment : BaseFragment
 	{
-		internal A.JB AdapterData;
+		internal A.VideoListAdapter AdapterData;
 		internal A.MultiChoiceActionListener ActionHelper;
 		protected LayoutInflater Inflater;
 
@@ -37,7 +37,7 @@ namespace SpeedcamApp.Fragments.Adapters
 				return;
 
 			// The position is cast to int, so the adapter indexer works with int positions.
-			var item = (A.JB.VideoItem)AdapterData[(int)e.Position];
+			var item = (A.VideoListAdapter.VideoItem)AdapterData[(int)e.Position];
 			if (AdapterData.SelectionModeActive)
 			{
 				item.IsSelected = !item.IsSelected;
@@ -159,7 +159,7 @@ namespace SpeedcamApp.Fragments.Adapters
                 {
                     if (SpeedcamApp.AndroidComponents.MainService.Instance.BlackboxVideoRecorder != null)
                     {
-						AdapterData = new A.JB(Inflater, this, SpeedcamApp.AndroidComponents.MainService.Instance.BlackboxVideoRecorder.LoopPath);
+						AdapterData = new A.VideoListAdapter(Inflater, this, SpeedcamApp.AndroidComponents.MainService.Instance.BlackboxVideoRecorder.LoopPath);
 						ActionHelper = new A.MultiChoiceActionListener(AdapterData, A.MultiChoiceActionListener.MenuActions.Action4 | A.MultiChoiceActionListener.MenuActions.Action1);
                         videoList.Adapter = AdapterData;
                         videoList.ChoiceMode = ChoiceMode.MultipleModal;
@@ -231,7 +231,7 @@ namespace SpeedcamApp.Fragments.Adapters
 				{
 					if (SpeedcamApp.AndroidComponents.MainService.Instance.BlackboxVideoRecorder != null)
 					{
-						AdapterData = new A.JB(Inflater, this, SpeedcamApp.AndroidComponents.MainService.Instance.BlackboxVideoRecorder.SavePath);
+						AdapterData = new A.VideoListAdapter(Inflater, this, SpeedcamApp.AndroidComponents.MainService.Instance.BlackboxVideoRecorder.SavePath);
                         ActionHelper = new A.MultiChoiceActionListener(AdapterData, A.MultiChoiceActionListener.MenuActions.Action4 | A.MultiChoiceActionListener.MenuActions.Action3);
 						videoList.Adapter = AdapterData;
 						videoList.ChoiceMode = ChoiceMode.MultipleModal;
@@ -285,7 +285,7 @@ namespace SpeedcamApp.Fragments.Adapters
 					// from it.
 					if (SpeedcamApp.AndroidComponents.MainService.Instance.BlackboxVideoRecorder != null)
                     {
-						AdapterData = new A.JB(Inflater, this, SpeedcamApp.AndroidComponents.MainService.Instance.BlackboxVideoRecorder.CloudPath);
+						AdapterData = new A.VideoListAdapter(Inflater, this, SpeedcamApp.AndroidComponents.MainService.Instance.BlackboxVideoRecorder.CloudPath);
                         ActionHelper = new A.MultiChoiceActionListener(AdapterData, A.MultiChoiceActionListener.MenuActions.Action2 | A.MultiChoiceActionListener.MenuActions.Action5);
 						videoList.Adapter = AdapterData;
                         videoList.ChoiceMode = ChoiceMode.MultipleModal;

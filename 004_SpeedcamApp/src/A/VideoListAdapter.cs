@@ -23,7 +23,7 @@ namespace A
 {
 	// Implements IListAdapter, which means that this class provides the data displayed
 	// in an android.widget.ListView.
-	internal sealed partial class JB : BaseAdapter<object>
+	internal sealed partial class VideoListAdapter : BaseAdapter<object>
 	{
 		readonly LayoutInflater _layoutInflater;
 		#region  [ FIELDS ]
@@ -62,7 +62,7 @@ namespace A
 		#endregion
 
 		#region  [ INITIALIZATION ]
-		public JB(LayoutInflater layoutInflater, SpeedcamApp.Fragments.Adapters.VideoListTabFragment fragment, string videoRecordingPath)
+		public VideoListAdapter(LayoutInflater layoutInflater, SpeedcamApp.Fragments.Adapters.VideoListTabFragment fragment, string videoRecordingPath)
 		{
 			string directoryPath = videoRecordingPath;
 			if (string.IsNullOrEmpty(directoryPath))
@@ -610,18 +610,18 @@ namespace A
 		}
 		private sealed partial class DataInitializer
 		{
-			public JB Fragment { get; set; }
+			public VideoListAdapter Fragment { get; set; }
 			public Int32 Index { get; set; }
 			public VideoItem VideoItem { get; set; }
 		}
 		private sealed partial class VideoImageLoader
 		{
-			public JB Fragment { get; set; }
+			public VideoListAdapter Fragment { get; set; }
 			public Int32 Index { get; set; }
 		}
 		private sealed class AddressInformationQueryer
 		{
-			public JB Adapter { get; set; }
+			public VideoListAdapter Adapter { get; set; }
 			public Int32 Index { get; set; }
 			public void QueryAddressInfo()
 			{

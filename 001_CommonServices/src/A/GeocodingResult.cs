@@ -2,7 +2,7 @@ namespace A {
     /// <summary>
     ///    <para> One result of a reverse-geocoding response.</para>
     /// </summary>
-    internal class XC {
+    internal class GeocodingResult {
         
         /// <summary>
         ///    <para> Address components</para>

@@ -11,7 +11,7 @@ namespace A
 	/// The background work of the video list: the thumbnail and the metadata of a row are loaded
 	/// off the UI thread, and the address and cloud-state events update the rows they name.
 	/// </summary>
-	internal sealed partial class JB
+	internal sealed partial class VideoListAdapter
 	{
 		/// <summary>
 		/// Redraws the list on the fragment's UI thread; before the fragment is set, or once it has

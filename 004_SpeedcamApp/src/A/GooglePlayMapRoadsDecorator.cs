@@ -13,8 +13,7 @@ using Resource = SpeedcamApp.Resource;
 
 namespace A
 {
-	// ReSharper disable once InconsistentNaming
-	internal class IZ : SpeedcamApp.Fragments.MapBaseController
+	internal class GooglePlayMapRoadsDecorator : SpeedcamApp.Fragments.MapBaseController
 	{
 		Circle checkPositionCircle = null;
 		Circle matchDistanceCircle = null;
@@ -27,7 +26,7 @@ namespace A
 		Polygon cacheSquarePolygon = null;
 		Polygon onlineSyncSquarePolygon = null;
 
-		public IZ(MapFragment fragment) : base(fragment)
+		public GooglePlayMapRoadsDecorator(MapFragment fragment) : base(fragment)
 		{
 			// Subscribes only if the service is ready at construction. UnregisterMap unsubscribes under the
 			// same check.
