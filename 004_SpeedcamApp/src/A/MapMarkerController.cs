@@ -242,7 +242,7 @@ namespace A
 		{
 			MarkerOptions markerOptions = new MarkerOptions();
 			float num = 0.7f;
-			int icon = 2130837611;
+			int icon = SpeedcamApp.Resource.Drawable.ic_pin_speedcam;
 			MapPinCluster mapPinCluster = pin as MapPinCluster;
 			MapPinCam mapPinCam;
 			if (mapPinCluster != null)
@@ -250,15 +250,15 @@ namespace A
 				switch (mapPinCluster.PinType)
 				{
 				case MapPinClusterType.ClusterSmall:
-					icon = 2130837520;
+					icon = SpeedcamApp.Resource.Drawable.cluster_blue;
 					num += mapPinCluster.SpeedcamCount * 0.01f;
 					break;
 				case MapPinClusterType.ClusterMedium:
-					icon = 2130837521;
+					icon = SpeedcamApp.Resource.Drawable.cluster_green;
 					num += 0.1f + mapPinCluster.SpeedcamCount * 0.01f;
 					break;
 				case MapPinClusterType.ClusterLarge:
-					icon = 2130837522;
+					icon = SpeedcamApp.Resource.Drawable.cluster_red;
 					num += 0.2f + mapPinCluster.SpeedcamCount * 0.01f;
 					break;
 				}
@@ -282,29 +282,29 @@ namespace A
 						case SpeedcamTypeEnum.SpeedCamera:
 						case SpeedcamTypeEnum.FixedCombined:
 						case SpeedcamTypeEnum.SpeedRedLightCamera:
-							icon = 2130837611;
+							icon = SpeedcamApp.Resource.Drawable.ic_pin_speedcam;
 							break;
 						case SpeedcamTypeEnum.ARROW_MOBIL:
 						case SpeedcamTypeEnum.MobileFrequent:
-							icon = 2130837609;
+							icon = SpeedcamApp.Resource.Drawable.ic_pin_redlight;
 							break;
 						case SpeedcamTypeEnum.RedLightCamera:
-							icon = 2130837608;
+							icon = SpeedcamApp.Resource.Drawable.ic_pin_police;
 							break;
 						case SpeedcamTypeEnum.ZoneSpeedCamera:
-							icon = 2130837607;
+							icon = SpeedcamApp.Resource.Drawable.ic_pin_incident;
 							break;
 						case SpeedcamTypeEnum.Tunnel:
-							icon = 2130837612;
+							icon = SpeedcamApp.Resource.Drawable.ic_pin_traffic;
 							break;
 						case SpeedcamTypeEnum.CopsPlace:
-							icon = 2130837606;
+							icon = SpeedcamApp.Resource.Drawable.ic_pin_closure;
 							break;
 						case SpeedcamTypeEnum.Accident:
-							icon = 2130837610;
+							icon = SpeedcamApp.Resource.Drawable.ic_pin_schoolzone;
 							break;
 						default:
-							icon = 2130837607;
+							icon = SpeedcamApp.Resource.Drawable.ic_pin_incident;
 							break;
 					}
 				}
@@ -349,19 +349,19 @@ namespace A
 			}
 			if (pin.Speedcam.IsOffline)
 			{
-				text += this._mapFragment.Resources.GetString(2131165462);
+				text += this._mapFragment.Resources.GetString(SpeedcamApp.Resource.String.map_infoWindow_offlineCam);
 			}
 			else if (pin.Speedcam.Age < 60)
 			{
-				text += string.Format(this._mapFragment.Resources.GetString(2131165463), pin.Speedcam.Age);
+				text += string.Format(this._mapFragment.Resources.GetString(SpeedcamApp.Resource.String.map_infoWindow_lastReportedMinutes), pin.Speedcam.Age);
 			}
 			else if (pin.Speedcam.Age < 1440)
 			{
-				text += string.Format(this._mapFragment.Resources.GetString(2131165464), System.Convert.ToInt32(pin.Speedcam.Age / 60));
+				text += string.Format(this._mapFragment.Resources.GetString(SpeedcamApp.Resource.String.map_infoWindow_lastReportedHours), System.Convert.ToInt32(pin.Speedcam.Age / 60));
 			}
 			else
 			{
-				text += string.Format(this._mapFragment.Resources.GetString(2131165465), System.Convert.ToInt32(pin.Speedcam.Age / 1440));
+				text += string.Format(this._mapFragment.Resources.GetString(SpeedcamApp.Resource.String.map_infoWindow_lastReportedDays), System.Convert.ToInt32(pin.Speedcam.Age / 1440));
 			}
 			return text;
 		}
@@ -433,12 +433,12 @@ namespace A
 			}
 			Android.Content.Context context = this._mapFragment.View.Context;
 			Android.Views.LayoutInflater layoutInflater = (Android.Views.LayoutInflater)context.GetSystemService(XF.K(4572));
-			Android.Views.View view = layoutInflater.Inflate(2130903086, null);
-			using (Android.Widget.TextView textView = view.FindViewById<Android.Widget.TextView>(2131624126))
+			Android.Views.View view = layoutInflater.Inflate(SpeedcamApp.Resource.Layout.SpeedcamMapInfoWindow, null);
+			using (Android.Widget.TextView textView = view.FindViewById<Android.Widget.TextView>(SpeedcamApp.Resource.Id.speedcamCustomInfoWindowTitle))
 			{
-				using (Android.Widget.TextView textView2 = view.FindViewById<Android.Widget.TextView>(2131624127))
+				using (Android.Widget.TextView textView2 = view.FindViewById<Android.Widget.TextView>(SpeedcamApp.Resource.Id.speedcamCustomInfoWindowText))
 				{
-					using (Android.Widget.TextView textView3 = view.FindViewById<Android.Widget.TextView>(2131624128))
+					using (Android.Widget.TextView textView3 = view.FindViewById<Android.Widget.TextView>(SpeedcamApp.Resource.Id.speedcamCustomInfoWindowCopyright))
 					{
 						textView.Text = marker.Title;
 						// Snippet is never null for markers that get here: clusters without a

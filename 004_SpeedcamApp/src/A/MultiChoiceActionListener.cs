@@ -37,28 +37,28 @@ namespace A
 
 		public bool OnCreateActionMode(ActionMode mode, IMenu menu)
 		{
-			mode.MenuInflater.Inflate(2131689475, menu);
+			mode.MenuInflater.Inflate(SpeedcamApp.Resource.Menu.VideoListManageMenu, menu);
 			// Each item whose flag is not set is removed. For example, Action1|Action3 (5) keeps
 			// only the first and third items.
 			if ((actions & MenuActions.Action1) != MenuActions.Action1)
 			{
-				menu.RemoveItem(2131624285);
+				menu.RemoveItem(SpeedcamApp.Resource.Id.VideoListMenuAction_Delete);
 			}
 			if ((actions & MenuActions.Action2) != MenuActions.Action2)
 			{
-				menu.RemoveItem(2131624286);
+				menu.RemoveItem(SpeedcamApp.Resource.Id.VideoListMenuAction_Save);
 			}
 			if ((actions & MenuActions.Action3) != MenuActions.Action3)
 			{
-				menu.RemoveItem(2131624287);
+				menu.RemoveItem(SpeedcamApp.Resource.Id.VideoListMenuAction_Upload);
 			}
 			if ((actions & MenuActions.Action4) != MenuActions.Action4)
 			{
-				menu.RemoveItem(2131624288);
+				menu.RemoveItem(SpeedcamApp.Resource.Id.VideoListMenuAction_Share);
 			}
 			if ((actions & MenuActions.Action5) != MenuActions.Action5)
 			{
-				menu.RemoveItem(2131624289);
+				menu.RemoveItem(SpeedcamApp.Resource.Id.VideoListMenuAction_DeleteFromCloud);
 			}
 			adapter.SelectionModeActive = true;
 			// Kept so FinishActionMode can close the mode from outside the callback.
@@ -82,28 +82,28 @@ namespace A
 			{
 				// The first two actions leave the mode open, the next three close it once they
 				// run, and the last two change selection only.
-				case 2131624285:
+				case SpeedcamApp.Resource.Id.VideoListMenuAction_Delete:
 					bool flag2 = adapter.OnDeleteItemsModeFinished(mode);
 					break;
-				case 2131624289:
+				case SpeedcamApp.Resource.Id.VideoListMenuAction_DeleteFromCloud:
 					bool flag = adapter.OnDeleteCloudItemsModeFinished(mode);
 					break;
-				case 2131624287:
+				case SpeedcamApp.Resource.Id.VideoListMenuAction_Upload:
 					adapter.UploadVideosToCloud();
 					mode.Finish();
 					break;
-				case 2131624286:
+				case SpeedcamApp.Resource.Id.VideoListMenuAction_Save:
 					adapter.OnProtectItemFinished();
 					mode.Finish();
 					break;
-				case 2131624288:
+				case SpeedcamApp.Resource.Id.VideoListMenuAction_Share:
 					bool flag3 = adapter.OnShareVideosFinished();
 					mode.Finish();
 					break;
-				case 2131624290:
+				case SpeedcamApp.Resource.Id.VideoListMenuAction_SelectAll:
 					adapter.SelectAllItems(true);
 					break;
-				case 2131624291:
+				case SpeedcamApp.Resource.Id.VideoListMenuAction_DeselectAll:
 					adapter.SelectAllItems(false);
 					break;
 			}

@@ -34,16 +34,16 @@ namespace A
 		{
 			switch (item.ItemId)
 			{
-				case 2131624281:
+				case SpeedcamApp.Resource.Id.TripLogMenuAction_Delete:
 					bool flag = adapter.DeleteSelectedTriplogs(mode);
 					break;
-				case 2131624282:
+				case SpeedcamApp.Resource.Id.TripLogMenuAction_Export:
 					adapter.ExportSelectedTriplogsAndShareFile();
 					break;
-				case 2131624283:
+				case SpeedcamApp.Resource.Id.TripLogMenuAction_SelectAll:
 					adapter.SelectAllTriplogs(true);
 					break;
-				case 2131624284:
+				case SpeedcamApp.Resource.Id.TripLogMenuAction_DeselectAll:
 					adapter.SelectAllTriplogs(false);
 					break;
 			}
@@ -53,7 +53,7 @@ namespace A
 
 		public bool OnCreateActionMode(ActionMode mode, IMenu menu)
 		{
-			mode.MenuInflater.Inflate(2131689474, menu);
+			mode.MenuInflater.Inflate(SpeedcamApp.Resource.Menu.TriplogManageMenu, menu);
 			// The flag is set while the mode is open and cleared in OnDestroyActionMode, so it is
 			// true only while selection mode is active.
 			adapter.InSelectMode = true;

@@ -50,18 +50,18 @@ namespace SpeedcamApp
             switch (dangerZone)
             {
                 case DangerZoneType.DangerZone:
-                    return isOverviewIcon ? 2130837654 : 2130837653;
+                    return isOverviewIcon ? Resource.Drawable.radar_danger_orange : Resource.Drawable.radar_danger_blue;
 
                 case DangerZoneType.VerlaufendeFahrbahnmarkierung:
-                    return isOverviewIcon ? 2130837664 : 2130837663;
+                    return isOverviewIcon ? Resource.Drawable.radar_speedcam_orange : Resource.Drawable.radar_speedcam_blue;
 
                 case DangerZoneType.ComplaintsConstructionSiteSpeedKm0:
-                    return isOverviewIcon ? 2130837658 : 2130837657;
+                    return isOverviewIcon ? Resource.Drawable.radar_police_orange : Resource.Drawable.radar_police_blue;
 
                 // Unlisted types fall back to the dangerous-place icons, so every type still gets
                 // a bitmap.
                 default:
-                    return isOverviewIcon ? 2130837654 : 2130837653;
+                    return isOverviewIcon ? Resource.Drawable.radar_danger_orange : Resource.Drawable.radar_danger_blue;
             }
         }
 

@@ -117,14 +117,14 @@ namespace SpeedcamApp
                 FragmentTransaction fragmentTransaction = FragmentManager.BeginTransaction();
                 // Both place buttons open the same search fragment in the container with this id.
                 // AddToBackStack lets Back return to the settings screen.
-                fragmentTransaction.Replace(2131624018, new PlaceSearchFragment(), "PlaceSearchFragment");
+                fragmentTransaction.Replace(Resource.Id.helperLayout, new PlaceSearchFragment(), "PlaceSearchFragment");
                 fragmentTransaction.AddToBackStack(null);
                 fragmentTransaction.Commit();
             }
             else if (preference.Key == "BtnWork")
             {
                 FragmentTransaction fragmentTransaction = FragmentManager.BeginTransaction();
-                fragmentTransaction.Replace(2131624018, new PlaceSearchFragment(), "PlaceSearchFragment");
+                fragmentTransaction.Replace(Resource.Id.helperLayout, new PlaceSearchFragment(), "PlaceSearchFragment");
                 fragmentTransaction.AddToBackStack(null);
                 fragmentTransaction.Commit();
             }

@@ -38,7 +38,7 @@ namespace SpeedcamApp.AndroidComponents
             /// A view can hold several tags, each keyed by an int. This key must stay the same for
             /// SetTag and GetTag, or a recycled row returns a null holder.
             /// </summary>
-            private const int ViewHolderTagKey = 2131623936;
+            private const int ViewHolderTagKey = Resource.Id.LIST_TAG_ID;
 
             private LayoutInflater inflater = (LayoutInflater)Application.Context.GetSystemService(Context.LayoutInflaterService);
             internal IEnumerable<SpeedcamDistance> Speedcams;

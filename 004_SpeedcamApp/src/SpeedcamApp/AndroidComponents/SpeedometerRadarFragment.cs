@@ -145,8 +145,8 @@ namespace SpeedcamApp.AndroidComponents
         /// </summary>
         private bool InitBitmaps()
         {
-            this.normalStickBitmap = BitmapFactory.DecodeResource(Resources, 2130837706);
-            this.alertStickBitmap = BitmapFactory.DecodeResource(Resources, 2130837708);
+            this.normalStickBitmap = BitmapFactory.DecodeResource(Resources, Resource.Drawable.speedometer_color);
+            this.alertStickBitmap = BitmapFactory.DecodeResource(Resources, Resource.Drawable.speedometer_speed_alert_color);
             
             if (normalStickBitmap == null || alertStickBitmap == null)
                 return false;

@@ -165,7 +165,7 @@ namespace SpeedcamApp.Widget
             showHereBundle.PutString(SpeedcamappWidgetProvider.ShowLocationPlaceIdKey, placeId);
             var showHereIntent = new Intent();
             showHereIntent.PutExtras(showHereBundle);
-            rv.SetOnClickFillInIntent(2131624263, showHereIntent);
+            rv.SetOnClickFillInIntent(Resource.Id.widgetItem_updateLayout, showHereIntent);
             
             var routeBundle = new Bundle();
             routeBundle.PutString (SpeedcamappWidgetProvider.ShowRoutePlaceIdKey, placeId);
