@@ -768,10 +768,9 @@ public abstract class AOverlayManager
 
 					speedcamWarningOverlayLayout = layoutInflater.Inflate(ResourceId_Layout_SpeedcamWarningOverlay, null);
 					speedcamWarningOverlayLayout.FindViewById<ImageView>(ResourceId_imageWarningIcon).SetImageResource(GetSpeedcamTypeImageIconId(speedcam));
-					// A width of -1 is MATCH_PARENT, giving a full-width bar 150 px high at the
-					// bottom.
+					// A full-width bar 150 px high at the bottom.
 					WindowManagerLayoutParams layoutParams = new WindowManagerLayoutParams(
-						-1, 150, 
+						ViewGroup.LayoutParams.MatchParent, 150, 
 						0, 0,// full width, fixed height, at the bottom
 						WindowManagerTypes.Phone, // phone = always on top
 						WindowManagerFlags.NotFocusable, // don't let the focus

@@ -26,8 +26,8 @@ namespace SpeedcamApp.Fragments
         {
             if (promoWebview == null)
                 promoWebview = new WebView(inflater.Context);
-            // -1 is MATCH_PARENT, so the web view fills its container both ways.
-            promoWebview.LayoutParameters = new Android.Views.ViewGroup.LayoutParams(-1, -1);
+            // The web view fills its container both ways.
+            promoWebview.LayoutParameters = new Android.Views.ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
             return promoWebview;
         }
     }
