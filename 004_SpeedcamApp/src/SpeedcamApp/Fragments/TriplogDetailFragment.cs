@@ -19,7 +19,6 @@ using Model;
 using SpeedcamApp.Activities;
 using SpeedcamApp.AndroidComponents;
 using Utils;
-using GeneratedR = SpeedcamApp.Resource;
 
 namespace SpeedcamApp.Fragments {
 	/// <summary>
@@ -62,18 +61,18 @@ namespace SpeedcamApp.Fragments {
 		public TriplogDetailFragment() : base() { }
 
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) {
-			View root = inflater.Inflate(GeneratedR.Layout.triplog_detail_fragment, null);
+			View root = inflater.Inflate(Resource.Layout.triplog_detail_fragment, null);
 			// Add map fragment.
 			_map = MapFragment.NewInstance();
 			int transactionId = FragmentManager.BeginTransaction()
-												.Add(GeneratedR.Id.triplogDetailMapFragmentContainer, _map, MapFragmentTag)
+												.Add(Resource.Id.triplogDetailMapFragmentContainer, _map, MapFragmentTag)
 												.Commit();
 
 			// Logging button setup.
-			using (var loggingButton = root.FindViewById<Button>(GeneratedR.Id.loggingButton))
+			using (var loggingButton = root.FindViewById<Button>(Resource.Id.loggingButton))
 				loggingButton.Click += LoggingButtonClick;
 			// Map resize on layout change.
-			using (var scroll = root.FindViewById<ScrollView>(GeneratedR.Id.detailsFrame))
+			using (var scroll = root.FindViewById<ScrollView>(Resource.Id.detailsFrame))
 				scroll.LayoutChange += DetailsFrameLayoutChange;
 			return root;
 		}
@@ -88,7 +87,7 @@ namespace SpeedcamApp.Fragments {
 		}
 		public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) {
 			menu.Clear();
-			inflater.Inflate(GeneratedR.Menu.triplog_details_actions, menu);
+			inflater.Inflate(Resource.Menu.triplog_details_actions, menu);
 			base.OnCreateOptionsMenu(menu, inflater);
 		}
 		public override void OnResume() {
@@ -97,7 +96,7 @@ namespace SpeedcamApp.Fragments {
 			var main = Activity as MainActivity;
 			if (main != null)
 				main.OnTriplogUpdate += TriplogUpdateHandler;
-			Activity.SetTitle(GeneratedR.String.triplog_detail_title);
+			Activity.SetTitle(Resource.String.triplog_detail_title);
 			Activity.ActionBar.Show();
 			Activity.ActionBar.SetDisplayHomeAsUpEnabled(true);
 			LoadTriplog();
@@ -162,7 +161,7 @@ namespace SpeedcamApp.Fragments {
 			if (item.ItemId == Android.Resource.Id.Home) {
 				Activity.OnBackPressed();
 				return true;
-			} else if (item.ItemId == GeneratedR.Id.delete_log) {
+			} else if (item.ItemId == Resource.Id.delete_log) {
 				// Delete log.
 				MainService.Instance.TriplogService.DeleteTriplogs(new int[] { (int)_logId });
 				// Leaves this screen once its log is deleted.
@@ -182,7 +181,7 @@ namespace SpeedcamApp.Fragments {
 				Activity.RunOnUiThread(OnLoadTriplog);
 		}
 		void LoadMap() {
-			var frame = View.FindViewById(GeneratedR.Id.detailsFrame);
+			var frame = View.FindViewById(Resource.Id.detailsFrame);
 			if (frame == null)
 				return;
 			// First init the bounds.
@@ -225,7 +224,7 @@ namespace SpeedcamApp.Fragments {
 			if (_mapFullscreen) {
 				var view = View;
 				if (view != null) {
-					using (var btnCompass = view.FindViewById(GeneratedR.Id.compass)) {
+					using (var btnCompass = view.FindViewById(Resource.Id.compass)) {
 						if (btnCompass != null) {
 							// Rotates the compass image by the negative camera bearing, so its
 							// needle keeps pointing north as the map turns. A bearing of 90 gives
@@ -265,9 +264,9 @@ namespace SpeedcamApp.Fragments {
 									 500, null);
 		}
 		void SetFullScreenViewVisiblility(bool visible) {
-			using (var btnCompass = View.FindViewById(GeneratedR.Id.compass)) 
-			using (var mapOptionsFrame = View.FindViewById(GeneratedR.Id.mapOptions))
-			using (var btnStatistics = View.FindViewById(GeneratedR.Id.zoomFrame)) {
+			using (var btnCompass = View.FindViewById(Resource.Id.compass)) 
+			using (var mapOptionsFrame = View.FindViewById(Resource.Id.mapOptions))
+			using (var btnStatistics = View.FindViewById(Resource.Id.zoomFrame)) {
 				if (btnCompass != null)
 					btnCompass.Visibility = visible ? ViewStates.Visible : ViewStates.Gone;
 				if (mapOptionsFrame != null)
@@ -281,11 +280,11 @@ namespace SpeedcamApp.Fragments {
 				return;
 			// The zoom, compass and options controls are shown only in full-screen mode.
 			SetFullScreenViewVisiblility(fullScreen);
-			using (var lblMapLoad = View.FindViewById(GeneratedR.Id.mapLoading))
+			using (var lblMapLoad = View.FindViewById(Resource.Id.mapLoading))
 				lblMapLoad.Visibility = fullScreen ? ViewStates.Gone : ViewStates.Visible;
-			using (var triplogForm = View.FindViewById(GeneratedR.Id.triplogForm))
+			using (var triplogForm = View.FindViewById(Resource.Id.triplogForm))
 				triplogForm.Visibility = fullScreen ? ViewStates.Gone : ViewStates.Visible;
-			using (var loggingFrame = View.FindViewById(GeneratedR.Id.loggingFrame))
+			using (var loggingFrame = View.FindViewById(Resource.Id.loggingFrame))
 				loggingFrame.Visibility = ViewStates.Gone;
 			_mapFullscreen = fullScreen;
 			if (!fullScreen)
@@ -304,7 +303,7 @@ namespace SpeedcamApp.Fragments {
 			// Cleared first because setting the height below causes another layout change. Without
 			// this, every layout pass would resize again.
 			_initConfigChange = false;
-			using (var ll = View.FindViewById(GeneratedR.Id.mapFrame)) {
+			using (var ll = View.FindViewById(Resource.Id.mapFrame)) {
 				if (ll != null) {
 					// Fullscreen fills the frame, thumbnail mode uses a fixed height.
 					int height = _mapFullscreen ? (e.Bottom - e.Top) :
@@ -428,37 +427,37 @@ namespace SpeedcamApp.Fragments {
 		}
 		void OnLoadTriplog() {
 			// Load triplog data from model.
-			using (var txtLabel = View.FindViewById<TextView>(GeneratedR.Id.date)) {
+			using (var txtLabel = View.FindViewById<TextView>(Resource.Id.date)) {
 				// Day difference of the UTC dates. 0 means today and 1 means yesterday. The
 				// "today" tag is used only while this log is the one being recorded.
 				var diff = DateTime.UtcNow.Date - _log.EndTime.Date;
 				// Times are shown in local time.
-				var timeStamp = string.Format(Resources.GetText(GeneratedR.String.startend_time_fmt),
+				var timeStamp = string.Format(Resources.GetText(Resource.String.startend_time_fmt),
 											  _log.StartTime.ToLocalTime().ToShortTimeString(),
 											  _log.EndTime.ToLocalTime().ToShortTimeString());
 				var dateStamp = _log.EndTime.ToLocalTime().ToLongDateString();
 				if (diff.Days == 0 && _log.Id == _loggingId) {
-					dateStamp = Resources.GetText(GeneratedR.String.today_tag);
+					dateStamp = Resources.GetText(Resource.String.today_tag);
 				} else if (diff.Days == 0) {
-					dateStamp = Resources.GetText(GeneratedR.String.earlier_today_tag);
+					dateStamp = Resources.GetText(Resource.String.earlier_today_tag);
 				} else if (diff.Days == 1) {
-					dateStamp = Resources.GetText(GeneratedR.String.yesterday_tag);
+					dateStamp = Resources.GetText(Resource.String.yesterday_tag);
 				}
-				txtLabel.Text = string.Format(Resources.GetText(GeneratedR.String.date_time_fmt), timeStamp, dateStamp);
+				txtLabel.Text = string.Format(Resources.GetText(Resource.String.date_time_fmt), timeStamp, dateStamp);
 			}
 			var us = ((MainActivity)Activity).UserSettingsManager.UnitSystem;
-			string spd = Resources.GetString(us == UnitSystem.Metric ? GeneratedR.String.kmh : GeneratedR.String.mph);
+			string spd = Resources.GetString(us == UnitSystem.Metric ? Resource.String.kmh : Resource.String.mph);
 			string maxSpeedStr = (us == UnitSystem.Metric ? UnitConversionUtils.MsToKmH(_log.MaxSpeed, true) :
 				                  UnitConversionUtils.MsToMpH(_log.MaxSpeed, true)).ToString("0.0");
-			using (var txtMaxSpeed = View.FindViewById<TextView>(GeneratedR.Id.maxSpeedLabelOV))
+			using (var txtMaxSpeed = View.FindViewById<TextView>(Resource.Id.maxSpeedLabelOV))
 				txtMaxSpeed.Text = "           " + spd;
-			using (var txtMaxSpeed = View.FindViewById<TextView>(GeneratedR.Id.maxSpeedSpeedOV))
+			using (var txtMaxSpeed = View.FindViewById<TextView>(Resource.Id.maxSpeedSpeedOV))
 				txtMaxSpeed.Text = maxSpeedStr + spd;
 			// In full-screen mode only the overlay speed labels above are visible, so the rest is
 			// skipped.
 			if (_mapFullscreen)
 				return;
-			using (var loggingFrame = View.FindViewById<LinearLayout>(GeneratedR.Id.loggingFrame)) {
+			using (var loggingFrame = View.FindViewById<LinearLayout>(Resource.Id.loggingFrame)) {
 				// The end-recording frame is shown only for the log that is currently recording.
 				if (_log != null && _log.Id == _loggingId) {
 					loggingFrame.Visibility = ViewStates.Visible;
@@ -466,90 +465,90 @@ namespace SpeedcamApp.Fragments {
 					loggingFrame.Visibility = ViewStates.Gone;
 				}
 			}
-			using (var txtLabel = View.FindViewById<TextView>(GeneratedR.Id.destinationLabel)) {
+			using (var txtLabel = View.FindViewById<TextView>(Resource.Id.destinationLabel)) {
 				txtLabel.SetTypeface(BaseActivity.FontRobotoLight, TypefaceStyle.Bold);
-				txtLabel.Text = Resources.GetText(GeneratedR.String.destination_tag);
+				txtLabel.Text = Resources.GetText(Resource.String.destination_tag);
 			}
-			using (var txtLabel = View.FindViewById<TextView>(GeneratedR.Id.locationLabel)) {
+			using (var txtLabel = View.FindViewById<TextView>(Resource.Id.locationLabel)) {
 				txtLabel.SetTypeface(BaseActivity.FontRobotoLight, TypefaceStyle.Bold);
-				txtLabel.Text = Resources.GetText(GeneratedR.String.start_location_tag);
+				txtLabel.Text = Resources.GetText(Resource.String.start_location_tag);
 			}
-			using (var txtLabel = View.FindViewById<TextView>(GeneratedR.Id.triplogDestinationLabel)) {
+			using (var txtLabel = View.FindViewById<TextView>(Resource.Id.triplogDestinationLabel)) {
 				txtLabel.SetTypeface(BaseActivity.FontRobotoLight, TypefaceStyle.Bold);
 				txtLabel.Text = _log.Destination;
 				// Without a destination name, the end coordinates are shown instead.
 				if (string.IsNullOrEmpty(_log.Destination)) {
-					txtLabel.Text = string.Format(Resources.GetText(GeneratedR.String.gps_coords_fmt),
+					txtLabel.Text = string.Format(Resources.GetText(Resource.String.gps_coords_fmt),
 												  GeoUtils.FormatLatitude(_log.EndLocation.Lat),
 												  GeoUtils.FormatLongitude(_log.EndLocation.Lon));
 				} else {
 					txtLabel.Text = _log.Destination;
 				}
 			}
-			using (var txtLocation = View.FindViewById<TextView>(GeneratedR.Id.triplogLocationLabel)) {
+			using (var txtLocation = View.FindViewById<TextView>(Resource.Id.triplogLocationLabel)) {
 				txtLocation.SetTypeface(BaseActivity.FontRobotoLight, TypefaceStyle.Bold);
 				// Without a start name, the start coordinates are shown instead.
 				if (string.IsNullOrEmpty(_log.Location)) {
-					txtLocation.Text = string.Format(Resources.GetText(GeneratedR.String.gps_coords_fmt),
+					txtLocation.Text = string.Format(Resources.GetText(Resource.String.gps_coords_fmt),
 													GeoUtils.FormatLatitude(_log.StartLocation.Lat),
 													GeoUtils.FormatLongitude(_log.StartLocation.Lon));
 				} else {
 					txtLocation.Text = _log.Location;
 				}
 			}
-			using (var txtDate = View.FindViewById<TextView>(GeneratedR.Id.triplogDateLabel)) {
+			using (var txtDate = View.FindViewById<TextView>(Resource.Id.triplogDateLabel)) {
 				txtDate.SetTypeface(BaseActivity.FontRobotoLight, TypefaceStyle.Bold);
 				var diff = DateTime.UtcNow.Date - _log.EndTime.Date;
-				var timeStamp = string.Format(Resources.GetText(GeneratedR.String.startend_time_fmt),
+				var timeStamp = string.Format(Resources.GetText(Resource.String.startend_time_fmt),
 											  _log.StartTime.ToLocalTime().ToShortTimeString(),
 											  _log.EndTime.ToLocalTime().ToShortTimeString());
 				var dateStamp = _log.EndTime.ToLocalTime().ToLongDateString();
 				if (diff.Days == 0 && _log.Id == _loggingId) {
-					dateStamp = Resources.GetText(GeneratedR.String.today_tag);
+					dateStamp = Resources.GetText(Resource.String.today_tag);
 				} else if (diff.Days == 0) {
-					dateStamp = Resources.GetText(GeneratedR.String.earlier_today_tag);
+					dateStamp = Resources.GetText(Resource.String.earlier_today_tag);
 				} else if (diff.Days == 1) {
-					dateStamp = Resources.GetText(GeneratedR.String.yesterday_tag);
+					dateStamp = Resources.GetText(Resource.String.yesterday_tag);
 				}
-				txtDate.Text = string.Format(Resources.GetText(GeneratedR.String.date_time_fmt),
+				txtDate.Text = string.Format(Resources.GetText(Resource.String.date_time_fmt),
 											 timeStamp, dateStamp);
 			}
-			using (var txtDistLabel = View.FindViewById<TextView>(GeneratedR.Id.distanceLabel)) {
+			using (var txtDistLabel = View.FindViewById<TextView>(Resource.Id.distanceLabel)) {
 				txtDistLabel.SetTypeface(BaseActivity.FontRobotoLight, TypefaceStyle.Bold);
-				txtDistLabel.Text = Resources.GetText(GeneratedR.String.distance_tag);
+				txtDistLabel.Text = Resources.GetText(Resource.String.distance_tag);
 			}
-			using (var txtDist = View.FindViewById<TextView>(GeneratedR.Id.distanceUnits)) {
+			using (var txtDist = View.FindViewById<TextView>(Resource.Id.distanceUnits)) {
 				txtDist.SetTypeface(BaseActivity.FontRobotoLight, TypefaceStyle.Bold);
 				var info = UnitConversionUtils.FormatDistance(_log.Distance, us);
 				txtDist.Text = info.Distance;
 			}
-			using (var txtDistUnit = View.FindViewById<TextView>(GeneratedR.Id.distanceUnitsLabel)) {
+			using (var txtDistUnit = View.FindViewById<TextView>(Resource.Id.distanceUnitsLabel)) {
 				txtDistUnit.SetTypeface(BaseActivity.FontRobotoLight, TypefaceStyle.Bold);
 				var info = UnitConversionUtils.FormatDistance(_log.Distance, us);
 				txtDistUnit.Text = info.Units;
 			}
-			using (var txtDurLabel = View.FindViewById<TextView>(GeneratedR.Id.durationLabel)) {
+			using (var txtDurLabel = View.FindViewById<TextView>(Resource.Id.durationLabel)) {
 				txtDurLabel.SetTypeface(BaseActivity.FontRobotoLight, TypefaceStyle.Bold);
-				txtDurLabel.Text = Resources.GetText(GeneratedR.String.duration_tag);
+				txtDurLabel.Text = Resources.GetText(Resource.String.duration_tag);
 			}
-			using (var txtDurHr = View.FindViewById<TextView>(GeneratedR.Id.durationHours)) {
+			using (var txtDurHr = View.FindViewById<TextView>(Resource.Id.durationHours)) {
 				txtDurHr.SetTypeface(BaseActivity.FontRobotoLight, TypefaceStyle.Bold);
 				var dur = _log.EndTime - _log.StartTime;
 				// Hours is the hours part of the span (0–23), not the total hours.
 				txtDurHr.Text = dur.Hours.ToString();
 			}
-			using (var txtDurMin = View.FindViewById<TextView>(GeneratedR.Id.durationMinutes)) {
+			using (var txtDurMin = View.FindViewById<TextView>(Resource.Id.durationMinutes)) {
 				txtDurMin.SetTypeface(BaseActivity.FontRobotoLight, TypefaceStyle.Bold);
 				var dur = _log.EndTime - _log.StartTime;
 				// Minutes is the minutes part of the span (0–59).
 				txtDurMin.Text = dur.Minutes.ToString();
 			}
-			using (var txtMaxLabel = View.FindViewById<TextView>(GeneratedR.Id.maxSpeedLabel)) {
+			using (var txtMaxLabel = View.FindViewById<TextView>(Resource.Id.maxSpeedLabel)) {
 				txtMaxLabel.SetTypeface(BaseActivity.FontRobotoLight, TypefaceStyle.Bold);
-				txtMaxLabel.Text = Resources.GetText(GeneratedR.String.max_speed_tag);
+				txtMaxLabel.Text = Resources.GetText(Resource.String.max_speed_tag);
 
 			}
-			using (var txtMaxSpeed = View.FindViewById<TextView>(GeneratedR.Id.maxSpeedSpeed)) {
+			using (var txtMaxSpeed = View.FindViewById<TextView>(Resource.Id.maxSpeedSpeed)) {
 				txtMaxSpeed.SetTypeface(BaseActivity.FontRobotoLight, TypefaceStyle.Bold);
 				if (us == UnitSystem.Metric) {
 					txtMaxSpeed.Text = UnitConversionUtils.MsToKmH(_log.MaxSpeed, true).ToString();
@@ -557,19 +556,19 @@ namespace SpeedcamApp.Fragments {
 					txtMaxSpeed.Text = UnitConversionUtils.MsToMpH(_log.MaxSpeed, true).ToString();
 				}
 			}
-			using (var txtUnitLabel = View.FindViewById<TextView>(GeneratedR.Id.maxSpeedSpeedLabel)) {
+			using (var txtUnitLabel = View.FindViewById<TextView>(Resource.Id.maxSpeedSpeedLabel)) {
 				txtUnitLabel.SetTypeface(BaseActivity.FontRobotoLight, TypefaceStyle.Bold);
 				if (us == UnitSystem.Metric) {
-					txtUnitLabel.Text = Resources.GetText(GeneratedR.String.kmh);
+					txtUnitLabel.Text = Resources.GetText(Resource.String.kmh);
 				} else {
-					txtUnitLabel.Text = Resources.GetText(GeneratedR.String.mph);
+					txtUnitLabel.Text = Resources.GetText(Resource.String.mph);
 				}
 			}
-			using (var txtNewLabel = View.FindViewById<TextView>(GeneratedR.Id.avgSpeedLabel)) {
+			using (var txtNewLabel = View.FindViewById<TextView>(Resource.Id.avgSpeedLabel)) {
 				txtNewLabel.SetTypeface(BaseActivity.FontRobotoLight, TypefaceStyle.Bold);
-				txtNewLabel.Text = Resources.GetText(GeneratedR.String.avg_speed_tag);
+				txtNewLabel.Text = Resources.GetText(Resource.String.avg_speed_tag);
 			}
-			using (var txtAvgSpeed = View.FindViewById<TextView>(GeneratedR.Id.avgSpeedSpeed)) {
+			using (var txtAvgSpeed = View.FindViewById<TextView>(Resource.Id.avgSpeedSpeed)) {
 				txtAvgSpeed.SetTypeface(BaseActivity.FontRobotoLight, TypefaceStyle.Bold);
 				if (us == UnitSystem.Metric) {
 					txtAvgSpeed.Text = UnitConversionUtils.MsToKmH(_log.AvgSpeed, true).ToString();
@@ -577,50 +576,50 @@ namespace SpeedcamApp.Fragments {
 					txtAvgSpeed.Text = UnitConversionUtils.MsToMpH(_log.AvgSpeed, true).ToString();
 				}
 			}
-			using (var txtUnitLabel = View.FindViewById<TextView>(GeneratedR.Id.avgSpeedSpeedLabel)) {
+			using (var txtUnitLabel = View.FindViewById<TextView>(Resource.Id.avgSpeedSpeedLabel)) {
 				txtUnitLabel.SetTypeface(BaseActivity.FontRobotoLight, TypefaceStyle.Bold);
 				if (us == UnitSystem.Metric) {
-					txtUnitLabel.Text = Resources.GetText(GeneratedR.String.kmh);
+					txtUnitLabel.Text = Resources.GetText(Resource.String.kmh);
 				} else {
-					txtUnitLabel.Text = Resources.GetText(GeneratedR.String.mph);
+					txtUnitLabel.Text = Resources.GetText(Resource.String.mph);
 				}
 			}
-			using (var loggingButton = View.FindViewById<Button>(GeneratedR.Id.loggingButton)) {
+			using (var loggingButton = View.FindViewById<Button>(Resource.Id.loggingButton)) {
 				loggingButton.SetTypeface(BaseActivity.FontRobotoLight, TypefaceStyle.Bold);
-				loggingButton.Text = Resources.GetText(GeneratedR.String.service_offline_lost_status);
+				loggingButton.Text = Resources.GetText(Resource.String.service_offline_lost_status);
 			}
 
 		}
 		void OnLayoutMap() {
 			// Runs once the details frame has been laid out.
-			using (var btnUp = View.FindViewById(GeneratedR.Id.zoomInFrame)) {
+			using (var btnUp = View.FindViewById(Resource.Id.zoomInFrame)) {
 				// Background selectors need programmatic definition to initiate at the right time.
 				var btnZoomInBackground = new StateListDrawable();
 				btnZoomInBackground.AddState(new int[] { Android.Resource.Attribute.StatePressed },
-				                             Resources.GetDrawable(GeneratedR.Drawable.zoomin_pressed));
+				                             Resources.GetDrawable(Resource.Drawable.zoomin_pressed));
 				btnZoomInBackground.AddState(new int[] { },
-				                             Resources.GetDrawable(GeneratedR.Drawable.zoomin_unpressed));
+				                             Resources.GetDrawable(Resource.Drawable.zoomin_unpressed));
 				btnUp.Background = btnZoomInBackground;
 				btnUp.Click += OnZoomInClick;
 			}
-			using (var btnDown = View.FindViewById(GeneratedR.Id.zoomOutFrame)) {
+			using (var btnDown = View.FindViewById(Resource.Id.zoomOutFrame)) {
 				var btnZoomOutBackground = new StateListDrawable();
 				btnZoomOutBackground.AddState(new int[] { Android.Resource.Attribute.StatePressed },
-											  Resources.GetDrawable(GeneratedR.Drawable.zoomout_pressed));
+											  Resources.GetDrawable(Resource.Drawable.zoomout_pressed));
 				btnZoomOutBackground.AddState(new int[] { },
-											  Resources.GetDrawable(GeneratedR.Drawable.zoomout_unpressed));
+											  Resources.GetDrawable(Resource.Drawable.zoomout_unpressed));
 				btnDown.Background = btnZoomOutBackground;
 				btnDown.Click += OnZoomOutClick;
 			}
-			using (var btnCompass = View.FindViewById(GeneratedR.Id.compass))
+			using (var btnCompass = View.FindViewById(Resource.Id.compass))
 				btnCompass.Click += CompassClick;
 			// Initialize map in thumbnail mode.
 			SetFullScreenViewVisiblility(false);
 			// Setup map pin.
-			using (var bmp = BitmapFactory.DecodeResource(Resources, GeneratedR.Drawable.map_pin))
+			using (var bmp = BitmapFactory.DecodeResource(Resources, Resource.Drawable.map_pin))
 				_pinHeight = bmp.Height;
 			// Setup Speed Legend.
-			using (var speedsGrid = View.FindViewById<GridView>(GeneratedR.Id.speedColorScaleGrid)) {
+			using (var speedsGrid = View.FindViewById<GridView>(Resource.Id.speedColorScaleGrid)) {
 				speedsGrid.StretchMode = StretchMode.StretchColumnWidth;
 				// One legend column for each colour in the speed scale.
 				speedsGrid.SetNumColumns(TripLogPath.SpeedColorScale.Length);
@@ -687,12 +686,12 @@ namespace SpeedcamApp.Fragments {
 			markerOptions.Anchor(0.5f, 1); // Pinpoint style.
 			markerOptions.SetAlpha(0.8f);
 			markerOptions.Draggable(false);
-			markerOptions.SetIcon(BitmapDescriptorFactory.FromResource(GeneratedR.Drawable.map_pin));
+			markerOptions.SetIcon(BitmapDescriptorFactory.FromResource(Resource.Drawable.map_pin));
 			// _currentMarker sits at the first route point and _endMarker at the last. The same
 			// options object is reused, with a new icon and position for the second marker.
 			markerOptions.SetPosition(_paths.First().Points.First());
 			_currentMarker = _googleMap.AddMarker(markerOptions);
-			markerOptions.SetIcon(BitmapDescriptorFactory.FromResource(GeneratedR.Drawable.map_pin_origin));
+			markerOptions.SetIcon(BitmapDescriptorFactory.FromResource(Resource.Drawable.map_pin_origin));
 			markerOptions.SetPosition(_paths.Last().Points.Last());
 			_endMarker = _googleMap.AddMarker(markerOptions);
 		}
