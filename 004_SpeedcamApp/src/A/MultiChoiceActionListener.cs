@@ -83,7 +83,7 @@ namespace A
 				// The first two actions leave the mode open, the next three close it once they
 				// run, and the last two change selection only.
 				case SpeedcamApp.Resource.Id.VideoListMenuAction_Delete:
-					bool flag2 = adapter.OnDeleteItemsModeFinished(mode);
+					adapter.OnDeleteItemsModeFinished(mode);
 					break;
 				case SpeedcamApp.Resource.Id.VideoListMenuAction_DeleteFromCloud:
 					bool flag = adapter.OnDeleteCloudItemsModeFinished(mode);
@@ -97,7 +97,7 @@ namespace A
 					mode.Finish();
 					break;
 				case SpeedcamApp.Resource.Id.VideoListMenuAction_Share:
-					bool flag3 = adapter.OnShareVideosFinished();
+					adapter.OnShareVideosFinished();
 					mode.Finish();
 					break;
 				case SpeedcamApp.Resource.Id.VideoListMenuAction_SelectAll:

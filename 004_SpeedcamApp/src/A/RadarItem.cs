@@ -122,7 +122,7 @@ namespace A
                 float width = itemBmp.Width * currentScaleFactor;
                 float height = itemBmp.Height * currentScaleFactor;
 
-                bool b = iconMatrix.PostTranslate(RadarPositionX - width / 2, RadarPositionY - height);
+                iconMatrix.PostTranslate(RadarPositionX - width / 2, RadarPositionY - height);
 
                 canvas.DrawBitmap(itemBmp, iconMatrix, alphaPaint);
 

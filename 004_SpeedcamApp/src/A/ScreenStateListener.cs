@@ -36,7 +36,7 @@ namespace A
             if (context == null)
                 return;
             
-            Intent n = context.RegisterReceiver(this, new IntentFilter(BroadcastActions.ScreenOn));
+            context.RegisterReceiver(this, new IntentFilter(BroadcastActions.ScreenOn));
             context.RegisterReceiver(this, new IntentFilter(BroadcastActions.ScreenOff));
         }
 

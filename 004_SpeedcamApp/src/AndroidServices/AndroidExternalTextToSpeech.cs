@@ -98,44 +98,44 @@ namespace AndroidServices
 			switch (url)
 			{
 				case "speedcamapp.buy-premium":
-					var poppedBuy = activity.FragmentManager.PopBackStackImmediate();
+					activity.FragmentManager.PopBackStackImmediate();
 					activity.ShowPremiumFragment();
 					break;
 				case "speedcamapp.buy-premium-hud":
-					var poppedHud = activity.FragmentManager.PopBackStackImmediate();
+					activity.FragmentManager.PopBackStackImmediate();
 					activity.ShowPremiumFragment(SpeedcamApp.AndroidComponents.Teaser.TeaserScreenEnum.HUD);
 					break;
 				case "speedcamapp.buy-premium-blackbox":
-					var poppedBlkBox = activity.FragmentManager.PopBackStackImmediate();
+					activity.FragmentManager.PopBackStackImmediate();
 					activity.ShowPremiumFragment(SpeedcamApp.AndroidComponents.Teaser.TeaserScreenEnum.Blackbox);
 					break;
 				case "speedcamapp.buy-premium-overlay":
-					var poppedOverlay = activity.FragmentManager.PopBackStackImmediate();
+					activity.FragmentManager.PopBackStackImmediate();
 					activity.ShowPremiumFragment(SpeedcamApp.AndroidComponents.Teaser.TeaserScreenEnum.Overlay);
 					break;
 				case "speedcamapp.buy-premium-speedcams":
-					var poppedSpeedcams = activity.FragmentManager.PopBackStackImmediate();
+					activity.FragmentManager.PopBackStackImmediate();
 					activity.ShowPremiumFragment(SpeedcamApp.AndroidComponents.Teaser.TeaserScreenEnum.SpeedCameras);
 					break;
 				case "speedcamapp.buy-premium-speedlimits":
-					var poppedSpeedlimit = activity.FragmentManager.PopBackStackImmediate();
+					activity.FragmentManager.PopBackStackImmediate();
 					activity.ShowPremiumFragment(SpeedcamApp.AndroidComponents.Teaser.TeaserScreenEnum.Speedlimits);
 					break;
 				case "speedcamapp.buy-premium-tts":
-					var poppedTts = activity.FragmentManager.PopBackStackImmediate();
+					activity.FragmentManager.PopBackStackImmediate();
 					activity.ShowPremiumFragment(SpeedcamApp.AndroidComponents.Teaser.TeaserScreenEnum.TTS);
 					break;
 				case "speedcamapp.buy-premium-widget":
-					var poppedWidget = activity.FragmentManager.PopBackStackImmediate();
+					activity.FragmentManager.PopBackStackImmediate();
 					activity.ShowWidgetSettings();
 					break;
 				case "speedcamapp.premium-back":
-					var popped = activity.FragmentManager.PopBackStackImmediate();
+					activity.FragmentManager.PopBackStackImmediate();
 					// Leaves the premium web page and returns to the dashboard.
 					activity.ShowDashboard(true);
 					break;
 				default:
-					var removed = activity.FragmentManager.PopBackStackImmediate();
+					activity.FragmentManager.PopBackStackImmediate();
 					var intent = new Intent(Intent.ActionView);
 					intent = intent.SetData(Android.Net.Uri.Parse(url));
 					mActivity.StartActivity(intent);

@@ -37,14 +37,14 @@ namespace AndroidServices
 			if (context == null)
 				return;
 
-			var actionCallAcceptedIntentFilter = new IntentFilter(Intent.ActionPackageAdded);
-			actionCallAcceptedIntentFilter.AddDataScheme("package");
-			var actionCallAcceptedIntent = context.RegisterReceiver(this, actionCallAcceptedIntentFilter);
+			var packageAddedFilter = new IntentFilter(Intent.ActionPackageAdded);
+			packageAddedFilter.AddDataScheme("package");
+			context.RegisterReceiver(this, packageAddedFilter);
 
-			var actionCallEndedIntentFilter = new IntentFilter(Intent.ActionPackageRemoved);
-			actionCallEndedIntentFilter.AddDataScheme("package");
+			var packageRemovedFilter = new IntentFilter(Intent.ActionPackageRemoved);
+			packageRemovedFilter.AddDataScheme("package");
 			// Both filters register the same receiver object, so one unregister call removes both.
-			var actionCallEndedIntent = context.RegisterReceiver(this, actionCallEndedIntentFilter);
+			context.RegisterReceiver(this, packageRemovedFilter);
 
 		}
 

@@ -7,7 +7,7 @@ namespace SpeedcamApp
 		public static void AddLineToHistory(this FragmentTransaction fragmentTransaction, string tag)
 		{
 			// Adds the transaction to the back stack under the given tag so Back reverts it.
-			var doensnt = fragmentTransaction.AddToBackStack(tag);
+			fragmentTransaction.AddToBackStack(tag);
 		}
 
 		/// <summary>

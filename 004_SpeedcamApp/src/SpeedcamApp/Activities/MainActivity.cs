@@ -907,7 +907,7 @@ namespace SpeedcamApp.Activities
 							{
 
 								var fragmentTransaction = FragmentManager.BeginTransaction();
-								var rsultss = fragmentTransaction.Replace(Resource.Id.fragmentContainer, new RouteDetailFragment(externalId), "RouteDetailFragmentTag");
+								fragmentTransaction.Replace(Resource.Id.fragmentContainer, new RouteDetailFragment(externalId), "RouteDetailFragmentTag");
 								LogHelper.AddToBackStack(fragmentTransaction, "StopReasonBackStack");
 								int x = fragmentTransaction.Commit();
 								this.ShowDashboard(false);

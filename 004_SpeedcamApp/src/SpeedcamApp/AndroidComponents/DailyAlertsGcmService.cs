@@ -116,8 +116,8 @@ namespace SpeedcamApp.AndroidComponents
                                 // The receiver is registered before starting the service so the
                                 // started broadcast cannot be missed.
                                 var intentFilter = new IntentFilter(MainService.TheAppServicesStartedAction);
-                                var intentResult = this.RegisterReceiver(_receiver, intentFilter);
-                                ComponentName name = this.StartService(new Intent(Application.Context, typeof(RouteInfoService)));
+                                this.RegisterReceiver(_receiver, intentFilter);
+                                this.StartService(new Intent(Application.Context, typeof(RouteInfoService)));
                             }
                             else
                             {

@@ -193,7 +193,7 @@ namespace SpeedcamApp.AndroidComponents
 			AudioFocusRequest res = mAudioManager.AbandonAudioFocus(this);
 			// This must run exactly once for each granted GetAudioFocus call. Extra calls add
 			// permits past 1 and let sounds overlap.
-			int r = sSemaphore.Release();
+			sSemaphore.Release();
 		}
 
 		public void DebugLog(string log)

@@ -68,7 +68,7 @@ namespace SpeedcamApp.Fragments
             this.routeReceiver = new RouteBroadcastReceiver();
             // The receiver is registered once per creation and unregistered in OnDestroy; OnResume
             // and OnPause only attach and detach the RouteChanged handler.
-            Intent intentFilter = this.Activity.RegisterReceiver(this.routeReceiver, new IntentFilter(RouteInfoService.RouteChangedAction));
+            this.Activity.RegisterReceiver(this.routeReceiver, new IntentFilter(RouteInfoService.RouteChangedAction));
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -375,7 +375,7 @@ namespace SpeedcamApp.Fragments
 
             // Configures the map once per OnMapReady: traffic on, tilt and built-in zoom controls
             // off, rotation allowed, and camera changes routed to OnMapsZoomChanged.
-            bool tmp = _map.SetIndoorEnabled(true);
+            _map.SetIndoorEnabled(true);
             _map.BuildingsEnabled = true;
             _map.TrafficEnabled = true;
             _map.UiSettings.CompassEnabled = false;

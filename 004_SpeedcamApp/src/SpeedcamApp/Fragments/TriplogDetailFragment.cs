@@ -64,7 +64,7 @@ namespace SpeedcamApp.Fragments {
 			View root = inflater.Inflate(Resource.Layout.triplog_detail_fragment, null);
 			// Add map fragment.
 			_map = MapFragment.NewInstance();
-			int transactionId = FragmentManager.BeginTransaction()
+			FragmentManager.BeginTransaction()
 												.Add(Resource.Id.triplogDetailMapFragmentContainer, _map, MapFragmentTag)
 												.Commit();
 
@@ -165,7 +165,7 @@ namespace SpeedcamApp.Fragments {
 				// Delete log.
 				MainService.Instance.TriplogService.DeleteTriplogs(new int[] { (int)_logId });
 				// Leaves this screen once its log is deleted.
-				bool ret = FragmentManager.PopBackStackImmediate();
+				FragmentManager.PopBackStackImmediate();
 			}
 			return base.OnOptionsItemSelected(item);
 		}
@@ -185,7 +185,7 @@ namespace SpeedcamApp.Fragments {
 			if (frame == null)
 				return;
 			// First init the bounds.
-			bool posted = frame.Post(OnLayoutMap);
+			frame.Post(OnLayoutMap);
 			if (_log == null)
 				return;
 			// Seeded with the start and end locations, so Build() has points even before any route
@@ -193,8 +193,8 @@ namespace SpeedcamApp.Fragments {
 			_boundsBuilder = new LatLngBounds.Builder();
 			using (var ptStart = new LatLng(_log.StartLocation.Lat, _log.StartLocation.Lon))
 			using (var ptEnd = new LatLng(_log.EndLocation.Lat, _log.EndLocation.Lon)) {
-				var tempBuilder = _boundsBuilder.Include(ptStart);
-				tempBuilder = _boundsBuilder.Include(ptEnd);
+				_boundsBuilder.Include(ptStart);
+				_boundsBuilder.Include(ptEnd);
 			}
 			// if the map is showing, fetch it:)
 			if (_map != null && _googleMap == null) {
@@ -312,7 +312,7 @@ namespace SpeedcamApp.Fragments {
 					ll.LayoutParameters.Height = height;
 					// Reshow must be posted since orientation change may take affect in the layout
 					// pass. Also the LayoutChange event may have been posted to the ui thread.
-					bool posted = ll.Post(() => {
+					ll.Post(() => {
 						if (_map != null) {
 							// Redisplay the map, since KitKat requires that, probably simpler than invalidating
 							// in google api surface view.

@@ -192,7 +192,7 @@ namespace SpeedcamApp.Fragments
 				return;
 			}
 
-			bool result = this.View.Post(OnTriplogsUpdateUI);
+			this.View.Post(OnTriplogsUpdateUI);
 		}
 
 		private void triplogIDList_ItemClick(object sender, AdapterView.ItemClickEventArgs e)

@@ -236,7 +236,7 @@ namespace SpeedcamApp.Fragments
 
         private void _btnDismissClicked()
         {
-            var ok = ThreadPool.QueueUserWorkItem(_btnDismissAction);
+            ThreadPool.QueueUserWorkItem(_btnDismissAction);
         }
 
         private void _btnConfirmAction(object state)

@@ -235,22 +235,22 @@ namespace SpeedcamApp.Widget
                 
                 var showStartActivityIntent = new Intent(context, typeof(SplashActivity));
                 showStartActivityIntent.SetAction (AppWidgetEnabledAction);
-                var id = showStartActivityIntent.PutExtra("C", widgetId);
-                var flags = showStartActivityIntent.SetFlags(ActivityFlags.SingleTop | ActivityFlags.ClearTop);
+                showStartActivityIntent.PutExtra("C", widgetId);
+                showStartActivityIntent.SetFlags(ActivityFlags.SingleTop | ActivityFlags.ClearTop);
                 var startActivityPendingIntent = PendingIntent.GetActivity(context, new Random().Next(543254), showStartActivityIntent, PendingIntentFlags.UpdateCurrent);
                 widget.SetOnClickPendingIntent (Resource.Id.WidgetHeader, startActivityPendingIntent);
                 widget.SetOnClickPendingIntent (Resource.Id.WidgetEmptyView, startActivityPendingIntent);
                 
                 var showHomeIntent = new Intent (context, typeof(SpeedcamappWidgetProvider));
-                var showHomeAction = showHomeIntent.SetAction (ActionHome);
-                var showHomeId = showHomeIntent.PutExtra ("C", widgetId);
-                var showHomeFlags = showHomeIntent.SetData (Android.Net.Uri.Parse (showHomeIntent.ToUri (IntentUriType.Scheme)));
+                showHomeIntent.SetAction (ActionHome);
+                showHomeIntent.PutExtra ("C", widgetId);
+                showHomeIntent.SetData (Android.Net.Uri.Parse (showHomeIntent.ToUri (IntentUriType.Scheme)));
                 var showHomePendingIntent = PendingIntent.GetBroadcast (context, 0, showHomeIntent, PendingIntentFlags.UpdateCurrent);  
                 widget.SetOnClickPendingIntent (Resource.Id.WidgetHome, showHomePendingIntent);                
                 
                 var showWorkIntent = new Intent (context, typeof(SpeedcamappWidgetProvider));
                 showWorkIntent.SetAction (ActionWork);
-                var showWorkId = showWorkIntent.PutExtra ("C", widgetId);
+                showWorkIntent.PutExtra ("C", widgetId);
                 showWorkIntent.SetData (Android.Net.Uri.Parse (showWorkIntent.ToUri (IntentUriType.Scheme)));
                 var showWorkPendingIntent = PendingIntent.GetBroadcast (context, 0,  showWorkIntent, PendingIntentFlags.UpdateCurrent);
                 widget.SetInt(Resource.Id.WidgetWork, "setImageAlpha", 50);
@@ -258,14 +258,14 @@ namespace SpeedcamApp.Widget
 
                 var dataProviderServiceIntent = new Intent(context, typeof(RouteListService));
                 dataProviderServiceIntent.PutExtra("C", widgetId);
-                var dataProviderServiceData = dataProviderServiceIntent.SetData(Android.Net.Uri.Parse(dataProviderServiceIntent.ToUri(IntentUriType.Scheme)));
+                dataProviderServiceIntent.SetData(Android.Net.Uri.Parse(dataProviderServiceIntent.ToUri(IntentUriType.Scheme)));
                 widget.SetRemoteAdapter(Resource.Id.WidgetList, dataProviderServiceIntent);
                 widget.SetEmptyView(Resource.Id.WidgetList, Resource.Id.WidgetEmptyView);
 
                 var navigationIntent = new Intent(context, typeof(SpeedcamappWidgetProvider));          
                 navigationIntent.SetAction(AppWidgetUpdateAction);
-                var showNavigationPassDrivingModeId = navigationIntent.PutExtra("C", widgetId);
-                var showNavigationData = navigationIntent.SetData(Android.Net.Uri.Parse(navigationIntent.ToUri(IntentUriType.Scheme)));
+                navigationIntent.PutExtra("C", widgetId);
+                navigationIntent.SetData(Android.Net.Uri.Parse(navigationIntent.ToUri(IntentUriType.Scheme)));
                 var pendingIntent = PendingIntent.GetBroadcast(context, 0, navigationIntent, PendingIntentFlags.UpdateCurrent);
                 widget.SetPendingIntentTemplate(Resource.Id.WidgetList, pendingIntent);
 
@@ -354,8 +354,8 @@ namespace SpeedcamApp.Widget
                     showStartActivityIntent.PutExtra("C", id);
                     showStartActivityIntent.PutExtra(ShowRoutePlaceIdKey, placeId);
                     showStartActivityIntent.SetData (Android.Net.Uri.Parse (showStartActivityIntent.ToUri (IntentUriType.Scheme)));
-                    var flags = showStartActivityIntent.SetFlags(ActivityFlags.SingleTop | ActivityFlags.ClearTop);
-                    var flags1 = showStartActivityIntent.SetFlags(ActivityFlags.NewTask);
+                    showStartActivityIntent.SetFlags(ActivityFlags.SingleTop | ActivityFlags.ClearTop);
+                    showStartActivityIntent.SetFlags(ActivityFlags.NewTask);
                     context.StartActivity (showStartActivityIntent);
                 }
                 else if (intent.HasExtra(ShowLocationPlaceIdKey))
@@ -399,7 +399,7 @@ namespace SpeedcamApp.Widget
                 context.ContentResolver.RegisterContentObserver(PlaceDataProvider.ContentUri, true, _routeDataProviderObserver);
             }
    
-            var id = context.StartService(new Intent(context, typeof(RouteInfoService)));
+            context.StartService(new Intent(context, typeof(RouteInfoService)));
         
             var cal2 = Java.Util.Calendar.Instance;
             cal2.Add(Java.Util.CalendarField.Millisecond, UpdateRouteInfoInterval);
@@ -437,8 +437,8 @@ namespace SpeedcamApp.Widget
         {
             var intent = new Intent(context, typeof(SpeedcamappWidgetProvider));
             intent.SetAction (AppWidgetUpdateAction);
-            var passedId = intent.PutExtra("C", 0);
-            var showRouteId = intent.PutExtra(ShowLocationPlaceIdKey, placeId);
+            intent.PutExtra("C", 0);
+            intent.PutExtra(ShowLocationPlaceIdKey, placeId);
             if (!string.IsNullOrEmpty(path))
             {
                 intent.PutExtra(CallMethodPlaceIdKey, path);    

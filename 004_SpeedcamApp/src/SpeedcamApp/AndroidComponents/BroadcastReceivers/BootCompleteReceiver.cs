@@ -27,14 +27,14 @@ namespace SpeedcamApp.AndroidComponents.BroadcastReceivers
                 intent.Action.Equals(@"com.htc.intent.action.QUICKBOOT_POWERON"))
             {
                 //Start the background service
-                ComponentName ContextComp = context.StartService(new Intent(context, typeof(AndroidFloatingCarDataService)));
+                context.StartService(new Intent(context, typeof(AndroidFloatingCarDataService)));
                 // The floating car data service always starts; the autostart service starts only
                 // if the user's AutoStart setting is on.
                 var userSettings = new UserSettingsManager(new ContextWrapper(context));
                 if (userSettings.AutoStart)
                 {
                     //Start the autostart background service
-                    var autostartComp = context.StartService(new Intent(context, typeof(AutostartService)));
+                    context.StartService(new Intent(context, typeof(AutostartService)));
                 }
             }
         }

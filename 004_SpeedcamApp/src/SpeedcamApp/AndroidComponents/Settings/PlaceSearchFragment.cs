@@ -175,7 +175,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
             arg.PutInt(PlaceDataProvider.ExtraPlaceTypeKey, (int)type);
             // Stores the place through the content provider before the widgets refresh, so they
             // read the new value.
-            Bundle ret = Activity.ContentResolver.Call(PlaceDataProvider.ContentUri, PlaceDataProvider.AddPlaceMethod, prediction.Id, arg);
+            Activity.ContentResolver.Call(PlaceDataProvider.ContentUri, PlaceDataProvider.AddPlaceMethod, prediction.Id, arg);
             PlaceWidgetUpdater.UpdateAll(Application.Context);
             PlaceWidgetUpdater.UpdatePlace(Application.Context, prediction.Id, null);
             // Leaves the screen once the place is saved.

@@ -296,7 +296,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
             var otherVoices = unsortedList.Where(IsOtherEngine).ToList();
 
             //get rid of unwanted
-            var uninstalledFiltered = otherVoices.RemoveAll(CheckShadow);
+            otherVoices.RemoveAll(CheckShadow);
 
             //sort
             googleVoices.Sort((x, y) => x.LangName.CompareTo(y.LangName));
