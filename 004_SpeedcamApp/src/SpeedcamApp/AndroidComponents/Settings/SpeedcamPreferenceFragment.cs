@@ -280,7 +280,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
             if (!disable_dialog)
             {
                 // Touching loop or quality first shows a notice, which blocks further dialogs
-                // until OK is pressed. The base click handling still runs, so the list itself
+                // until it is closed. The base click handling still runs, so the list itself
                 // opens as well.
                 if (preference.Key == "pref_blackbox_loop_duration" || preference.Key == "pref_blackbox_video_quality")
                 {
