@@ -774,8 +774,13 @@ namespace CommonServices {
 				var speedcamClient = new SpeedcamsApiHttpClient(deviceInfoService.DeviceUserAgent, false);
 				for (var i = cachedSpeedcamRates.Count - 1; i >= 0; i--) {
 					var cachedReport = cachedSpeedcamRates.ElementAt(i);
-					var result = await speedcamClient.RateSpeedcamAsync(deviceInfoService.DeviceID, cachedReport.Rating);
-					// Failed ratings stay queued with no age limit.
+					bool result;
+					try {
+						result = await speedcamClient.RateSpeedcamAsync(deviceInfoService.DeviceID, cachedReport.Rating);
+					} catch (Exception) {
+						result = false;
+					}
+					// Failed ratings, a call that throws included, stay queued with no age limit.
 					if (result) {
 						//removed from cashed list only when correctly reported  by API
 						cachedSpeedcamRates.RemoveAt(i);
@@ -1102,9 +1107,12 @@ namespace CommonServices {
 
 		private void SpeedcamsMergedCompleted(Task<SpeedcamsAndZones> task)
 		{
-			if (task.Result != null) {
+			if (task.Status == TaskStatus.RanToCompletion && task.Result != null) {
 				SpeedcamsDownloaded(task.Result.Speedcams);
 				UpdateLocalZoneList(task.Result.Zones);
+			} else {
+				// A failed or empty merge frees the next download.
+				actualisationWorking = false;
 			}
 		}
 

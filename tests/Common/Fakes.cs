@@ -22,6 +22,20 @@ namespace Tests.Common
         public event NetworkStateHandler OnNetworkStateChanged;
         public bool HasInternetAccess() { return Internet; }
         public bool HasWifiAccess() { return Wifi; }
+        public void Return() { Internet = true; OnNetworkStateChanged?.Invoke(true, false, NetworkTypeEnum.Wifi); }
+    }
+
+    internal class FakeGeo : IGeoLocationService, IGeocoderService
+    {
+        public event GpsLocationChangedDelegate OnGpsLocationChanged;
+        public event GpsStatusChangedDelegate OnGpsStatusChanged;
+        public event GpsProviderChangedDelegate OnGpsProviderChanged;
+        public event GpsReverseGeocodeLocationDelegate OnGpsLocationReverseGeocodeCompleted;
+        public GpsLocation GetLastKnownLocation() { return null; }
+        public bool HasGpsEnabled() { return true; }
+        public bool IsDemonstrating() { return false; }
+        public void GetAddressInfoForLocation(int locationId, double latitude, double longitude) { }
+        public System.Threading.Tasks.Task<string> GetCountryCodeForLocation(double latitude, double longitude) { return System.Threading.Tasks.Task.FromResult("CZE"); }
     }
 
     internal class FakeDevice : IDeviceInfoService

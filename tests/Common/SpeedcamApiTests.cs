@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
 using CommonServices;
@@ -125,6 +126,28 @@ namespace Tests.Common
             var form = HttpUtility.ParseQueryString(request.Body);
             Assert.Equal("{\"SpeedcamId\":7,\"Action\":2}", form["rates"]);
             Assert.Equal(Sha1(form["rates"] + "r93n108b3jgb85"), form["hash"]);
+        }
+
+        [Fact]
+        public void OfflineRatingStaysQueuedWhenItsSendFailsAndGoesWithTheNextNetwork()
+        {
+            int calls = 0;
+            using var server = new FakeServer(r => ++calls == 1 ? (500, "") : (200, "{\"result\":0}"));
+            var network = new FakeNetwork { Internet = false };
+            var geo = new FakeGeo();
+            var manager = new SpeedcamWarningManager(null, null, new FakeLog(), geo, geo, network, new FakeDevice(), new FakeSettings());
+            manager.SpeedcamRate(new SpeedcamAppRate { Action = 1, Speedcam = new Model.SpeedcamApp { SpeedcamId = 7 } });
+            var saved = SpeedcamsApiHttpClient.apiBaseAddress;
+            SpeedcamsApiHttpClient.apiBaseAddress = server.BaseAddress;
+            try
+            {
+                // The network's handler is async void: an exception that leaves it fails this test.
+                network.Return();
+                Assert.True(SpinWait.SpinUntil(() => server.Requests.Count == 1, 10000));
+                network.Return();
+                Assert.True(SpinWait.SpinUntil(() => server.Requests.Count == 2, 10000));
+            }
+            finally { SpeedcamsApiHttpClient.apiBaseAddress = saved; }
         }
     }
 }

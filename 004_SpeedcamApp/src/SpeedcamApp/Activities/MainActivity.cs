@@ -1607,12 +1607,12 @@ namespace SpeedcamApp.Activities
                                 .SetTitle(this.Resources.GetString(Resource.String.rate_title))
                                 .SetMessage(messageBuilder)
                                 .SetCancelable(false)
-                                .SetPositiveButton(this.Resources.GetString(Resource.String.rate_now), delegate
+                                .SetNegativeButton(this.Resources.GetString(Resource.String.no_way), delegate
                                 {
                                     infoService.RateCheck.Enabled = false;
 									_ratterDialogVisible = false;
 								})
-                                .SetNegativeButton(this.Resources.GetString(Resource.String.no_way), delegate
+                                .SetPositiveButton(this.Resources.GetString(Resource.String.rate_now), delegate
                                 {
                                     var uri = Android.Net.Uri.Parse("market://details?id=" + this.ApplicationContext.PackageName);
                                     var goToMarket = new Intent(Intent.ActionView, uri);

@@ -282,13 +282,13 @@ namespace SpeedcamApp.Fragments
                 case ReportingResult.AlreadyReported:
                     return Resources.GetString(Resource.String.thank_you);
                 case ReportingResult.AbortedGPSInaccurate:
-                    return Resources.GetString(Resource.String.no_internet_connection);
-                case ReportingResult.AbortedNoInternet:
-                    return Resources.GetString(Resource.String.range_camera_sent_for_validation);
-                case ReportingResult.AbortedGPSDisabled:
-                    return Resources.GetString(Resource.String.no_range_enforcement);
-                case ReportingResult.Unknown:
                     return Resources.GetString(Resource.String.speedcam_cannot_be_reported_yet);
+                case ReportingResult.AbortedNoInternet:
+                    return Resources.GetString(Resource.String.no_internet_connection);
+                case ReportingResult.AbortedGPSDisabled:
+                    return Resources.GetString(Resource.String.range_camera_sent_for_validation);
+                case ReportingResult.Unknown:
+                    return Resources.GetString(Resource.String.no_range_enforcement);
                 default:
                     MainService.Instance.LoggingService.Error("StatusFragment.GetReportingResultMessage: No Resource ID for ", null);
                     return string.Empty;

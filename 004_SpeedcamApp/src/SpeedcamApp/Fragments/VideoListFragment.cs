@@ -149,7 +149,7 @@ namespace SpeedcamApp.Fragments
 				MainService.Instance.EventTrackingService.SetScreen(AppScreen.RecordingsCloud);
 			}
 
-			FragmentManager.BeginTransaction().Replace(Resource.Id.videoListViewPager, currentFragment)
+			ChildFragmentManager.BeginTransaction().Replace(Resource.Id.videoListViewPager, currentFragment)
 				.Commit();
 
 			// A running bulk action belongs to the previous tab's list, so it is ended when the

@@ -54,9 +54,8 @@ namespace SpeedcamApp.UI
 
         internal void Clear()
         {
-            // Cancelling stops a pending draw task from starting. Segment draws that are already
-            // running stop at their next null check, because map and mapFragment are set to null
-            // below.
+            // Cancelling stops a pending draw task from starting, and a running draw loop stops at
+            // its next check, even when Update sets a new map and fragment right after.
             if (this.updateToken != null)
             {
                 this.updateToken.Cancel();
@@ -89,8 +88,8 @@ namespace SpeedcamApp.UI
                 this.endMarker.Remove();
                 this.endMarker = null;
             }
-            // Setting these to null is what makes pending posted actions and the draw loop skip
-            // their work.
+            // Setting these to null makes pending posted actions skip their work until Update sets
+            // them again.
             this.map = null;
             this.mapFragment = null;
         }
@@ -215,14 +214,15 @@ namespace SpeedcamApp.UI
                 updateToken.Cancel();
             }
             updateToken = new CancellationTokenSource();
-            Task.Run(() => DrawRouteAsync(), updateToken.Token);
+            var token = updateToken.Token;
+            Task.Run(() => DrawRouteAsync(token), token);
         }
 
         /// <summary>
         /// Runs off the UI thread. It frames the camera on the whole overview line, then adds the
         /// step segments one at a time; every map call is posted to the view.
         /// </summary>
-        async Task DrawRouteAsync()
+        async Task DrawRouteAsync(CancellationToken token)
         {
             if (this.routeInfo.EncodedOverviewRoute != null)
             {
@@ -265,7 +265,8 @@ namespace SpeedcamApp.UI
                 // it gives Clear a point to stop the loop.
                 await Task.Delay(10);
 
-                if (this.mapFragment == null ||
+                if (token.IsCancellationRequested ||
+                    this.mapFragment == null ||
                     this.mapFragment.View == null ||
                     this.map == null)
                 {
@@ -316,7 +317,7 @@ namespace SpeedcamApp.UI
                                 // used it.
                                 drawAction = () =>
                                 {
-                                    if (this.map != null)
+                                    if (this.map != null && !token.IsCancellationRequested)
                                     {
                                         segments.Add(this.map.AddPolyline(segmentOptions));
                                     }

@@ -104,8 +104,8 @@ namespace SpeedcamApp.AndroidComponents.Radar
       {
         return;
       }
-      // Nothing to query until the warning manager exists once the service is ready.
-      if (MainService.Ready && MainService.Instance.SpeedcamWarningManager == null)
+      // Nothing to query until the service is ready and its warning manager exists.
+      if (!MainService.Ready || MainService.Instance.SpeedcamWarningManager == null)
       {
         return;
       }
@@ -193,7 +193,7 @@ namespace SpeedcamApp.AndroidComponents.Radar
         lock (_radarItemsLock)
         {
           // remove speedcams that are not reported
-          if(speedcams.Any())
+          if(speedcams.Any() || _radarItemsCurrent.Any(I => I is RadarClassPoint))
           {
             // Start with every current point, then drop those the service still reports; what
             // remains is stale and is removed.
@@ -238,7 +238,7 @@ namespace SpeedcamApp.AndroidComponents.Radar
           }
 
           // remove zones that are not reported
-          if (dangerZones.Any())
+          if (dangerZones.Any() || _radarItemsCurrent.Any(I => I is RadarClassDangerZone))
           {
             var dangerZoneesToRemove = _radarItemsCurrent.Where(I => I is RadarClassDangerZone).ToList();
             if (dangerZoneesToRemove.Any())
@@ -289,14 +289,14 @@ namespace SpeedcamApp.AndroidComponents.Radar
             _radarItemsCurrent[i].IsHighPriority = i < HIGH_PRIO_COUNT;
           }
         }
-        // Not reset on failure; an exception instead stops updates until ResumeUpdate is called
-        // again.
+        // An exception stops updates until ResumeUpdate is called again.
         _isSelfUpdating = false;
       }
       catch (Exception e)
       {
         Log.Debug(A.XF.K(9754), e.ToString());
         _isUpdating = false;
+        _isSelfUpdating = false;
       }
     }
     private void DrawCanvasThreadAsync()

@@ -30,6 +30,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
         private TaskCompletionSource<OperationResult> _initTcs;
         private TaskCompletionSource<Intent> _activityTcs;
         private int _activityRequestCode;
+        private bool _updatingList;
 
         public override void OnCreate(Bundle savedInstanceState)
         {
@@ -148,6 +149,10 @@ namespace SpeedcamApp.AndroidComponents.Settings
 
         private async void UpdateList(bool playVoiceSample = false)
         {
+            // A scan that still runs fills the list itself; a second one would replace the
+            // completion sources that the first one waits on.
+            if (_updatingList) return;
+            _updatingList = true;
             Activity.RunOnUiThread(() =>
             {
                 if (View == null) return;
@@ -340,6 +345,7 @@ namespace SpeedcamApp.AndroidComponents.Settings
                     setupView.EmptyView = emptyView;
                 }
             });
+            _updatingList = false;
 
             bool Predicate(A.VoiceInfo data)
             {

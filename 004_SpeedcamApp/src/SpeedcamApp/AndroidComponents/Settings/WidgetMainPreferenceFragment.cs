@@ -39,8 +39,11 @@ namespace SpeedcamApp.AndroidComponents.Settings
             View view = inflater.Inflate(Resource.Layout.fragment_widget_container, null, false);
 
             // The child is added with the parent's FragmentManager rather than a child manager, so
-            // OnStop must remove it by hand.
-            this.FragmentManager.BeginTransaction().Add(Resource.Id.widgetcontainer, new SettingsFragment(), SettingsFragment.TAG).Commit();
+            // OnStop must remove it by hand, and one that the manager restored is not added again.
+            if (this.FragmentManager.FindFragmentByTag(SettingsFragment.TAG) == null)
+            {
+                this.FragmentManager.BeginTransaction().Add(Resource.Id.widgetcontainer, new SettingsFragment(), SettingsFragment.TAG).Commit();
+            }
             
             return view;
         }

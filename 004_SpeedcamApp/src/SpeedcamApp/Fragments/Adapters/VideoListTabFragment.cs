@@ -70,7 +70,7 @@ namespace SpeedcamApp.Fragments.Adapters
 				Android.App.Fragment newFragment = new VideoPreviewFragment();
 				newFragment.Arguments = args;
 
-				Android.App.FragmentTransaction transaction = FragmentManager.BeginTransaction();
+				Android.App.FragmentTransaction transaction = Activity.FragmentManager.BeginTransaction();
 				// The fragment's type name is used as the tag, so the back stack entry can be told
 				// apart per tab kind.
 				transaction.Replace(Resource.Id.contentMain, newFragment, this.GetType().Name);
